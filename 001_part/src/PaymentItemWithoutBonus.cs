@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Empty behaviour with a placeholder Main.
+/// </summary>
+[Serializable]
+public class PaymentItemWithoutBonus : MonoBehaviour
+{
+	public virtual void Main()
+	{
+	}
+}

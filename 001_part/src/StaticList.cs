@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Main does nothing; this component carries no behaviour.
+/// </summary>
+[System.Serializable]
+public class StaticList : MonoBehaviour {
+
+    //-- mono (start) --//
+    public override void Main () {}
+    //-- mono (end) --//
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; nothing in these files refers to it.
+/// </summary>
+public class WWWJsonRequest
+{
+	public WWWJsonRequest ()
+	{
+		
+	}
+}
