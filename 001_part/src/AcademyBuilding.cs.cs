@@ -724,24 +724,3 @@ using Array = UnityScript.Lang.Array;
 		public Research.ResearchQueueElement queueStatus;
 		public bool isOtherUpgrading;
 	}
-
-	/// <summary>
-	/// Adapts an Action to ICallable. Arguments are ignored, the result is always null, and a null
-	/// action does nothing.
-	/// </summary>
-	internal class ActionCallable : ICallable
-	{
-		private Action action;
-
-		public ActionCallable(Action action)
-		{
-			this.action = action;
-		}
-
-		public object Call(object[] args)
-		{
-			if(action!=null)
-				action();
-			return null;
-		}
-	}
