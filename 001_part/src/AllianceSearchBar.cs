@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Boo.Lang;
 using Constant;
-using _Global2;
 
 [System.Serializable]
 public class AllianceSearchBar : UIObject{

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using C2.Tools;
 
 [System.Serializable]
 public class AssignGeneralItem : ListItem {

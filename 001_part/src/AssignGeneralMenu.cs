@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityScript.Lang;
-using C2.Tools;
 
 [System.Serializable]
 public class AssignGeneralMenu : PopMenu {

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using ProtocolBuffer;
 
 /// <summary>
 /// Barracks screen with three title tabs: building details, trainable troops split into low/high

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameEvent;
 using Array = UnityScript.Lang.Array;
 
 /// <summary>

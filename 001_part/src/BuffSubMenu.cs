@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using GameEvent;
 using Boo.Lang.Runtime;
 using Array = UnityScript.Lang.Array;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameEvent;
 
 /// <summary>
 /// One purchasable or owned item on a buff detail page; the button uses an owned item or buys and

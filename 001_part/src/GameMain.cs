@@ -5,7 +5,6 @@ using KBN;
 using Boo.Lang.Runtime;
 using Boo.Lang;
 using UnityScript.Lang;
-using GameData;
 using Array = UnityScript.Lang.Array;
 
 [System.Serializable]

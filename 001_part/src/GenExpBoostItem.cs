@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using C2.Tools;
-using C2;
 
 [System.Serializable]
 public class GenExpBoostItem : ListItem {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityScript.Lang;
-using C2.Tools;
-using C2;
 
 [System.Serializable]
 public class GenExpBoostMenu : PopMenu {

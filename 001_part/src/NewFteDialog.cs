@@ -5,7 +5,6 @@ using GameMath = KBN.GameMath;
 using CompilerGenerated = KBN._CompilerGenerated;
 using UnityEngine;
 using Boo.Lang.Runtime;
-using TransactionServer;
 
 [Serializable()]
 public class NewFteDialog : UIObject {

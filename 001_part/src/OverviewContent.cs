@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Message;
 
 [System.Serializable]
 public class OverviewContent : UIObject {

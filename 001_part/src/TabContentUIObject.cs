@@ -1,5 +1,4 @@
 using UnityEngine;
-using C2.Tools;
 
 /// <summary>
 /// All lifecycle overrides are empty; this type only adds OnSetTitle.

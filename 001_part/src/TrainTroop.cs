@@ -1,4 +1,3 @@
-using ProtocolBuffer;
 using System;
 
 /// <summary>

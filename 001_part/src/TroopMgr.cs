@@ -1,6 +1,4 @@
 using System;
-using BestHTTP;
-using SimpleJSON;
 
 using System.Data;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using SimpleJSON;
-using BestHTTP;
 
 /*
  * 차단 유저 목록/해제(차단해제시 무시목록에 추가되지는 않음)
