@@ -60,7 +60,7 @@ using Array = UnityScript.Lang.Array;
 			
 			nc.popedFunc = popedFunc;
 		}
-		protected override void popedFunc(NavigatorController nc)
+		protected virtual void popedFunc(NavigatorController nc)
 		{
 
 			showTechnologyList();
@@ -202,7 +202,7 @@ using Array = UnityScript.Lang.Array;
 			}
 		}
 		
-		protected override void updateTList()
+		protected virtual void updateTList()
 		{
 			// Guards against re-entry while the list is rebuilt. The flag is cleared before
 			// technologyList.updateData, so calls made from there are not blocked.
@@ -234,7 +234,7 @@ using Array = UnityScript.Lang.Array;
 		/// <summary>
 		/// Linear search by tid. When nothing matches, nothing happens.
 		/// </summary>
-		public override void showTechnologyContent(int tid)
+		public virtual void showTechnologyContent(int tid)
 		{
 			foreach(TechVO node in tch_list)
 			{
@@ -246,20 +246,20 @@ using Array = UnityScript.Lang.Array;
 			}
 		}
 		
-		public override void showTechnologyContent(TechVO vo)
+		public virtual void showTechnologyContent(TechVO vo)
 		{
 			this.t_index = 1;
 			this.technologyContent.updateData(vo as TechVO);
 			updateShow();
 		}
 		
-		public override void showTechnologyList()
+		public virtual void showTechnologyList()
 		{
 			this.t_index = 0;
 			updateShow();
 		}
 		
-		protected override void buttonHandler(string clickParam)
+		protected virtual void buttonHandler(string clickParam)
 		{
 			if(clickParam == TAB_BUILD)
 			{
@@ -299,7 +299,7 @@ using Array = UnityScript.Lang.Array;
 				break;
 			}
 		}
-		protected override UIObject curShowObject
+		protected virtual UIObject curShowObject
 		{
 			get
 			{
@@ -310,7 +310,7 @@ using Array = UnityScript.Lang.Array;
 				this._curShowObject = value;
 			}
 		}
-		protected override void  pushedFunc(NavigatorController nc)
+		protected virtual void  pushedFunc(NavigatorController nc)
 		{
 			FTEMgr.getInstance().showFTENext(FTEConstant.Step.UP_TECH_CLICK_RESEARCH);
 		}
@@ -328,7 +328,7 @@ using Array = UnityScript.Lang.Array;
 	[Serializable]
 	public class ResourceRequire : ComposedUIObj
 	{
-		public override void UpdateData( object param)
+		public virtual void UpdateData( object param)
 		{
 		}
 	}
@@ -438,12 +438,12 @@ using Array = UnityScript.Lang.Array;
 			return 0;
 		}
 		
-		public override void setWaitingFlagTrue()
+		public virtual void setWaitingFlagTrue()
 		{
 			isWaitingTech = true;
 		}
 		
-		public override void updateData(object param)
+		public virtual void updateData(object param)
 		{
 			// Rebound on every refresh.
 			btn_back.OnClick = new Action<object>(onClick);
@@ -618,7 +618,7 @@ using Array = UnityScript.Lang.Array;
 			}
 		}
 		
-		protected override void setStatusConData(int conIndex)
+		protected virtual void setStatusConData(int conIndex)
 		{
 			switch(conIndex)
 			{
@@ -642,7 +642,7 @@ using Array = UnityScript.Lang.Array;
 			}
 		}
 		
-		protected override void buttonHandler(object param)
+		protected virtual void buttonHandler(object param)
 		{
 			if(ACTION_RESEARCH.Equals(param))
 			{
@@ -692,13 +692,13 @@ using Array = UnityScript.Lang.Array;
 				f_click_callBack.Call(new object[0]);
 		}
 		
-		public override void Clear()
+		public virtual void Clear()
 		{
 			requirecon.Clear();
 			TryDestroy(requirecon);
 		}
 		
-		public override void ClearScrollListOfRequireCon()
+		public virtual void ClearScrollListOfRequireCon()
 		{
 			if(requirecon!=null)
 				requirecon.Clear();

@@ -9,7 +9,7 @@ public class AddCityNew : MonoBehaviour
 	/// <summary>
 	/// Main is empty, so this component adds no behaviour.
 	/// </summary>
-	public override void Main()
+	public virtual void Main()
 	{
 	}
 }

@@ -152,7 +152,7 @@ public class AllianceConditionPopup : PopMenu{
 		});
 	}
 
-	public override int MinMight {
+	public virtual int MinMight {
 		get {
 			// An unchecked might condition is sent as 0 and an unchecked level condition as 1.
 			// OnPush uses these same values to decide the initial check states.
@@ -160,7 +160,7 @@ public class AllianceConditionPopup : PopMenu{
 		}
 	}
 	
-	public override int MinLevel {
+	public virtual int MinLevel {
 		get {
 			return m_chkConditionLevel.IsSelect ? _Global.INT32(m_editConditionLevel.txt) : 1;
 		}

@@ -163,7 +163,7 @@ public class AllianceInfo1 : BaseAllianceTab ,IEventHandler
 		initData();
 	}
 	
-	protected override void  initData()
+	protected virtual void  initData()
 	{
 		info_l_joinTitle.txt = Datas.getArString("AllianceInfo.NoAlliance");
 		info_l_joinContent.txt = Datas.getArString("Alliance.JoinAlliance_Button");
@@ -194,7 +194,7 @@ public class AllianceInfo1 : BaseAllianceTab ,IEventHandler
 	/// Embassy level below 1 hides the create option and shows the embassy-required tip; joining
 	/// stays visible.
 	/// </summary>
-	public override void setEmbassLevel(int lv)
+	public virtual void setEmbassLevel(int lv)
 	{
 		bool isError = lv < 1;
 		// The create row sits LINE_V pixels (95 by default) below the join row.
@@ -269,7 +269,7 @@ public class AllianceInfo1 : BaseAllianceTab ,IEventHandler
 	}
 	#endregion
 	
-	public override void pushSubmenu (string submenuName)
+	public virtual void pushSubmenu (string submenuName)
 	{
 		switch(submenuName)
 		{
@@ -357,18 +357,18 @@ public class AllianceInfo1 : BaseAllianceTab ,IEventHandler
 	}
 	#endregion
 	
-	public override void handleItemAction (string action, object data)
+	public virtual void handleItemAction (string action, object data)
 	{
 		if(action == Constant.Action.ALLIANCE_ITEM_NEXT)
 			gotoAllianceDetail(data as AllianceVO);
 	}
 
-	protected override void onRequestJoin ()
+	protected virtual void onRequestJoin ()
 	{
 		MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.Alliance_RequestJoin"));
 	}
 
-	protected override void onCreateSucess ()
+	protected virtual void onCreateSucess ()
 	{
 		MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.Alliance_CreateSucess"));
 		aln_it_desc.txt = string.Empty;
@@ -378,7 +378,7 @@ public class AllianceInfo1 : BaseAllianceTab ,IEventHandler
 	/// <summary>
 	/// Empties every container, so Init must run again before reuse.
 	/// </summary>
-	public override void Clear ()
+	public virtual void Clear ()
 	{
 		alc_sv_scroll.Clear();
 		infoCon.clearUIObject();

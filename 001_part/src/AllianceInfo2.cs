@@ -28,9 +28,9 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		info2_main.btn_leave.clickParam = "IM_LEAVE";
 		info2_main.btn_message.OnClick = new Action<object>(buttonHandler);
 		info2_main.btn_message.clickParam = "IM_MESSAGE";
-		info2_main.sv_b_ib1.nextHandler = buttonHandler;
-		info2_main.sv_b_ib2.nextHandler = buttonHandler;
-		info2_main.sv_b_ib3.nextHandler = buttonHandler;
+		info2_main.sv_b_ib1.nextHandler = new CompilerGenerated.sp(buttonHandler);
+		info2_main.sv_b_ib2.nextHandler = new CompilerGenerated.sp(buttonHandler);
+		info2_main.sv_b_ib3.nextHandler = new CompilerGenerated.sp(buttonHandler);
 		info2_main.sv_b_ib1.clickParam = "IB1";
 		info2_main.sv_b_ib2.clickParam = "IB2";
 		info2_main.sv_b_ib3.clickParam = "IB3";
@@ -47,7 +47,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		nc.push(info2_main);
 	}
 	
-	public override void showAllianceInfo (AllianceVO avo)
+	public virtual void showAllianceInfo (AllianceVO avo)
 	{
 		this.avo = avo;
 		// The controller is reassigned on each show, not only in Init.
@@ -83,7 +83,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		}
 	}
 	
-	protected override void menuLeftHandler ()
+	protected virtual void menuLeftHandler ()
 	{
 		// The handler clears itself so the next header back press does nothing extra once settings
 		// close.
@@ -131,11 +131,11 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 					cDialog.setContentRect(70,140,0,260);
 					if(avo.membersCount > 1)
 					{
-						MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.ResignDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),IM_showAssign,null,true);
+						MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.ResignDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.sl(IM_showAssign),null,true);
 						cDialog.setButtonText(Datas.getArString("AllianceInfo.Resign"),Datas.getArString("Common.Cancel"));
 					}
 					else{
-					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.YouAreOnlyPersonDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),IM_leaveAlliance,null,true);
+					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.YouAreOnlyPersonDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.sl(IM_leaveAlliance),null,true);
 						cDialog.setButtonText(Datas.getArString("Common.Leave"),Datas.getArString("Common.Cancel"));
 					}
 				}
@@ -143,7 +143,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 					cDialog.setLayout(600,380);
 					cDialog.setTitleY(60);
 					cDialog.setContentRect(70,140,0,100);
-					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Alliance.LeaveAllianceDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),IM_leaveAlliance,null,true);
+					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Alliance.LeaveAllianceDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.sl(IM_leaveAlliance),null,true);
 					cDialog.setButtonText(Datas.getArString("Common.Leave"),Datas.getArString("Common.Cancel"));
 				}
 				break;
@@ -200,7 +200,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		nc.pop(info2_pend);
 	}
 	
-	public override void handleItemAction (string action, object param)
+	public virtual void handleItemAction (string action, object param)
 	{
 		if(action == Constant.Action.ALLIANCE_LDITEM_NAME)
 		{
@@ -218,7 +218,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		}
 	}
 
-	public override void Clear ()
+	public virtual void Clear ()
 	{
 		info2_main.Clear();info2_pend.Clear();
 		info2_leader.Clear();
@@ -243,7 +243,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		return false;
 	}
 
-	public override bool IsDipSetAsTopUI ()
+	public virtual bool IsDipSetAsTopUI ()
 	{
 		return nc.topUI == info2_dipSet;
 	}

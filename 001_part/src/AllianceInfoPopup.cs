@@ -104,12 +104,12 @@ public class AllianceInfoPopup : PopMenu {
                 labelJoinAllianceNotice.txt = Datas.getArString("Alliance.BuildAnEmbassy");
                 // Each requirement line turns red when unmet, otherwise back to the normal text
                 // colour.
-                if (DORSALIOPlayer.Instance().getMight() < mightLimit)
+                if (KBNPlayer.Instance().getMight() < mightLimit)
                     l_ToJoin_Might.mystyle.normal.textColor = _Global.RGB(255, 48, 48);
                 else
                     l_ToJoin_Might.mystyle.normal.textColor = _Global.RGB(79, 69, 52);
 
-                if (DORSALIOPlayer.Instance().getTitle() < levelLimit)
+                if (KBNPlayer.Instance().getTitle() < levelLimit)
                     l_ToJoin_Level.mystyle.normal.textColor = _Global.RGB(255, 48, 48);
                 else
                     l_ToJoin_Level.mystyle.normal.textColor = _Global.RGB(79, 69, 52);
@@ -118,7 +118,7 @@ public class AllianceInfoPopup : PopMenu {
                 l_ToJoin_Level.txt = string.Format("{0} {1} {2}", Datas.getArString("Common.Level"), Datas.getArString("Alliance.InfoRequired"), levelLimit);
                 // Blue only when both limits are met; a player at exactly the limit counts as
                 // meeting it.
-                if (mightLimit > DORSALIOPlayer.Instance().getMight() || levelLimit > DORSALIOPlayer.Instance().getTitle())
+                if (mightLimit > KBNPlayer.Instance().getMight() || levelLimit > KBNPlayer.Instance().getTitle())
                 {
                     buttonRequestJoin.changeToGrey();
                 }

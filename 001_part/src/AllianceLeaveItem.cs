@@ -50,7 +50,7 @@ public class AllianceLeaveItem : ListItem
 	/// <summary>
 	/// Passes the whole member entry up; AssignLeaderMenu reads userId and displayName from it.
 	/// </summary>
-	protected override void onClick(object obj)
+	protected virtual void onClick(object obj)
 	{
 		if (handlerDelegate != null)
 		{

@@ -87,7 +87,7 @@ public class AllianceMail : PopMenu{
 		}
 	}
 	
-	protected override void senderFunc(string toStr, string subject, string message){
+	protected virtual void senderFunc(string toStr, string subject, string message){
 		if(string.IsNullOrEmpty(subject)) subject = string.Empty;
 		if(string.IsNullOrEmpty(message)) message = string.Empty;
 		// Non-user mail has its type rewritten from the checkbox at send time, so the type passed
@@ -103,7 +103,7 @@ public class AllianceMail : PopMenu{
 		Alliance.getInstance().reqAllianceSendMessage(Convert.ToInt32(data["toIds"]),data["tileId"] as string,subject,message,data["type"] as string,new ActionCallable(sendOk));
 	}
 	
-	protected override void sendOk(){
+	protected virtual void sendOk(){
 		close();
 		MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.Alliance_MailSucess"));
 	}
@@ -111,7 +111,7 @@ public class AllianceMail : PopMenu{
 	/// <summary>
 	/// Any click parameter other than "SEND", including the close button's, just closes the form.
 	/// </summary>
-	protected override void buttonHandler(object clickParam){ 
+	protected virtual void buttonHandler(object clickParam){ 
 		switch( clickParam as string) { 
 			case "SEND":
 				senderFunc(l_to2.txt,it_subject.txt,it_message.txt);

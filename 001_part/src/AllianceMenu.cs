@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using Boo.Lang;
-using Constant;
 
 [System.Serializable]
 public class AllianceMenu : Menu{
@@ -70,7 +69,7 @@ public class AllianceMenu : Menu{
 		tab_report.SetAndroidChat(androidChat);
 		androidChat.TargetMenu = this;
 		androidChat.OnInit();
-		androidChat.CanShowBar = CanShowChatBar;
+		androidChat.CanShowBar = new CompilerGenerated.vv(CanShowChatBar);
 		
 		tab_report.wallCon.SetAndroidChat(androidChat);
 	}
@@ -99,7 +98,7 @@ public class AllianceMenu : Menu{
 		toolBar.Draw();
 	}	
 	
-	public override void SetBgDrawAble(bool b){
+	public virtual void SetBgDrawAble(bool b){
 		bgDrawable = b;
 	}	
 	public override void DrawBackground() {
@@ -183,14 +182,14 @@ public class AllianceMenu : Menu{
 			allianceInfoLoaded();
 		} else if (type == Constant.Notice.ALLIANCE_MEMBER_PROMOTE) {
 			tab_member.UpdateMemberItems();
-		} else if (type == Notice.TOP_MENU_CHANGE) {
+		} else if (type == Constant.Notice.TOP_MENU_CHANGE) {
 			UnityScript.Lang.Array tmpArr = body as UnityScript.Lang.Array;
        		if(tmpArr == null) return;
        		string name = tmpArr[1] as string;
 			androidChat.ShowChatBar(name);
 		}
 	}
-	protected override void allianceInfoLoaded() {
+	protected virtual void allianceInfoLoaded() {
 		avo = Alliance.getInstance().myAlliance;
 		// Members get all four tabs with content pushed down to y 150 to make room for the
 		// toolbar; non-members get only the info tab at y 90.
@@ -251,7 +250,7 @@ public class AllianceMenu : Menu{
 		if (curUI) curUI.FixedUpdate();
 	}
 	
-	protected override void indexChangedFunc(int index) {
+	protected virtual void indexChangedFunc(int index) {
 		tabIndex = index;
 		curUI = tabUI[index] as BaseAllianceTab;	
 		// Closes any open keyboard and wall input before switching, so typed text does not stay

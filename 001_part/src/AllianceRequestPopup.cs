@@ -118,7 +118,7 @@ public class AllianceRequestPopup : PopMenu
 		// wood, stone, ore must match the resource type numbering.
 		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(resourceItems); i++)
 		{
-			resourceItems[i].ResourceBarChangingFunc = resourceBarChanging;
+			resourceItems[i].ResourceBarChangingFunc = new CompilerGenerated.tl(resourceBarChanging);
 			resourceItems[i].Init(i);
 		}
 		resTip.txt = Datas.getArString("Alliance.ReqResource");
@@ -140,13 +140,13 @@ public class AllianceRequestPopup : PopMenu
 		listBar.indexChangedFunc = SelectType;
 		lblFTE.mystyle.normal.background = TextureMgr.instance().LoadTexture("character_Morgause", TextureType.FTE);
 		lblFrame.txt = Datas.getArString("FTE.NPC_Map_5");
-		btnSubmit.OnClick = delegate
+		btnSubmit.OnClick = delegate()
 		{
 			submit();
 		};
 		btnSubmit.txt = Datas.getArString("Common.Send_button");
 		btnCancel.txt = Datas.getArString("Common.Cancel");
-		btnCancel.OnClick = delegate
+		btnCancel.OnClick = delegate()
 		{
 			MenuMgr.instance.PopMenu(string.Empty);
 		};

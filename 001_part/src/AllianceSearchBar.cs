@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Boo.Lang;
-using Constant;
 
 [System.Serializable]
 public class AllianceSearchBar : UIObject{
@@ -32,7 +31,7 @@ public class AllianceSearchBar : UIObject{
 		GUI.EndGroup();
 		return 0;
 	}
-	public override string getSearchText(){ return it_search.txt; }
+	public virtual string getSearchText(){ return it_search.txt; }
 	
 	private void click_x(object cparam){
 		// Clears both the on-screen keyboard buffer and the field so a stale query does not

@@ -189,7 +189,7 @@ public class AllianceUserProfile : PopMenu
     {
         return AllianceRights.IsHaveRights(avo.userOfficerType, AllianceRights.RightsType.Remove_Member) && avo.userOfficerType < gvo.officerType;
     }
-    protected override void setButtonStatus(bool isself)
+    protected virtual void setButtonStatus(bool isself)
     {
         AllianceVO avo = Alliance.getInstance().myAlliance;
         if (isself == true)
@@ -376,7 +376,7 @@ public class AllianceUserProfile : PopMenu
             theSelf.userOfficerType >= theOther.officerType ||
             !AllianceRights.Rights[theSelf.userOfficerType].haveRights[(int)AllianceRights.RightsType.Set_Rights];
     }
-    override protected void buttonHandler(object clickParam)
+    virtual protected void buttonHandler(object clickParam)
     {
         switch (clickParam as string)
         {
@@ -409,7 +409,7 @@ public class AllianceUserProfile : PopMenu
 		// Tells listeners that member data may have changed while this screen was open.
 		sendNotification( Constant.Notice.ALLIANCE_MEMBER_PROMOTE, null );
     }
-    protected override void mote_result1(int newType)
+    protected virtual void mote_result1(int newType)
     {
         // oldType is captured before changeOfficeType overwrites it, so the promote or demote
         // toast can be chosen afterwards.
@@ -444,12 +444,12 @@ public class AllianceUserProfile : PopMenu
             MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.Alliance_DemoteSuccess"));
 
     }
-    protected override void removeM_result()
+    protected virtual void removeM_result()
     {
         close();
         MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.Alliance_Kicksuccess"));
     }
-    protected override void info_loaded(GeneralUserInfoVO gvo)
+    protected virtual void info_loaded(GeneralUserInfoVO gvo)
     {
         this.gvo = gvo;
         l_name.txt = Datas.getArString("Common.Name") + ": " + gvo.name;

@@ -44,8 +44,8 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 	{
 		nc = new NavigatorController();
 		asbar.Init();
-		asbar.callback_x = callback_x;
-		asbar.callback_search = callback_search;
+		asbar.callback_x = new CompilerGenerated.sl(callback_x);
+		asbar.callback_search = new CompilerGenerated.sl(callback_search);
 		alc_sv_scroll.Init(alc_sv_sitem);
 		alc_sv_scroll.itemDelegate = this;
 		alc_sv_b4g.Init();
@@ -79,7 +79,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 	/// <summary>
 	/// Clears both the stored search and the search box text, then loads page 1 of all alliances.
 	/// </summary>
-	public override void showAllianceList()
+	public virtual void showAllianceList()
 	{
 		searchStr = asbar.it_search.txt = string.Empty;
 		alc_gotoPage(1);
@@ -136,7 +136,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 	/// <summary>
 	/// Addresses the message to the host user of the alliance last opened in the detail view.
 	/// </summary>
-	protected override void send_message(object clickParam)
+	protected virtual void send_message(object clickParam)
 	{
 		Hashtable hashtable = new Hash();
 		hashtable["title"] = Datas.getArString("Alliance.MessageLeader");
@@ -150,7 +150,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 	/// <summary>
 	/// Only ALLIANCE_ITEM_NEXT is handled; other actions from list rows are ignored.
 	/// </summary>
-	public override void handleItemAction(string action, object data)
+	public virtual void handleItemAction(string action, object data)
 	{
 		string text = action;
 		if (text == Constant.Action.ALLIANCE_ITEM_NEXT)
@@ -159,7 +159,7 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 		}
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		alc_sv_scroll.Clear();
 	}

@@ -176,7 +176,7 @@ public class ArmMenu : Menu {
 		}
 		AutoLayoutByTabControl();
     }
-	public override void SetTitle(string title)
+	public virtual void SetTitle(string title)
 	{
 
 		mMenuHead.l_title.txt = title;
@@ -194,7 +194,7 @@ public class ArmMenu : Menu {
 
         return 0;
     }
-    protected override void DrawBackground ()
+    public override void DrawBackground ()
     {
 		// With several tabs the base class draws the background and the header is drawn later in
 		// DrawItem; with one tab the header is drawn here instead, so it appears exactly once
@@ -340,7 +340,7 @@ public class ArmMenu : Menu {
 			
 		return mappingIndex;
 	}
-    public override string GetNameByMapppingIndex(int index)
+    public virtual string GetNameByMapppingIndex(int index)
     {
         switch(index)
         {

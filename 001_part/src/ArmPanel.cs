@@ -106,7 +106,7 @@ public class ArmPanel : UIObject {
             GestureManager.Instance ().RegistTouchable (ui);
         }
     }
-    public override object CanShowArm {
+    public virtual object CanShowArm {
         set {
             canShowArm = (bool)value;
         }
@@ -220,7 +220,7 @@ public class ArmPanel : UIObject {
     {
     }
 
-    public override void OnCurrentArmChanged (Arm o, Arm n)
+    public virtual void OnCurrentArmChanged (Arm o, Arm n)
     {
         if (n == null)
             return;
@@ -284,7 +284,7 @@ public class ArmPanel : UIObject {
             experenceLabel.txt = Datas.getArString("Gear.EquipmentEXP") + "   " + Experence + "/" + LevelExperence[currentStarLevel + 1];
     }
 
-    public override void OnExperenceChanged (int e)
+    public virtual void OnExperenceChanged (int e)
     {
         SetExperence (e);
         ProgressOnArmChanged (e);
@@ -333,7 +333,7 @@ public class ArmPanel : UIObject {
         return LevelExperence.Length - 1;
     }
 
-    public override object TheArm
+    public virtual object TheArm
     {
         set
         {
@@ -349,7 +349,7 @@ public class ArmPanel : UIObject {
         }
     }
 
-    public override int Experence
+    public virtual int Experence
     {
         get { 
             return experence; }
@@ -372,13 +372,13 @@ public class ArmPanel : UIObject {
     int experence;
     int maxExperence;
 
-    public override bool CanEat()
+    public virtual bool CanEat()
     {
         // Materials can be consumed only while experience is below the maximum usable threshold.
         return experence < LevelExperence[maxSkillNumber];
     }
 
-    public override List<int> GetLevelUpIndex(int from, int to)
+    public virtual List<int> GetLevelUpIndex(int from, int to)
     {
         var indexs = new List<int>();
         if (LevelExperence == null)

@@ -21,7 +21,7 @@ public class ArtNums : UIObject
 		uiList.Clear();
 	}
 	
-	public override void SetNums(int _num)
+	public virtual void SetNums(int _num)
 	{
 		clearUIObject();
 		// Counts digits, e.g. 305 gives maxwei 3; 0 still gives one digit.
@@ -46,7 +46,7 @@ public class ArtNums : UIObject
 		ResetAllPosition();
 	}
 	
-	public override void ResetAllPosition()
+	public virtual void ResetAllPosition()
 	{
 		float tmpPosX = 0;
 		Label tmpItem = null;
@@ -94,12 +94,12 @@ public class ArtNums : UIObject
 		}
 	}
 	
-	public override void addUIObject(UIObject item)
+	public virtual void addUIObject(UIObject item)
 	{
 		uiList.Add(item);
 	}
 	
-	public override void clearUIObject()
+	public virtual void clearUIObject()
 	{
 		UIObject item;
 		System.Collections.IEnumerator iterator0 = UnityRuntimeServices.GetEnumerator(uiList);

@@ -54,7 +54,7 @@ public class AssignLeaderMenu : PopMenu, IEventHandler
 		Alliance.getInstance().reqAllianceMemberNames(memberLoaded);
 	}
 
-	protected override void memberLoaded(UnityScript.Lang.Array list)
+	protected virtual void memberLoaded(UnityScript.Lang.Array list)
 	{
 		scroll_list.SetData(list);
 	}

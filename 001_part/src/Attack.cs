@@ -74,12 +74,12 @@ public class Attack : object
         cityId = GameMain.instance().getCurCityId();
         // Counts marches from the current city that are in use, meaning any status other than
         // deleted or inactive.
-        checkSelfMarch = delegate (object march)
+        checkSelfMarch = new CompilerGenerated.ua(delegate (object march)
         {
             int marchStatus;
             marchStatus = (int)((MarchVO)march).marchStatus;
             return cityId != (int)((MarchVO)march).cityId ? false : !(marchStatus == Constant.MarchStatus.DELETED) && !(marchStatus == Constant.MarchStatus.INACTIVE);
-        };
+        });
         selfMarchs = March.instance().getMarchListByFilter(checkSelfMarch);
         selfMarchCnt = selfMarchs.length;
         curBldLv = Building.instance().getMaxLevelForType(Constant.Building.RALLY_SPOT, cityId);

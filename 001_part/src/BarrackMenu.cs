@@ -277,7 +277,7 @@ public class BarrackMenu : ComposedMenu
 		}
 	}
 
-	public override void SetTroopList()
+	public virtual void SetTroopList()
 	{
 		troopList_L.SetData(this.troopData_L);
 		troopList_L.ResetPos();
@@ -285,11 +285,11 @@ public class BarrackMenu : ComposedMenu
 		troopList_H.ResetPos();
 	}
 	
-	public override void GetTrainningList()
+	public virtual void GetTrainningList()
 	{
 	}
 	
-	public override void ClickTroop(object param)
+	public virtual void ClickTroop(object param)
 	{
 		PushSubMenu(menuTrainTroop, param);
 		
@@ -304,7 +304,7 @@ public class BarrackMenu : ComposedMenu
 		troopList_Detail = 1;
 	}
 	
-	public override void OnDismissOk()
+	public virtual void OnDismissOk()
 	{
 		if (this.subMenuStack.length > 0)
 		{
@@ -313,7 +313,7 @@ public class BarrackMenu : ComposedMenu
 		this.troopList_L.UpdateData();
 	}
 	
-	public override void SwitchToTrainList()
+	public virtual void SwitchToTrainList()
 	{
 		this.titleTab.SelectTab(2);
 		this.trainningList.SetData(Barracks.instance().Queue.GetTraiQueue());
@@ -325,7 +325,7 @@ public class BarrackMenu : ComposedMenu
 		this.menuTrainTroop.UpdateData();
 	}
 	
-	public override void getTrainableTrooplist()
+	public virtual void getTrainableTrooplist()
 	{
 		troopData_L.Clear ();
 		troopData_H.Clear ();
@@ -347,7 +347,7 @@ public class BarrackMenu : ComposedMenu
 		troopData_H.Sort(new Comparer(Barracks.TroopInfo.CompareByLevelAndType));
 	}
 	
-	public override void TroopSubTabChanged(int index)
+	public virtual void TroopSubTabChanged(int index)
 	{
 		switch (index)
 		{
@@ -373,7 +373,7 @@ public class BarrackMenu : ComposedMenu
 	/// tabLevel is the barracks unlock effect: 0 hides the troops, 1 shows low tier only, 2 high
 	/// tier only, anything else both with the sub tab.
 	/// </summary>
-	public override void SetTroopSubTab(int tabLevel)
+	public virtual void SetTroopSubTab(int tabLevel)
 	{
 		if (tabLevel == 0)
 		{

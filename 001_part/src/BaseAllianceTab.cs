@@ -17,14 +17,14 @@ public class BaseAllianceTab : UIObject {
 		nc.pushedFunc = pushedFunc;
 	}
 	
-	public override void onShow()
+	public virtual void onShow()
 	{
 		updateTitle();
 	}
-    public override void setMenuHead(MenuHead mh){
+    public virtual void setMenuHead(MenuHead mh){
         this.menuHead = mh;
     }
-	public override void showRoot()
+	public virtual void showRoot()
 	{
 		if (nc != null)
 		{
@@ -59,23 +59,23 @@ public class BaseAllianceTab : UIObject {
 		}
 	}
 
-	protected  override void popedFunc(NavigatorController nc)
+	protected  virtual void popedFunc(NavigatorController nc)
 	{
 		updateTitle();
 	}
-	protected override void pushedFunc(NavigatorController nc)
+	protected virtual void pushedFunc(NavigatorController nc)
 	{
 		updateTitle();
 	}
 	
-	protected override void updateTitle()   { }
+	protected virtual void updateTitle()   { }
 
-    public override NavigatorController getmyNacigator()
+    public virtual NavigatorController getmyNacigator()
     {
         return nc;
     }
 
-    public override bool OnBackButton()
+    public virtual bool OnBackButton()
     {
         if (getmyNacigator() == null)
         {

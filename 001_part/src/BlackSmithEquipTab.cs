@@ -213,11 +213,11 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 		}
 	}
 
-	public override void OnMenuTabChanged(int index)
+	public virtual void OnMenuTabChanged(int index)
 	{
 		// The delegate handles the locked state: it hides lists and storage and shows the unlock
 		// conditions. The body below runs only when the check returns true.
-		if (GearSysController.CheckIsGearSysUnlocked(null, delegate(UnityScript.Lang.Array resultDatas)
+		if (GearSysController.CheckIsGearSysUnlocked(null, new CallableDelegate(delegate(UnityScript.Lang.Array resultDatas)
 		{
 			ShowEquipmentTab(false);
 			storageCnt.SetVisible(false);
@@ -254,7 +254,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 				string text2 = string.Format(Datas.getArString("Gear.BlacksmithUnlockDesc"), array[0], array[1], array[2], array[3]);
 				lockedPrompt.txt = text2;
 			}
-		}))
+		})))
 		{
 			lockedPrompt.SetVisible(false);
 			ShowEquipmentTab(true);
@@ -276,7 +276,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 		storageCnt.txt = string.Format(format, arms.Count, storageCount);
 	}
 
-	public override void MarkNeedRebuild(int index)
+	public virtual void MarkNeedRebuild(int index)
 	{
 		needRebuildEquips[index] = true;
 	}
@@ -364,7 +364,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 		}
 	}
 
-	public override void SelectEquipKindsTabIndex(int index)
+	public virtual void SelectEquipKindsTabIndex(int index)
 	{
 		OnEquipKindsTabChanged(index);
 	}
@@ -385,7 +385,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 		}
 	}
 
-	public override void handleItemAction(string action, object param)
+	public virtual void handleItemAction(string action, object param)
 	{
 		string text = action;
 		if (!(text == "GearEquip_OnInit"))
@@ -531,7 +531,7 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 		});
 	}
 
-	public override void OnTopMenuChanged()
+	public virtual void OnTopMenuChanged()
 	{
 		SetStorageData();
 		// The current tab is forced to rebuild, because gear may have changed while another menu

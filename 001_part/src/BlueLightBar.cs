@@ -19,7 +19,7 @@ public class BlueLightBar : UIObject
 		toAlpha = 0.5f;
 	}
 	
-	public override void Init(Payment.Notice notice)
+	public virtual void Init(Payment.Notice notice)
 	{
 		int need;
 		need = default(int);

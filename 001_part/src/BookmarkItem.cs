@@ -222,7 +222,7 @@ public class BookmarkItem : ListItem
 		}
 	}
 
-	protected override string inputDoneFunc(string newStr)
+	protected virtual string inputDoneFunc(string newStr)
 	{
 		string result2;
 		// Commas and quote characters are rejected. Coordinates are shown in red and the old name

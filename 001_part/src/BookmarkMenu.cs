@@ -44,9 +44,9 @@ public class BookmarkMenu : Menu, IEventHandler
 	{	
 		// The restart hook clears BookmarkItem's static state, so edit mode and selections do not
 		// carry over into a restarted game.
-		GameMain.instance().resgisterRestartFunc(delegate () {
+		GameMain.instance().resgisterRestartFunc(new CompilerGenerated.sl(delegate () {
 			BookmarkItem.reset();
-		});
+		}));
 		
 		editItem = null;
 		scrollList.Init(listItem);
@@ -229,7 +229,7 @@ public class BookmarkMenu : Menu, IEventHandler
 	/// Fresh server data clears every selection. On null the previous list and empty label stay as
 	/// they were.
 	/// </summary>
-	protected override void onBookMarkLoaded() {
+	protected virtual void onBookMarkLoaded() {
 		bookmarkInfo = Bookmark.instance().getBookmarks();
 		if (bookmarkInfo != null) {
 			foreach(Bookmark.BookmarkItemInfo info in bookmarkInfo){
@@ -249,7 +249,7 @@ public class BookmarkMenu : Menu, IEventHandler
 	/// Rebuilds the visible list from the cached bookmarks by the current menuType; an entry can
 	/// match several filters. On null nothing is redrawn.
 	/// </summary>
-	public override void  ResetDataSource()
+	public virtual void  ResetDataSource()
 	{
         bookmarkInfo = Bookmark.instance().getBookmarks();
         curDataSource = new Array ();

@@ -82,7 +82,7 @@ public class BoostResource : PopMenu {
 		icon.tile = TextureMgr.instance().ElseIconSpt().GetTile("icon_rec"+resourceId);
 
 		initComponent(resourceId,true);
-		Shop.instance().getShopData(SetItems);
+		Shop.instance().getShopData(new CompilerGenerated.sl(SetItems));
 	}
 	
 	public override void OnPopOver ()
@@ -148,7 +148,7 @@ public class BoostResource : PopMenu {
 		scrollList.SetData(arr);
 	}
 	
-	public override void initComponent (int type , bool isInit)
+	public virtual void initComponent (int type , bool isInit)
 	{
 		string baseStr = "/" + Datas.getArString("TimeStr.timeHr");
 		HashObject seed = GameMain.instance().getSeed();
@@ -223,7 +223,7 @@ public class BoostResource : PopMenu {
 		}
 	}
 	
-	public override void setAnimation(string type)
+	public virtual void setAnimation(string type)
 	{
 		if(type == Constant.Notice.ADD_RESOURCE) {
 			if(resourceId == Constant.ResourceType.STONE || resourceId == Constant.ResourceType.IRON || resourceId == Constant.ResourceType.LUMBER)
@@ -252,7 +252,7 @@ public class BoostResource : PopMenu {
 		}
 	}
 	
-	public override void playAnimation()
+	public virtual void playAnimation()
 	{
 		if(aniOwnedLabel) {
 			timerOwned += Time.deltaTime;

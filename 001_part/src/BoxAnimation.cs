@@ -76,7 +76,7 @@ public class BoxAnimation : UIObject
 	
 	private float timer;
 	
-	public override void Init(IEventHandler _delegate)
+	public virtual void Init(IEventHandler _delegate)
 	{
 		boxClosed.Init();
 		boxOpened.Init();
@@ -85,7 +85,7 @@ public class BoxAnimation : UIObject
 		eventHandler = _delegate ;
 	}
 
-	public override void resetState()
+	public virtual void resetState()
 	{
 		// With duration 1 and 5 frames, a step every 0.2 seconds, so the whole play takes about
 		// 2.4 seconds.
@@ -117,7 +117,7 @@ public class BoxAnimation : UIObject
 		
 	}
 
-	public override void playAnimation()
+	public virtual void playAnimation()
 	{		
 		isPlay = true ;
 	}

@@ -43,7 +43,7 @@ public class BoxContent : UIObject
 		MenuMgr.instance.PopMenu (string.Empty);
 	}
 
-	public override void SetRowData(object _data )
+	public virtual void SetRowData(object _data )
 	{	
 		// Only the first reward is shown; an empty array hides all reward parts and leaves just
 		// OK.

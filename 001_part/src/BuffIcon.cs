@@ -128,7 +128,7 @@ public class BuffIcon : UIObject
 		return 0;
 	}
 	
-	public override bool isDisplayAlert {
+	public virtual bool isDisplayAlert {
 		get {
 			return g_isDisplayAlert;
 		}
@@ -236,7 +236,7 @@ public class BuffIcon : UIObject
         m_attackFrame = m_Root.FindItem("AttackZone");
 	}
 
-    public override UILayout.UIFrame UIFrame
+    public virtual UILayout.UIFrame UIFrame
     {
         get
         {

@@ -60,10 +60,10 @@ public class BuffMenu : PopMenu
 		// Only one instance is reachable; the restart hook clears it so a restarted game does not
 		// keep a stale menu.
 		g_instance = this;
-		GameMain.instance().resgisterRestartFunc(delegate() {
+		GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate() {
 			g_instance = null;
 			return null;
-		});
+		}));
 	}
 	
 	public override void DrawItem ()
@@ -101,7 +101,7 @@ public class BuffMenu : PopMenu
 		if(Shop.instance().updateShop) Shop.instance().getShopData(null);
 		
 		isBuffMenuOpen = true;
-		BuffAndAlert.instance().handleBuffUpdate = handleUpdateBuff;
+		BuffAndAlert.instance().handleBuffUpdate = new CompilerGenerated.sl(handleUpdateBuff);
 	}
 	
 	/// <summary>
@@ -115,7 +115,7 @@ public class BuffMenu : PopMenu
 		}
 	}
 	
-	public override void resetMenuPage(){
+	public virtual void resetMenuPage(){
 		Array arrayItems = BuffAndAlert.instance().getArrayForScrollList();
 		scrollList.SetData(arrayItems);
 	}
@@ -138,7 +138,7 @@ public class BuffMenu : PopMenu
 	}
 	
 	//sub BuffMenu
-	public override void pushSubMenu(object _data){
+	public virtual void pushSubMenu(object _data){
 		buffSubmenu.setData(_data);
 		controller.push(buffSubmenu);
 		isSubBuffMenuOpen = true;
@@ -148,7 +148,7 @@ public class BuffMenu : PopMenu
 	/// Pass false when the caller is about to close or replace the page anyway, to skip rebuilding
 	/// the list.
 	/// </summary>
-	public override void popSubMenu(bool _resetPage){
+	public virtual void popSubMenu(bool _resetPage){
 		controller.pop();
 		isSubBuffMenuOpen = false;
 		if(_resetPage) resetMenuPage();

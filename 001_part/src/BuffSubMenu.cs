@@ -92,7 +92,7 @@ public class BuffSubMenu : UIObject
 	/// Expects a Hashtable with "endTime", "des", "type", "id", "icon" and "items"; the layout is
 	/// reset first so a page reused for another buff does not keep the combat offsets.
 	/// </summary>
-	public override void setData (object _para)
+	public virtual void setData (object _para)
 	{
 		data = (Hashtable)_para;
 		curTimer = GameMain.unixtime();
@@ -269,12 +269,12 @@ public class BuffSubMenu : UIObject
 	/// Rebuilds from fresh data for the same type and id, keeping the page in step after a buff
 	/// change.
 	/// </summary>
-	public override void resetSubmenuPage(){
+	public virtual void resetSubmenuPage(){
 		object _subbuffdata = BuffAndAlert.instance().getSubMenuInfor(Convert.ToInt32(data["type"]), Convert.ToInt32(data["id"]));	
 		setData(_subbuffdata);
 	}
 	
-	public override void handleBack ()
+	public virtual void handleBack ()
 	{
 		BuffMenu _buffMenu = MenuMgr.getInstance().getMenu("BuffMenu") as BuffMenu;
 		if(_buffMenu != null) _buffMenu.popSubMenu(true);

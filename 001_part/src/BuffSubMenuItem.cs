@@ -54,7 +54,7 @@ public class BuffSubMenuItem : ListItem
 		}else{
 			// The id is stored because the purchase callback takes no arguments.
 			buyItemId = _itemId;
-			Shop.instance().swiftBuy(_itemId, successBuyAndUseItem);
+			Shop.instance().swiftBuy(_itemId, new CompilerGenerated.sl(successBuyAndUseItem));
 		}
 	}
 	
@@ -109,7 +109,7 @@ public class BuffSubMenuItem : ListItem
 		saleComponent.Update();
 	}
 	
-	public override void setData(BuffItem _data){
+	public virtual void setData(BuffItem _data){
 		data = _data;
 		sub_icon.useTile = true;
 		sub_icon.tile = TextureMgr.instance().ElseIconSpt().GetTile(data.sub_icon);

@@ -156,7 +156,7 @@ public class CityRequirement : ListItem
 			}
 		}
 		
-		public override void BuyCityItem() 
+		public virtual void BuyCityItem() 
 		{
 			
 			// After buying, requirements are rechecked before this row refreshes, then other

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Boo.Lang;
-using JSON;
 using UnityScript.Lang;
 [Serializable]
 public class BuildingDecMgr : object

@@ -2,7 +2,6 @@ using System;
 
 using System.Collections;
 using Boo.Lang;
-using JSON;
 using UnityScript.Lang;
 [Serializable]
 public class BuildingQueueMgr : object

@@ -2,7 +2,6 @@ using System;
 
 using System.Collections.Generic;
 using Boo.Lang;
-using JSON;
 using System.Collections;
 using UnityEngine;
 using UnityScript.Lang;

@@ -37,7 +37,7 @@ public class ChangePageObj : UIObject
 		g_curPage = 1;
 		g_totalPage = 1;
 	}
-	public override void setFunction(ICallable _setListFunc){
+	public virtual void setFunction(ICallable _setListFunc){
 			g_setListFunc = _setListFunc;
 	}
 	
@@ -89,7 +89,7 @@ public class ChangePageObj : UIObject
 	/// Values are stored as given with no clamping; if the current page is past the total, Next and
 	/// Last keep their previous disabled state in Draw.
 	/// </summary>
-	public override void setData(System.Int32 _curPage, System.Int32 _totalPage)
+	public virtual void setData(System.Int32 _curPage, System.Int32 _totalPage)
 	{
 		g_curPage = _curPage;
 		g_totalPage = _totalPage;

@@ -328,7 +328,7 @@ public class ChatMenu : Menu
     /// Resets the alliance queues and the alliance cursors 2, 4 and 5, so the next poll fetches
     /// those channels again from the start.
     /// </summary>
-    public override void ClearAllianceChatInfo()
+    public virtual void ClearAllianceChatInfo()
     {
         this.g_itemsAlliance = new UnityScript.Lang.Array();
         this.g_itemsAllianceOfficer = new UnityScript.Lang.Array();
@@ -392,7 +392,7 @@ public class ChatMenu : Menu
     /// The "+" help-request button appears only in the alliance member channel. Officers viewing
     /// the officer channel do not get it.
     /// </summary>
-    public override bool CanShowPlus()
+    public virtual bool CanShowPlus()
     {
         bool flag = true;
         bool flag1 = false;
@@ -417,17 +417,17 @@ public class ChatMenu : Menu
         return flag1;
     }
 
-    public override int GetViewHeight()
+    public virtual int GetViewHeight()
     {
         return ChatMenu.VIEW_HEIGHT;
     }
 
-    public override int GetViewY()
+    public virtual int GetViewY()
     {
         return !this.g_isGlobal ? (int)this.allianceScrollView.rect.y : (int)this.globalScrollView.rect.y;
     }
 
-    public override void SetChatHistoryHeight(int height)
+    public virtual void SetChatHistoryHeight(int height)
     {
         ChatMenu chatMenu = this;
         chatMenu.SetGlobalHeight(height);
@@ -465,7 +465,7 @@ public class ChatMenu : Menu
         MenuMgr.getInstance().PushMenu("UserSettingMenu", objs1);
     }
 
-    public override void allianceRequestPop()
+    public virtual void allianceRequestPop()
     {
         MenuMgr.instance.PushMenu("AllianceRequestPopup", null, "trans_pop");
         this.Hide();
@@ -880,7 +880,7 @@ public class ChatMenu : Menu
     /// every 5 s for 30 s after the player's last send, and every 20 s after that. For example, 12
     /// s after a send, the poll fires once more than 5 s have passed since the last one.
     /// </summary>
-    public override bool whetherGetChat(bool inChatMenu)
+    public virtual bool whetherGetChat(bool inChatMenu)
     {
         this.curTime = GameMain.unixtime();
         int status;
@@ -975,7 +975,7 @@ public class ChatMenu : Menu
             this.privateChatSheet.OnClear();
     }
 
-    public override bool isNeedUpdateMes
+    public virtual bool isNeedUpdateMes
     {
         get
         {
@@ -989,7 +989,7 @@ public class ChatMenu : Menu
     /// most g_messageNoForMainChrom + 1 rows are formatted. Officer rows are formatted but skipped
     /// when the player lacks officer rights.
     /// </summary>
-    public override UnityScript.Lang.Array generateMesForMainChrom()
+    public virtual UnityScript.Lang.Array generateMesForMainChrom()
     {
         Hashtable hashtable = null;
         string text = string.Empty;
@@ -1049,7 +1049,7 @@ public class ChatMenu : Menu
         return array;
     }
 
-    public override object MainChromChatTextWidth
+    public virtual object MainChromChatTextWidth
     {
         set
         {
@@ -1242,7 +1242,7 @@ public class ChatMenu : Menu
     /// row is removed first and destroyed at the end. Because the check is &lt;=, a list can reach
     /// g_MessageMaxNum + 1 rows.
     /// </summary>
-    public override void addComponentForScrollView()
+    public virtual void addComponentForScrollView()
     {
         object obj = null;
         ListItem listItem = null;
@@ -1309,12 +1309,12 @@ public class ChatMenu : Menu
 			UIObject.TryDestroy(uiObject);
     }
 
-    public override void clearAllianceChat()
+    public virtual void clearAllianceChat()
     {
         this.allianceScrollView.clearUIObject();
     }
 
-    public override void reportUser(object userID, object ctype, object chatID)
+    public virtual void reportUser(object userID, object ctype, object chatID)
     {
         Boo.Lang.ICallable comfirmFunc;
         ConfirmDialog confirmDialog;
@@ -1352,7 +1352,7 @@ public class ChatMenu : Menu
     /// A null or empty name does nothing. Otherwise the input box is prefilled as "/name " and
     /// focused.
     /// </summary>
-    public override void activeKeyboard(string whisperUserName)
+    public virtual void activeKeyboard(string whisperUserName)
     {
         ChatMenu chatMenu = this;
         if (whisperUserName == string.Empty || whisperUserName == (string)null)
@@ -1395,7 +1395,7 @@ public class ChatMenu : Menu
         return mVPArray;
     }
 
-    public override void getChat(bool isOut)
+    public virtual void getChat(bool isOut)
     {
         Boo.Lang.ICallable resultFunc = new CompilerGenerated.ss((HashObject result) =>
         {
@@ -1624,12 +1624,12 @@ public class ChatMenu : Menu
         return officerData == null || officerData[string.Empty + uid] == null ? Constant.Alliance.Member : (!RuntimeServices.EqualityOperator(officerData[string.Empty + uid].Value, "1") ? (!RuntimeServices.EqualityOperator(officerData[string.Empty + uid].Value, "2") ? Constant.Alliance.Member : Constant.Alliance.ViceChancellor) : Constant.Alliance.Chancellor);
     }
 
-    public override void giveHelpSuccess(object data)
+    public virtual void giveHelpSuccess(object data)
     {
         MenuMgr.getInstance().PushMessage((data as Hashtable)["inviterName"] + ": " + Datas.getArString("AllianceHelp.YouHaveHelped"));
     }
 
-    public override void helpInviterItem(object data)
+    public virtual void helpInviterItem(object data)
     {
         ChatMenu chatMenu = this;
         string hourTime24WithoutSecond = _Global.HourTime24WithoutSecond(GameMain.unixtime());
@@ -1653,7 +1653,7 @@ public class ChatMenu : Menu
     /// research. Name and level are read from the first helper entry, and the level is shown plus
     /// one. With three helpers, the toast names the first and reports "2" more.
     /// </summary>
-    public override void helpInforOfOthers(HashObject data)
+    public virtual void helpInforOfOthers(HashObject data)
     {
         UnityScript.Lang.Array objectKeys1 = _Global.GetObjectKeys(data);
         HashObject hashObject1 = null;
@@ -1744,7 +1744,7 @@ public class ChatMenu : Menu
         _array.push(messageItem);
     }
 
-    public override void ignoreUser(int userId, string userName, Boo.Lang.ICallable resultFunc)
+    public virtual void ignoreUser(int userId, string userName, Boo.Lang.ICallable resultFunc)
     {
         Boo.Lang.ICallable comfirmFunc;
         ConfirmDialog confirmDialog;
@@ -1936,7 +1936,7 @@ public class ChatMenu : Menu
     /// An empty message means the text is taken from the input box and both input boxes are cleared
     /// first, so the text is gone even if the send is then rejected.
     /// </summary>
-    public override void sendChat(bool isGlobal, string message, string addition)
+    public virtual void sendChat(bool isGlobal, string message, string addition)
     {
         ChatMenu chatMenu = this;
         string str1 = string.Empty;
@@ -2209,12 +2209,12 @@ public class ChatMenu : Menu
 		}
     }
 
-    public override int getChatType()
+    public virtual int getChatType()
     {
         return this.g_toolBar.selectedIndex;
     }
 
-    public override void calculateRectOfMenu()
+    public virtual void calculateRectOfMenu()
     {
     }
 
@@ -2263,7 +2263,7 @@ public class ChatMenu : Menu
         this.g_bgMiddleBodyTop.Draw();
     }
 
-    public override void sendChat(bool isGlobal)
+    public virtual void sendChat(bool isGlobal)
     {
         this.sendChat(isGlobal, (string)null, string.Empty);
     }
@@ -2312,12 +2312,12 @@ public class ChatMenu : Menu
         }
     }
 
-    public override void Return()
+    public virtual void Return()
     {
         this.g_messageTxt.Done();
     }
 
-    public override void InputBoxKeyboard_OnOut()
+    public virtual void InputBoxKeyboard_OnOut()
     {
         ChatMenu chatMenu = this;
         chatMenu.resetBottomOriginalPos();
@@ -2327,7 +2327,7 @@ public class ChatMenu : Menu
     /// <summary>
     /// Starts the downward slide so that the bar is lowered when the menu comes back.
     /// </summary>
-    public override void Hide()
+    public virtual void Hide()
     {
         this.isMoveComponent = true;
         this.isMoveUp = false;
@@ -2343,7 +2343,7 @@ public class ChatMenu : Menu
     /// The keyboard height is split into maxStep equal steps. For example, a 500-unit keyboard
     /// gives steps of 100. The slide starts only if the bar is not already raised.
     /// </summary>
-    public override void setMoveSpeed(float keyboardHeight)
+    public virtual void setMoveSpeed(float keyboardHeight)
     {
         this.moveSpeed = (int)(keyboardHeight / this.maxStep);
         if ((bool)!this.componentMoveIsTop)
@@ -2355,7 +2355,7 @@ public class ChatMenu : Menu
         this.keyboardViewHeight = keyboardHeight;
     }
 
-    public override void sendAllianceChat(string message)
+    public virtual void sendAllianceChat(string message)
     {
         ChatMenu chatMenu = this;
         Hashtable hashtable = null;
@@ -2371,7 +2371,7 @@ public class ChatMenu : Menu
         this.g_isNeedUpdateMes = true;
     }
 
-    public override void AdjustInputLayout_AfterInputModeChanged(float keyboardHeight)
+    public virtual void AdjustInputLayout_AfterInputModeChanged(float keyboardHeight)
     {
         bool flag = true;
         ChatMenu chatMenu = this;

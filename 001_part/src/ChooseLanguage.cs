@@ -100,7 +100,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 		}
 	}
 
-	public  override  void  InitLangData (  )
+	public  virtual  void  InitLangData (  )
 	{
 		UnityScript.Lang.Array langList = LocaleUtil.getInstance().getLangList();
 		SysLang lang = null;
@@ -119,7 +119,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 	/// Returns the entry whose type matches, else the first entry; an empty language list makes
 	/// langData[0] fail.
 	/// </summary>
-	public  override  Lang getLang (  System.Int32  type  )
+	public  virtual  Lang getLang (  System.Int32  type  )
 	{
 		Lang lang;
 		ChooseLanguage.Lang item;
@@ -137,7 +137,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 		return lang;
 	}
 
-	public  override  void  SetLang ( System.Object  param  )
+	public  virtual  void  SetLang ( System.Object  param  )
 	{
 		int lang = selectedLang.type;
 		// Picking the language already in use does nothing: no back, no restart.

@@ -70,7 +70,7 @@ public class ChoosePlain : SubMenu {
 		scrollList.Update();
 	}
 	
-	public override void Clear(){
+	public virtual void Clear(){
 		scrollList.Clear();
 	}
 }

@@ -54,7 +54,7 @@ public class Cities : PopMenu {
 		}
 	}
 	
-	public override void updateTimeBase(){
+	public virtual void updateTimeBase(){
 		// Adds Time.deltaTime once per Update; it is a double, so the sum keeps its precision over
 		// long sessions.
 		flashtimeBase += Time.deltaTime;

@@ -41,7 +41,7 @@ public class CityController : SlotBuildController
 		actScale();
 	}
 
-	public override void setAnimationWithTypeId(int _buildingTypeId, string _animationType)
+	public virtual void setAnimationWithTypeId(int _buildingTypeId, string _animationType)
 	{
 		HashObject _Seed = GameMain.instance().getSeed();
 		HashObject _cityInfo = _Seed["buildings"]["city" + GameMain.instance().getCurCityId()];
@@ -81,7 +81,7 @@ public class CityController : SlotBuildController
 	}
 
 
-	public override void init()
+	public virtual void init()
 	{
 		HashObject _Seed = GameMain.instance().getSeed();
 		HashObject _cityInfo = _Seed["buildings"]["city" + GameMain.instance().getCurCityId()];
@@ -538,7 +538,7 @@ public class CityController : SlotBuildController
 		return _animation;
 	}
 
-	protected override void Start()
+	protected virtual void Start()
 	{
 		// The check for missing game services is delayed 5 seconds after the scene starts.
 		StartCoroutine(WaitAndWarnning(5f));

@@ -305,21 +305,21 @@ public class CityItem : ListItem
 		
 	}   
 	
-	public override void RenameCity() 
+	public virtual void RenameCity() 
 	{
 		// Refreshes the owned count before sending the new name.
 		UpdateData();
 		MyItems.instance().setNewCityName(txtField.txt, cityInfo.cityId);
 	}
 	
-	public override void EnterCity() 
+	public virtual void EnterCity() 
 	{
 		GameMain.instance().changeCity(cityInfo.cityId);
 		MenuMgr.instance.PopMenu("","trans_pop");
 	}
 	
 	
-	public override void CreatCity() 
+	public virtual void CreatCity() 
 	{
 		Hash param = new Hash();
 		param.Add("plainId", null);

@@ -42,7 +42,7 @@ public class CitySelector : UIObject
 		};
 		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(citiesUI); i++)
 		{
-			citiesUI[i].On_SelectedIndexChanged = selectedIndexChanged;
+			citiesUI[i].On_SelectedIndexChanged = new CallableDelegate(selectedIndexChanged);
 			citiesUI[i].Init();
 		}
 	}
@@ -51,7 +51,7 @@ public class CitySelector : UIObject
 	/// Clears the selection on every city; the item that raised this event marks its own city after
 	/// the call, so exactly one city ends up selected.
 	/// </summary>
-	public override void selectedIndexChanged(ToggleButton tb, bool val)
+	public virtual void selectedIndexChanged(ToggleButton tb, bool val)
 	{
 		UnityScript.Lang.Array array = MyCitiesController.MyCities();
 		for (int i = 0; i < array.length; i++)
@@ -63,7 +63,7 @@ public class CitySelector : UIObject
 	/// <summary>
 	/// Returns the first slot whose toggle is on, or null when none is on or there are no cities.
 	/// </summary>
-	public override CityInfo SelectedCity()
+	public virtual CityInfo SelectedCity()
 	{
 		CityInfo result = null;
 		UnityScript.Lang.Array array = MyCitiesController.MyCities();
@@ -78,7 +78,7 @@ public class CitySelector : UIObject
 		return result;
 	}
 
-	public override void SetData()
+	public virtual void SetData()
 	{
 		UnityScript.Lang.Array array = MyCitiesController.MyCities();
 		// Marks the first city selected without clearing the others, so any earlier selection also

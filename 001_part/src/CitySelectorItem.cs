@@ -20,9 +20,9 @@ public class CitySelectorItem : UIObject
 	/// Reads the toggle's state, which Draw syncs from cityInfo.Selected, so it can trail the model
 	/// by one frame.
 	/// </summary>
-	public override bool Selected => rb.selected;
+	public virtual bool Selected => rb.selected;
 
-	public override CityInfo City => cityInfo;
+	public virtual CityInfo City => cityInfo;
 
 	public override void Init()
 	{
@@ -35,7 +35,7 @@ public class CitySelectorItem : UIObject
 		rb.valueChangedFunc2 = selectedIndexChanged;
 	}
 
-	public override void SetData(CityInfo city)
+	public virtual void SetData(CityInfo city)
 	{
 		int cityOrderWithCityId = GameMain.instance().getCityOrderWithCityId(city.Id);
 		// Shows, for example, "City 2 (120,45)": the city's order number followed by its map
@@ -48,7 +48,7 @@ public class CitySelectorItem : UIObject
 	/// Only the toggle being switched on does anything; switching off is ignored, so the selector
 	/// alone clears the other cities.
 	/// </summary>
-	public override void selectedIndexChanged(ToggleButton tb, bool val)
+	public virtual void selectedIndexChanged(ToggleButton tb, bool val)
 	{
 		bool flag = true;
 		if (val == flag)

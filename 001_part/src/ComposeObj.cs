@@ -111,7 +111,7 @@ public class ComposeObj : UIObject
 				successFunc.Call(new object[0]);
 		}
 	}
-	public override void clearKeyboard(){
+	public virtual void clearKeyboard(){
 		if (InputText.getKeyBoard() != null)
 			InputText.getKeyBoard().active = false;
 		if (InputText.getKeyBoard() != null)
@@ -124,7 +124,7 @@ public class ComposeObj : UIObject
 	/// param must be a Hashtable; read-only flags, prefilled text and the type all come from it.
 	/// Length limits: recipient 15, subject 36, message 2000 characters.
 	/// </summary>
-	public override void setData(object param){
+	public virtual void setData(object param){
 		System.Collections.Hashtable data = param as System.Collections.Hashtable;
 		txtTo.maxChar = 15;
 		txtTo.SetDisabled(_Global.ToBool(data["readonlyto"]));
@@ -150,7 +150,7 @@ public class ComposeObj : UIObject
 			icon.visible = false;
 		}
 	}
-	public override void setSeccessFunc(ICallable _func){
+	public virtual void setSeccessFunc(ICallable _func){
 		successFunc = _func;
 	}
 }

@@ -53,7 +53,7 @@ public class ConquerContent : UIObject
 	/// Only the matching tile's cooldown end is refreshed from the seed. The whole list is then
 	/// rebound and scrolled back to the top, so every row re-evaluates its state.
 	/// </summary>
-	public override void updateConquerItem (int targetId)
+	public virtual void updateConquerItem (int targetId)
 	{
 		Castle.ConquerItem item=null;
 		HashObject seed = GameMain.instance().getSeed();
@@ -127,7 +127,7 @@ public class ConquerContent : UIObject
 	}
 	
 	
-	public override void  setData (object _infor)
+	public virtual void  setData (object _infor)
 	{
 		if (_infor != null)
 		{
@@ -152,7 +152,7 @@ public class ConquerContent : UIObject
 		labelTip.txt = Datas.getArString("ShowMyWilderness.ConquestDes");
 		// Reset before the asynchronous fetch so the tip shows until wilds arrive.
 		g_hasConquer = false;
-		Castle.instance().getCityWilds(resetDisplay);
+		Castle.instance().getCityWilds(new CompilerGenerated.sp(resetDisplay));
 		
 		if (buildInfor != null)
 		{
@@ -165,7 +165,7 @@ public class ConquerContent : UIObject
 		
 	}
 	
-	public override void  Clear ()
+	public virtual void  Clear ()
 	{
 		scrolList.Clear();
 	}

@@ -88,15 +88,15 @@ public class ConquertItem : ListItem
 		// handler.
 		if (conquerItem.isSurveying)
 			MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("MessagesModal.AbandonTile"), 
-					string.Empty, confirmAbandon);
+					string.Empty, new CompilerGenerated.sl(confirmAbandon), null);
 		else
 			MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Common.SureAbandon"), 
-					string.Empty, confirmAbandon);
+					string.Empty, new CompilerGenerated.sl(confirmAbandon), null);
 	}
 	
 	void  confirmAbandon ()
 	{
-		Attack.instance().wildernessAbandon(conquerItem.id, conquerItem.xCoor, conquerItem.yCoor, successFunc);
+		Attack.instance().wildernessAbandon(conquerItem.id, conquerItem.xCoor, conquerItem.yCoor, new CompilerGenerated.sp(successFunc));
 		// The confirm dialog is popped right after the request is sent, without waiting for the
 		// result.
 		MenuMgr.instance.PopMenu(string.Empty);

@@ -56,17 +56,17 @@ public class CoordinateBar : UIObject
 		priv_initFrame();
 	}
 	
-	public override void setXFieldContent (string str)
+	public virtual void setXFieldContent (string str)
 	{
 		textInputX.txt = str;
 	}
 
-	public override void setYFieldContent (string str)
+	public virtual void setYFieldContent (string str)
 	{
 		textInputY.txt = str;
 	}
 	
-	public override void onSearchBtnClick(object clickParam)
+	public virtual void onSearchBtnClick(object clickParam)
 	{
 		int tmp_x = 0;
 		int tmp_y = 0;
@@ -100,7 +100,7 @@ public class CoordinateBar : UIObject
 	/// Keeps only digits and clamps the value to between 0 and Constant.Map.WIDTH; zero or no
 	/// digits gives an empty field, so a leading 0 cannot stay.
 	/// </summary>
-	public override string handlerFilterInputFunc (string oldStr, string newStr)
+	public virtual string handlerFilterInputFunc (string oldStr, string newStr)
 	{
 		int max_len = Constant.Map.WIDTH;
 		
@@ -122,7 +122,7 @@ public class CoordinateBar : UIObject
 	/// <summary>
 	/// A field left without digits is filled with "1", so a search never reads an empty coordinate.
 	/// </summary>
-	public override string handlerInputDoneFunc (string input)
+	public virtual string handlerInputDoneFunc (string input)
 	{
 		if (_Global.FilterStringToNumberStr(input) == string.Empty)
 		{
@@ -134,7 +134,7 @@ public class CoordinateBar : UIObject
 		}
 	}
 	
-	public override UIFrame UIFrame {
+	public virtual UIFrame UIFrame {
 		get {
 			return m_topFrame;
 		}

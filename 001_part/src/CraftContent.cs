@@ -111,7 +111,7 @@ public class CraftContent : UIObject {
 	/// Rewards are added to owned items only when the reply carries a recipeId, but the cost
 	/// deduction and refresh below run in every case.
 	/// </summary>
-	public override void OnCraftSuccess(HashObject param)
+	public virtual void OnCraftSuccess(HashObject param)
 	{
 		MenuMgr.instance.PushMessage( Datas.getArString("ToastMsg.CraftingSuccess"));
 		if( param != null && param["recipeId"] != null )
@@ -152,7 +152,7 @@ public class CraftContent : UIObject {
 	/// <summary>
 	/// Item id comes from data["reward"]["id"], so data must hold both recipeId and a reward entry.
 	/// </summary>
-	public override void updateData(HashObject data)
+	public virtual void updateData(HashObject data)
 	{
 		m_data = data;
 		string recipeId = _Global.GetString( m_data["recipeId"] );
@@ -194,7 +194,7 @@ public class CraftContent : UIObject {
 		}
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		costList.Clear();
 	}

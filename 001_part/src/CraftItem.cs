@@ -97,7 +97,7 @@ public class CraftItem : FullClickItem {
 		}
 	}
 
-	protected override void onClick(object param)
+	protected virtual void onClick(object param)
 	{
 		if( handlerDelegate != null )
 		{

@@ -50,12 +50,12 @@ public class CraftList : UIObject {
 	/// <summary>
 	/// Null or empty data is ignored, leaving the current rows shown.
 	/// </summary>
-	public override void updateData( UnityScript.Lang.Array data ) {
+	public virtual void updateData( UnityScript.Lang.Array data ) {
 		if( data != null && data.length > 0)
 			scroll.SetData( data );
 	}
 	
-	public override void Clear() {
+	public virtual void Clear() {
 		scroll.Clear();
 	}
 

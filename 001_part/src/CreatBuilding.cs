@@ -129,7 +129,7 @@ public class CreatBuilding : Menu
 	/// <summary>
 	/// Writes are ignored, so the getter always returns _viewIndex.
 	/// </summary>
-	protected override int viewIndex
+	protected virtual int viewIndex
 	{
 		get { return _viewIndex; }
 		set { }
@@ -180,7 +180,7 @@ public class CreatBuilding : Menu
 	}
 
 	//升级定向
-	public override void gotoCreatBuilding(int typeId)
+	public virtual void gotoCreatBuilding(int typeId)
 	{
 		// Opens the details for the first entry with this typeId and does nothing if none matches.
 		// bd_list must already be filled by UpdateData.
@@ -218,7 +218,7 @@ public class CreatBuilding : Menu
 		for (i = 0; i < bd_list.length; i++)
 		{
 			tmpBd = bd_list[i] as Building.BuildingInfo;
-			tmpBd.callBack = gotoStandardBuilding; //传入域的时候赋值
+			tmpBd.callBack = new CallableDelegate(gotoStandardBuilding); //传入域的时候赋值
 			tmpBd.slotId = slotId;
 		}
 
@@ -238,7 +238,7 @@ public class CreatBuilding : Menu
 	/// A null argument keeps the previously shown building, so this.buildingInfo must already be
 	/// set in that case.
 	/// </summary>
-	protected override void gotoStandardBuilding(Building.BuildingInfo buildingInfo)
+	protected virtual void gotoStandardBuilding(Building.BuildingInfo buildingInfo)
 	{
 		CreatBuilding self = this;
 
@@ -402,7 +402,7 @@ public class CreatBuilding : Menu
 		}
 	}
 
-	public override void setWaitingFlagTrue()
+	public virtual void setWaitingFlagTrue()
 	{
 		isWaitingBuild = true;
 	}
@@ -442,7 +442,7 @@ public class CreatBuilding : Menu
 		Utility.instance().instantFinishPreQueue(firstProgress, costGem, SpeedUp.PLAYER_ACTION_CONSTRUCT);
 	}
 
-	protected override void btnHandler(object param)
+	protected virtual void btnHandler(object param)
 	{
 		object str_param = param;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(str_param, "back"))
@@ -466,12 +466,12 @@ public class CreatBuilding : Menu
 		}
 	}
 
-	protected override void updateTilte(NavigatorController nc)
+	protected virtual void updateTilte(NavigatorController nc)
 	{
 		updateTitle();
 	}
 
-	protected override void updateTitle()
+	protected virtual void updateTitle()
 	{
 		UIObject top = nc.topUI;
 		if (top == buildingList)
@@ -488,7 +488,7 @@ public class CreatBuilding : Menu
 	/// <summary>
 	/// Clears the head's left handler so it is active only while the details view is shown.
 	/// </summary>
-	protected override void menuLeft()
+	protected virtual void menuLeft()
 	{
 		menuHead.leftHandler = null;
 		nc.pop(con2);

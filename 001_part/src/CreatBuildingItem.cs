@@ -80,7 +80,7 @@ public class CreatBuildingItem : FullClickItem
 	/// <summary>
 	/// Row and right button both send this row's data to the callback assigned in UpdateData.
 	/// </summary>
-	protected override void onClick(System.Object param)
+	protected virtual void onClick(System.Object param)
 	{
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(f_right_callBack, null) == false)
 			f_right_callBack.Call(new object[] { buildingInfo });

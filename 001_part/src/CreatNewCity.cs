@@ -57,7 +57,7 @@ public class CreatNewCity : ComposedMenu {
 	/// Returns the top submenu only when more than one is stacked, so it returns null on the first
 	/// step.
 	/// </summary>
-	public override SubMenu GetTopSubMenu(){
+	public virtual SubMenu GetTopSubMenu(){
 		if( subMenuStack != null && subMenuStack.length > 1)
 			return subMenuStack[subMenuStack.length-1] as SubMenu;
 		else
@@ -125,18 +125,18 @@ public class CreatNewCity : ComposedMenu {
 		GUI.EndGroup();
 	}
 	
-	public override void DrawMask(){
+	public virtual void DrawMask(){
 		var originalColor = GUI.color;
 		GUI.color = new Color(0, 0, 0, 0.5f);
 		mask.Draw();
 		GUI.color = originalColor;
 	}
 	
-	public override void CloseMenu(System.Object param){
+	public virtual void CloseMenu(System.Object param){
 		MenuMgr.instance.PopMenu("");
 	}
 	
-	public override void SetCityName(int plainId){
+	public virtual void SetCityName(int plainId){
 		var temp = new Boo.Lang.Hash();
 		temp.Add("city", city);
 		temp.Add("plainId", plainId);

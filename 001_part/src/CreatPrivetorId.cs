@@ -51,7 +51,7 @@ public class CreatPrivetorId : SubMenu
 		btnCreat.Draw();
 		}
 
-	public  override  void  Register ( System.Object  param  )
+	public  virtual  void  Register ( System.Object  param  )
 	{
 		if (this.CheckInput() == false)
 		{
@@ -61,7 +61,7 @@ public class CreatPrivetorId : SubMenu
 		UnityNet.Register(emailTextField.txt, passwordTextField.txt, new CompilerGenerated.ss(RegisterSuccess), null);
     }
 
-	public override void RegisterSuccess(HashObject result)
+	public virtual void RegisterSuccess(HashObject result)
     {
         // Logs the successful sign-up under the position set on PrivetorId.
         UnityNet.SendPrivetorBI(PrivetorId.BIPosition, 303);
@@ -113,7 +113,7 @@ public class CreatPrivetorId : SubMenu
 		emailTextField.txt = System.String.Empty;
 	}
 
-	public  override  void  AddRewards ( HashObject  rewards  )
+	public  virtual  void  AddRewards ( HashObject  rewards  )
 	{
 		object seed = GameMain.instance().getSeed();
 		

@@ -35,7 +35,7 @@ public class SalePriceObj : UIObject {
     public override void Init(){}
 
     
-    public override void  setItemId( int itemId   )
+    public virtual void  setItemId( int itemId   )
     {
         // The item list is keyed by "i" plus the id, so item 12 is looked up as "i12".
         HashObject item =Datas.instance().itemlist()["i"+itemId  ];
@@ -43,8 +43,8 @@ public class SalePriceObj : UIObject {
 
         // Both prices come from the same lookup, and only the boolean flag differs. A sale is
         // inferred purely from the two results differing, so equal prices always mean no sale.
-        int original_price = Shop.instance.getPriceOfItem (category,itemId,true  );
-        int sale_price = Shop.instance.getPriceOfItem (category,itemId,false );
+        int original_price = Shop.instance().getPriceOfItem (category,itemId,true  );
+        int sale_price = Shop.instance().getPriceOfItem (category,itemId,false );
 
         l_original_price.txt = "" + original_price;
         l_sale_price.txt = "" + sale_price;
@@ -74,7 +74,7 @@ public class SalePriceObj : UIObject {
             // font. Otherwise it takes the sale label's normal color and the middle font, so a
             // reused object resets cleanly.
             l_original_price.mystyle.normal.textColor = l_sale_price.mystyle.active.textColor;
-            l_original_price.font = FontType.Font_Small;
+            l_original_price.font = FontSize.Small;
 
             /// Set DeleteLine Width
             if ( original_price < 10 )  l_del_line.rect.width = Constant.SalePrice.DeLine_Wid1;
@@ -82,7 +82,7 @@ public class SalePriceObj : UIObject {
             else l_del_line.rect.width = Constant.SalePrice.DeLine_Wid3;
         } else  {
             l_original_price.mystyle.normal.textColor = l_sale_price.mystyle.normal.textColor;
-            l_original_price.font = FontType.Font_Middl;
+            l_original_price.font = FontSize.Middle;
         }
         // The sale price sits on the same row as the original price, shifted right by a fixed
         // offset.

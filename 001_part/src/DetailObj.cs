@@ -96,7 +96,7 @@ public class DetailObj : UIObject {
 	/// The scroll view is cleared and moved to the top before it is filled again, so earlier
 	/// reports never stack up.
 	/// </summary>
-	public override void setData(object _data){
+	public virtual void setData(object _data){
 		g_header = (_data as System.Collections.Hashtable)["header"] as HashObject;
 		g_data = (_data as System.Collections.Hashtable)["data"] as HashObject;
 		scrollView.clearUIObject();

@@ -82,7 +82,7 @@ public class ArtifactItemDetail : UIObject
 		return 0;
 	}
 
-	public override void SetData (object param)
+	public virtual void SetData (object param)
 	{
 		data = param as Artifact;
 		Reset();
@@ -90,13 +90,13 @@ public class ArtifactItemDetail : UIObject
 	/// <summary>
 	/// The artifact's piece data is reset first, and then the layout is rebuilt from it.
 	/// </summary>
-	public override void resetArtifactItem ()
+	public virtual void resetArtifactItem ()
 	{
 		data.resetPieces();
 		Reset();
 	}
 	
-	public override void Reset ()
+	public virtual void Reset ()
 	{
 		
 		// At most five piece rows exist. The second loop hides the rows an artifact does not use,
@@ -158,7 +158,7 @@ public class ArtifactItemDetail : UIObject
 	}
 	
 	
-	public override void Claim ()
+	public virtual void Claim ()
 	{
 		UnityNet.ClaimArtifact(data.artifactId, new System.Action<HashObject>(bop), null);
 	}
@@ -222,21 +222,21 @@ public class EventDetail:UIObject,IEventHandler
 		return 0;
 	}
 	
-	public override void showDescription ()
+	public virtual void showDescription ()
 	{
 		scrollView.clearUIObject();
 		scrollView.SetVisible(false);
 		desLabel.SetVisible(true);
 		
 	}
-	public override void hideSelf ()
+	public virtual void hideSelf ()
 	{
 		scrollView.clearUIObject();
 		scrollView.SetVisible(false);
 		desLabel.SetVisible(false);
 	}
 		
-	public override void setDisplay ()
+	public virtual void setDisplay ()
 	{
 		// The list is rebuilt from scratch each time: old rows are cleared, and then a copy of the
 		// template row is made for each ordered event.
@@ -272,7 +272,7 @@ public class EventDetail:UIObject,IEventHandler
 	/// </summary>
 	[System.NonSerialized]
 	static public string RESET_EVENT_DISPLAY ="resetDis";	
-	public override void handleItemAction (string action, object param)
+	public virtual void handleItemAction (string action, object param)
 	{
 		if(action == RESET_EVENT_DISPLAY)
 			resetDisplay();
@@ -310,7 +310,7 @@ public class EventDetail:UIObject,IEventHandler
 		scrollView.Update();
 	}
 	
-	public override void Clear ()
+	public virtual void Clear ()
 	{
 		scrollView.clearUIObject();
 		scrollItem.OnClear();
@@ -388,7 +388,7 @@ public class EventListItem : ListItem
 		 base.OnClear();
 		component.clearUIObject();
 	}
-	public override int getId
+	public virtual int getId
 	{
 		get{
 			return eventId;
@@ -487,7 +487,7 @@ public class EventListItem : ListItem
 		
 	}
 	
-	public override void resetRowData (object param)
+	public virtual void resetRowData (object param)
 	{
 		data = param as EventEntity;
 		Array objs = component.getUIObject();
@@ -607,7 +607,7 @@ public class EventPieceItem : UIObject
 		
 	public  Label line;
 	
-	public override int getId
+	public virtual int getId
 	{
 		get{
 			return pieceId;
@@ -639,7 +639,7 @@ public class EventPieceItem : UIObject
 	}
 	
 	
-	public override void setData (object param)
+	public virtual void setData (object param)
 	{
 		
 		EventEntity.EventPiece data = param as EventEntity.EventPiece;	
@@ -692,7 +692,7 @@ public class EventPieceItem : UIObject
 			numOwn.mystyle.normal.textColor = UnityEngine.Color.white;
 		}
 	}
-	public override void resetDisplay (object param)
+	public virtual void resetDisplay (object param)
 	{
 		EventEntity.EventPiece data = param as EventEntity.EventPiece;
 		//设置个数

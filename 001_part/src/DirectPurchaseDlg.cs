@@ -46,23 +46,23 @@ public class DirectPurchaseDlg : PopMenu
 		btnY.Draw();
 	}
 	
-	public override void setDefautLayout()
+	public virtual void setDefautLayout()
 	{
 		setDefaultButtonText();
 	}
 	
-	public override void setDefaultButtonText()
+	public virtual void setDefaultButtonText()
 	{
 		setButtonText(Datas.getArString("paymentLabel.purchase"), Datas.getArString("MessagesModal.BegProtectionLaterButton"));
 	}
 	
-	public override void setButtonText(string confirmTxt, string cancelTxt)
+	public virtual void setButtonText(string confirmTxt, string cancelTxt)
 	{
 		btnY.txt = confirmTxt;
 		btnN.txt = cancelTxt;
 	}
 	
-	public override void SetCloseAble(bool b)
+	public virtual void SetCloseAble(bool b)
 	{
 		btnClose.SetVisible(b);
 	}
@@ -71,7 +71,7 @@ public class DirectPurchaseDlg : PopMenu
 	/// Stores the element so the close and confirm handlers can act on it; the icon tile is sized
 	/// from the element's icon name.
 	/// </summary>
-	public override void SetPaymentItem(string Description, string ProductName, Payment.PaymentElement PayItem)
+	public virtual void SetPaymentItem(string Description, string ProductName, Payment.PaymentElement PayItem)
 	{
 		_PayItem = PayItem;
 		contentText.txt = ProductName;

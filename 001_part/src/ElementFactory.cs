@@ -154,6 +154,7 @@ public class ElementFactory
 			else
 				nt.txt = Datas.getArString("Common.Next_Button");
 			elvo.initDefaultGroup("next");
+			E = nt;
 		}
 		else if (type == FTEConstant.ElementType.ET_END)
 		{

@@ -43,7 +43,7 @@ public class EmailItem : ListItem
 
     //---------------------------------------------------------
 
-    public override bool isSelect {
+    public virtual bool isSelect {
         // Select-all overrides each entry's own checkbox.
         get { return EmailMenu.getInstance().isListItemSelectAll() ? true : btnNewMultiSelect.selected; }
     }
@@ -162,7 +162,7 @@ public class EmailItem : ListItem
         return 0;
     }
 
-    public override int itemIndex
+    public virtual int itemIndex
     {
         get { return this.index; }
     }
@@ -170,7 +170,7 @@ public class EmailItem : ListItem
     /// <summary>
     /// Runs only once per entry; later calls do nothing while isRead stays true.
     /// </summary>
-    public override void setReaded()
+    public virtual void setReaded()
     {
         if (isRead==false)
         {
@@ -232,7 +232,7 @@ public class EmailItem : ListItem
         }
     }
 
-    public override void resetData(int _type, int _index)
+    public virtual void resetData(int _type, int _index)
     {
         // Default envelope icons load first so the system-report branch below can replace them
         // before they are applied.
@@ -342,7 +342,7 @@ public class EmailItem : ListItem
         }
 
     }
-    public override bool hasRead
+    public virtual bool hasRead
     {
         get
         {
@@ -350,7 +350,7 @@ public class EmailItem : ListItem
         }
     }
 
-    public override int id
+    public virtual int id
     {
         get { return this.g_id; }
     }
@@ -359,7 +359,7 @@ public class EmailItem : ListItem
     /// Both inbox and report labels are recolored whatever the entry type, so switching type keeps
     /// colors consistent.
     /// </summary>
-    public override void setClicked(bool _click)
+    public virtual void setClicked(bool _click)
     {
         this.g_isClicked = _click;
 

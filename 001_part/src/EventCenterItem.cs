@@ -181,7 +181,7 @@ public class EventCenterItem : FullClickItem
 		}
 	}
 
-	public override void setAllComponentVisible(bool bVisible)
+	public virtual void setAllComponentVisible(bool bVisible)
 	{
 		eventName.SetVisible(bVisible);
 		eventTime.SetVisible(bVisible);
@@ -210,7 +210,7 @@ public class EventCenterItem : FullClickItem
 		m_rewardEndTime = _Global.INT64(m_data["rewardEndTime"]);
 	}
 	
-	protected override void ViewDetail()
+	protected virtual void ViewDetail()
 	{
 		if(handlerDelegate != null)
 		    handlerDelegate.handleItemAction("eventcenter_item_next", m_data);

@@ -102,14 +102,14 @@ public class EventCenterMenu : Menu, IEventHandler
 		}
 	}
 
-	protected override void menuLeft()
+	protected virtual void menuLeft()
 	{
 		// The back handler is removed so it is active only while details are shown.
 		g_headMenu.leftHandler = null;
 		nc.pop(detailInfo);
 	}
 
-	protected override void ViewEventDetail(HashObject eventData, HashObject detail, Array rankData)
+	protected virtual void ViewEventDetail(HashObject eventData, HashObject detail, Array rankData)
 	{
 		// A failed request gives no event data and keeps the list in place.
 		if (null == eventData || null == detailInfo)

@@ -2,7 +2,6 @@ using UnityEngine;
 using CompilerGenerated = CompilerGeneratedNamespace.CompilerGenerated;
 using Boo.Lang.Runtime;
 using System.Collections;
-using System;
 using Boo.Lang;
 
 /// <summary>
@@ -137,7 +136,7 @@ public class EventDoneDialog : PopMenu
             btnConfirm.SetVisible(false);
         }
         // Assigned even when the button is hidden, so a missing key clears any previous handler.
-        btnConfirm.OnClick = (MulticastDelegate)info[ "btnHandler"];
+        btnConfirm.OnClick = info[ "btnHandler"];
         MainMsg.txt = (string)info[ "Msg"];
         if (RuntimeServices.ToBool(info[ "MainIcon"]))
         {
@@ -390,8 +389,8 @@ public class EventDoneDialog : PopMenu
 
     public override void handleNotification(string type, object body)
     {
-        if (type == KBN.Constant.Notice.BUILDING_PROGRESS_COMPLETE
-            || type == KBN.Constant.Notice.RESEARCH_COMPLETE)
+        if (type == Constant.Notice.BUILDING_PROGRESS_COMPLETE
+            || type == Constant.Notice.RESEARCH_COMPLETE)
         {
             // Only closes itself when it is the top menu, so a build or research completing never
             // pops some other menu.

@@ -47,7 +47,7 @@ public class EventInfo : ComposedUIObj
 	{
 	}
 
-	public override void Init(NavigatorController nc)
+	public virtual void Init(NavigatorController nc)
 	{
 		this.nc = nc;
 		bgMyRankMsg.setBackground("Event_mytiao", TextureType.DECORATION);
@@ -164,7 +164,7 @@ public class EventInfo : ComposedUIObj
 		}
 	}
 	
-	public override void resetNC(NavigatorController nc)
+	public virtual void resetNC(NavigatorController nc)
 	{
 		this.nc = nc;
 	}
@@ -172,7 +172,7 @@ public class EventInfo : ComposedUIObj
 	/// <summary>
 	/// Must run before Update, since Update reads m_data and the times set here.
 	/// </summary>
-	public override void showDetailInfo(HashObject data, HashObject info, Array rankDataList)
+	public virtual void showDetailInfo(HashObject data, HashObject info, Array rankDataList)
 	{
 		m_data = data;
 		m_detailInfo = info;
@@ -182,7 +182,7 @@ public class EventInfo : ComposedUIObj
 		
 		eventName.txt = (string)m_data["name"].Value;
 		Eventdescription.txt = (string)m_data["desc1"].Value;
-		icon.TileName = m_data["image"].Value;
+		icon.TileName = (string)m_data["image"].Value;
 		
 		icon.SetVisible(true);
 		eventName.SetVisible(true);
@@ -196,7 +196,7 @@ public class EventInfo : ComposedUIObj
 		btn_Help.SetVisible(true);
 	}
 
-	public override void buttonHandler(object clickParam)
+	public virtual void buttonHandler(object clickParam)
 	{
 		// Click parameters are the strings set in Init.
 		if (clickParam == "PRIZE")
@@ -209,12 +209,12 @@ public class EventInfo : ComposedUIObj
 		} 
 	}
 	
-	public override void setPage(int cur, int total)
+	public virtual void setPage(int cur, int total)
 	{
 		ec_Btn4Page.setPages(cur, total);
 	}
 	
-	public override void setRankList(int cur, int total, Array listData)
+	public virtual void setRankList(int cur, int total, Array listData)
 	{
 		setPage(cur, total);
 		if (null != listData)
@@ -226,7 +226,7 @@ public class EventInfo : ComposedUIObj
 	
 	
 	
-	public override void setAllComponentVisible(bool bVisible)
+	public virtual void setAllComponentVisible(bool bVisible)
 	{
 		btn_Prize.SetVisible(bVisible);
 		btn_Help.SetVisible(bVisible);
@@ -244,7 +244,7 @@ public class EventInfo : ComposedUIObj
 	/// Rank widgets are shown only for ranked reward types that have ranking data; else the whole
 	/// block is hidden.
 	/// </summary>
-	public override void showRank(Array listData)
+	public virtual void showRank(Array listData)
 	{
 		if (null != listData)
 		{
@@ -283,7 +283,7 @@ public class EventInfo : ComposedUIObj
 		}
 	}
 	
-	public override void showPrizeMsg()
+	public virtual void showPrizeMsg()
 	{
 		if (_Global.GetString(m_data["prize"].Value) == Constant.EventCenter.PrizeStatus.NOPRIZE)
 		{
@@ -371,7 +371,7 @@ public class EventInfo : ComposedUIObj
 		l_ClickTip.SetVisible(bVisible);
 	}
 	
-	public override void Clear()
+	public virtual void Clear()
 	{
 		rankList.Clear();
 	}

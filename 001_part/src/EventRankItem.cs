@@ -56,7 +56,7 @@ public class EventRankItem : FullClickItem
 		return 0;
 	}
 	
-	public override void  PreViewReward ()
+	public virtual void  PreViewReward ()
 	{		
 		// Passes the whole row's data to the preview menu.
 		MenuMgr.getInstance().PushMenu("EventRankAwardPreviewMenu",m_data, "trans_pop");

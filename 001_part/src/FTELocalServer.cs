@@ -23,12 +23,12 @@ public class FTELocalServer  {
 		// game restart builds a fresh object with no manager and no seed.
 		if( _instance == null ) {
 			_instance = new FTELocalServer();
-            GameMain.instance().resgisterRestartFunc(() => {
+            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(() => {
       
                 _instance = null;
 
                 return null;
-            });
+            }));
 		}
 		
 		return _instance;

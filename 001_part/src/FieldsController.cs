@@ -31,7 +31,7 @@ public class FieldsController : SlotBuildController
     /// <summary>
     /// Can run again: every field slot is destroyed before it is rebuilt from the seed.
     /// </summary>
-    public override void init()
+    public virtual void init()
     {
         //destroy갯수가 성공 못하는 경우를 대비에 여유분으로 40개를 지워아함.
         for (int i = 100; i < 140; ++i)
@@ -220,7 +220,7 @@ public class FieldsController : SlotBuildController
         return _Global.INT32(buildings["pos0"][_Global.ap + 1]);
     }
     
-    public override void onCastleLevelChanged (int newLevel)
+    public virtual void onCastleLevelChanged (int newLevel)
     {
         changeCastleDisplay(newLevel);
         

@@ -998,7 +998,7 @@ public class GambleMenu : ComposedMenu
     }
 
     // 做了什么事情  根据类型
-    public override void chooseMmbCard(int isAdvanced)
+    public virtual void chooseMmbCard(int isAdvanced)
     {
         Array arr;
         // Normal Gamble
@@ -1072,7 +1072,7 @@ public class GambleMenu : ComposedMenu
         toolBar.Update();  
     }
 
-    public override void getToken(int num) //Get a token.
+    public virtual void getToken(int num) //Get a token.
     {
         Array arr;
         var bs = num;

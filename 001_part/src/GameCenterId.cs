@@ -279,7 +279,7 @@ public class GameCenterId : SubMenu
 		}
 	}
 
-	protected override void bindGameCenter(System.Object clickParam)
+	protected virtual void bindGameCenter(System.Object clickParam)
 	{
     
 		#region ios
@@ -309,18 +309,18 @@ public class GameCenterId : SubMenu
 		#endregion
 	}
 
-	protected override void showLeaderboard(System.Object clickParam)
+	protected virtual void showLeaderboard(System.Object clickParam)
 	{
     
         GameCenterHelper.ShowLeaderboardUI();
 	}
 
-	protected override void showAchievement(System.Object clickParam)
+	protected virtual void showAchievement(System.Object clickParam)
 	{
         GameCenterHelper.ShowAchievementsUI();
 	}
 
-	protected override void showChallenge(System.Object clickParam)
+	protected virtual void showChallenge(System.Object clickParam)
 	{
         GameCenterHelper.showChallengeUI();
 	}

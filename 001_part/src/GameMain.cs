@@ -10,9 +10,9 @@ using Array = UnityScript.Lang.Array;
 [System.Serializable]
 public class GameMain : KBN.GameMain
 {
-    public static int CITY_SCENCE_LEVEL = 2;
-    public static int FIELD_SCENCE_LEVEL = 3;
-    public static int WORLD_SCENCE_LEVEL = 4;	
+    public const int CITY_SCENCE_LEVEL = 2;
+    public const int FIELD_SCENCE_LEVEL = 3;
+    public const int WORLD_SCENCE_LEVEL = 4;	
     static GameMain singleton;
     static bool coldStart = true;
     

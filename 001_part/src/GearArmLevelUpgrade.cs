@@ -170,8 +170,8 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
         this.InitHelp();
         cannotEquipTips.Init();
         cannotEquipTips.setInfoContent(Datas.getArString("Gear.KnightsOutside"));
-        GearNet.Instance().OnUnLockOK = OnUnLockOK;
-        GearNet.Instance().OnUnLockNotOK = OnUnLockNotOK;
+        GearNet.Instance().OnUnLockOK = new CompilerGenerated.Callable<Action<int, int, int>>(OnUnLockOK);
+        GearNet.Instance().OnUnLockNotOK = new CompilerGenerated.sq(OnUnLockNotOK);
         SetCanEat(true);
         isAnimated = false;
         canTime = 0;
@@ -454,7 +454,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     /// or the arc control, it hands off and returns. Any other touchable is offered to every
     /// handler in turn, and each handler ignores types it does not match.
     /// </summary>
-    public override void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, object time)
+    public virtual void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, object time)
     {
         if (MenuMgr.instance.Top() == null) return;
         if (MenuMgr.instance.Top().menuName != "ArmMenu") return;
@@ -533,7 +533,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     }
 
 
-    public override void OnAction(GestureManager.GestureEventType type, object time)
+    public virtual void OnAction(GestureManager.GestureEventType type, object time)
     {
         if (type == GestureManager.GestureEventType.SlideOver)
         {
@@ -695,7 +695,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
         DestroyDragedItem();
     }
 
-    public override void OnButtonMove(ArmSkillButton button)
+    public virtual void OnButtonMove(ArmSkillButton button)
     {
     }
 
@@ -704,7 +704,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     /// 释放时放回拖拽中的装备
     /// </summary>
     /// <param name="button">Button.</param>
-    public override void OnButtonRelease(ArmSkillButton button)
+    public virtual void OnButtonRelease(ArmSkillButton button)
     {
         if (mDragedItem != null)
         {
@@ -718,7 +718,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     /// 按钮点击事件响应，显示技能提示
     /// </summary>
     /// <param name="button">Button.</param>
-    public override void OnButtonClicked(ArmSkillButton button)
+    public virtual void OnButtonClicked(ArmSkillButton button)
     {
         if (button == null) return;
         if (button.Skill == null) return;
@@ -737,17 +737,17 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
 
     #region 与窗口相关
 
-    public override void SetReceiverActiveFunction(Boo.Lang.ICallable Activated)
+    public virtual void SetReceiverActiveFunction(Boo.Lang.ICallable Activated)
     {
         receiverActivated = Activated;
     }
 
-    public override string GetName()
+    public virtual string GetName()
     {
         return string.Empty;
     }
 
-    public override bool IsVisible()
+    public virtual bool IsVisible()
     {
         return visible;
     }
@@ -756,17 +756,17 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     {
         mAbsoluteRect = new Rect(0, 0, 640, 960);
     }
-    public override Rect GetAbsoluteRect()
+    public virtual Rect GetAbsoluteRect()
     {
         return mAbsoluteRect;
     }
 
-    public override int GetZOrder()
+    public virtual int GetZOrder()
     {
         return 0;
     }
 
-    public override void SetTouchableActiveFunction(Boo.Lang.ICallable Activated)
+    public virtual void SetTouchableActiveFunction(Boo.Lang.ICallable Activated)
     {
         mActivated = Activated;
     }
@@ -843,7 +843,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     /// <value>
     /// 装备面板的装备序列选择器
     /// </value>
-    public override GearArmSelect ArmSelect
+    public virtual GearArmSelect ArmSelect
     {
         get { return armSelect; }
     }
@@ -857,7 +857,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     {
         armSort = new GearArmSort();
         armSort.sequenceButton = sequenceButton;
-        armSort.OnSortChanged = OnSortChanged;
+        armSort.OnSortChanged = new CompilerGenerated.sl(OnSortChanged);
         armSort.Init();
     }
     private void OnSortChanged()
@@ -1096,7 +1096,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     {
         timer = new Timer();
         timer.Init();
-        timer.OnTime = OnTime;
+        timer.OnTime = new CallableDelegate(OnTime);
     }
     /// <summary>
     /// Only a positive tick stops list updates, and it stops the timer as well, so this runs once
@@ -1166,7 +1166,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     /// A double click acts as an instant drag-and-drop onto the current piece: it creates the drag
     /// copy, places it under the cursor, then consumes it.
     /// </summary>
-    public override void OnDoubleClick(GearScrollViewItem item)
+    public virtual void OnDoubleClick(GearScrollViewItem item)
     {
         if (!IsCanOpItemByFte(item))
             return;
@@ -1438,7 +1438,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
         GearNet.Instance().knightGearUnlockSkill(id, new int[] { saveid });
     }
 
-    public override void OnCurrentArmChanged(Arm o, Arm n)
+    public virtual void OnCurrentArmChanged(Arm o, Arm n)
     {
         if (n == null)
             return;
@@ -1449,7 +1449,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
             armSelect.UpdateCurrent();
     }
 
-    public override void OnExperenceChanged(int o, int n)
+    public virtual void OnExperenceChanged(int o, int n)
     {
 
     }
@@ -1872,14 +1872,14 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
         Darken();
     }
 
-    public override void Hilighten()
+    public virtual void Hilighten()
     {
         if (flashhilight == null)
             return;
         flashhilight.SetVisible(true);
         flashhilight.Begin();
     }
-    public override void Darken()
+    public virtual void Darken()
     {
         if (flashhilight == null)
             return;

@@ -339,7 +339,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
         armSelect.Stop();
     }
 
-    public override void OnCurrentKnightChanged(Knight o, Knight n)
+    public virtual void OnCurrentKnightChanged(Knight o, Knight n)
     {
         if (n != null)
             panel.TheKnight = n;
@@ -633,7 +633,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
 	/// here, so any gesture restarts the one-second window that DrawDragedItem waits for before it
 	/// drops a stranded dragged item.
 	/// </summary>
-	public override void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
+	public virtual void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
 	{
         if (MenuMgr.instance.Top() == null)
             return;
@@ -707,7 +707,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
 		OnAction(type, time);
 	}
 	
-	public override void OnAction(GestureManager.GestureEventType type, object time)
+	public virtual void OnAction(GestureManager.GestureEventType type, object time)
 	{
         if(type == GestureManager.GestureEventType.SlideOver)
 		{
@@ -721,7 +721,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
 			InputCurrent();
 	}
 
-    public override void SetReceiverActiveFunction(ICallable Activated)
+    public virtual void SetReceiverActiveFunction(ICallable Activated)
     {
         receiverActivated = Activated;
     }
@@ -730,7 +730,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
 	{
 		timer = new Timer();
 		timer.Init();
-		timer.OnTime = OnTime;
+		timer.OnTime = new CallableDelegate(OnTime);
 	}
 
 	private void OnTime(int t, object p)
@@ -1165,7 +1165,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
     /// A double click runs a full drag in one go: press, move and release, so it equips or unequips
     /// at once. It is skipped while a drag is already active.
     /// </summary>
-    public override void OnDoubleClick(GearScrollViewItem item)
+    public virtual void OnDoubleClick(GearScrollViewItem item)
     {
         if (!IsCanOpItemByFte(item))
             return;
@@ -1202,7 +1202,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
     {
         armSort = new GearArmSort();
         armSort.sequenceButton = sequenceButton;
-        armSort.OnSortChanged = OnSortChanged;
+        armSort.OnSortChanged = new CompilerGenerated.sl(OnSortChanged);
         armSort.Init();
     }
 
@@ -1221,27 +1221,27 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
 		mAbsoluteRect = new Rect(0, 0, 640, 960);
 	}	
 	
-	public override string GetName()
+	public virtual string GetName()
 	{
 		return string.Empty;
 	}
 	
-	public override bool IsVisible()
+	public virtual bool IsVisible()
 	{
 		return visible;
 	}
 	
-	public override Rect GetAbsoluteRect()
+	public virtual Rect GetAbsoluteRect()
 	{
 		return mAbsoluteRect;
 	}
 	
-	public override int GetZOrder()
+	public virtual int GetZOrder()
 	{
 		return 0;
 	}
 
-	public override void SetTouchableActiveFunction(ICallable Activated)
+	public virtual void SetTouchableActiveFunction(ICallable Activated)
 	{
 		mActivated = Activated;
 	}
@@ -1378,9 +1378,9 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
     {
         netTimer = new Timer();
         netTimer.Init();
-        netTimer.OnTime = OnNetTime;
+        netTimer.OnTime = new CompilerGenerated.sl(OnNetTime);
         saveInterval = 0;
-        GearNet.Instance().OnAfterKnightError = OnAfterKnightError;
+        GearNet.Instance().OnAfterKnightError = new CompilerGenerated.sl(OnAfterKnightError);
     }
 
     private void OnAfterKnightError()
@@ -1448,14 +1448,14 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
         Darken();
     }
 
-    public override void Hilighten()
+    public virtual void Hilighten()
     {
         if (flash == null)
             return;
         flash.SetVisible(true);
         flash.Begin();
     }
-    public override void Darken()
+    public virtual void Darken()
     {
         if (flash == null)
             return;

@@ -116,7 +116,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, GestureReceiver, ITouch
 		GearData.Instance().RemoveKnightListener(this);
 	}
 
-	public override void UpdateKnightInfo()
+	public virtual void UpdateKnightInfo()
 	{
 		prefabKnightInfo.Data = GearData.Instance().CurrentKnight;
 	}
@@ -126,7 +126,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, GestureReceiver, ITouch
 	/// seed["knights"]["city3"]["knt12"]. If that entry is missing, the cached level is kept, but
 	/// the info is still redrawn.
 	/// </summary>
-	public override void UpdateKnightBaseInfo()
+	public virtual void UpdateKnightBaseInfo()
 	{
 		if (RuntimeServices.EqualityOperator(null, GearData.Instance().CurrentKnight))
 		{
@@ -143,7 +143,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, GestureReceiver, ITouch
 		prefabKnightInfo.SetKnightInfo(GearData.Instance().CurrentKnight);
 	}
 
-	public override void SetReceiverActiveFunction(Boo.Lang.ICallable activated)
+	public virtual void SetReceiverActiveFunction(Boo.Lang.ICallable activated)
 	{
 		receiverActivated = activated;
 	}
@@ -160,7 +160,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, GestureReceiver, ITouch
 	/// Only reacts while the top menu is "GearMenu". A press begins the drag, a move feeds it and a
 	/// release finishes it. Long-press events are ignored.
 	/// </summary>
-	public override void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, object time)
+	public virtual void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, object time)
 	{
 		GearGeneralsInfoPanel gearGeneralsInfoPanel = this;
 		if (MenuMgr.instance.Top() == null)
@@ -357,27 +357,27 @@ public class GearGeneralsInfoPanel : TabContentUIObject, GestureReceiver, ITouch
 		mAbsoluteRect = new Rect(0f, 0f, 640f, 960f);
 	}
 
-	public override Rect GetAbsoluteRect()
+	public virtual Rect GetAbsoluteRect()
 	{
 		return mAbsoluteRect;
 	}
 
-	public override string GetName()
+	public virtual string GetName()
 	{
 		return string.Empty;
 	}
 
-	public override bool IsVisible()
+	public virtual bool IsVisible()
 	{
 		return base.visible;
 	}
 
-	public override int GetZOrder()
+	public virtual int GetZOrder()
 	{
 		return 0;
 	}
 
-	public override void SetTouchableActiveFunction(Boo.Lang.ICallable Activated)
+	public virtual void SetTouchableActiveFunction(Boo.Lang.ICallable Activated)
 	{
 		mActivated = Activated;
 	}
@@ -393,7 +393,7 @@ public class GearGeneralsInfoPanel : TabContentUIObject, GestureReceiver, ITouch
 	/// <summary>
 	/// A null new hero keeps the old data on screen, but the arrow states are still refreshed.
 	/// </summary>
-	public override void OnCurrentKnightChanged(Knight o, Knight n)
+	public virtual void OnCurrentKnightChanged(Knight o, Knight n)
 	{
 		GearGeneralsInfoPanel gearGeneralsInfoPanel = this;
 		if (!RuntimeServices.EqualityOperator(n, null))

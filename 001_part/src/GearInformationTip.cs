@@ -63,7 +63,7 @@ public class GearInformationTip : TipBar
 	/// Every assignment rebuilds the whole tooltip, even when the same arm is assigned again.
 	/// SetIsShowCompare relies on this.
 	/// </summary>
-	public override Arm TheArm
+	public virtual Arm TheArm
 	{
 		get
 		{
@@ -77,7 +77,7 @@ public class GearInformationTip : TipBar
 		}
 	}
 
-	public override object CompareRequire
+	public virtual object CompareRequire
 	{
 		set
 		{
@@ -342,7 +342,7 @@ public class GearInformationTip : TipBar
 		}
 	}
 
-	public override void SetIsShowCompare(bool show)
+	public virtual void SetIsShowCompare(bool show)
 	{
 		GearInformationTip gearInformationTip = this;
 		if (gearInformationTip.isShowCompare != show)
@@ -363,7 +363,7 @@ public class GearInformationTip : TipBar
 	/// Before Init, created is null and nothing is released. The star is popped over as well as
 	/// every created label.
 	/// </summary>
-	public override void DestroyResource()
+	public virtual void DestroyResource()
 	{
 		if (RuntimeServices.EqualityOperator(created, null))
 		{

@@ -99,26 +99,26 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 		
 		// Slot indexes 0 to 4 match the cases in GetKnightArmByIndex: sword, shield, helmet,
 		// armor, pants.
-		prefabEquipItem.SetIndexInList(0);
-		prefabEquipItem1.SetIndexInList(1);
-		prefabEquipItem2.SetIndexInList(2);
-		prefabEquipItem3.SetIndexInList(3);
-		prefabEquipItem4.SetIndexInList(4);
+		prefabEquipItem.IndexInList = 0;
+		prefabEquipItem1.IndexInList = 1;
+		prefabEquipItem2.IndexInList = 2;
+		prefabEquipItem3.IndexInList = 3;
+		prefabEquipItem4.IndexInList = 4;
 		
-		prefabEquipItem.SetClickItemIcon(OnClickEquipItem);
-		prefabEquipItem1.SetClickItemIcon(OnClickEquipItem);
-		prefabEquipItem2.SetClickItemIcon(OnClickEquipItem);
-		prefabEquipItem3.SetClickItemIcon(OnClickEquipItem);
-		prefabEquipItem4.SetClickItemIcon(OnClickEquipItem);
+		prefabEquipItem.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
+		prefabEquipItem1.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
+		prefabEquipItem2.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
+		prefabEquipItem3.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
+		prefabEquipItem4.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
 		
-		prefabEquipItem.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-		prefabEquipItem1.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-		prefabEquipItem2.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-		prefabEquipItem3.SetOnClickBGBtn(OnClickEquipItemBGBtn);
-		prefabEquipItem4.SetOnClickBGBtn(OnClickEquipItemBGBtn);
+		prefabEquipItem.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
+		prefabEquipItem1.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
+		prefabEquipItem2.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
+		prefabEquipItem3.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
+		prefabEquipItem4.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
 	}
 	
-	public override void OnSelect()
+	public virtual void OnSelect()
 	{
 		tip.CompareRequire = true;
 	}
@@ -140,7 +140,7 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 		gotoExpBtn.OnClick = OnClickGotoExpBtn;
 	}
 	
-	public override void RegisterGesture()
+	public virtual void RegisterGesture()
 	{
 		GestureManager.Instance().RegistReceiver(this);
 		GestureManager.Instance().RegistTouchable(this);
@@ -272,12 +272,12 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 		Data = info;
 	}
 	
-	public override void SetUIData(object data)
+	public virtual void SetUIData(object data)
 	{
 		Data = data;
 	}
 	
-	public override object Data
+	public virtual object Data
 	{
 		[DuckTyped]
 		get { return data; }
@@ -300,7 +300,7 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 	{
 	}
 	
-	public override void SetKnightInfo(Knight info)
+	public virtual void SetKnightInfo(Knight info)
 	{
 		int cityOrder = GameMain.instance().getCurCityOrder();
 		knightAvatar.useTile = true;
@@ -461,38 +461,38 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 		screenAbsoluteRect.height = rect.height;
 	}
 	
-	public override Rect GetAbsoluteRect()
+	public virtual Rect GetAbsoluteRect()
 	{
 		return screenAbsoluteRect;
 	}
 
-	public override string GetName()
+	public virtual string GetName()
 	{
 		return string.Empty;
 	}
 	
-	public override bool IsVisible()
+	public virtual bool IsVisible()
 	{
 		return visible;
 	}
 
 	[DuckTyped]
-	public override object GetTag()
+	public virtual object GetTag()
 	{
 		return null;
 	}
 	
-	public override int GetZOrder()
+	public virtual int GetZOrder()
 	{
 		return 10;
 	}
 	
-	public override void SetTouchableActiveFunction(ICallable activated)
+	public virtual void SetTouchableActiveFunction(ICallable activated)
 	{
 		touchableActivated = activated;
 	}
 	
-	public override void SetReceiverActiveFunction(ICallable activated)
+	public virtual void SetReceiverActiveFunction(ICallable activated)
 	{
 		receiverActivated = activated;
 	}
@@ -505,7 +505,7 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 			receiverActivated.Call((new object[]{this}));
 	}
 	
-	public override void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, object t)
+	public virtual void OnGesture(GestureManager.GestureEventType type, System.Collections.Generic.List<ITouchable> touchables, object t)
     {
 	}
 	

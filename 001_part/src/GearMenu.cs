@@ -87,7 +87,7 @@ public class GearMenu : Menu
 		MenuMgr.instance.PopMenu(string.Empty);
 	}
 	
-	public override void SetTitle(string title)
+	public virtual void SetTitle(string title)
 	{
 		mMenuHead.l_title.txt = title;
 	}

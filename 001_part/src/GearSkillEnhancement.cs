@@ -127,7 +127,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
       this.stoneSelect.arcSelectControl = this.arcSelectControl;
       this.stoneSelect.stonesView = this.stonesView;
       this.stoneSelect.sortFunction = this.stoneSort.SortFunction;
-      this.stoneSelect.OnSelect = this.OnArmSelect;
+      this.stoneSelect.OnSelect = new CompilerGenerated.tl(this.OnArmSelect);
     }
     this.stoneSelect.Init();
     GestureManager.Instance().RegistTouchable(this.arcSelectControl);
@@ -157,7 +157,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override GearStoneSelect StoneSelect
+  public virtual GearStoneSelect StoneSelect
   {
     get
     {
@@ -214,7 +214,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   {
     this.stoneSort = new StoneSort();
     this.stoneSort.sequenceButton = this.sequenceButton;
-    this.stoneSort.OnSortChanged = this.OnSortChanged;
+    this.stoneSort.OnSortChanged = new CompilerGenerated.sl(this.OnSortChanged);
     this.stoneSort.Init();
     return;
   }
@@ -564,7 +564,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   /// highlight flash is not showing. Each touchable under the finger goes through the handlers
   /// below, and each handler drops items that are not of its own type.
   /// </summary>
-  public override void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
+  public virtual void OnGesture(GestureManager.GestureEventType type, List<ITouchable> touchables, object time)
   {
     GearSkillEnhancement self;
     self = this;
@@ -648,7 +648,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override void SetReceiverActiveFunction(ICallable Activated)
+  public virtual void SetReceiverActiveFunction(ICallable Activated)
   {
     this.receiverActivated = Activated;
     return;
@@ -693,12 +693,12 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override string GetName()
+  public virtual string GetName()
   {
     return string.Empty;
   }
 
-  public override bool IsVisible()
+  public virtual bool IsVisible()
   {
     return this.visible;
   }
@@ -710,17 +710,17 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override Rect GetAbsoluteRect()
+  public virtual Rect GetAbsoluteRect()
   {
     return this.mAbsoluteRect;
   }
 
-  public override int GetZOrder()
+  public virtual int GetZOrder()
   {
     return 0;
   }
 
-  public override void SetTouchableActiveFunction(ICallable Activated)
+  public virtual void SetTouchableActiveFunction(ICallable Activated)
   {
     this.mActivated = Activated;
     return;
@@ -1208,7 +1208,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   {
     this.netTimer = new Timer();
     this.netTimer.Init();
-    this.netTimer.OnTime = this.OnTime;
+    this.netTimer.OnTime = new CompilerGenerated.sl(this.OnTime);
     this.netTimer.Begin(Constant.Gear.NetInterval, null);
     return;
   }
@@ -1240,7 +1240,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   /// Rebuilds slots, the info item, the flip buttons and the title for the new arm. n must not be
   /// null here, because its GDSID is read.
   /// </summary>
-  public override void OnCurrentArmChanged(Arm o, Arm n)
+  public virtual void OnCurrentArmChanged(Arm o, Arm n)
   {
     GearSkillEnhancement self;
     self = this;
@@ -1257,7 +1257,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override void OnExperenceChanged(int o, int n)
+  public virtual void OnExperenceChanged(int o, int n)
   {
     return;
   }
@@ -1316,7 +1316,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override void InitMount()
+  public virtual void InitMount()
   {
     this.mount.item = this.armInformationItem;
     this.mount.panels = this.panels;
@@ -1324,13 +1324,13 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override void UpdateMount()
+  public virtual void UpdateMount()
   {
     this.mount.Update();
     return;
   }
 
-  public override void DrawMount()
+  public virtual void DrawMount()
   {
     if (this.canShowPanel)
       this.mount.Draw();
@@ -1383,7 +1383,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override void Hilighten()
+  public virtual void Hilighten()
   {
     if (this.flash == null)
       return;
@@ -1393,7 +1393,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     return;
   }
 
-  public override void Darken()
+  public virtual void Darken()
   {
     if (this.flash == null)
       return;
@@ -1504,7 +1504,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   {
     this.timer = new Timer();
     this.timer.Init();
-    this.timer.OnTime = this.OnTime;
+    this.timer.OnTime = new CallableDelegate(new Action<int, object>(this.OnTime));
     return;
   }
 

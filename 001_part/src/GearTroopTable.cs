@@ -15,7 +15,7 @@ public class GearTroopTable : UIObject
 
     private Dictionary<int, GearTroopItem.GearTroopItemData> datas;
 
-    public override object Datas
+    public virtual object Datas
     {
         set
         {
@@ -144,7 +144,7 @@ public class GearTroopTable : UIObject
 
     public GearTroopItem.Mode mode;
 
-    public override void DestroyResource()
+    public virtual void DestroyResource()
     {
         // Both null checks let this run before Init without error.
         if (null != items)
@@ -159,7 +159,7 @@ public class GearTroopTable : UIObject
             view.clearUIObject();
     }
 
-    public override void OnPush()
+    public virtual void OnPush()
     {
     }
 

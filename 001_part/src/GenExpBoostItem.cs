@@ -29,12 +29,12 @@ public class GenExpBoostItem : ListItem {
 		if (itemCount > 0)
 			useItem(_Global.INT32(m_data["itemId"]), _Global.INT32(m_data["kid"]));
 		else {
-			Shop.instance().swiftBuy(_Global.INT32(m_data["itemId"]), () => {
+			Shop.instance().swiftBuy(_Global.INT32(m_data["itemId"]), new CompilerGenerated.sl(() => {
 				// Switches the labels and button to show one owned item. itemCount itself is left
 				// as is.
 				SetOwnItemData(1);
 				useItem(_Global.INT32(m_data["itemId"]), _Global.INT32(m_data["kid"]));
-			});
+			}));
 		}
 	}
 	
@@ -106,7 +106,7 @@ public class GenExpBoostItem : ListItem {
 	}
 	
 	private void useItem(int itemId, int knightId) {
-		General.instance().useExpBoost(itemId, knightId, () => {
+		General.instance().useExpBoost(itemId, knightId, new CompilerGenerated.sl(() => {
 			MenuMgr menuMgr = MenuMgr.getInstance();
 			menuMgr.PopMenu("");
 			// %1$s in the toast text is replaced by the item name shown in the title.
@@ -124,6 +124,6 @@ public class GenExpBoostItem : ListItem {
 			MarchMenu marchMenu = menuMgr.getMenu("MarchMenu") as MarchMenu;
 			if(marchMenu)
 				marchMenu.updateGeneralExp();
-		});
+		}));
 	}
 }

@@ -130,7 +130,7 @@ public class GeneralItem : ListItem
                         {
                                 MenuMgr.getInstance().PushMenu("GearMenu", knightId, string.Empty);
                         };
-                        GearSysController.CheckIsGearSysUnlocked(gotoEquip, (resultDatas) =>
+                        GearSysController.CheckIsGearSysUnlocked(new CompilerGenerated.sl(gotoEquip), new CallableDelegate((UnityScript.Lang.Array resultDatas) =>
                         {
                                 UnityScript.Lang.Array tmp = new UnityScript.Lang.Array();
                                 // Only building-type conditions (type 1) are kept, each pushing
@@ -161,7 +161,7 @@ public class GeneralItem : ListItem
 
                                 GearSysHelpUtils.PopupDefaultDialog(string.Empty, unlockCondition, false);
 
-                        });    
+                        }));    
                 }
         }
 
@@ -395,7 +395,7 @@ public class GeneralTabContent : UIObject
                 return 0;
         }
 
-        public override void setListData(UnityScript.Lang.Array data)
+        public virtual void setListData(UnityScript.Lang.Array data)
         {
             
                 // An empty list hides the scroll list and shows the "no generals" label; the
@@ -414,7 +414,7 @@ public class GeneralTabContent : UIObject
                 }
         }
 
-        public override void Clear()
+        public virtual void Clear()
         {
                 generalList.Clear();
         }
@@ -521,7 +521,7 @@ public class PositionItem : ListItem
                         }
                         else
                         {
-                                General.instance().unassignKnight(_Global.INT32(hashObj["positionId"]), knightId, delegate ()
+                                General.instance().unassignKnight(_Global.INT32(hashObj["positionId"]), knightId, new CompilerGenerated.sl(delegate ()
                                 {
                                         MenuMgr mgr = MenuMgr.getInstance();
                                         mgr.PushMessage(Datas.getArString("ToastMsg.General_UNASSIGNOK"));
@@ -533,7 +533,7 @@ public class PositionItem : ListItem
                                                 general.positionList.SetData(General.instance().getLeaders());
                                                 general.generalTab.setListData(General.instance().getGenerals());
                                         }
-                                });
+                                }));
                         }
                         
         };

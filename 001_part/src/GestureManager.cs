@@ -145,7 +145,7 @@ public class GestureManager
 			// List.Sort is not stable, so touchables with equal Z order may swap places on any
 			// registration.
 			mTouchables.Sort(delegate(ITouchable t1, ITouchable t2) { return SortDes(t1,t2); });
-			touch.SetTouchableActiveFunction(ActivatedTouchable);
+			touch.SetTouchableActiveFunction(new CallableDelegate(new Action<ITouchable>(ActivatedTouchable)));
 		}
 		
 		public virtual void RegistReceiver(GestureReceiver receiver)
@@ -158,7 +158,7 @@ public class GestureManager
 			if(!mReceivers.Contains(receiver))
 			{
 				mReceivers.Add(receiver);
-				receiver.SetReceiverActiveFunction(ActivatedReceiver);
+				receiver.SetReceiverActiveFunction(new CallableDelegate(new Action<GestureReceiver>(ActivatedReceiver)));
 			}
 		}
 

@@ -232,7 +232,7 @@ public class InboxObj : UIObject
 		return text;
 	}
 
-	public override void setData(object _data)
+	public virtual void setData(object _data)
 	{
 		string boxType = null;
 		// The previous message's body, button or link is removed before the new reply adds its
@@ -416,7 +416,7 @@ public class InboxObj : UIObject
 		}
 	}
 
-	public override string Content => content;
+	public virtual string Content => content;
 
 	private class CallbackAdapter<T> : ICallable where T : class
 	{

@@ -77,7 +77,7 @@ public class Info2_DipSet : ComposedUIObj {
         bottomTile.rect.y = 775;
         bottomTile.rect.width = 640;
     }
-    public override void show()
+    public virtual void show()
     {
     }
 
@@ -85,7 +85,7 @@ public class Info2_DipSet : ComposedUIObj {
     {
         this.scroll_list.Update();
     }
-    protected override void resultLoaded(UnityScript.Lang.Array list)
+    protected virtual void resultLoaded(UnityScript.Lang.Array list)
     {
         this.all_list = list;
         // The page is filled before the pager is set, so the first page shows right after a
@@ -93,7 +93,7 @@ public class Info2_DipSet : ComposedUIObj {
         this.pageChangedHandler(1);
         this.b4g.setPages(1, (this.all_list.length - 1) / this.PAGE_NUM + 1);
     }
-    protected override void pageChangedHandler(int page)
+    protected virtual void pageChangedHandler(int page)
     {   
         // Page 2 with 10 per page takes slice(10, 20), clamped to the list length for the last
         // page.
@@ -109,13 +109,13 @@ public class Info2_DipSet : ComposedUIObj {
         // Assumes the page holds at least one row.
         this.ins_setItem.SetRowData(this.show_list[0]);
     }
-    protected override void checkChange(bool b)
+    protected virtual void checkChange(bool b)
     {
         // Select-all only affects rows on the current page.
         this.changeListSelected(this.show_list, b);
     }
 
-    protected override void changeListSelected(UnityScript.Lang.Array list, bool selected)
+    protected virtual void changeListSelected(UnityScript.Lang.Array list, bool selected)
     {
         if (list!=null)
         {
@@ -126,7 +126,7 @@ public class Info2_DipSet : ComposedUIObj {
         }
     }
 
-    protected override void buttonHandler(System.Object clickParam)
+    protected virtual void buttonHandler(System.Object clickParam)
     {
         int status = -1;
         if (clickParam.Equals("SEARCH"))
@@ -170,7 +170,7 @@ public class Info2_DipSet : ComposedUIObj {
         }
     }
 
-    public override UnityScript.Lang.Array getSelectedIDs()
+    public virtual UnityScript.Lang.Array getSelectedIDs()
     {
         UnityScript.Lang.Array ids = new UnityScript.Lang.Array();
         if (this.show_list != null)
@@ -186,7 +186,7 @@ public class Info2_DipSet : ComposedUIObj {
         return ids;
     }
 
-    protected override void dip_result()
+    protected virtual void dip_result()
     {
     }
 
@@ -200,7 +200,7 @@ public class Info2_DipSet : ComposedUIObj {
         }
 
     }
-    public override void Clear()
+    public virtual void Clear()
     {
         this.scroll_list.Clear();
     }

@@ -50,13 +50,13 @@ public class Info2_DipView : ComposedUIObj {
         b4g.pageChangedHandler = pageChangedHandler;
     }
 
-    public override void setNController(NavigatorController nc)
+    public virtual void setNController(NavigatorController nc)
     {
         this.nav_head.controller = nc;
     }
 
         
-    public override void showDipList()
+    public virtual void showDipList()
     {
         this.nav_head.updateBackButton();
         this.all_list = Alliance.getInstance().dipAllianceList;
@@ -66,7 +66,7 @@ public class Info2_DipView : ComposedUIObj {
         // page 1 call only shows the unfiltered list for a moment.
         this.filterChange(true);
     }
-    protected override void pageChangedHandler(int page)
+    protected virtual void pageChangedHandler(int page)
     {
         int k = (page - 1 ) * PAGE_NUM;
         int i = k + PAGE_NUM;
@@ -89,7 +89,7 @@ public class Info2_DipView : ComposedUIObj {
         this.scroll_list.Update();
 
     }
-    protected override void filterChange(bool b)
+    protected virtual void filterChange(bool b)
     {
         bool allReady = tg1.selected;
         bool reqAll	= tg2.selected;
@@ -115,7 +115,7 @@ public class Info2_DipView : ComposedUIObj {
         }
         this.pageChangedHandler(1);
     }
-    public override void  Clear()
+    public virtual void  Clear()
     {
         this.scroll_list.Clear();
     }

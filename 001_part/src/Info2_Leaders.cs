@@ -21,14 +21,14 @@ public class Info2_Leaders : ComposedUIObj {
 		this.tl3.txt = Datas.getArString("Common.Might");
 		this.scroll_list.Init(this.ins_leaderItem);
 	}
-	public override void showLeaders()
+	public virtual void showLeaders()
 	{
 		this.list = Alliance.getInstance().allianceOfficers;
         // Sorts the shared allianceOfficers array in place, ascending by positionType.
         this.list.sort(this.leaderSort);
 		this.scroll_list.SetData(this.list);
 	}
-	protected override int leaderSort(System.Object a, System.Object b)
+	protected virtual int leaderSort(System.Object a, System.Object b)
 	{
 		// Subtraction is used as the comparison; a negative result puts a first.
 		return (a as AllianceMemberVO).positionType - (b as AllianceMemberVO).positionType;
@@ -38,7 +38,7 @@ public class Info2_Leaders : ComposedUIObj {
 	{
 		this.scroll_list.Update();
 	}
-	public override void Clear()
+	public virtual void Clear()
 	{
         this.scroll_list.Clear();
 	}

@@ -114,7 +114,7 @@ public class Info2_Main : ComposedUIObj
 		ld_members.txt = String.Format("{0} ({1} {2})", avo.membersCount.ToString(), yourPosition, fillBuilder.ToString());
 	}
 
-	public override void showAllianceInfo(AllianceVO avo)
+	public virtual void showAllianceInfo(AllianceVO avo)
 	{
 		sv_l_name.txt = Datas.getArString("Common.Name") + ":";
 		ld_name.txt = avo.name;
@@ -190,7 +190,7 @@ public class Info2_Main : ComposedUIObj
 		sv_b_ib1.setStrings(Datas.getArString("Alliance.Pending_Member_Content", new int[]{pendings}), Datas.getArString("Alliance.ShowPending"));
 	}
 	
-	public override void Clear()
+	public virtual void Clear()
 	{
 		UIObject.TryDestroy(sv_b_ib1);
 		UIObject.TryDestroy(sv_b_ib2);

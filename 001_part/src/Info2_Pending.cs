@@ -59,7 +59,7 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 		}	
 	}
 
-	protected override void resetInit()
+	protected virtual void resetInit()
 	{
 		b4g.pageChangedHandler = pageChangedHandler;
 	}
@@ -69,7 +69,7 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 		scroll_list.Update();
 	}
 	
-	public override void showMemberList()
+	public virtual void showMemberList()
 	{
 		nav_head.titleTxt = Datas.getArString("AllianceInfo.PendingRequests");
 		nav_head.updateBackButton();
@@ -88,7 +88,7 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 	}
 	
 
-	protected override void pageChangedHandler(int page)
+	protected virtual void pageChangedHandler(int page)
 	{
 		// Pages are 1-based: page 3 of 25 requests covers indices 20 to 25, with the end clamped
 		// to the list length.
@@ -110,7 +110,7 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 		calclNums();
 	}
 	
-	protected override void checkChange(bool b)
+	protected virtual void checkChange(bool b)
 	{
 		// Select-all affects only the visible page. SetData refreshes the rows so their checkboxes
 		// show the new flags.
@@ -121,7 +121,7 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 		calclNums();
 	}
 
-	protected override void changeListSelected(UnityScript.Lang.Array list, bool selected)
+	protected virtual void changeListSelected(UnityScript.Lang.Array list, bool selected)
 	{
 		if(list != null)
 		{
@@ -131,7 +131,7 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 		}
 	}
 	
-	public override UnityScript.Lang.Array getSelectedIDs()
+	public virtual UnityScript.Lang.Array getSelectedIDs()
 	{
 		UnityScript.Lang.Array r = new UnityScript.Lang.Array();
 		
@@ -145,20 +145,20 @@ public class Info2_Pending : ComposedUIObj, IEventHandler
 		return r;
 	}
 	
-	protected override void calclNums()
+	protected virtual void calclNums()
 	{
 		UnityScript.Lang.Array a = getSelectedIDs();
 		bottom_l.txt = Datas.getArString("AllianceInfo.NumSelected", new int[]{a.length,(show_list == null)?0:show_list.length});
 	}
 	
 	
-	public override void handleItemAction(string action, object param)
+	public virtual void handleItemAction(string action, object param)
 	{
 		// Every row toggle recounts the "selected of shown" text.
 		calclNums();
 	}
 	
-	public override void Clear ()
+	public virtual void Clear ()
 	{
 		scroll_list.Clear();
 	}

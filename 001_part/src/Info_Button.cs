@@ -58,7 +58,7 @@ public class Info_Button : UIObject
 		return 0;
 	}
 	
-	public override void setStrings(string title, string content)
+	public virtual void setStrings(string title, string content)
 	{
 		l_title.txt = title;
 		l_content.txt = content;

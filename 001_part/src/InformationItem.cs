@@ -24,7 +24,7 @@ public class InformationItem : ListItem
 	{
 	}
 
-	public override ArmSkill Skill
+	public virtual ArmSkill Skill
 	{
 		get
 		{

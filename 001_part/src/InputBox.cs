@@ -44,7 +44,7 @@ public class InputBox : SimpleUIObj
 		button.SetFont(FontSize.BIG_2, FontType.STORKE);
 	}
 	
-	public override bool OnFocus
+	public virtual bool OnFocus
 	{
 		get
 		{
@@ -77,7 +77,7 @@ public class InputBox : SimpleUIObj
 		return 0;
 	}
 	
-	public override string GetText ()
+	public virtual string GetText ()
 	{
 		if(onfocus)
 		{
@@ -89,7 +89,7 @@ public class InputBox : SimpleUIObj
 		}
 	}
 	
-	public override void SetText (string txt)
+	public virtual void SetText (string txt)
 	{
 		if(onfocus)
 		{
@@ -139,7 +139,7 @@ public class InputBox : SimpleUIObj
 		}
 	}
 	
-	public override void Done ()
+	public virtual void Done ()
 	{
 		currentInputBox = null;
 		
@@ -156,17 +156,17 @@ public class InputBox : SimpleUIObj
 		NativeCaller.HideInputBox();
 	}
 	
-	public override void ChangeInputBoxAt (float x, float y, float width, float height)
+	public virtual void ChangeInputBoxAt (float x, float y, float width, float height)
 	{
 		NativeCaller.ChangeInputBoxAt(x,y,width,height);
 	}
 	
-	public override void SetFocus ()
+	public virtual void SetFocus ()
 	{
 		inner_Click();
 	}
 	
-	public override void SetInputBoxMaxChars (int max)
+	public virtual void SetInputBoxMaxChars (int max)
 	{
 		NativeCaller.SetInputBoxMaxChars(max);
 	}

@@ -102,7 +102,7 @@ public class InputTextArea : UIObject
         }
     }
 
-    public override void SetTextContent(string content)
+    public virtual void SetTextContent(string content)
     {
         this.scrollSetting(content);
         this.Text.txt = content;

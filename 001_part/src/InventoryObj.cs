@@ -32,7 +32,7 @@ public class InventoryObj : ListItem
     /// <summary>
     /// A sale counts only when the price is cut and the sale is also flagged to show.
     /// </summary>
-    public override bool getbSale()
+    public virtual bool getbSale()
     {
         bool result = this.saleComponent.isCutSale;
         if (result)
@@ -189,7 +189,7 @@ public class InventoryObj : ListItem
         inventoryObj.SetOwnedCnt((obj != null) ? _Global.INT32(seed["items"]["i" + this.ID]) : 0);
     }
 
-    public override int GetID()
+    public virtual int GetID()
     {
         return this.ID;
     }

@@ -87,12 +87,12 @@ public class InventoryObj2 : ListItem
     /// <summary>
     /// Always false.
     /// </summary>
-    public override bool isEffectOver()
+    public virtual bool isEffectOver()
     {
         return false;
     }
 
-    public override void SetOwnedCnt(int cnt)
+    public virtual void SetOwnedCnt(int cnt)
     {
         this.owned.txt = Datas.getArString("Common.Owned") + ":" + cnt;
     }
@@ -182,7 +182,7 @@ public class InventoryObj2 : ListItem
         this.SetOwnedCnt(this.m_data.quant);
     }
 
-    public override bool isUseOutListItem()
+    public virtual bool isUseOutListItem()
     {
         // True only when data is present and the quantity is exactly 0. Null data gives false.
         return ((RuntimeServices.EqualityOperator(this.m_data, null) || this.m_data.quant != 0) ? 0 : 1) != 0;

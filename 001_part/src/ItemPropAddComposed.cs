@@ -44,7 +44,7 @@ public class ItemPropAddComposed : UIObject
 		return 0;
 	}
 
-	public override Arm Data
+	public virtual Arm Data
 	{
 		get
 		{
@@ -72,7 +72,7 @@ public class ItemPropAddComposed : UIObject
 		this.visible = visible;
 	}
 
-	public override void SetPosition(Vector2 pos)
+	public virtual void SetPosition(Vector2 pos)
 	{
 		rect.x = pos.x;
 		rect.y = pos.y;

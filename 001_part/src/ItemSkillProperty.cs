@@ -83,7 +83,7 @@ public partial class ItemSkillProperty : UIObject
 		return 0;
 	}
 
-	public override object Data
+	public virtual object Data
 	{
 		set
 		{
@@ -105,7 +105,7 @@ public partial class ItemSkillProperty : UIObject
 	/// <summary>
 	/// Must be set before Data so SetItemPropData can compute the value text from the arm.
 	/// </summary>
-	public override object ArmData
+	public virtual object ArmData
 	{
 		set
 		{
@@ -148,7 +148,7 @@ public partial class ItemSkillProperty : UIObject
 		}
 	}
 
-	public override void ShowValLabel(bool show)
+	public virtual void ShowValLabel(bool show)
 	{
 		valLabel.SetVisible(show);
 	}
@@ -157,7 +157,7 @@ public partial class ItemSkillProperty : UIObject
 	/// Reads armSkillData without a null check, so callers only use it after a real skill has been
 	/// assigned.
 	/// </summary>
-	public override void SetPropLabelLight(bool light)
+	public virtual void SetPropLabelLight(bool light)
 	{
 		string text = GearSkillGDS.instance().GetIconTarget(armSkillData.ID);
 		string text2 = GearSkillGDS.instance().GetIconSkill(armSkillData.ID);

@@ -60,7 +60,7 @@ public class JoinAllianceDes : UIObject
 	/// icon and tips; PopMenu adds a divider and the intro text. Any other name leaves the
 	/// composition empty.
 	/// </summary>
-	public override void SetLayout(string menuName)
+	public virtual void SetLayout(string menuName)
 	{
 		curWidth = (int)rect.width;
 		composeObj.rect.width = curWidth;
@@ -144,7 +144,7 @@ public class JoinAllianceDes : UIObject
 		return 0;
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		tipCompose.clearUIObject();
 	}

@@ -23,11 +23,11 @@ public class JoinAlliancePopupMenu : PopMenu
 		joinAllianceObj.Init();
 		createAllianceBtn.txt = Datas.getArString("AllianceJoiner.CreateAllianceBtn");
 		joinAllianceBtn.txt = Datas.getArString("AllianceJoiner.JoinAllianceBtn");
-		createAllianceBtn.OnClick = delegate
+		createAllianceBtn.OnClick = delegate()
 		{
 			handleCreateBtn();
 		};
-		joinAllianceBtn.OnClick = delegate
+		joinAllianceBtn.OnClick = delegate()
 		{
 			handleJoinsBtn();
 		};

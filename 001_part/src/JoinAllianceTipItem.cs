@@ -33,7 +33,7 @@ public class JoinAllianceTipItem : UIObject
 		return 0;
 	}
 
-	public override void resetDisplay(string str)
+	public virtual void resetDisplay(string str)
 	{
 		tip.txt = str;
 	}
@@ -47,7 +47,7 @@ public class JoinAllianceTipItem : UIObject
 	/// Text is inset 30 on each side and the line 60. The text fills the row height minus the line,
 	/// and the line sits at the bottom.
 	/// </summary>
-	public override void SetWidth(int _width)
+	public virtual void SetWidth(int _width)
 	{
 		tip.rect = new Rect(borderXTip, 0f, _width - 2 * borderXTip, rect.height - line.rect.height);
 		tip.mystyle.overflow.right = (int)(30f - tip.rect.width);

@@ -62,6 +62,8 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 
 	private Arm data;
 
+	private int indexInList;
+
 	private ICallable touchableActivated;
 
 	private KnightInfoEquipItem.VisitSourceType visitSource;
@@ -124,7 +126,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		lockBtn.OnClick = OnClickLockBtn;
 		reinforceBtn.OnClick = OnClickReinforceBtn;
 		guideReinforceBtn.OnClick = OnClickReinforceBtn;
-		SetClickItemIcon(OnDefaultClickItemIcon);
+		SetClickItemIcon(new CompilerGenerated.sl(OnDefaultClickItemIcon));
 	}
 
 	/// <summary>
@@ -200,32 +202,32 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		Vector2 vector2 = GUIUtility.GUIToScreenPoint(new Vector2(guiRect.xMax, guiRect.yMax));
 	}
 
-	public override Rect GetAbsoluteRect()
+	public virtual Rect GetAbsoluteRect()
 	{
 		return ScreenRect;
 	}
 
-	public override string GetName()
+	public virtual string GetName()
 	{
 		return string.Empty;
 	}
 
-	public override bool IsVisible()
+	public virtual bool IsVisible()
 	{
 		return visible;
 	}
 
-	public override object GetTag()
+	public virtual object GetTag()
 	{
 		return null;
 	}
 
-	public override int GetZOrder()
+	public virtual int GetZOrder()
 	{
 		return 0;
 	}
 
-	public override void SetTouchableActiveFunction(ICallable activated)
+	public virtual void SetTouchableActiveFunction(ICallable activated)
 	{
 		touchableActivated = activated;
 	}
@@ -252,7 +254,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 	/// <summary>
 	/// Setting data refreshes the whole row; a null arm switches it to the empty-slot view.
 	/// </summary>
-	public override object Data
+	public virtual object Data
 	{
 		get
 		{
@@ -273,7 +275,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		}
 	}
 
-	public override object IndexInList
+	public virtual object IndexInList
 	{
 		set
 		{
@@ -281,7 +283,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		}
 	}
 
-	public override void SetUIData(object data)
+	public virtual void SetUIData(object data)
 	{
 		KnightInfoEquipItem.UIData uIData = data as KnightInfoEquipItem.UIData;
 		if (null == uIData)
@@ -296,7 +298,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 	/// Setting the source reapplies button visibility; the forging button is still hidden when arm
 	/// operations are not allowed.
 	/// </summary>
-	public override KnightInfoEquipItem.VisitSourceType VisitSource
+	public virtual KnightInfoEquipItem.VisitSourceType VisitSource
 	{
 		get
 		{
@@ -342,7 +344,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		}
 	}
 
-	public override void SetClickItemIcon(ICallable del)
+	public virtual void SetClickItemIcon(ICallable del)
 	{
 		itemIcon.SetOnClickDelegate(del);
 		itemIcon.itemBackgroundBtn.clickParam = this;
@@ -464,7 +466,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		lockBtn.mystyle.normal.background = TextureMgr.instance().LoadTexture(backGround, TextureType.BUTTON);
 	}
 
-	public override void SetOnClickBGBtn(ICallable del)
+	public virtual void SetOnClickBGBtn(ICallable del)
 	{
 		backgroundBtn.OnClick = del;
 		backgroundBtn.clickParam = this;
@@ -488,7 +490,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		}
 	}
 
-	public override void OnClickReinforceBtn()
+	public virtual void OnClickReinforceBtn()
 	{
 		if (!GearSysController.IsCanArmOperate())
 		{

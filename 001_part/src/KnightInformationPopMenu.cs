@@ -60,9 +60,9 @@ public class KnightInformationPopMenu : PopMenu, ITouchable
 
     #region ITouchable Members
 
-    public override string GetName() { return string.Empty; }
+    public virtual string GetName() { return string.Empty; }
 
-    public override bool IsVisible()
+    public virtual bool IsVisible()
     {
         return visible;
     }
@@ -76,7 +76,7 @@ public class KnightInformationPopMenu : PopMenu, ITouchable
     /// <summary>
     /// 整个界面一起做点击
     /// </summary>
-    public override Rect GetAbsoluteRect()
+    public virtual Rect GetAbsoluteRect()
     {
         return mAbsoluteRect;
     }
@@ -84,12 +84,12 @@ public class KnightInformationPopMenu : PopMenu, ITouchable
     /// <summary>
     /// 放在最前面
     /// </summary>
-    public override int GetZOrder()
+    public virtual int GetZOrder()
     {
         return 1000;
     }
 
-    public override void SetTouchableActiveFunction(Boo.Lang.ICallable Activated)
+    public virtual void SetTouchableActiveFunction(Boo.Lang.ICallable Activated)
     {
         mActivated = Activated;
     }

@@ -94,7 +94,7 @@ public class KnightItemFullInfo : UIObject
     }
 
     private Arm data;
-    public override object Data
+    public virtual object Data
     {
         get
         {

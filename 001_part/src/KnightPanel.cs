@@ -132,7 +132,7 @@ public class KnightPanel : UIObject
             items[i] =null;
         }
     }
-    public override Knight TheKnight
+    public virtual Knight TheKnight
     {
         get
         {
@@ -244,7 +244,7 @@ public class KnightPanel : UIObject
     void  InitKnightArmDestinations()
     {
     }
-    public override UnityEngine.Rect[] Destinations
+    public virtual UnityEngine.Rect[] Destinations
     {
         get
         {
@@ -292,7 +292,7 @@ public class KnightPanel : UIObject
         return 0;
     }
 
-    public override void DrawHand() {
+    public virtual void DrawHand() {
         hand.Draw();
     }
 
@@ -327,7 +327,7 @@ public class KnightPanel : UIObject
         }
     }
 
-    public override bool CheckIsNullTransitItem(GearScrollViewItem item)
+    public virtual bool CheckIsNullTransitItem(GearScrollViewItem item)
     {
         if(transitItems!=null)
         {
@@ -342,7 +342,7 @@ public class KnightPanel : UIObject
         return false;
     }
 
-    public override GearScrollViewItem GetMatchItem(GearScrollViewItem fteNullItem)
+    public virtual GearScrollViewItem GetMatchItem(GearScrollViewItem fteNullItem)
     {
         if(transitItems!=null && items!=null)
         {
@@ -375,7 +375,7 @@ public class KnightPanel : UIObject
         }
     }
 
-    public override void SetUIData(object data)
+    public virtual void SetUIData(object data)
     {
         TheKnight = data as Knight;
     }

@@ -27,7 +27,7 @@ public class KnightPhoto : UIObject
     /// The setter refreshes the display at once. Null is stored, but the previous portrait and
     /// texts stay shown.
     /// </summary>
-    public override Knight TheKnight
+    public virtual Knight TheKnight
     {
         get
         {
@@ -40,7 +40,7 @@ public class KnightPhoto : UIObject
         }
     }
 
-    public override object Title { set { title.txt = (string)value; } }
+    public virtual object Title { set { title.txt = (string)value; } }
 
     void OnKnightChanged(Knight knight)
     {

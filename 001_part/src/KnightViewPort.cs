@@ -14,7 +14,7 @@ public class KnightViewPort : UIObject
     /// Write-only, and forwards straight to the panel. The cast throws if the value is not a
     /// Knight.
     /// </summary>
-    public override object TheKnight { set { panel.TheKnight = (Knight)value; } }
+    public virtual object TheKnight { set { panel.TheKnight = (Knight)value; } }
 
     public override void Init()
     {

@@ -47,7 +47,7 @@ public class TechnologyItem : FullClickItem {
         l_img.tile = TextureMgr.instance().ResearchSpt().GetTile(tvo.texturePath);
     }
 
-	protected override void onClick(object param) {
+	protected virtual void onClick(object param) {
 		// Both the row and its right button report the same action, with this row's tech as the
 		// payload.
 		if (handlerDelegate != null) handlerDelegate.handleItemAction(Constant.Action.ACADEMY_TECH_ITEM_NEXT, tvo);
@@ -93,11 +93,11 @@ public class TechnologyList : UIObject {
         this.scroll.Update();
     }
 	
-	public override void updateData (Array tchList) {
+	public virtual void updateData (Array tchList) {
 		scroll.SetData(tchList);
 	}
 
-    public override void clear() {
+    public virtual void clear() {
         scroll.Clear();
     }
 }
@@ -223,7 +223,7 @@ public class BeginnerOffer : PopMenu
 			mask.mystyle.normal.background = TextureMgr.instance().LoadTexture("square_black",TextureType.BACKGROUND);
 	}
 
-	public override void OpenPayment(){
+	public virtual void OpenPayment(){
 		if(NativeCaller.IsGoogleServiceAvailable())
 		{	
 			// If a payment menu is already open, this one just closes instead of pushing a second
@@ -377,7 +377,7 @@ public class BeginnerOffer : PopMenu
 			MenuMgr.getInstance().PopMenu("");
 	}
 	
-	public override void DrawMask()
+	public virtual void DrawMask()
 	{
 		Color color = GUI.color;
 		// The mask is drawn as half-transparent black, and the previous GUI color is restored
@@ -454,7 +454,7 @@ public class BlueLight : PopMenu
 		l_title.txt = Datas.getArString("paymentLabel.blueLight_title",(Array)new int[]{_offset});	
 	}
 	
-	protected override void openPayment(object clickParam)
+	protected virtual void openPayment(object clickParam)
 	{
 		if(NativeCaller.IsGoogleServiceAvailable())
 		{
@@ -527,7 +527,7 @@ public class BlueLightPrize : PopMenu
 		l_name.txt = Datas.getArString("itemName.i" + fileId);
 	}
 	
-	protected override void openMyItem(object clickParam)
+	protected virtual void openMyItem(object clickParam)
 	{
 		MenuMgr.instance.PopMenu("");
 		// Opens the inventory on fixed tab and list indices. isRate is passed through to the
@@ -651,7 +651,7 @@ public class NoticePopup : PopMenu
 		chatNotices.Clear();
 	}
 
-	public override void SetListData()
+	public virtual void SetListData()
 	{
 		Array _notices = ChatNotices.instance().GetNoticesList();
 
@@ -677,7 +677,7 @@ public class SaleIconItem : FullClickItem
 
 	}
 	
-	public override void Init(object data) {
+	public virtual void Init(object data) {
 		base.Init();
 		line.SetVisible(false);
 		saleNotice n = data as saleNotice;
@@ -810,14 +810,14 @@ public class AllianceDetail : ComposedUIObj
 		base.Draw();
 		return 0;
 	}
-	public override void setRectHeight(int hgt){
+	public virtual void setRectHeight(int hgt){
 		rect.height = hgt;
 		// The description fills what is left of the panel below its top, minus 60 px for the space
 		// beneath it.
 		ld_desc.rect.height = hgt - ld_desc.rect.y -60;
 	}
 	
-	public override void setAllianceInfo(AllianceVO avo)
+	public virtual void setAllianceInfo(AllianceVO avo)
 	{	
 		//基本信息
 		ld_name.txt = avo.name;

@@ -58,7 +58,7 @@ public class LeadersItem : ListItem
 	/// <summary>
 	/// clickParam tells the delegate which button was pressed, and the row's member goes with it.
 	/// </summary>
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		if(handlerDelegate != null)
 			handlerDelegate.handleItemAction(clickParam as string, amvo);

@@ -44,13 +44,13 @@ public class Loading : MonoBehaviour
     /// Runs after every scene load, including the additive load started here, to release assets and
     /// memory the previous scene no longer uses.
     /// </summary>
-    public override void OnLevelWasLoaded(int lv)
+    public virtual void OnLevelWasLoaded(int lv)
     {
         Resources.UnloadUnusedAssets();
         GC.Collect();
     }
 
-    public override void Start()
+    public virtual void Start()
     {
         _Global.LOWENDPRODUCT = false;
         Application.backgroundLoadingPriority = UnityEngine.ThreadPriority.High;
@@ -148,7 +148,7 @@ public class Loading : MonoBehaviour
         }
     }
 
-    public override void SetMessage(string txt)
+    public virtual void SetMessage(string txt)
     {
         if (txt != this.loadStr)
         {
@@ -161,7 +161,7 @@ public class Loading : MonoBehaviour
     /// Moves the bar 10 units per frame once the target is full or past 70 percent, and 1 unit per
     /// frame otherwise. A 10-unit step can overshoot the target by up to 9.
     /// </summary>
-    public override void Update()
+    public virtual void Update()
     {
         if (this.loadingBarLength < this.loadingBarCurMaxLength && (this.loadingBarCurMaxLength == this.loadingBarMaxLength || this.maxPercent > 70))
         {
@@ -185,7 +185,7 @@ public class Loading : MonoBehaviour
         }
     }
 
-    public override void OnGUI()
+    public virtual void OnGUI()
     {
         GUI.depth = 2;
         // The saved matrix is restored at the end so the scaling from setGUIMatrix does not leak
@@ -219,7 +219,7 @@ public class Loading : MonoBehaviour
         GUI.matrix = matrix;
     }
 
-    public override void setLoadPercent(int p)
+    public virtual void setLoadPercent(int p)
     {
         // Maps percent onto bar length. 0 gives 30, 50 gives 215, and 100 gives 30 + 371 = 401,
         // which equals loadingBarMaxLength, so finished() only becomes true after 100 has been
@@ -228,7 +228,7 @@ public class Loading : MonoBehaviour
         this.maxPercent = p;
     }
 
-    public override bool finished()
+    public virtual bool finished()
     {
         return this.loadingBarLength >= this.loadingBarMaxLength;
     }
@@ -342,7 +342,7 @@ public class Loading : MonoBehaviour
         UnityNet.init(mobileId, SoundMgr.instance());
     }
 
-    public override void Main()
+    public virtual void Main()
     {
     }
 }

@@ -554,7 +554,7 @@ public class MainChrom : Menu {
         saleItem = null;
         noticeIcon.useTile = true;
         noticeIcon.tile = TextureMgr.instance().GeneralSpt().GetTile(null);
-        noticeButton.OnClick = delegate{
+        noticeButton.OnClick = delegate(){
             priv_changeNoticeStage(false);
             var notices = ChatNotices.instance().GetNoticesList();
             if (notices != null && notices.length > 0)
@@ -567,7 +567,7 @@ public class MainChrom : Menu {
         priv_initLayout();
     }
 
-    public override int WheelGameLeftTotalSecond {
+    public virtual int WheelGameLeftTotalSecond {
         get {
             // The time left is never negative; 0 means no wheel game, which is also what m_endTime
             // holds when none is running.
@@ -575,13 +575,13 @@ public class MainChrom : Menu {
         }
     }
 
-    public override ProgressList myCurProgressList {
+    public virtual ProgressList myCurProgressList {
         get {
             return curProgressList;
         }
     }
 
-    public override void SetWheelGameInfo(HashObject wheelGameNode) {
+    public virtual void SetWheelGameInfo(HashObject wheelGameNode) {
         // The icon is hidden first so a null or expired node leaves no stale wheel id on the
         // button.
         priv_setWheelGameIcon(-1);
@@ -666,7 +666,7 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void SetBtnMoneyStyle(bool isReal) {
+    public virtual void SetBtnMoneyStyle(bool isReal) {
         if(!isReal) {
             btnMoney.mystyle.normal.background = TextureMgr.instance().LoadTexture("button_gem_60_blue_normal", TextureType.BUTTON);
             btnMoney.mystyle.active.background = TextureMgr.instance().LoadTexture("button_gem_60_blue_down", TextureType.BUTTON);
@@ -712,7 +712,7 @@ public class MainChrom : Menu {
         MenuMgr.instance.PushMenu("PlayerSetting", null, "trans_pop");
     }
 
-    public override void OpenShare () {
+    public virtual void OpenShare () {
         MenuMgr.instance.PushMenu ("ShareMenu", null);
     }
 
@@ -744,7 +744,7 @@ public class MainChrom : Menu {
         MenuMgr.instance.PushMenu("EmailMenu", new Boo.Lang.Hash());
     }
 
-    public override void ClickBuildQueue(object param)
+    public virtual void ClickBuildQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -773,7 +773,7 @@ public class MainChrom : Menu {
             }
         }
     }
-    public override void ChangeQueueState()
+    public virtual void ChangeQueueState()
     {
             if (curProgressList == null)
             return ;
@@ -796,7 +796,7 @@ public class MainChrom : Menu {
             }
     }
 
-    public override void CheckQueueStateAfterAdd(ProgressList progressList)
+    public virtual void CheckQueueStateAfterAdd(ProgressList progressList)
     {
         if (curProgressList == null)
         return ;
@@ -806,7 +806,7 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void CheckQueueState(bool isHideProgressList)
+    public virtual void CheckQueueState(bool isHideProgressList)
     {
         if (curProgressList == null)
         return ;
@@ -821,7 +821,7 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void ClickMarchQueue(object param)
+    public virtual void ClickMarchQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -848,7 +848,7 @@ public class MainChrom : Menu {
             }
         }
     }
-    public override void ClickExploreQueue(object param)
+    public virtual void ClickExploreQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -876,7 +876,7 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void ClickTrainQueue(object param)
+    public virtual void ClickTrainQueue(object param)
     {
         if (GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -903,7 +903,7 @@ public class MainChrom : Menu {
             }
         }
     }
-    public override void ClickShowList(object param)
+    public virtual void ClickShowList(object param)
     {
         if (GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL)
             GameMain.instance().hideTileInfoPopup();
@@ -915,7 +915,7 @@ public class MainChrom : Menu {
         nexProgressList = null ;
         ChangeQueueState() ;
     }
-    public override void HideAllList()
+    public virtual void HideAllList()
     {
         buidingList.Hide();
         trainList.Hide();
@@ -924,7 +924,7 @@ public class MainChrom : Menu {
         btnShowList.image = upTexture;
     }
 
-    public override Texture2D getTextureByType(string _type)
+    public virtual Texture2D getTextureByType(string _type)
     {
         switch (_type)
         {
@@ -1238,7 +1238,7 @@ public class MainChrom : Menu {
         priv_resetLayout();
     }
 
-    public override void setQuestTipForMainchrom(int _questNum)
+    public virtual void setQuestTipForMainchrom(int _questNum)
     {
         chromBtnQuest.SetCnt(_questNum);
         // The quest badge animates only for players below level 5 and only when the count of
@@ -1256,16 +1256,16 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void StopQuestAnimation()
+    public virtual void StopQuestAnimation()
     {
         chromBtnQuest.StopNoticeAnimation();
     }
 
-    public override void OpenGamble(object clickParam)
+    public virtual void OpenGamble(object clickParam)
     {
         MenuMgr.instance.PushMenu("GambleMenu", null);
     }
-    public override void OpenLeaderBoard(object param)
+    public virtual void OpenLeaderBoard(object param)
     {
         MenuMgr.instance.PushMenu ("LeaderboardMenu", null);
     }
@@ -1274,12 +1274,12 @@ public class MainChrom : Menu {
         object param = new Boo.Lang.Hash { { "selectedTab", 0 } };
         MenuMgr.getInstance().PushMenu("InventoryMenu", param);
     }
-    public override void OpenChat()
+    public virtual void OpenChat()
     {
         MenuMgr.instance.PushMenu("ChatMenu", null);
     }
 
-    public override void OpenWheelMenu(object param)
+    public virtual void OpenWheelMenu(object param)
     {
         MenuMgr.instance.PushMenu("WheelGameMenu", param);
     }
@@ -1293,11 +1293,11 @@ public class MainChrom : Menu {
     {
         MenuMgr.instance.PushMenu("EventCenterMenu", null);
     }
-    public override void OpenMission()
+    public virtual void OpenMission()
     {
         MenuMgr.instance.PushMenu("Mission", null);
     }
-    public override void OpenPayment()
+    public virtual void OpenPayment()
     {
         if(NativeCaller.IsGoogleServiceAvailable())
         {
@@ -1309,17 +1309,17 @@ public class MainChrom : Menu {
         else
             NativeCaller.ShowGoogleErrorDialog();
     }
-    public override void OpenBeginnerOffer()
+    public virtual void OpenBeginnerOffer()
     {
         Payment.setCurNoticeType(curSlot1Offer);
         MenuMgr.instance.PushMenu("BeginnerOffer", offer1, "trans_zoomComp", priv_screenPosToLogicPos(btnBeginner.rect.center));
     }
-    public override void OpenUniversalOffer()
+    public virtual void OpenUniversalOffer()
     {
         Payment.setCurNoticeType(3);
         MenuMgr.instance.PushMenu("BeginnerOffer", offer2, "trans_zoomComp", priv_screenPosToLogicPos(btnUniversalOffer.rect.center));
     }
-    public override void OpenBlueLight()
+    public virtual void OpenBlueLight()
     {
         // hide_flag is set before the menu opens so that openWithMainChrome sees that the menu was
         // opened from the HUD.
@@ -1328,7 +1328,7 @@ public class MainChrom : Menu {
         MenuMgr.instance.PushMenu("BlueLight", null, "trans_zoomComp", priv_screenPosToLogicPos(btnBlueLight.rect.center));
     }
 
-    public override void openAlliance()
+    public virtual void openAlliance()
     {
         int cityNum = 0;
         int cityId;
@@ -1363,7 +1363,7 @@ public class MainChrom : Menu {
     {
     }
 
-    public override void DrawMainHead ()
+    public virtual void DrawMainHead ()
     {
         // When disabled, only repaint events draw, so a disabled HUD shows but takes no input.
         if (disabled && Event.current.type != EventType.Repaint)
@@ -1380,12 +1380,12 @@ public class MainChrom : Menu {
         UIElementMgr.RestoryMatrix(m);
     }
 
-    public override void setVisibleOfRoundTowerIcon(bool isShow)
+    public virtual void setVisibleOfRoundTowerIcon(bool isShow)
     {
         btnRoundTower.SetVisible(isShow);
     }
 
-    public override void setSeniorGambleState(bool hasActivity)
+    public virtual void setSeniorGambleState(bool hasActivity)
     {
         if(hasActivity)
             chromBtnGamble.setPicture("button_icon_item2");
@@ -1462,7 +1462,7 @@ public class MainChrom : Menu {
     }
 
     // Note : queue data changed
-    public override void AddBuildProgress (QueueItem queueitem)
+    public virtual void AddBuildProgress (QueueItem queueitem)
     {
         int cityId = GameMain.instance().getCurCityId() ;
         // An item whose needed time is zero has nothing to show, so it is dropped before any slot
@@ -1498,7 +1498,7 @@ public class MainChrom : Menu {
             m_needResort = true;
     }
 
-    public override void addBuildProgress(QueueItem qItem)
+    public virtual void addBuildProgress(QueueItem qItem)
     {
         if (researchSlot == null)
             researchSlot = Instantiate (progressSlot) as ProgressSlot ;
@@ -1517,7 +1517,7 @@ public class MainChrom : Menu {
     }
 
     // Note : queue data changed
-    public override void AddTrainProgress ()
+    public virtual void AddTrainProgress ()
     {
         // The train list is rebuilt from scratch: at most one barracks slot and one wall slot,
         // each reusing its own cached clone.
@@ -1552,7 +1552,7 @@ public class MainChrom : Menu {
             m_needResort = true;
     }
 
-    public override void DelEmptyWilderSlot ()
+    public virtual void DelEmptyWilderSlot ()
     {
         // The 10 here must match the size of wildernessSlots; slots marked for removal have their
         // element cleared but stay allocated for reuse.
@@ -1563,7 +1563,7 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void AddConqueredWild (QueueItem qItem)
+    public virtual void AddConqueredWild (QueueItem qItem)
     {
         exploreList.UpdateData() ;
 
@@ -1600,7 +1600,7 @@ public class MainChrom : Menu {
         CheckQueueStateAfterAdd(exploreList) ;
     }
 
-    public override void addMarchProgress(QueueItem qItem)
+    public virtual void addMarchProgress(QueueItem qItem)
     {
         marchList.UpdateData() ;
         int slotIndex = 0 ;
@@ -1634,7 +1634,7 @@ public class MainChrom : Menu {
             m_needResort = true;
     }
 
-    public override void updateSalesIcon()
+    public virtual void updateSalesIcon()
     {
         var notices = saleNotices.instance().GetNoticesList() ;
         if (notices == null || notices.length == 0 || FTEMgr.isFTERuning())
@@ -1658,7 +1658,7 @@ public class MainChrom : Menu {
         return -1;
     }
 
-    public override void updateMarchProgress(QueueItem qItem, int marchId)
+    public virtual void updateMarchProgress(QueueItem qItem, int marchId)
     {
         for(var i=0; i<11; i ++)
         {
@@ -1737,7 +1737,7 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void InitProgress ()
+    public virtual void InitProgress ()
     {
         buidingList.Init(this);
         trainList.Init(this);
@@ -1752,7 +1752,7 @@ public class MainChrom : Menu {
         initItemToList() ;
     }
 
-    public override void InitAfterChangeCity()
+    public virtual void InitAfterChangeCity()
     {
         buidingList.Clear();
         trainList.Clear();
@@ -1864,12 +1864,12 @@ public class MainChrom : Menu {
         }
     }
 
-    public override void SwitchView(object param)
+    public virtual void SwitchView(object param)
     {
         GameMain.instance().nextLevel();
     }
 
-    public override void SetView(int curlevel)
+    public virtual void SetView(int curlevel)
     {
         TextureMgr _tm = TextureMgr.instance();
         switch(curlevel) {
@@ -1955,11 +1955,11 @@ public class MainChrom : Menu {
     }
         #region main chrome layout
 
-    public override float CoordingBarHeight
+    public virtual float CoordingBarHeight
     {
         get { return coordinateBar.bgLabel.rect.yMax; }
     }
-    public override IUIElement BodyElement
+    public virtual IUIElement BodyElement
     {
         get { return m_bodyFrame; }
     }
@@ -2254,7 +2254,7 @@ public class MainChrom : Menu {
     #endregion
 
     #region Pos convert Logic
-    public override bool isHitUI(Vector2 pos)
+    public virtual bool isHitUI(Vector2 pos)
     {
         return m_uiElementMgr.IsHitUI(pos);
     }
@@ -2262,7 +2262,7 @@ public class MainChrom : Menu {
     /// This turns screen pixels into the logic coordinates used for menu transitions by dividing by
     /// the screen scale ratios.
     /// </summary>
-    public override Vector2 priv_screenPosToLogicPos(Vector2 pt)
+    public virtual Vector2 priv_screenPosToLogicPos(Vector2 pt)
     {
         return new Vector2(pt.x / KBN.GameMain.horizRatio, pt.y / KBN.GameMain.vertRatio);
     }

@@ -49,7 +49,7 @@ public class MaintainanceChatItem : ListItem {
 	}
 	
 	
-	protected override void changeTextColor(Color colorName, Color colorMessage){
+	protected virtual void changeTextColor(Color colorName, Color colorMessage){
 		userName.mystyle.normal.textColor = colorName;
 		message.mystyle.normal.textColor = colorMessage;
 		time.mystyle.normal.textColor = colorName;

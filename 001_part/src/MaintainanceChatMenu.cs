@@ -70,9 +70,9 @@ public class MaintainanceChatMenu : Menu {
 		
 	    chat_ScrollView.Init();
 
-	    g_messageTxt.ActiveClick = handleClickText;
+	    g_messageTxt.ActiveClick = new CompilerGenerated.sl(handleClickText);
 	    g_messageTxt.Guid = Constant.InputBoxGuid.MAINTAINANCECHAT_INPUT;
-	    InputBox.OnOutInputBox = InputBoxKeyboard_OnOut;
+	    InputBox.OnOutInputBox = new CompilerGenerated.sl(InputBoxKeyboard_OnOut);
 	    g_messageTxt.SetInputBoxMaxChars(Constant.ChatMaxLength);
 	    g_messageTxt.Init();
 	    	    	    
@@ -117,15 +117,15 @@ public class MaintainanceChatMenu : Menu {
 		g_buttonSend.txt = Datas.getArString("Common.Send_button");
 		
 		androidChat = new AndroidChat();
-		androidChat.OnBackKey = OnBackKey;
-		androidChat.sendChat = AndroidSendChat;
-		androidChat.SetChatHistoryHeight = SetChatHistoryHeight;
-		androidChat.GetViewY = GetViewY;
-		androidChat.GetViewHeight = GetViewHeight;
+		androidChat.OnBackKey = new CompilerGenerated.sl(OnBackKey);
+		androidChat.sendChat = new CompilerGenerated.tn(AndroidSendChat);
+		androidChat.SetChatHistoryHeight = new CompilerGenerated.tl(SetChatHistoryHeight);
+		androidChat.GetViewY = new CompilerGenerated.ts(GetViewY);
+		androidChat.GetViewHeight = new CompilerGenerated.ts(GetViewHeight);
 		androidChat.TargetMenu = this;
 		// The Android chat bar only shows while this menu is the top menu.
-		androidChat.CanShowBar = delegate(string topMenuName){return topMenuName.Equals(menuName);};
-		androidChat.CanShowPlus = delegate(){return false;};
+		androidChat.CanShowBar = new CompilerGenerated.vv(delegate(string topMenuName){return topMenuName.Equals(menuName);});
+		androidChat.CanShowPlus = new CompilerGenerated.th(delegate(){return false;});
 		androidChat.OnInit();	
 			    
 
@@ -136,12 +136,12 @@ public class MaintainanceChatMenu : Menu {
 		androidChat.ShowChatBar("MaintainanceChatMenu");
 	}
 	
-	public override int GetViewY()	 
+	public virtual int GetViewY()	 
 	{
 		return (int)chat_ScrollView.rect.y;
 	}
 	
-	public override int GetViewHeight() 
+	public virtual int GetViewHeight() 
 	{	
 		return VIEW_HEIGHT;
 	}
@@ -201,7 +201,7 @@ public class MaintainanceChatMenu : Menu {
 		
 		if( m_TimeIntervalForGet >= MaintainanceChatMenu.INTERVAL ){
 			m_TimeIntervalForGet = 0;
-            MaintenanceChat.getInstance().reqGetMaintenanceChat(SuccessGetChat);
+            MaintenanceChat.getInstance().reqGetMaintenanceChat(new CompilerGenerated.ss(SuccessGetChat));
 		}
 		
 		chat_ScrollView.Update();
@@ -224,7 +224,7 @@ public class MaintainanceChatMenu : Menu {
 		g_headMenu.btn_back.SetVisible( false );		
 		resetBottomOriginalPos();
         // Fetches at once on opening instead of waiting a full interval.
-        MaintenanceChat.getInstance().reqGetMaintenanceChat(SuccessGetChat);
+        MaintenanceChat.getInstance().reqGetMaintenanceChat(new CompilerGenerated.ss(SuccessGetChat));
 		
 		androidChat.ShowChatBar("MaintainanceChatMenu");
 	}
@@ -302,13 +302,13 @@ public class MaintainanceChatMenu : Menu {
 		SendChat();
 	}
 
-	public override void AndroidSendChat(string s)
+	public virtual void AndroidSendChat(string s)
 	{
 		androidChat.TempString = s;
 		SendChat();
 	}
 	
-	public override void SendChat ()
+	public virtual void SendChat ()
 	{
 		string txt = g_messageTxt.GetText();
 		
@@ -332,14 +332,14 @@ public class MaintainanceChatMenu : Menu {
 		if (txt.Length < 1)
 			return;
 
-        MaintenanceChat.getInstance().reqSendMaintenanceChat(txt, SuccessSendChat);
+        MaintenanceChat.getInstance().reqSendMaintenanceChat(txt, new CompilerGenerated.sl(SuccessSendChat));
 	}
 	
-	public override void SuccessGetChat( HashObject data ){
+	public virtual void SuccessGetChat( HashObject data ){
 		// Any "maintenanceOver" value other than "0" offers a restart. This prompt is pushed again
 		// on every poll while the value stays set.
 		if (_Global.GetString(data["maintenanceOver"]) != "0")
-		    ErrorMgr.instance().PushError(string.Empty, Datas.getArString("MaintenanceChat.GameRestartPrompt"), false, Datas.getArString("FTE.Restart"), restartGame);
+		    ErrorMgr.instance().PushError(string.Empty, Datas.getArString("MaintenanceChat.GameRestartPrompt"), false, Datas.getArString("FTE.Restart"), new CompilerGenerated.sl(restartGame));
 		INTERVAL = _Global.INT32(data["interval"]);
 		Array arr = _Global.GetObjectValues(data["entry"]);
 		// Entries are only queued here. Update moves them into the view.
@@ -349,17 +349,17 @@ public class MaintainanceChatMenu : Menu {
 		}
 	}
 
-	public override void restartGame()
+	public virtual void restartGame()
 	{
 		PopupMgr.getInstance().clearCurPopInfor();
 		PopupMgr.getInstance().setMaintanceFlag(false);
 		GameMain.instance().restartGame();
 	}
 
-	public override void SuccessSendChat (){
+	public virtual void SuccessSendChat (){
 	}
 	
-	public override void addComponentForScrollView()
+	public virtual void addComponentForScrollView()
 	{
 		object o = null;
 		ListItem li = null;
@@ -384,7 +384,7 @@ public class MaintainanceChatMenu : Menu {
 	
 	#endregion
 	
-	public override void setMoveSpeed(float keyboardHeight){
+	public virtual void setMoveSpeed(float keyboardHeight){
 		// Splits the keyboard height into maxStep equal steps, for example 500 / 5 = 100 per step.
 		// It starts the upward slide unless the bar is already up.
 		moveSpeed = (int)(keyboardHeight / maxStep);
@@ -400,7 +400,7 @@ public class MaintainanceChatMenu : Menu {
 		this.keyboardViewHeight = keyboardHeight;
 	}
 	
-	public override void AdjustInputLayout_AfterInputModeChanged(float keyboardHeight)
+	public virtual void AdjustInputLayout_AfterInputModeChanged(float keyboardHeight)
 	{
 		float changedHeight = keyboardHeight - this.keyboardViewHeight;
 		
@@ -430,20 +430,20 @@ public class MaintainanceChatMenu : Menu {
 		chat_ScrollView.MoveToBottom();
 	}
 	
-	public override void InputBoxKeyboard_OnOut ()
+	public virtual void InputBoxKeyboard_OnOut ()
 	{
 		resetBottomOriginalPos();
 		g_messageTxt.Done();
 	}
 	
-	public override void Hide () {
+	public virtual void Hide () {
 		// Hiding starts the downward slide.
 		isMoveComponent = true;
 		isMoveUp = false;
 		g_messageTxt.Done();
 	}
 	
-	public override void Return () {
+	public virtual void Return () {
 		g_messageTxt.Done();				
 	}
 

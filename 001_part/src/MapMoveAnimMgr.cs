@@ -33,9 +33,9 @@ public class MapMoveAnimMgr : MonoBehaviour {
 	public static MapMoveAnimMgr instance(){
 		if(singleton==null) {
 			singleton = new MapMoveAnimMgr();
-			GameMain.instance().resgisterRestartFunc(delegate(){
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.sl(delegate(){
 				singleton=null;
-			});
+			}));
 		}
 		return singleton; 
 	}

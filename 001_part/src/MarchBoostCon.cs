@@ -28,10 +28,10 @@ public class MarchBoostCon : UIObject
 		return 0;
 	}
 	
-	public override void updateData ()
+	public virtual void updateData ()
 	{
 		// Item ids are assigned in the callback, after shop data has loaded.
-		Shop.instance().getShopData(resetDisplay);
+		Shop.instance().getShopData(new CompilerGenerated.sl(resetDisplay));
 	}
 	
 	private void resetDisplay()
@@ -40,7 +40,7 @@ public class MarchBoostCon : UIObject
 		b_item2.setItemId(271);
 	}
 	
-	public override void  Clear ()
+	public virtual void  Clear ()
 	{
 		// Only the clone made in Init is destroyed here.
 		TryDestroy(b_item2);

@@ -89,19 +89,19 @@ public class MarchGeneralItem2 : ListItem {
 
 	}
 	
-	protected override void areaClick( object clickParam ){
+	protected virtual void areaClick( object clickParam ){
 		// Tapping the row only ever selects; it never deselects.
 		if(data != null && !data.selected)
 			valueChangedFunc(true);
 	}
 	
-	protected override void buttonHandler( object clickParam ){
+	protected virtual void buttonHandler( object clickParam ){
 		Boo.Lang.Hash param = new Boo.Lang.Hash();
 		param.Add("kid", data.knightId);
 		MenuMgr.instance.PushMenu("GenExpBoostMenu", param, "trans_pop" );
 	}
 	
-	protected override void valueChangedFunc(bool b){
+	protected virtual void valueChangedFunc(bool b){
 		// Only selection is reported to the list. Deselection is not reported.
 		if(b){
 			if(handlerDelegate != null)

@@ -253,17 +253,17 @@ public class MarchMenu : PopMenu, IEventHandler
 		
 	}
 
-	public override void setXYfromBookMark(string xStr, string yStr){
+	public virtual void setXYfromBookMark(string xStr, string yStr){
 		mc_type.setXY(xStr, yStr);
 	}
 	
-	protected override void nextHandler(System.Object clickParam)
+	protected virtual void nextHandler(System.Object clickParam)
 	{
 		updateStatusBar();
 		checkUI (nc.topUI);
 	}
 
-	protected override void checkUI(UIObject ui)
+	protected virtual void checkUI(UIObject ui)
 	{
 		
 		int _check = 0;
@@ -351,7 +351,7 @@ public class MarchMenu : PopMenu, IEventHandler
 	
 	
 	
-	protected override int check2Next(UIObject cur)
+	protected virtual int check2Next(UIObject cur)
 	{
 		int _check = 0;
 	
@@ -419,7 +419,7 @@ public class MarchMenu : PopMenu, IEventHandler
 		return _check;
 	}
 
-	protected override void updateStatusBar()
+	protected virtual void updateStatusBar()
 	{
 		at_l_troop.SetVisible(false);
 		tp_l_resource.SetVisible(false);
@@ -475,7 +475,7 @@ public class MarchMenu : PopMenu, IEventHandler
 		l_mtile.txt = _Global.timeFormatStr(march_time);
 	}
 
-	protected override long calcListSelectNum(Array list)
+	protected virtual long calcListSelectNum(Array list)
 	{
 		int len = list.length;
 		int index;
@@ -487,7 +487,7 @@ public class MarchMenu : PopMenu, IEventHandler
 		return num;
 	}
 	
-	protected override void calcResources()
+	protected virtual void calcResources()
 	{
 		select_resources = calcListSelectNum(resourceList);
 		if (select_resources > max_resource) {
@@ -499,7 +499,7 @@ public class MarchMenu : PopMenu, IEventHandler
 		}
 	}
 
-	protected override void calcTroops()
+	protected virtual void calcTroops()
 	{
 		int len = troopList.length;
 		Barracks.TroopInfo troop = null;
@@ -596,15 +596,15 @@ public class MarchMenu : PopMenu, IEventHandler
 	}
 	
 	
-	public override void popedFunc(NavigatorController nc){
+	public virtual void popedFunc(NavigatorController nc){
 		updateStatusBar();
 	}
 	
 
-	public override void pushedFunc(NavigatorController nc){
+	public virtual void pushedFunc(NavigatorController nc){
 		updateStatusBar();
 	}
-	public override void updateGeneralExp(){
+	public virtual void updateGeneralExp(){
 		if (nc.topUI == con_general )
 		{
 			int curID = 0;
@@ -618,7 +618,7 @@ public class MarchMenu : PopMenu, IEventHandler
 		}
 	}
 	
-	protected override void calcSelectedGeneral(){
+	protected virtual void calcSelectedGeneral(){
 		if (generalList == null)
 			return;
 		
@@ -664,7 +664,7 @@ public class MarchMenu : PopMenu, IEventHandler
 
 
 
-	protected override void startMarch()
+	protected virtual void startMarch()
 	{
 		bool needWarnUser = false;
 		
@@ -698,7 +698,7 @@ public class MarchMenu : PopMenu, IEventHandler
 			excuteMarch();
 		}
 	}
-	protected override void excuteMarch() {
+	protected virtual void excuteMarch() {
 		reqVAR = new Hashtable();
 		reqVAR["type"] = "" + march_type;
 		reqVAR["xcoord"] = tx + "";
@@ -755,7 +755,7 @@ public class MarchMenu : PopMenu, IEventHandler
 		}));
 		
 	}
-	protected override void excuteMarchOK(HashObject result){
+	protected virtual void excuteMarchOK(HashObject result){
 		long _initTS = GameMain.unixtime();
 		long eta = long.Parse((string)result["eta"].Value);
 		// Travel duration comes from server eta minus server start, then is added to local time,

@@ -83,7 +83,7 @@ public class MarchResourceItem2 : ListItem
     /// Writes the value back to the row data, then notifies the list with the action matching the
     /// data type.
     /// </summary>
-    protected override void valueChangedFunc(long v)
+    protected virtual void valueChangedFunc(long v)
     {
         if (data != null)
         {
@@ -96,7 +96,7 @@ public class MarchResourceItem2 : ListItem
         if(handlerDelegate != null)
 		    handlerDelegate.handleItemAction(ITEM_ACTION, data);
     }
-    protected override void updateName(long v)
+    protected virtual void updateName(long v)
     {
         l_name.txt = tname;
         input_number.txt = "" + v;
@@ -119,7 +119,7 @@ public class MarchResourceItem2 : ListItem
     /// Runs on each edit. It keeps only digits, clamps to 0..owned, and syncs the slider and data.
     /// For example, with owned 500, typing 800 gives 500. A result of 0 returns an empty field.
     /// </summary>
-    public override string handlerFilterInputFunc(string oldStr, string newStr)
+    public virtual string handlerFilterInputFunc(string oldStr, string newStr)
     {
         long max = 0L;
         if (data is Barracks.TroopInfo)
@@ -143,7 +143,7 @@ public class MarchResourceItem2 : ListItem
     /// <summary>
     /// On finishing, input with no digits becomes 0. Otherwise the input is parsed as typed.
     /// </summary>
-    public override string handlerInputDoneFunc(string input)
+    public virtual string handlerInputDoneFunc(string input)
     {
         string tempInput = "";
         if (_Global.FilterStringToNumberStr(input) == "")
@@ -161,7 +161,7 @@ public class MarchResourceItem2 : ListItem
         return tempInput;
     }
 
-    public override void handlerMaxbtnFunc(object Param)
+    public virtual void handlerMaxbtnFunc(object Param)
     {
         // Max selects the full owned amount. For any other data type max stays 0.
         long max = 0L;

@@ -3,6 +3,7 @@ using System.Collections;
 using Boo.Lang;
 using Boo.Lang.Runtime.DynamicDispatching;
 using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
 
 /// <summary>
 /// One queued troop march built from server data; mergeDataFrom fills it, calcRemainingTime sets

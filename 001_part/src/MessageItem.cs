@@ -90,12 +90,12 @@ public class MessageItem : ListItem
 		return 0;
 	}
 
-	public override string type
+	public virtual string type
 	{
 		get { return chatType; }
 	}
 
-	public override int uid
+	public virtual int uid
 	{
 		get { return userId; }
 	}
@@ -583,7 +583,7 @@ public class MessageItem : ListItem
 	/// MVP wins over title; any title other than Chancellor or ViceChancellor gets the plain
 	/// alliance icon.
 	/// </summary>
-	public override void changeIconForAlliance(int title , bool isMVP)
+	public virtual void changeIconForAlliance(int title , bool isMVP)
 	{
 		Texture2D temp = null;
 		if(isMVP)
@@ -600,7 +600,7 @@ public class MessageItem : ListItem
 	/// <summary>
 	/// Name and time share the name color.
 	/// </summary>
-	protected override void changeTextColor(string colorName , string colorMessage)
+	protected virtual void changeTextColor(string colorName , string colorMessage)
 	{
 		userName.mystyle.normal.textColor = Constant.ColorValue.FromHTMLHexString(colorName);
 		message.mystyle.normal.textColor = Constant.ColorValue.FromHTMLHexString(colorMessage);

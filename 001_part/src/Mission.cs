@@ -168,7 +168,7 @@ public class Mission : Menu
 		// Claiming only makes sense while there is a recommended quest; g_displayRec is null when
 		// every quest is done.
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(g_displayRec, null))
-			Quests.instance().getReward(g_displayRec.questId, successClaim);
+			Quests.instance().getReward(g_displayRec.questId, new CompilerGenerated.ss(successClaim));
     }
 
     private void successClaim(HashObject param)
@@ -187,7 +187,7 @@ public class Mission : Menu
     /// Rebuilds the list after a claim and shows a message listing the rewards; the sound is
     /// delayed 1 second so it plays as the message appears.
     /// </summary>
-    public override void resetDisplayInfor(int _id)
+    public virtual void resetDisplayInfor(int _id)
     {
         Invoke("playClaimMusic", 1);
         resetDataArray();
@@ -224,19 +224,19 @@ public class Mission : Menu
         pushSubMenu(missionItem);
     }
 
-    protected override void pushedFunc(NavigatorController nc)
+    protected virtual void pushedFunc(NavigatorController nc)
     {
         FTEMgr.getInstance().showFTENext(FTEConstant.Step.TASK_2_CLICK_REWARD);
     }
 
-    public override void pushSubMenu(MissionItem _data)
+    public virtual void pushSubMenu(MissionItem _data)
     {
         missionItemObj.setData(_data);
         this.priv_moveToLeft();
         QuestListItem.g_curSelectedId = _data.id;
     }
 
-    public override void popSubMenu(bool isBack)
+    public virtual void popSubMenu(bool isBack)
     {
         this.priv_moveToRight();
         // A back press keeps the list as it was; any other pop rebuilds it because quest state may

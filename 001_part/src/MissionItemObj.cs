@@ -67,8 +67,8 @@ public class MIssionItemObj : UIObject{
 		return 0 ;
 	}
 	
-	public override void handleGetReward() {
-		Quests.instance().getReward(g_curQuestID,this.getRewardSuccess) ;
+	public virtual void handleGetReward() {
+		Quests.instance().getReward(g_curQuestID,new CompilerGenerated.ss(this.getRewardSuccess)) ;
 	}
    
    /// <summary>
@@ -119,7 +119,7 @@ public class MIssionItemObj : UIObject{
 		}
 	}
 	
-	public override void clear() {
+	public virtual void clear() {
 		componentObj.clearUIObject();
 	}
     
@@ -167,7 +167,7 @@ public class MIssionItemObj : UIObject{
 	/// Expects a Mission.MissionItem; the quest id keys "q&lt;id&gt;" in the quest table and the
 	/// localized strings.
 	/// </summary>
-	public override void setData(object _data) {
+	public virtual void setData(object _data) {
 		data = _data as Mission.MissionItem;
 		g_curQuestID = data.id;
 		g_isFinished = data.isFinished;
@@ -199,7 +199,7 @@ public class MIssionItemObj : UIObject{
 		btnGetReward.txt = Datas.getArString("QuestsModal."+"GetReward");
 	}
 	
-	public override void setBtnBackVisible(bool _isVisible) {
+	public virtual void setBtnBackVisible(bool _isVisible) {
 		btnBack.SetVisible(_isVisible);
 		lbBack.SetVisible(_isVisible);
 	}

@@ -123,7 +123,7 @@ public class MuseumBuilding : Menu {
 		scrollView.AutoLayout();
 	}
 	
-	public override void resetArtifacts(){
+	public virtual void resetArtifacts(){
 		for( int i = 0; i < artifacts.Length; i++ ){
 			if( artifacts[i].isVisible() )
 				artifacts[i].resetArtifactItem();
@@ -218,7 +218,7 @@ public class MuseumBuilding : Menu {
 		var hash = GDS_Building.instance().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
 		
 		menuHead.setTitle(buildInfo.buildName, System.Convert.ToInt32(hash["level"].Value), System.Convert.ToInt32(hash["prestige"].Value));
-		MyItems.instance().getInventoryData(Resetting);
+		MyItems.instance().getInventoryData(new CompilerGenerated.sl(Resetting));
 			
 		SoundMgr.instance().PlayOpenBuildMenu(buildInfo.typeId);
 	}

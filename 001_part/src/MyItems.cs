@@ -1192,7 +1192,7 @@ public class MyItems
 					foreach (SystemCfgCondition result in resultDatas)
 					{
                         int type = _Global.INT32(result.type);
-						if (type == (int)SystemCfgCondition.ConditionType.BuildingLevel)
+						if (type == ConditionType.Building)
 						{
                             int id = _Global.INT32(result.key);
                             int val = _Global.INT32(result.val);

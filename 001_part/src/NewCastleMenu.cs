@@ -38,7 +38,7 @@ public class NewCastleMenu : Menu
 		curUI = tabUI[0] as UIObject;	
 	}
 
-	protected override void indexChangedFunc(int index)
+	protected virtual void indexChangedFunc(int index)
 	{
 		// Details needs no setData here; its data comes from UpdateData.
 		curUI = tabUI[index] as UIObject;
@@ -145,7 +145,7 @@ public class NewCastleMenu : Menu
 	}
 	
 	
-	protected override void UpdateData (object buildingInfo)
+	public override void UpdateData (object buildingInfo)
 	{
 		g_buildInfor = buildingInfo as Building.BuildingInfo;
 		// The header shows the prestige level and prestige from the table, not the raw building

@@ -710,15 +710,15 @@ public class GuideControlValueChanged : StepAction
             throw new ArgumentNullException("ReplaceBtnOnClick");
         }
         var btn = replaceParams[0] as Button;
-        var del = replaceParams[1] as ICallable;
+        var del = replaceParams[1];
         var prm = replaceParams[2];
         if (null != del)
         {
-            del.Call(new object[] { prm });
+            UIElement.CallHandler(del, prm);
         }
         // The original handler and parameter are restored before Done runs, so only the first
         // click is intercepted.
-        btn.OnClick = del as System.MulticastDelegate;
+        btn.OnClick = del;
         btn.clickParam = prm;
         Done();
     }

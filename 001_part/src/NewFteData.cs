@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using GameMath = KBN.GameMath;
 using Boo.Lang.Runtime;
 using KBN;
 

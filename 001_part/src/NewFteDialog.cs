@@ -1,7 +1,6 @@
 using System;
 
 using KBN;
-using GameMath = KBN.GameMath;
 using CompilerGenerated = KBN._CompilerGenerated;
 using UnityEngine;
 using Boo.Lang.Runtime;
@@ -156,7 +155,7 @@ public class NewFteDialog : UIObject {
 		}
 	}
 	
-	public override object Data {
+	public virtual object Data {
 		set{
 			// Null is ignored; anything that is not a NewFteDisplayData becomes null in the cast
 			// and fails on the next line.
@@ -227,14 +226,14 @@ public class NewFteDialog : UIObject {
 	private void CalculateTextPage() {
 	}
 
-	public override void StartTextAdvancedAnim() {
+	public virtual void StartTextAdvancedAnim() {
 		currTextIndex = 0;
 		textPageIndex = 0;
 		textTiming = 0;
 		isTextAnimPlaying = true;
 	}
 	
-	public override void SkipTextAdvancedAnim() {
+	public virtual void SkipTextAdvancedAnim() {
 		currTextIndex = allContentText.Length;
 		showContentText = allContentText.Substring(0, currTextIndex);
 		guiderContent.txt = showContentText;

@@ -66,7 +66,7 @@ public class NewFteFlagIcon : UIObject
 		}
 	}
 
-	public override void SetTraceObject(UIObject uiObj)
+	public virtual void SetTraceObject(UIObject uiObj)
 	{
 		if (null == uiObj)
 		{
@@ -76,7 +76,7 @@ public class NewFteFlagIcon : UIObject
 		NewFteDisplayMgr.Instance().AddTracerGetRect(uiObj, this);
 	}
 
-	public override void SetTraceToolbarIndex(int index)
+	public virtual void SetTraceToolbarIndex(int index)
 	{
 		tabIndex = index;
 	}
@@ -111,7 +111,7 @@ public class NewFteFlagIcon : UIObject
 		iconLabel.rect.y = tabCenter.y - 0.5f * iconLabel.rect.height;
 	}
 
-	public override void SetDoneDelegate(ICallable del)
+	public virtual void SetDoneDelegate(ICallable del)
 	{
 		touchDoneDel = del;
 	}

@@ -84,7 +84,7 @@ public class NewFteGuideArrow : UIObject
         }
     }
 
-    public override object Data
+    public virtual object Data
     {
         set
         {

@@ -99,7 +99,7 @@ public class NewFteHighlightBorder : UIObject
 		}
 	}
 
-	public override object Data
+	public virtual object Data
 	{
 		set
 		{
@@ -117,7 +117,7 @@ public class NewFteHighlightBorder : UIObject
 		}
     }
 
-	public override void SetTraceObject(UIObject uiObj)
+	public virtual void SetTraceObject(UIObject uiObj)
 	{
 		if (null == uiObj)
 		{
@@ -156,7 +156,7 @@ public class NewFteHighlightBorder : UIObject
 	/// basicRectSize is read from the current border rect, so AutoExtendRect must run first for the
 	/// padding to be part of the base size.
 	/// </summary>
-	public override void StartScaleAnim()
+	public virtual void StartScaleAnim()
 	{
 		currAnimScale = 1F;
 		animDir = AnimDirPositive;
@@ -168,7 +168,7 @@ public class NewFteHighlightBorder : UIObject
 	/// <summary>
 	/// Returns the border to its unscaled padded size, centred where it was.
 	/// </summary>
-	public override void StopScaleAnim()
+	public virtual void StopScaleAnim()
 	{
 		currAnimScale = 1F;
 		isAnimPlaying = false;

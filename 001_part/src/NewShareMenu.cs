@@ -60,12 +60,12 @@ public class NewShareMenu : Menu
         showStatus(NativeCaller.IsShareLogin(Constant.ShareType.Share_FaceBook));
     }
     
-    public override void shareSendOk(string str)
+    public virtual void shareSendOk(string str)
     {
         
     }
 
-    public override void shareLogoutOk(string str)
+    public virtual void shareLogoutOk(string str)
     {
         int id = _Global.INT32(str);
         if (id == Constant.ShareType.Share_FaceBook)
@@ -76,7 +76,7 @@ public class NewShareMenu : Menu
     /// Expects "id:payload", where payload is the account JSON; a string without ':' makes IndexOf
     /// return -1 and Substring throw.
     /// </summary>
-    public override void shareLoginOk(string str)
+    public virtual void shareLoginOk(string str)
     {
         // Ignores the callback when this menu is not on the menu stack.
         if (!MenuMgr.getInstance().hasMenuByName(this.menuName))
@@ -115,7 +115,7 @@ public class NewShareMenu : Menu
         }
     }
 
-    public override void shareLoginFailed(string str)
+    public virtual void shareLoginFailed(string str)
     {
         if (MenuMgr.getInstance().hasMenuByName("ShareMenu"))
             ErrorMgr.instance().PushError(string.Empty, Datas.getArString("Share.LoginFailed_Content"), true, Datas.getArString("Common.OK"), null);
@@ -126,7 +126,7 @@ public class NewShareMenu : Menu
     /// Expects "id,account,account,...". Substring(2) assumes the id is a single digit followed by
     /// a comma, and the invite count is the number of fields after the id.
     /// </summary>
-    public override void shareSendInvite(string str)
+    public virtual void shareSendInvite(string str)
     {
         string[] accounts = str.Split(',');
         int id = _Global.INT32(accounts[0]);

@@ -173,7 +173,7 @@ public class NewcityItem : ListItem
     
     public virtual void CreatCity(object param)
     {
-        MenuMgr.instance.PushMenu("CreatNewCity", new Hash{{"plainId",null},{"buildCity", this.cityInfo}}, "trans_pop");
+        MenuMgr.instance.PushMenu("CreatNewCity", new Boo.Lang.Hash{{"plainId",null},{"buildCity", this.cityInfo}}, "trans_pop");
         // Opening the city clears its flash and stops the queue's notice so the prompt is not
         // repeated.
         this.cityInfo.flash = false;

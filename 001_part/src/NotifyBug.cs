@@ -20,13 +20,13 @@ public class NotifyBug : Label
 		}
 	}
 
-	override public void SetCnt(int cnt)
+	virtual public void SetCnt(int cnt)
 	{
 		notifyCnt = cnt;
 		txt = "" + notifyCnt;
 	}
 
-	override public int GetCnt()
+	virtual public int GetCnt()
 	{
 		return notifyCnt;
 	}

@@ -108,7 +108,7 @@ public class OverviewContent : UIObject {
 		
 	}
 	
-	public override NavigatorController navigatorController
+	public virtual NavigatorController navigatorController
 	{
 		get {
 			return controller;	
@@ -127,7 +127,7 @@ public class OverviewContent : UIObject {
 		// An "on" switch sends HIDE and an "off" switch sends DEFEND. The success handler
 		// recomputes the same value to keep the local seed in step.
 		var s = btnOnAndOff.on != flag ? Constant.City.DEFEND : Constant.City.HIDE;
-		Castle.instance().sanctuaryChange(g_curCityID, s, this.successHideFunc);
+		Castle.instance().sanctuaryChange(g_curCityID, s, new CompilerGenerated.ss(this.successHideFunc));
 		
 		
 	}
@@ -179,7 +179,7 @@ public class OverviewContent : UIObject {
 	void handleChangeTax()
 	{
 		g_lastTax = _Global.INT32(inputTaxNum.txt);
-		Castle.instance().changeTaxModal(g_lastTax, this.successChangeTax);
+		Castle.instance().changeTaxModal(g_lastTax, new CompilerGenerated.ss(this.successChangeTax));
 	}
 	
 	void successChangeTax(HashObject result)
@@ -214,7 +214,7 @@ public class OverviewContent : UIObject {
 		
 	}
 	
-	public override void setData ()
+	public virtual void setData ()
 	{
 		g_curCityID = GameMain.instance().getCurCityId();
 		seed = GameMain.instance().getSeed();
@@ -250,7 +250,7 @@ public class OverviewContent : UIObject {
 		
 	}
 	
-	public override void pushSubResource (int _type)
+	public virtual void pushSubResource (int _type)
 	{
 		UnityScript.Lang.Array innerData = new UnityScript.Lang.Array();
 		// Type 0 is gold, whose tax view has its own row layout. Types 1 to 4 use the bonus
@@ -298,7 +298,7 @@ public class OverviewContent : UIObject {
 		controller.push(resourceSubContent);	
 	}
 
-	public override void popSubResource ()
+	public virtual void popSubResource ()
 	{
 		controller.pop();
 	}
@@ -408,7 +408,7 @@ public class OverviewContent : UIObject {
 		
 	}
 	
-	protected override string handlerFilterInputFunc (string oldStr, string newStr)
+	protected virtual string handlerFilterInputFunc (string oldStr, string newStr)
 	{
 		// Non-digits are stripped first. An empty result counts as 0.
 		string s = _Global.FilterStringToNumberStr(newStr);
@@ -430,7 +430,7 @@ public class OverviewContent : UIObject {
 		return val != 0 ? string.Empty + val: string.Empty;
 	}
 	
-    public override String handlerInputDoneFunc(string input)
+    public virtual String handlerInputDoneFunc(string input)
     {
 		string newInput;
     	// When the input finishes with no digits, it resets to 0 everywhere. Otherwise the entered
@@ -452,7 +452,7 @@ public class OverviewContent : UIObject {
 		return newInput;
     }
 	
-    protected override void handlerSliderValueChanged(long val)
+    protected virtual void handlerSliderValueChanged(long val)
     {
         // Keeps the text field and the stored rate in step with slider drags. g_lastTax is what
         // the change-tax button submits via the input text.

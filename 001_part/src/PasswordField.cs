@@ -43,7 +43,7 @@ public class PasswordField : TextField {
 		}
 	}
 	
-	protected override void UpdateString()
+	protected virtual void UpdateString()
 	{
 		// One star per character, so "abc" shows as "***".
 		star = "";
@@ -80,7 +80,7 @@ public class PasswordField : TextField {
 		
 	}
 	
-	protected override void finishInput(int type){
+	protected internal override void finishInput(int type){
 		lastVisible = false;//set hide flag
 		done = true;//set finish flag, for we used this flag to check "whether finishInput work" instead of "whether keyboard still be alive"
 		mystyle.normal.background = TextureMgr.instance().LoadTexture("type_box",TextureType.DECORATION);//change background image

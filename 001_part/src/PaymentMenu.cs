@@ -72,7 +72,7 @@ public class PaymentMenu : PopMenu, IEventHandler
 	/// Rebuilds the whole list: an optional notice banner first, then one row per package, then the
 	/// free-gems entry.
 	/// </summary>
-	protected override void resetAll(int noticetype)
+	protected virtual void resetAll(int noticetype)
 	{
 		paymentList.clearUIObject();
 		cur_notice = null;
@@ -154,7 +154,7 @@ public class PaymentMenu : PopMenu, IEventHandler
 		paymentList.MoveToTop();
 	}
 	
-	protected override void updateNotice()
+	protected virtual void updateNotice()
 	{
 		resetAll(Payment.currentNoticeType);
 	}
@@ -162,7 +162,7 @@ public class PaymentMenu : PopMenu, IEventHandler
 	/// <summary>
 	/// Only removes the banner; the package rows stay.
 	/// </summary>
-	protected override void removeNotice()
+	protected virtual void removeNotice()
 	{
 		if (cur_notice)
 		{
@@ -189,7 +189,7 @@ public class PaymentMenu : PopMenu, IEventHandler
 		}
 	}
 	
-	public override void buyClick(object clickParam)
+	public virtual void buyClick(object clickParam)
 	{
 		if (Payment.instance().CheckBlockAndPopMessage())
 		{

@@ -130,7 +130,7 @@ public class PayItemRS : FullClickItem
 	/// <summary>
 	/// Only the listed pack sizes have artwork; any other currency hides the picture.
 	/// </summary>
-	public override void SetDiamond() 
+	public virtual void SetDiamond() 
 	{
 		diamond.SetVisible(true);
 		
@@ -175,7 +175,7 @@ public class PayItemRS : FullClickItem
 		this.gemNums.clearUIObject();
 	}
 	
-	public override void  handleBtn() 
+	public virtual void  handleBtn() 
 	{
 		if( this.m_Data.isTapJoy  ){
 			NativeCaller.ShowTapJoyOffers();
@@ -307,7 +307,7 @@ public class PaymentMenuRS : PopMenu,IEventHandler
 	/// Rebuilds the notice and list. A notice shows only when its type matches the requested one;
 	/// types 1 and 2 share one widget, type 8 needs payingStatus 2 in the seed.
 	/// </summary>
-	protected override void resetAll(int noticetype) 
+	protected virtual void resetAll(int noticetype) 
 	{
 		cur_notice = null;
 		
@@ -376,12 +376,12 @@ public class PaymentMenuRS : PopMenu,IEventHandler
 		paymentList.SetData(sets);  
 	}
 	
-	protected override void updateNotice() 
+	protected virtual void updateNotice() 
 	{
 		resetAll(Payment.currentNoticeType);
 	}
 
-	protected override void removeNotice() 
+	protected virtual void removeNotice() 
 	{
 		if( this.cur_notice != null )
 			this.cur_notice.SetVisible(false);

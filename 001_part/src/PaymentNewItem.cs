@@ -56,7 +56,7 @@ public class PaymentNewItem : UIObject
 		l_gem.SetRectWHFromTile();
 	}
 	
-	protected override void selectClick(object clickParam)
+	protected virtual void selectClick(object clickParam)
 	{
 		// Clicking an already-selected row does nothing; rows are only unselected by the menu.
 		if (!_selected)
@@ -65,7 +65,7 @@ public class PaymentNewItem : UIObject
 		}
 	}
 	
-	public override void SetSelected(bool b)
+	public virtual void SetSelected(bool b)
 	{
 		_selected = b;
 		toggle_button.selected = b;
@@ -88,7 +88,7 @@ public class PaymentNewItem : UIObject
 		}
 	}
 	
-	public override void SetRowData(Payment.PaymentElement data)
+	public virtual void SetRowData(Payment.PaymentElement data)
 	{
 		_data = data;
 		l_img.tile.name = data.icon;
@@ -129,14 +129,14 @@ public class PaymentNewItem : UIObject
 		}
 	}
 	
-	protected override void layoutPop()
+	protected virtual void layoutPop()
 	{
 		l_pop.SetRectWHFromTile();
 		// Right-aligns the banner inside the row.
 		l_pop.rect.x = rect.width - l_pop.rect.width;
 	}
 	
-	public override Payment.PaymentElement getData()
+	public virtual Payment.PaymentElement getData()
 	{
 		return _data;
 	}
@@ -156,11 +156,11 @@ public class PaymentNewItem : UIObject
 		return 0;
 	}
 	
-	public override void DrawDefaultBtn()
+	public virtual void DrawDefaultBtn()
 	{
 	}
 	
-	public override void SetScrollPos(int pos, int listHeight)
+	public virtual void SetScrollPos(int pos, int listHeight)
 	{
 		// Rows partly scrolled out of the list draw their tiles the other way, so the tiles are
 		// not drawn beyond the list.

@@ -19,7 +19,7 @@ public class PaymentNotice : UIObject
 	
 	private Payment.Notice notice;
 	
-	public override void Init(Payment.Notice notice)
+	public virtual void Init(Payment.Notice notice)
 	{
 		this.notice = notice;
 		btn_all.OnClick = onClick;
@@ -79,7 +79,7 @@ public class PaymentNotice : UIObject
 		return 0;
 	}
 	
-	public override void DrawDefaultBtn()
+	public virtual void DrawDefaultBtn()
 	{
 		Color oldColor = GUI.color;
 		// The button is drawn with a 40% black tint, and the previous GUI colour is restored
@@ -89,7 +89,7 @@ public class PaymentNotice : UIObject
 		GUI.color = oldColor;
 	}
 	
-	public override void onClick(object clickParam)
+	public virtual void onClick(object clickParam)
 	{
 		UnityNet.SendPaymentBI(10);
 		int currentNoticeType = Payment.currentNoticeType;
@@ -104,7 +104,7 @@ public class PaymentNotice : UIObject
 		}
 	}
 	
-	public override void SetScrollPos(int pos, int listHeight)
+	public virtual void SetScrollPos(int pos, int listHeight)
 	{
 		if (rect.y - (float)pos < 0 || rect.y + rect.height - (float)pos > listHeight)
 		{

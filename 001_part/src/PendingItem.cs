@@ -39,7 +39,7 @@ public class PendingItem : ListItem
 	/// <summary>
 	/// Writes the choice back to the member first, so the parent's count reads the new value.
 	/// </summary>
-	protected override void selectChange(bool b)
+	protected virtual void selectChange(bool b)
 	{
 		if(amvo != null)
 			amvo.selected = b;
@@ -47,7 +47,7 @@ public class PendingItem : ListItem
 			handlerDelegate.handleItemAction("PENDING", amvo);
 	}
 	
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		checkBox.selected = !checkBox.selected;
 	}

@@ -68,7 +68,7 @@ public class PieceItemDetail : UIObject {
 	/// A null param hides the row. A non-null param that is not a Piece makes data null and fails
 	/// on the first use.
 	/// </summary>
-	public override void SetData(System.Object param){
+	public virtual void SetData(System.Object param){
 		if( param != null ){
 			visible = true;
 			data = param as Piece;

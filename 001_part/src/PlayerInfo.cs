@@ -391,7 +391,7 @@ public class PlayerInfo : ComposedMenu
 	/// <summary>
 	/// Lists every city slot up to MaxCityCnt except those still INCOMING.
 	/// </summary>
-	public override void GetCityList()
+	public virtual void GetCityList()
 	{
 		Array weaveCities = new Array();
 		
@@ -415,7 +415,7 @@ public class PlayerInfo : ComposedMenu
 	/// Callback for the player's own worlds. The current world is put first in its language group
 	/// and its tab is selected by default. Ends by requesting the new-world list.
 	/// </summary>
-	public override void GetWorldList(HashObject param)
+	public virtual void GetWorldList(HashObject param)
 	{
 		// A failed response leaves the lists empty and never requests new worlds.
 		if(!RuntimeServices.ToBool(param["ok"].Value))
@@ -467,7 +467,7 @@ public class PlayerInfo : ComposedMenu
 	/// Callback for newly opened worlds; they are appended after the player's own worlds and then
 	/// both lists are filled.
 	/// </summary>
-	public override void GetNewWorlds(HashObject param)
+	public virtual void GetNewWorlds(HashObject param)
 	{
 		// 收到新世界列表返回
 		if(!RuntimeServices.ToBool(param["ok"].Value))
@@ -637,28 +637,28 @@ public class PlayerInfo : ComposedMenu
 	/// <summary>
 	/// citySequence starts at 1, while pages start at 0.
 	/// </summary>
-	public override void ViewCity(int citySequence)
+	public virtual void ViewCity(int citySequence)
 	{
 		titleTab.selectedIndex = 1;
 		cityList.SetToPage(citySequence - 1);
 	}
 	
-	public override void Updatecitypage(int citySequence)
+	public virtual void Updatecitypage(int citySequence)
 	{
 	}
 	
-	public override void NextCity()
+	public virtual void NextCity()
 	{
 	}
 	
-	public override void PrevCity()
+	public virtual void PrevCity()
 	{
 	}
 	
 	/// <summary>
 	/// Switches the visible world list and scrolls it back to the top.
 	/// </summary>
-	protected override void worldTabidxChgFunc(int idx)
+	protected virtual void worldTabidxChgFunc(int idx)
 	{
 		if(idx == 0)
 			worldList = worldEnglishList;

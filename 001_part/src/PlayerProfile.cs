@@ -355,7 +355,7 @@ public class PlayerProfile : PopMenu
 		OnInviteButton();
 	}
 
-	public override void PopOKFunc(HashObject result)
+	public virtual void PopOKFunc(HashObject result)
 	{
 		PlayerProfile playerProfile = this;
 		if (!RuntimeServices.EqualityOperator(result["userOfficerType"], (object)null))
@@ -370,7 +370,7 @@ public class PlayerProfile : PopMenu
 		playerProfile.OnInviteButton();
 	}
 
-	public override void okFunc(HashObject result)
+	public virtual void okFunc(HashObject result)
 	{
 		PlayerProfile playerProfile = this;
 		// When "ok" is false, the labels and buttons stay in their placeholder state, and
@@ -476,7 +476,7 @@ public class PlayerProfile : PopMenu
 		playerProfile.OnInviteButton();
 	}
 
-	public override void errorFunc(string msg, string errorCode)
+	public virtual void errorFunc(string msg, string errorCode)
 	{
 	}
 

@@ -190,7 +190,7 @@ public class PrestigeConfirmMenu : PopMenu {
 	/// Sends the upgrade with the current level; afterwards the menu stack is replaced by the main
 	/// city screen instead of just popping this popup.
 	/// </summary>
-	public override void OnPrestige() {
+	public virtual void OnPrestige() {
 		// 发送消息进行提升
 		Building.instance().upgradeAction( m_buildingInfo.typeId, m_buildingInfo.curLevel, m_buildingInfo.slotId );		
 		
@@ -198,7 +198,7 @@ public class PrestigeConfirmMenu : PopMenu {
 		MenuMgr.instance.SwitchMenu("MainChrom",null);
 	}
 	
-	public override void OnCancel() {
+	public virtual void OnCancel() {
 		MenuMgr.instance.PopMenu("");
 	}
 	

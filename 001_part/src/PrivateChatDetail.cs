@@ -48,7 +48,7 @@ public class PrivateChatDetail : SubMenu
 	}
 	
 	#region Client2Server
-	public override void Init(PrivateChatSheet parent)
+	public virtual void Init(PrivateChatSheet parent)
 	{
 		active = true;
 
@@ -253,7 +253,7 @@ public class PrivateChatDetail : SubMenu
 		one2oneMsgsScrollView.rect.y = 246;
 	}
 	
-	public override void AdjustRectByChatNotice()
+	public virtual void AdjustRectByChatNotice()
 	{
 		Notice notice = ChatNotices.instance().GetCurrentNotice();
 		bool hasNotice = (notice != null);
@@ -270,14 +270,14 @@ public class PrivateChatDetail : SubMenu
 		lastHasNotice = hasNotice;
 	}
 	
-	public override void AdjustRectByInputboxMoving(int moveSpeed)
+	public virtual void AdjustRectByInputboxMoving(int moveSpeed)
 	{
 		one2oneMsgsScrollView.rect.height += moveSpeed;
 		one2oneMsgsScrollView.AutoLayout();
 		one2oneMsgsScrollView.MoveToBottom();
 	}
 	
-	public override void AdjustRectByInputbox()
+	public virtual void AdjustRectByInputbox()
 	{
 		if (ChatMenu.getInstance().g_buttonSend.isVisible() || ChatMenu.getInstance().g_messageTxt.isVisible())
 		{
@@ -295,7 +295,7 @@ public class PrivateChatDetail : SubMenu
 		one2oneMsgsScrollView.MoveToBottom();
 	}
 	
-	public override void resetBottomOriginalPos()
+	public virtual void resetBottomOriginalPos()
 	{
 		AdjustRectByChatNotice();
 		AdjustRectByInputbox();
@@ -328,7 +328,7 @@ public class PrivateChatDetail : SubMenu
 		}
 	}
 	
-	public override void TrimOne2OneMsgDatas()
+	public virtual void TrimOne2OneMsgDatas()
 	{
 		if (currDetailConvData == null)
 			return;
@@ -349,12 +349,12 @@ public class PrivateChatDetail : SubMenu
 		}
 	}
 
-	public override void SendChat(string message)
+	public virtual void SendChat(string message)
 	{
 		if (currDetailConvData != null)
 		{
 			ChatItemData newChat = ChatItemData.GetChatItemData(message, currDetailConvData.targetName);
-			newChat.chatState = (int)ChatItemData.ChatState.Read;
+			newChat.chatState = ChatItemData.ChatStateReaded;
 			// The message is stored locally before the server confirms it; SendOne2OneChatOk later
 			// sets its server chat id.
 			parentPrivateSheet.AddSingleConvData(currDetailConvData.targetId, newChat);
@@ -368,7 +368,7 @@ public class PrivateChatDetail : SubMenu
 	
 	#region NetMessage
 	// 获取最新消息
-	public override void CombineConvDatasAndSort(GetOne2OneChatReponse newDatas)
+	public virtual void CombineConvDatasAndSort(GetOne2OneChatReponse newDatas)
 	{
 		if (newDatas.newChats == null || newDatas.newChats.Count == 0)
 			return;
@@ -380,7 +380,7 @@ public class PrivateChatDetail : SubMenu
 		foreach (var newChat in newDatas.newChats)
 		{
 			ChatItemData newChatItemData = ChatItemData.GetChatItemData(newDatas.userId, newDatas.userName, newDatas.allianceName, newChat.Key, newChat.Value.message, newChat.Value.dateTime);
-			newChatItemData.chatState = (int)ChatItemData.ChatState.Read;
+			newChatItemData.chatState = ChatItemData.ChatStateReaded;
 			newChatItemData.isIgnored = isOther;
 			chatItemDatasToAdd.Add(newChatItemData);
 		}

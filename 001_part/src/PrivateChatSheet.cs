@@ -55,7 +55,7 @@ public class PrivateChatSheet : MonoBehaviour
 	private bool lastHasNotice;
 	private SingleObjTransition objTrans = new SingleObjTransition();
 
-    public override void Init()
+    public virtual void Init()
 	{
 		active = true;
 		enabled = true;
@@ -74,7 +74,7 @@ public class PrivateChatSheet : MonoBehaviour
 		blankConvListPrompt.SetVisible(false);
 	}
 	
-	public override void Draw()
+	public virtual void Draw()
 	{
 		chatDetailMenu.Draw();
 		
@@ -95,7 +95,7 @@ public class PrivateChatSheet : MonoBehaviour
 	}
 	
 
-	public override void Update()					// Update is called once per frame
+	public virtual void Update()					// Update is called once per frame
 	{
 		if(enabled == false) return;
 		if(CurrPageIndex == PrivatePageConvList)
@@ -117,13 +117,13 @@ public class PrivateChatSheet : MonoBehaviour
 		objTrans.Update();
 	}
 	
-	public override void OnClear()
+	public virtual void OnClear()
 	{
 		chatDetailMenu.OnClear();
 	}
 
 	
-	public override void SetVisible(bool visible)
+	public virtual void SetVisible(bool visible)
 	{
 		if(visible)
 		{
@@ -147,7 +147,7 @@ public class PrivateChatSheet : MonoBehaviour
 		enabled = visible;
 	}
 	
-	public override int CurrPageIndex
+	public virtual int CurrPageIndex
 	{
 		get{return currPage;}
 		// Switching pages reconfigures controls and the input bar; assigning the same page again
@@ -175,7 +175,7 @@ public class PrivateChatSheet : MonoBehaviour
 		}
 	}
 
-    public override void PopSubMenu(UIObject subMenu, Boo.Lang.ICallable endDel)
+    public virtual void PopSubMenu(UIObject subMenu, Boo.Lang.ICallable endDel)
     {
         objTrans.BeginPop(subMenu, endDel);
     }
@@ -343,7 +343,7 @@ public class PrivateChatSheet : MonoBehaviour
 		lastHasNotice = hasNotice;
 	}
 	
-	public override void AdjustRectByInputboxMoving(int moveSpeed)
+	public virtual void AdjustRectByInputboxMoving(int moveSpeed)
 	{
         Debug.Log("AdjustRectByInputboxMoving");
         if(CurrPageIndex == PrivatePageOne2OneList)
@@ -353,7 +353,7 @@ public class PrivateChatSheet : MonoBehaviour
         }
 	}
 	
-	public override void resetBottomOriginalPos()
+	public virtual void resetBottomOriginalPos()
 	{
 		chatDetailMenu.resetBottomOriginalPos();
 	}
@@ -469,7 +469,7 @@ public class PrivateChatSheet : MonoBehaviour
 	}
 
 	#region One2OneUI
-	public override void SendChat(string message)
+	public virtual void SendChat(string message)
 	{
 		chatDetailMenu.SendChat(message);
 	}
@@ -536,7 +536,7 @@ public class PrivateChatSheet : MonoBehaviour
 			NewestChatId = (NewestChatId >= conversationDatas[i].newestChatId ? NewestChatId : conversationDatas[i].newestChatId);
 	}
 	
-	public override void CombineConvDatasAndSort(GetConversationsReponse newDatas)
+	public virtual void CombineConvDatasAndSort(GetConversationsReponse newDatas)
 	{
 		// A response with no chats is ignored entirely, so the list is not resorted or trimmed.
 		if(null == newDatas.playerInfos || null == newDatas.playerChats || newDatas.playerChats.Count == 0) return;
@@ -575,9 +575,8 @@ public class PrivateChatSheet : MonoBehaviour
 				        int chatId = _Global.INT32(curChat.Key);
 				        GetConversationsReponse.PlayerChatInfo.NewChat chatInfo = curChat.Value as GetConversationsReponse.PlayerChatInfo.NewChat;
 				        ChatItemData chatItemData = ChatItemData.GetChatItemData(curTargetId, playerInfo.userName, playerInfo.allianceName, chatId, chatInfo.message, chatInfo.dateTime);
-				        // Server list results are marked GetAck, while one-to-one pushes below are
-				        // marked NotAck.
-				        chatItemData.chatState = ChatItemData.EChatState.GetAck;
+				        // Server list results are marked unread, as are the one-to-one pushes below.
+				        chatItemData.chatState = ChatItemData.ChatStateUnread;
 				        chatItemData.isIgnored = isIgnored;
 				        temChatItemDatas.Add(chatItemData);
 				    }
@@ -597,7 +596,7 @@ public class PrivateChatSheet : MonoBehaviour
 		TrimConvDatas();
 	}
 	
-	public override void CombineConvDatasAndSort(GetOne2OneChatReponse newDatas)
+	public virtual void CombineConvDatasAndSort(GetOne2OneChatReponse newDatas)
 	{
 		if(null == newDatas.newChats || newDatas.newChats.Count == 0) return;
 
@@ -620,7 +619,7 @@ public class PrivateChatSheet : MonoBehaviour
 	    foreach(KeyValuePair<int, GetOne2OneChatReponse.NewChat> curChat in newDatas.newChats)
 	    {
 	     	ChatItemData chatItemData = ChatItemData.GetChatItemData(newDatas.userId, newDatas.userName, newDatas.allianceName, curChat.Key, curChat.Value.message,  curChat.Value.dateTime);
-	        chatItemData.chatState = ChatItemData.EChatState.NotAck;
+	        chatItemData.chatState = ChatItemData.ChatStateUnread;
 			chatItemData.isIgnored = isIgnored;
 	        temChatLst.Add(chatItemData);
 	    }
@@ -670,7 +669,7 @@ public class PrivateChatSheet : MonoBehaviour
 		return -result;
 	}
 	
-	public override SingleConvData GetSingleConvData(int targetId)
+	public virtual SingleConvData GetSingleConvData(int targetId)
 	{
 		// -1 marks an unknown id, so it never matches a conversation.
 		if(-1 == targetId) return null;
@@ -684,7 +683,7 @@ public class PrivateChatSheet : MonoBehaviour
 		return null;
 	}
 	
-	public override SingleConvData GetSingleConvData(string targetName)
+	public virtual SingleConvData GetSingleConvData(string targetName)
 	{
 		if(String.IsNullOrEmpty(targetName)) return null;
 		
@@ -699,7 +698,7 @@ public class PrivateChatSheet : MonoBehaviour
 		return null;
 	}
 	
-	public override object AddSingleConvData(int targetId,  ChatItemData chatItemData) 
+	public virtual object AddSingleConvData(int targetId,  ChatItemData chatItemData) 
 	{
 		if(-1 == targetId) return null;
 		
@@ -728,7 +727,7 @@ public class PrivateChatSheet : MonoBehaviour
         return null;
 	}
 	
-	public override object AddSingleConvData(string targetName, ChatItemData chatItemData) 
+	public virtual object AddSingleConvData(string targetName, ChatItemData chatItemData) 
 	{
 		if(String.IsNullOrEmpty(targetName)) return null;
 		
@@ -756,7 +755,7 @@ public class PrivateChatSheet : MonoBehaviour
         return null;
 	}
 	
-	public override object UpdateSingleConvData(string targetName, int targetId) 
+	public virtual object UpdateSingleConvData(string targetName, int targetId) 
 	{
 		if(String.IsNullOrEmpty(targetName)) return null;
 		
@@ -799,7 +798,7 @@ public class PrivateChatSheet : MonoBehaviour
         return null;
 	}
 	
-	public override object UpdateSendNewChatId(string targetName, int chatId) 
+	public virtual object UpdateSendNewChatId(string targetName, int chatId) 
 	{
 		if(String.IsNullOrEmpty(targetName)) return null;
 		
@@ -815,7 +814,7 @@ public class PrivateChatSheet : MonoBehaviour
         return null;
 	}
 	
-	public override void RemoveSingleConvData(int targetId) 
+	public virtual void RemoveSingleConvData(int targetId) 
 	{
 		if(-1 == targetId) return;
 		
@@ -830,7 +829,7 @@ public class PrivateChatSheet : MonoBehaviour
 		}
 	}
 
-	public override object RemoveSingleConvData(string targetName) 
+	public virtual object RemoveSingleConvData(string targetName) 
 	{
 		if(String.IsNullOrEmpty(targetName)) return null;
 
@@ -846,7 +845,7 @@ public class PrivateChatSheet : MonoBehaviour
         return null;
 	}
 	
-	public override void SaveConvDatas ()
+	public virtual void SaveConvDatas ()
 	{
 		List<SingleConvData> dataForSave = new List<SingleConvData>();
 		// Only the last ConvListToplimit entries are saved; with 25 conversations and a limit of
@@ -943,7 +942,7 @@ public class PrivateChatSheet : MonoBehaviour
 	#endregion
 
 	#region PrivateNotify
-	public override void RemoveConvItem(string targetName)
+	public virtual void RemoveConvItem(string targetName)
 	{
 		ConversationItem specItem = null;
 		for(int i = 0; i < conversationScrollView.numUIObject; i ++)

@@ -85,14 +85,14 @@ public class PrivetorId : SubMenu
 		btnContinue.Draw();
     }
     
-	public override void CreatId(System.Object param)
+	public virtual void CreatId(System.Object param)
 	{
 		PlayerSetting p = m_parent as PlayerSetting;
 		m_parent.PushSubMenu(p.creatPrivetorIdMenu, param);
 		UnityNet.SendPrivetorBI(BIPosition, 3);
     }
 
-	public override void Login(System.Object param)
+	public virtual void Login(System.Object param)
 	{
 		PlayerSetting p = m_parent as PlayerSetting;
 		long privetorId = Datas.instance().getPrivetorId();

@@ -172,7 +172,7 @@ public class ProgressSlot : ListItem {
 	//=  初始化 進度條 的 函數
 	//=======================================================
 	
-	override public void Init(QueueItem updateData){
+	virtual public void Init(QueueItem updateData){
 		
 		element = updateData;
 		buildingName = updateData.itemName;
@@ -265,12 +265,12 @@ public class ProgressSlot : ListItem {
 		
 	}
 	
-	override public void changeBackground(Texture2D _background){
+	virtual public void changeBackground(Texture2D _background){
 		if(_background) progressBar.thumb.mystyle.normal.background = _background;
 	}
 	
 	//判斷裡面有否 要跳轉到建物選單的 狀況
-	protected override void buttonHandler(object clickParam){
+	protected virtual void buttonHandler(object clickParam){
 		// Clicks do nothing unless speed-up is shown. btnAction picks the action, and any unlisted
 		// action opens the speed-up menu.
 		if(element.showSpeedUp){
@@ -284,7 +284,7 @@ public class ProgressSlot : ListItem {
 			
 			case "OPENREWARD":
 				MarchVO monData = element as MarchVO;
-				March.instance().openSurveyReward(monData, monData.marchId, monData.marchType, monData.cityId, March.instance().surveyError);
+				March.instance().openSurveyReward(monData, monData.marchId, monData.marchType, monData.cityId, new CompilerGenerated.ss(March.instance().surveyError));
 				break;
 			
 			case "JUMPTOCASAL":
@@ -305,14 +305,14 @@ public class ProgressSlot : ListItem {
 		}
 	}
 		
-	protected override void extraButtonHandler(object clickParam){
+	protected virtual void extraButtonHandler(object clickParam){
 		if(element.showExtraButton){
 			
 			switch (element.extraBtnAction)
 			{
 			case "SURVEY":
 				MarchVO marchVO = element as MarchVO;
-				March.instance().startSurvey(marchVO, marchVO.marchId, marchVO.marchType, marchVO.cityId, March.instance().surveyError);
+				March.instance().startSurvey(marchVO, marchVO.marchId, marchVO.marchType, marchVO.cityId, new CompilerGenerated.ss(March.instance().surveyError));
 				break;
 			
 			case "CANCEL":
@@ -322,10 +322,10 @@ public class ProgressSlot : ListItem {
                 dialog.setContentRect(70, 75, 0, 140);
 				dialog.setButtonText(Datas.getArString("Common.Confirm"),Datas.getArString("Common.Close_Button"));
 				// Confirming cancels the survey and then closes the dialog.
-				MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("MessagesModal.CancelSurvey"), "", delegate(){
+				MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("MessagesModal.CancelSurvey"), "", new CompilerGenerated.sl(delegate(){
 					March.instance().cancelSurvey(marchVO1, marchVO1.marchId, marchVO1.marchType, marchVO1.cityId, null);
 					dialog.close();
-					}, null);
+					}), null);
 				break;
 			default: 
 				break;
@@ -333,14 +333,14 @@ public class ProgressSlot : ListItem {
 		}
 	}
 
-	override public QueueItem getElement(){
+	virtual public QueueItem getElement(){
 		return element;
 	}
 	
 	/// <summary>
 	/// This always returns null, after which willBeRemoved reports true.
 	/// </summary>
-	override public QueueItem clearElement(){
+	virtual public QueueItem clearElement(){
 		element = null;
 		return element;
 	}

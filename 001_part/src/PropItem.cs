@@ -54,7 +54,7 @@ public class PropItem : ListItem {
 	/// <summary>
 	/// All three actions are accepted here but currently do nothing.
 	/// </summary>
-	public override void buttonHandler (string param) {
+	public virtual void buttonHandler (string param) {
 		if (param == ACTION_BUY) {
 		} else if (param == ACTION_USE) {
 		} else if (param == ACTION_BUY_USE) {

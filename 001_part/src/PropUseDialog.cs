@@ -43,7 +43,7 @@ public class PropUseDialog : Menu {
 			DrawTextureClipped (background, new Rect(0,0,background.width, background.height), new Rect(0,0,rect.width, rect.height), rotation);
 	}
 	
-   	public override void buttonClick (object clickParam) {
+   	public virtual void buttonClick (object clickParam) {
    		MenuMgr.instance.PopMenu("") ;
    	}
    	

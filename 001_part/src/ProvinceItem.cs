@@ -46,7 +46,7 @@ public class ProvinceItem : ListItem
         this.radioBtn.valueChangedFunc = new CompilerGenerated.tf(this.valueChangedFunc);
     }
     
-    protected  override void  valueChangedFunc(bool b)
+    protected  virtual void  valueChangedFunc(bool b)
     {
         // Only a check notifies the handler. Unchecking sends nothing, because the handler clears
         // the previous row itself.

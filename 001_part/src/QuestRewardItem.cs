@@ -22,7 +22,7 @@ public class QuestRewardItem : UIObject
     /// Picks the icon sheet and tile name from the reward type and id, e.g. a unit with id 5 uses
     /// tile "ui_5"; unknown types get no icon.
     /// </summary>
-    public override void setData(object _data)
+    public virtual void setData(object _data)
     {
         Quests.DataReward data = _data as Quests.DataReward;
         var t2d = default(Texture2D);

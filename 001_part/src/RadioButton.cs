@@ -29,7 +29,7 @@ public class RadioButton : CheckBox {
 		return -1;
 	}
 		
-	override public void SetController(RadioButtonController ctrl){
+	virtual public void SetController(RadioButtonController ctrl){
 		controller = ctrl;
 	}
 }

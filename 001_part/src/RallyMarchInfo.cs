@@ -65,7 +65,7 @@ public class RallyMarchInfo : ComposedUIObj
 
 	private float buttonSmalltHeight;
 
-	public override void Init(NavigatorController nc)
+	public virtual void Init(NavigatorController nc)
 	{
 		this.nc = nc;
 		btn_back.OnClick = new CompilerGenerated.sp(buttonHandler);
@@ -83,7 +83,7 @@ public class RallyMarchInfo : ComposedUIObj
 		line.setBackground("between line", TextureType.DECORATION);
 	}
 
-	public override void resetNC(NavigatorController nc)
+	public virtual void resetNC(NavigatorController nc)
 	{
 		this.nc = nc;
 	}
@@ -92,7 +92,7 @@ public class RallyMarchInfo : ComposedUIObj
 	/// The param decides the mode: a MarchVO fills rmvo, anything else is treated as a
 	/// TileTroopInfo. Cached march details are reused, otherwise didShowed requests them.
 	/// </summary>
-	public override void showMarchInfo(object param)
+	public virtual void showMarchInfo(object param)
 	{
 		rmvo = (param as MarchVO);
 		wildTroop = (param as Attack.TileTroopInfo);
@@ -169,7 +169,7 @@ public class RallyMarchInfo : ComposedUIObj
 	/// <summary>
 	/// Requests march details only when nothing is cached; the reply comes back through updateData.
 	/// </summary>
-	public override void didShowed()
+	public virtual void didShowed()
 	{
 		if (rmvo != null)
 		{
@@ -188,7 +188,7 @@ public class RallyMarchInfo : ComposedUIObj
 	/// Fills the view from a server reply and caches it on whichever source object is active, so
 	/// reopening skips the request. The reply must contain a "march" hash.
 	/// </summary>
-	protected override void updateData(HashObject result)
+	protected virtual void updateData(HashObject result)
 	{
 		HashObject hashObject = result["march"];
 		data_loaded = true;
@@ -361,7 +361,7 @@ public class RallyMarchInfo : ComposedUIObj
 	/// The march is looked up again before every action; if it no longer exists the whole menu is
 	/// closed instead of acting on stale data.
 	/// </summary>
-	public override void buttonHandler(object clickParam)
+	public virtual void buttonHandler(object clickParam)
 	{
 		MarchVO vo = null;
 		if (rmvo != null)
@@ -429,7 +429,7 @@ public class RallyMarchInfo : ComposedUIObj
 	/// <summary>
 	/// Marks the wild troop for removal and returns to the movement list.
 	/// </summary>
-	protected override void recall_back(object result)
+	protected virtual void recall_back(object result)
 	{
 		if (wildTroop != null)
 		{
@@ -438,12 +438,12 @@ public class RallyMarchInfo : ComposedUIObj
 		nc.pop();
 	}
 
-	public override Attack.TileTroopInfo getTileTroopInfo()
+	public virtual Attack.TileTroopInfo getTileTroopInfo()
 	{
 		return wildTroop;
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		scroll_troop.Clear();
 	}

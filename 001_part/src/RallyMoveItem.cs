@@ -103,7 +103,7 @@ public class RallyMoveItem : FullClickItem
 		l_corxy.txt = "(" + rmVO.toXCoord + "," + rmVO.toYCoord + ")";
 	}
 
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		object obj = clickParam;
 		if (RuntimeServices.EqualityOperator(obj, "view"))

@@ -172,7 +172,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		SoundMgr.instance().PlayOpenBuildMenu(buildInfo.typeId);
 	}
 
-	protected override void updateData(object buildingInfo)
+	protected virtual void updateData(object buildingInfo)
 	{
 		buildInfo = buildingInfo as Building.BuildingInfo;
 		HashObject prestigeDataFromRealLv = GDS_Building.instance().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
@@ -217,7 +217,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		}
 	}
 
-	public override void refreshData()
+	public virtual void refreshData()
 	{
 		RallyPointBuilding rallyPointBuilding = this;
 		tlist = Barracks.instance().GetTroopListWithOutZero();
@@ -277,7 +277,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		}
 	}
 
-	protected override void buttonHandler(object clickParam)
+	protected virtual void buttonHandler(object clickParam)
 	{
 		object obj = clickParam;
 		if (RuntimeServices.EqualityOperator(obj, ACTION_2March))
@@ -286,7 +286,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		}
 	}
 
-	protected override void changeTab(int index)
+	protected virtual void changeTab(int index)
 	{
 		viewIndex = index;
 		updateBlankTip();
@@ -295,7 +295,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 	/// <summary>
 	/// Shows the empty message only on the troops or movements tab when its list is null or empty.
 	/// </summary>
-	protected override void updateBlankTip()
+	protected virtual void updateBlankTip()
 	{
 		blankTip.SetVisible(false);
 		switch (viewIndex)

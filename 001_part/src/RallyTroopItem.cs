@@ -34,7 +34,7 @@ public class RallyTroopItem : ListItem
 		if (troopInfo != null)
 		{
 			l_content.txt = string.Empty + troopInfo.owned;
-			l_title.SetFont(SimpleUIObj.FontSize.M, SimpleUIObj.FontType.Bold);
+			l_title.SetFont(FontSize.M, FontType.Bold);
 			l_title.txt = troopInfo.troopName;
 			l_img.useTile = true;
 			l_img.tile = TextureMgr.instance().UnitSpt().GetTile(troopInfo.troopTexturePath);

@@ -230,7 +230,7 @@ public class ReportObj : UIObject
 	/// Keeps the header and asks the server for the full report. The view stays blank until
 	/// successFunc stores the reply, because Draw checks g_isDraw, which is reset here.
 	/// </summary>
-	public override void setData(object param)
+	public virtual void setData(object param)
 	{
 		g_header = param as HashObject;
 		g_marchType = _Global.INT32(g_header["marchtype"]);
@@ -251,7 +251,7 @@ public class ReportObj : UIObject
 		}
 	}
 
-	public override void setObjColor(UnityEngine.Color color)
+	public virtual void setObjColor(UnityEngine.Color color)
 	{
 		labelTitle.mystyle.normal.textColor = color;
 		labelDescription.mystyle.normal.textColor = color;

@@ -33,12 +33,12 @@ public class RequireContent : UIObject
 		l_have.txt = Datas.getArString("Common.youOwn");
 	}
 
-	public override void setMaxShowNum(int maxNum)
+	public virtual void setMaxShowNum(int maxNum)
 	{
 		MAX_SHOW = maxNum;
 	}
 
-	public override void setFrameVisible(bool enable)
+	public virtual void setFrameVisible(bool enable)
 	{
 		l_bg.SetVisible(enable);
 	}
@@ -67,11 +67,11 @@ public class RequireContent : UIObject
 		return 0;
 	}
 
-	public override void showRequire(UnityScript.Lang.Array requirements)
+	public virtual void showRequire(UnityScript.Lang.Array requirements)
 	{
 		showRequire(requirements, false);
 	}
-	public override void showRequire(UnityScript.Lang.Array requirements, bool autoSize)
+	public virtual void showRequire(UnityScript.Lang.Array requirements, bool autoSize)
 	{
 		// A null list keeps req_ok and the rows from the previous call.
 		if (requirements == null) return;
@@ -100,7 +100,7 @@ public class RequireContent : UIObject
 		scroll.ResetPos();
 	}
 
-	public override void ForceUpdate(bool force)
+	public virtual void ForceUpdate(bool force)
 	{
 		if (force) scroll.Update();
 	}
@@ -135,7 +135,7 @@ public class RequireContent : UIObject
 		sbg_1.rect.height = rect.height;
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		scroll.Clear();
 	}

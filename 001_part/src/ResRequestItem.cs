@@ -30,12 +30,12 @@ public class ResRequestItem : UIObject
 	/// The amount comes from the text box, not the slider, so a typed value overrides the stop the
 	/// slider shows.
 	/// </summary>
-	public override long GetValue()
+	public virtual long GetValue()
 	{
 		return _Global.INT64(txt.txt);
 	}
 
-	public override void Init(int type)
+	public virtual void Init(int type)
 	{
 		Type = type;
 		com.rect = rect;
@@ -50,13 +50,13 @@ public class ResRequestItem : UIObject
 		txt.maxChar = 9;
 		txt.Init();
 		lblIcon.mystyle.normal.background = Resource.getResourceTexure(Type);
-		resourceBar.valueChangingFunc = resBarChanging;
+		resourceBar.valueChangingFunc = new CompilerGenerated.tl(resBarChanging);
 	}
 
 	/// <summary>
 	/// val must be 0 to 4 because it indexes values.
 	/// </summary>
-	public override void InitValue(int val)
+	public virtual void InitValue(int val)
 	{
 		resourceBar.SetCurValue(val);
 		txt.txt = RuntimeServices.op_Addition(values[val], string.Empty);

@@ -32,7 +32,7 @@ public class ResourceBar : Slider
 		// valueChangedFunc, not only actual changes.
 		if (!isDown && Event.current.type != EventType.Repaint && !RuntimeServices.EqualityOperator(valueChangedFunc, null))
 		{
-			valueChangedFunc.Call(new object[] { tmpV });
+			valueChangedFunc(tmpV);
 		}
 		if ((!isDown || !actRect.Contains(Event.current.mousePosition)) && Event.current.type != EventType.Repaint)
 		{

@@ -56,7 +56,7 @@ public class ResourceItemObj : UIObject {
 	/// lines up with the name on the same row, so both strings must keep the same order and
 	/// spacing.
 	/// </summary>
-	public override void setData(UnityScript.Lang.Array data , int type)
+	public virtual void setData(UnityScript.Lang.Array data , int type)
 	{
 		if (type == 1 || type == 2 || type == 3 || type == 4) {
 	    		labelItemsName.txt = Datas.getArString("OpenPalace.BaseBuildingProduction") + "\n\n" + Datas.getArString("OpenPalace.UrbanPraefectBonus")

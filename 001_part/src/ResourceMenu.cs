@@ -73,7 +73,7 @@ public class ResourceMenu : Menu {
         menuHead = null;
 	}	
 	
-	public override void GetList () {		
+	public virtual void GetList () {		
 		UnityScript.Lang.Array arr = new UnityScript.Lang.Array();
 		int cityid = GameMain.instance().getCurCityId();
 		// Food upkeep is worked out once and stored for every looped resource; it only has meaning

@@ -190,7 +190,7 @@ public class ResourceViewObj : UIObject {
 		/// _curPro is indexed by resource code: 0 gold, 1 food, 2 wood, 3 stone, 4 steel, so it
 		/// needs at least five entries.
 		/// </summary>
-		public override void setData(UnityScript.Lang.Array _curPro , long _upkeep)
+		public virtual void setData(UnityScript.Lang.Array _curPro , long _upkeep)
 		{
 			l_line1.setBackground("between line_list_small" ,TextureType.DECORATION);
 			l_line2.setBackground("between line_list_small" ,TextureType.DECORATION);

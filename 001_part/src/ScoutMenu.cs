@@ -39,7 +39,7 @@ public class ScoutMenu : PopMenu
 
 		// Handlers are reassigned on every push, so a reused popup always scouts the tile it was
 		// last opened for.
-		scoutNowBtn.OnClick = (p) =>
+		scoutNowBtn.OnClick = (object p) =>
 		{
 			object seed = GameMain.instance().getSeed();
 			int num = 2;
@@ -64,7 +64,7 @@ public class ScoutMenu : PopMenu
 				scout.scout(xText, (string)obj2, true, new Scout.ScoutOkCallbcak(this.scoutOkCallback));
 			}
 		};
-		scoutBtn.OnClick = (p) =>
+		scoutBtn.OnClick = (object p) =>
 		{
 			Scout scout = Scout.instance();
 			object obj = (param2 as System.Collections.Hashtable)["x"];

@@ -40,7 +40,7 @@ public class ScrollViewForMail : ScrollView
     /// A null index array does nothing. The indices must be ascending, because the slide and the
     /// rebuild both walk them in order.
     /// </summary>
-    public override void deleteItemWithAnimation(UnityScript.Lang.Array _indexArr, UnityScript.Lang.Array _itemsArr = null, int _curPage = 0, int _totalPage = 0)
+    public virtual void deleteItemWithAnimation(UnityScript.Lang.Array _indexArr, UnityScript.Lang.Array _itemsArr = null, int _curPage = 0, int _totalPage = 0)
     {
         if(_indexArr != null)
         {

@@ -34,7 +34,7 @@ public class ShareContainer : UIObject
     /// Expects "id:loginName"; stores the name on that row and rebuilds the list so the row shows
     /// it.
     /// </summary>
-    public override void shareSendOk(string str)
+    public virtual void shareSendOk(string str)
     {
         UnityScript.Lang.Array sendStatus = str.Split(':');
         int id = _Global.INT32(sendStatus[0]);
@@ -74,7 +74,7 @@ public class ShareItem : ListItem
     [NonSerialized]
     private static UnityScript.Lang.Array ICONS = new string[]{string.Empty,"share_tt","share_fb","share_e","share_sms"};
 
-    public override void Init(int type,string loginName)
+    public virtual void Init(int type,string loginName)
     {
         this.loginName = loginName;
         // The name is saved per type so Init(type) can still show it when the native layer returns
@@ -83,7 +83,7 @@ public class ShareItem : ListItem
         Init(type);
     }
 
-    public override void Init(int type)
+    public virtual void Init(int type)
     {
         bool connected = default(bool);
         
@@ -114,7 +114,7 @@ public class ShareItem : ListItem
     /// Twitter and Facebook rows switch between login and logout/share buttons; e-mail and SMS rows
     /// only ever show share.
     /// </summary>
-    public override void setStatus(bool login,int type)
+    public virtual void setStatus(bool login,int type)
     {
         share_type = type;
         if (type == Constant.ShareType.Share_Twitter || type == Constant.ShareType.Share_FaceBook)
@@ -145,7 +145,7 @@ public class ShareItem : ListItem
     [NonSerialized]
     public static string msg4Send;
 
-    public override void buttonHandler(System.Object clickParam)
+    public virtual void buttonHandler(System.Object clickParam)
     {
         switch (clickParam)
         {

@@ -89,7 +89,7 @@ public class SkillInformationMenu : Menu, ITouchable
 		MenuMgr.instance.PopMenu(string.Empty);
 	}
 
-	public override void SetTitle(string title)
+	public virtual void SetTitle(string title)
 	{
 		mMenuHead.l_title.txt = title;
 	}
@@ -155,7 +155,7 @@ public class SkillInformationMenu : Menu, ITouchable
 		view.SetData(array);
 	}
 
-	public override void AutoLayout()
+	public virtual void AutoLayout()
 	{
 		switch (menuType)
 		{
@@ -199,12 +199,12 @@ public class SkillInformationMenu : Menu, ITouchable
 	{
 	}
 
-	public override string GetName()
+	public virtual string GetName()
 	{
 		return string.Empty;
 	}
 
-	public override bool IsVisible()
+	public virtual bool IsVisible()
 	{
 		return visible;
 	}
@@ -214,17 +214,17 @@ public class SkillInformationMenu : Menu, ITouchable
 		mAbsoluteRect = new Rect(0f, 0f, 640f, 960f);
 	}
 
-	public override Rect GetAbsoluteRect()
+	public virtual Rect GetAbsoluteRect()
 	{
 		return mAbsoluteRect;
 	}
 
-	public override int GetZOrder()
+	public virtual int GetZOrder()
 	{
 		return 1000;
 	}
 
-	public override void SetTouchableActiveFunction(ICallable Activated)
+	public virtual void SetTouchableActiveFunction(ICallable Activated)
 	{
 		mActivated = Activated;
 	}

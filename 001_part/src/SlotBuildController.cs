@@ -68,7 +68,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Orders the "PosSlot" children by world z, with higher z first, using an insertion sort. Each
     /// slot then gets a layer height, so nearer slots stack above farther ones.
     /// </summary>
-    protected override void sortSlot()
+    protected virtual void sortSlot()
     {
         UnityScript.Lang.Array array = new UnityScript.Lang.Array(100);
         int num = 0;
@@ -224,7 +224,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     }
 
     [Boo.Lang.DuckTyped()]
-    public override object addBuildingAnimation(int slotId, int buildingTypeId)
+    public virtual object addBuildingAnimation(int slotId, int buildingTypeId)
     {
         destroyOldBuilding(slotId);
         Transform transform = this.transform.Find("PosSlot" + slotId.ToString());
@@ -243,7 +243,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
         return null;
     }
 
-    public override void OnFadeOutStart(FadeInAndOut fadeInAndOut, Hashtable userData)
+    public virtual void OnFadeOutStart(FadeInAndOut fadeInAndOut, Hashtable userData)
     {
     }
 
@@ -251,7 +251,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Only the shared hit effect triggers onHitSlot. Prestige fades also call this delegate and
     /// are ignored here.
     /// </summary>
-    public override void OnFadeOutFinish(FadeInAndOut fadeInAndOut, Hashtable userData)
+    public virtual void OnFadeOutFinish(FadeInAndOut fadeInAndOut, Hashtable userData)
     {
         if (!RuntimeServices.EqualityOperator(fadeInAndOut, hitEffect))
         {
@@ -261,7 +261,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
         GameMain.instance().onHitSlot(hitSlotId);
     }
 
-    protected override GameObject genPrestigeAni(Transform posTransform)
+    protected virtual GameObject genPrestigeAni(Transform posTransform)
     {
         GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(normalBuildingPrestigeTransAni, posTransform.position, normalBuildingPrestigeTransAni.transform.localRotation);
         gameObject.SetActiveRecursively(this.gameObject.active);
@@ -273,7 +273,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Each call grows the slot's y scale by a further 0.1. The change is never undone in this
     /// class.
     /// </summary>
-    public override void addPrestigeAniWithBuilding(int slotId, int buildingTypeId, int buildingLevel)
+    public virtual void addPrestigeAniWithBuilding(int slotId, int buildingTypeId, int buildingLevel)
     {
         Transform transform = this.transform.Find("PosSlot" + slotId.ToString());
         if (transform == null)
@@ -296,7 +296,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Rebuilds the slot at the new level, then fades in the building sprite found under the
     /// slot-id child. A wall uses its "wall" node instead of the per-city image name.
     /// </summary>
-    protected override void addPrestigeEffect(int slotId, int buildingTypeId, int buildingLevel)
+    protected virtual void addPrestigeEffect(int slotId, int buildingTypeId, int buildingLevel)
     {
         GameObject gameObject = addBuilding(slotId, buildingTypeId, buildingLevel);
         FadeInAndOut fadeInAndOut = new FadeInAndOut();
@@ -334,7 +334,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// The old building is always destroyed first, even when the PosSlot is missing. In that case
     /// the slot is left empty and null is returned.
     /// </summary>
-    public override GameObject addBuilding(int slotId, int buildingTypeId, int buildingLevel)
+    public virtual GameObject addBuilding(int slotId, int buildingTypeId, int buildingLevel)
     {
         destroyOldBuilding(slotId);
         Transform transform = this.transform.Find("PosSlot" + slotId.ToString());
@@ -361,7 +361,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
         return null;
     }
 
-    public override void showDecration(BuildingDecMgr.DecrationInfor decInfor, GameObject obj)
+    public virtual void showDecration(BuildingDecMgr.DecrationInfor decInfor, GameObject obj)
     {
         GameObject gameObject = null;
         GameObject gameObject2 = obj;
@@ -385,7 +385,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
         }
     }
 
-    public override void hideDecration(BuildingDecMgr.DecrationInfor decInfor, GameObject obj)
+    public virtual void hideDecration(BuildingDecMgr.DecrationInfor decInfor, GameObject obj)
     {
         GameObject gameObject = null;
         GameObject gameObject2 = obj;
@@ -408,7 +408,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// The child and its "building" node are both named by the slot id. destroyOldBuilding,
     /// addPrestigeEffect, setAnimation and hitSlot look them up, or parse them, by that name.
     /// </summary>
-    protected override void addChildObjWithBuilding(GameObject child, int slotId, Vector3 position)
+    protected virtual void addChildObjWithBuilding(GameObject child, int slotId, Vector3 position)
     {
         // Matches the active state of this controller, so a building added while the view is in
         // the back stays hidden.
@@ -426,7 +426,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// <summary>
     /// An empty slot is shown as a GROUND building at level 0.
     /// </summary>
-    public override void removeBuilding(int slotId)
+    public virtual void removeBuilding(int slotId)
     {
         addBuilding(slotId, Constant.Building.GROUND, 0);
     }
@@ -435,7 +435,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Destroy only takes effect at the end of the frame. The object is renamed so that a Find by
     /// slot id in the same frame, such as the one in addBuilding, can no longer match it.
     /// </summary>
-    protected override void destroyOldBuilding(int slotId)
+    protected virtual void destroyOldBuilding(int slotId)
     {
         Transform transform = this.transform.Find(RuntimeServices.op_Addition(string.Empty, slotId));
         if (transform == null) return;
@@ -449,7 +449,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Only the academy and the barracks are animated. Their state is Open when the current city
     /// has a queued item and Close when the queue is empty.
     /// </summary>
-    protected override void setAnimation(int _buildingTypeId, GameObject _obj, int _slotId)
+    protected virtual void setAnimation(int _buildingTypeId, GameObject _obj, int _slotId)
     {
         bool flag = false;
         QueueItem queueItem = null;
@@ -480,19 +480,19 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
         }
     }
 
-    protected override GameObject instantiateBuilding(int buildingTypeId, int level)
+    protected virtual GameObject instantiateBuilding(int buildingTypeId, int level)
     {
         return null;
     }
 
-    public override void playAnimationOfSprite(int buildingTypeId)
+    public virtual void playAnimationOfSprite(int buildingTypeId)
     {
     }
 
     /// <summary>
     /// For a wall only the bare animation prefab is returned, without the "b_ani1_bg" sprite.
     /// </summary>
-    protected override GameObject instantiateBuildingAnimation(int buildingTypeId)
+    protected virtual GameObject instantiateBuildingAnimation(int buildingTypeId)
     {
         GameObject gameObject = null;
         gameObject = (GameObject)UnityEngine.Object.Instantiate(normalBuildingAni);
@@ -516,7 +516,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// A tap is ignored on a "building" node and while the shared hit effect is still fading. It is
     /// also ignored when the slot already has a prestige effect running.
     /// </summary>
-    public override void hitSlot(RaycastHit raycastHit)
+    public virtual void hitSlot(RaycastHit raycastHit)
     {
         ParticalEffectMgr.getInstance().playEffect(1);
         if (raycastHit.transform.parent.name == "building" || !RuntimeServices.EqualityOperator(hitEffect, null) && !hitEffect.finished())
@@ -545,7 +545,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// A single static FadeInAndOut is reused for every tap, in all instances of this controller.
     /// Its userData is cleared, so only the latest slot id is kept.
     /// </summary>
-    public override void addHitEffect(GameObject obj, int slotId)
+    public virtual void addHitEffect(GameObject obj, int slotId)
     {
         if (hitEffect == null)
         {
@@ -588,7 +588,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// Returns Vector2.zero when the slot does not exist, so callers cannot tell a missing slot
     /// from the screen origin.
     /// </summary>
-    public override Vector2 getSlotScreenPos(int slotId)
+    public virtual Vector2 getSlotScreenPos(int slotId)
     {
         Transform transform = this.transform.Find("PosSlot" + slotId.ToString());
         if (transform == null)
@@ -668,7 +668,7 @@ public class SlotBuildController : GestureController, FadeInAndOutDelegate
     /// are placed 0.11 either side of centre. A positive prestige moves both digits 0.12 back in z
     /// and adds a star sprite.
     /// </summary>
-    protected override void showLevelObj(GameObject levelObj, int iLevel_H, int iLevel_L, int prestige)
+    protected virtual void showLevelObj(GameObject levelObj, int iLevel_H, int iLevel_L, int prestige)
     {
         GameObject gameObject = TextureMgr.instance().loadAnimationSprite("Shield", Constant.AnimationSpriteType.Decoration);
         if (gameObject != null)

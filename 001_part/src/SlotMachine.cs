@@ -87,13 +87,13 @@ public class SlotMachine : UIObject {
 		LeverBar.OnFinish = OnSlotLeverFinished;
 		mTimer = new Timer();
 		StopAnimationTimer = new Timer();
-		mTimer.OnTime = UpdateWinAnimation;
-		StopAnimationTimer.OnTime = StopTimerOnTime;
+		mTimer.OnTime = new CallableDelegate(UpdateWinAnimation);
+		StopAnimationTimer.OnTime = new CallableDelegate(StopTimerOnTime);
 		mSlotScreen.Init();
 		mSlotScreen.OnScreenFinish = OnSlotScreenFinished;
 		mPort.Init();
-		mPort.OnFinish = OnSlotPortFinished;
-		mPort.OnLasting = OnPortLasting;
+		mPort.OnFinish = new CompilerGenerated.sl(OnSlotPortFinished);
+		mPort.OnLasting = new CompilerGenerated.sl(OnPortLasting);
 		mShowBonus = false;
 		mCanShowExit = true;
 		mIsWin = false;
@@ -109,21 +109,21 @@ public class SlotMachine : UIObject {
 		TestButton.OnClick = new System.Action(OnTestClicked);
 	}
 	
-	public override void OnTestClicked() {		
+	public virtual void OnTestClicked() {		
 		double v = this.Scope(10, 100, 50);
 		this.LeverBar.Begin(v);
 		this.mCanShowExit = false;
 		AskTestServer();		
 	}
 	
-	public override void Lock() {
+	public virtual void Lock() {
 		LeverBar.Lock();
 		mPort.Lock();
 		mSlotScreen.Lock();
 		mCanShowExit = true;
 	}
 	
-	public override void UnLock() {
+	public virtual void UnLock() {
 		LeverBar.UnLock();
 		mPort.UnLock();
 		mSlotScreen.UnLock();
@@ -359,7 +359,7 @@ public class SlotMachine : UIObject {
 	/// Losing layout with three reel indices from a random sub-range; the third reel is redrawn
 	/// until it differs from the first, so the result is never three of a kind.
 	/// </summary>
-	public override double[] GenerateFailedDestinations1() {
+	public virtual double[] GenerateFailedDestinations1() {
 		int labelNum = SlotMachineConstance.SlotScreenLabelNumber;
 		double[] ret_arr = new double[labelNum];
 		int totalIconNum = SlotMachineConstance.ScreenIconNum;
@@ -388,7 +388,7 @@ public class SlotMachine : UIObject {
 	/// Losing layout where two reels share a symbol and the one at unluckyNumberIndex shows the
 	/// symbol one position further on, a near miss.
 	/// </summary>
-	public override double[] GenerateFailedDestinations2() {
+	public virtual double[] GenerateFailedDestinations2() {
 		int labelNum = SlotMachineConstance.SlotScreenLabelNumber;
 		double[] ret_arr = new double[labelNum];
 		int totalIconNum = SlotMachineConstance.ScreenIconNum;
@@ -494,7 +494,7 @@ public class SlotMachine : UIObject {
 		mSlotScreen.SetDestination(GenerateDestinations());
 	}
 	
-	public override bool OnBackButton() {			
+	public virtual bool OnBackButton() {			
 		return false;
 	}
 }

@@ -263,7 +263,7 @@ public class SlotPort : UIObject {
 	/// The icon size is fixed at 60 before rects are built; the order matters since InitRects and
 	/// CalculateDockRect read mIconRect.
 	/// </summary>
-	public override void Begin(string[] names) {
+	public virtual void Begin(string[] names) {
 		if(mIsLock) return;
 		this.mIconRect = new Rect(0, 0, 60, 60);
 		this.InitSourceRects(names);
@@ -284,7 +284,7 @@ public class SlotPort : UIObject {
 		SetState(State.Enter);
 	}
 	
-	public override void RandomDrop() {
+	public virtual void RandomDrop() {
 		System.Random ran = new System.Random((int)Time.time);
 		int i, j; 
 		int t;
@@ -302,15 +302,15 @@ public class SlotPort : UIObject {
 		}
 	}
 	
-	public override void Lock() {
+	public virtual void Lock() {
 		mIsLock = true;
 	}
 	
-	public override void UnLock() {
+	public virtual void UnLock() {
 		mIsLock = false;
 	}
 	
-	public override void End() {
+	public virtual void End() {
 		if(mIsLock) return;
 		mIsLastingFinish = false;
 		SetState(State.Disappear);
@@ -324,7 +324,7 @@ public class SlotPort : UIObject {
 		mIsWorking = false;
 	}
 	
-	public override void InitAct() {
+	public virtual void InitAct() {
 		if(mSourceRects == null) return;
 		if(mSourceRects.Length <= 0) return;
 		mActSourceRects = new Rect[mSourceRects.Length];

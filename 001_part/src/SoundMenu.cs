@@ -12,7 +12,7 @@ public class SoundItem : UIObject
     public SwitchButton b_switch;
     public SimpleLabel line;
 
-    public override void Init(bool selected)
+    public virtual void Init(bool selected)
     {
        b_switch.textOn = Datas.getArString("Settings.On");
         b_switch.textOff = Datas.getArString("Settings.Off");
@@ -65,12 +65,12 @@ public class SoundSubMenu : SubMenu
     /// Reads the switch state rather than the param, so it works both from a click and from the
     /// null call in Init.
     /// </summary>
-    public override void item1_Click(System.Object param)
+    public virtual void item1_Click(System.Object param)
     {
         SoundMgr.instance().SetMusicEnable(item1.b_switch.on);
     }
 
-    public override void item2_Click(System.Object param)
+    public virtual void item2_Click(System.Object param)
     {
         SoundMgr.instance().SetEffectEnable(item2.b_switch.on);
     }

@@ -129,7 +129,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
 		onMinAgo = (long) i;
 		
 		// Shop data may load asynchronously; SetItems fills the list when it is ready.
-		Shop.instance().getShopData(SetItems);
+		Shop.instance().getShopData(new CompilerGenerated.sl(SetItems));
 		
 		percentBar.Init(
 			speedUpData.endTime - speedUpData.startTime - getTimeLeft(),
@@ -160,7 +160,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
 		}
 	}
 	
-	protected override void checkAllianceHelp(){
+	protected virtual void checkAllianceHelp(){
 		// The help button shows only when the seed config does not set allianceHelp to false and
 		// the player has alliance diplomacy data.
 		if( !object.Equals(Datas.getHashObjectValue(GameMain.instance().getSeed(), "config.allianceHelp"), false) && 
@@ -195,11 +195,11 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
         FTEMgr.getInstance().hideFTE(FTEConstant.Step.SPEED_UP_CLICK_INSTANT);
 	}
 	
-	public override long getTimeLeft(){
+	public virtual long getTimeLeft(){
 		return speedUpData.endTime - GameMain.unixtime();
 	}
 	
-	public override void SetItems(){
+	public virtual void SetItems(){
 		data.Clear();
 		int itemId;
 		long timeLeft = speedUpData.timeRemaining;
@@ -255,7 +255,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
 		listView.ResetPos();
 	}
 
-	public override void UpdateItems(){
+	public virtual void UpdateItems(){
 		HashObject seed = GameMain.instance().getSeed();
 		//remove item which count is zero
 		for (int i = 0; i < data.length; i ++) {
@@ -287,28 +287,28 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
 		}
 	}
 
-	protected override void handler_AllianceHelp_NotFit(object param){
+	protected virtual void handler_AllianceHelp_NotFit(object param){
 		if(GameMain.instance().getSeed()["allianceDiplomacies"] == null)
 			ErrorMgr.instance().PushError("", Datas.getArString("SpeedUp.Need_Alliance_4_Request_Help"));
 	}
 
-	protected override void handler_AllianceHelp(object param){
+	protected virtual void handler_AllianceHelp(object param){
 		ConfirmDialog confirm = MenuMgr.getInstance().getConfirmDialog();
 		confirm.setDefautLayout();
 		confirm.setContentRect(70, 140, 0, 400);
 		confirm.setButtonText(Datas.getArString("Common.post"), Datas.getArString("Common.Cancel"));
 		MenuMgr.getInstance().PushConfirmDialog(
 			Datas.getArString("SpeedUp.Request_Alliance_Help_Content"), "", 
-			requestHelp, null,
+			new CompilerGenerated.sl(requestHelp), null,
 			true
 		);
 	}
 
-	protected override void requestHelp(){	
+	protected virtual void requestHelp(){	
 		Alliance.getInstance().reqAllianceHelp(speedUpData, requestOk);
 	}
 	
-	protected override void requestOk(HashObject result){
+	protected virtual void requestOk(HashObject result){
 		if(RuntimeServices.ToBool(result["ok"].Value) ){
 			speedUpData.helpSended();
 			MenuMgr.getInstance().PushMessage(Datas.getArString("ToastMsg.Post_Alliance_Help_OK"));

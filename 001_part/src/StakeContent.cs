@@ -18,7 +18,7 @@ public class StakeContent : UIObject
 
 	TreasurePopmenu eventHandler;
 
-	public override void Init (IEventHandler _delegate)
+	public virtual void Init (IEventHandler _delegate)
 	{
 		stakeItem.Init();
 		scrollList.itemDelegate = _delegate;
@@ -38,7 +38,7 @@ public class StakeContent : UIObject
 		scrollList.Update();
 	}
 	
-	public override void disableButtons(bool enable)
+	public virtual void disableButtons(bool enable)
 	{
 		UnityScript.Lang.Array items = scrollList.items ;
 		StakeItem item = null ;
@@ -50,7 +50,7 @@ public class StakeContent : UIObject
 		}
 	}
 
-	public override void resetDisplay()
+	public virtual void resetDisplay()
 	{
 		// Keeps shop entries whose ID is a key in crestDescription, in key order; a duplicate shop
 		// ID is added again.
@@ -91,7 +91,7 @@ public class StakeContent : UIObject
 		// Re-enables every row button after new data is set.
 		disableButtons(false);		
 	}
-	public override void Clear ()
+	public virtual void Clear ()
 	{
 		scrollList.Clear();
 	}

@@ -18,7 +18,7 @@ public class StandardBuilding : Menu
 		buildingContent.Draw();
 	}
 	
-	public override void ClickBuildUpgrade()
+	public virtual void ClickBuildUpgrade()
 	{
 		buildingContent.sc_btn1.Click();
 	}

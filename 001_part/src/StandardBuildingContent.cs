@@ -169,12 +169,12 @@ public class StandardBuildingContent : UIObject
         isWaitingBuild = false;
     }
     
-    public override void UpdateData(object param)
+    public virtual void UpdateData(object param)
     {
         UpdateData(param, false);
     }
 
-    public override void UpdateData(object param, bool requireAutoSize)
+    public virtual void UpdateData(object param, bool requireAutoSize)
     {
         this.buildingInfo = param as Building.BuildingInfo;
 
@@ -205,7 +205,7 @@ public class StandardBuildingContent : UIObject
             sc_l_saleComp.Update();
     }
 
-    protected override ConfirmDialog PushCustomDialog(string content, string title, ICallable okFun, ICallable cancelFun)
+    protected virtual ConfirmDialog PushCustomDialog(string content, string title, ICallable okFun, ICallable cancelFun)
     {
         ConfirmDialog dialog = MenuMgr.getInstance().getConfirmDialog();
         dialog.setLayout(600, 320);
@@ -215,7 +215,7 @@ public class StandardBuildingContent : UIObject
         return dialog;
     }//pushCustomDialog
 
-    protected override void showContent()
+    protected virtual void showContent()
     {
         if (buildingInfo == null) return;
 
@@ -541,17 +541,17 @@ public class StandardBuildingContent : UIObject
 
     }//showConnet();
 
-    public override void setWaitingFlagTrue()
+    public virtual void setWaitingFlagTrue()
     {
         isWaitingBuild = true;
     }
 
-    protected override void showRequire()
+    protected virtual void showRequire()
     {
         showRequire(false);
     }
 
-    protected override void showRequire(bool autoSize)
+    protected virtual void showRequire(bool autoSize)
     {
         if (buildingInfo != null)
         {
@@ -571,23 +571,23 @@ public class StandardBuildingContent : UIObject
         Utility.instance().instantFinishPreQueue(first, needGold, global::SpeedUp.PLAYER_ACTION_CONSTRUCT);
     }
 
-    public override void callDestory(object param)
+    public virtual void callDestory(object param)
     {
         checkBuilding(1, new CallableAction(this.realDestory));//1->destory
     }
 
-    protected override void realDestory()
+    protected virtual void realDestory()
     {
         PushCustomDialog(global::Datas.getArString("ModalBuild.Confirm_Destory"), "", new CallableAction(confirm_Destory), null);
     }
 
-    protected override void confirm_Destory()
+    protected virtual void confirm_Destory()
     {
         Building.instance().deleteAction(buildingInfo.typeId, buildingInfo.curLevel, buildingInfo.slotId);
         toMainChrome();
     }
 
-    public override void callDesconstruct(object param)
+    public virtual void callDesconstruct(object param)
     {
         // Demolish needs at least one of item 9; with none, an error with a buy link opens and
         // this menu closes.
@@ -601,12 +601,12 @@ public class StandardBuildingContent : UIObject
             checkBuilding(2, new CallableAction(realDesconstruct));//2->desconstruct
     }
 
-    protected override void realDesconstruct()
+    protected virtual void realDesconstruct()
     {
         PushCustomDialog(global::Datas.getArString("ModalBuild.Confirm_Demolish"), "", new CallableAction(confirm_Desconstruct), null);
     }
 
-    protected override void confirm_Desconstruct()
+    protected virtual void confirm_Desconstruct()
     {
         Building.instance().destructAction(buildingInfo.slotId);
         toMainChrome();
@@ -617,7 +617,7 @@ public class StandardBuildingContent : UIObject
     /// the city, the building is not the wall, and an embassy is not kept while the player has an
     /// alliance.
     /// </summary>
-    protected override void checkBuilding(int type, ICallable callback)
+    protected virtual void checkBuilding(int type, ICallable callback)
     {
         bool showError = false;
         bool isUpgrading = buildingInfo.queueStatus != null || BuildingQueueMgr.instance().first(buildingInfo.cityId) != null;
@@ -648,7 +648,7 @@ public class StandardBuildingContent : UIObject
         }
     }
 
-    protected override void call_getmore()
+    protected virtual void call_getmore()
     {
         Hash param = new Hash();
         param.Add("selectedTab", 0);
@@ -656,7 +656,7 @@ public class StandardBuildingContent : UIObject
         MenuMgr.getInstance().PushMenu("InventoryMenu", param);
     }
 
-    public override void callStausAction(object param)
+    public virtual void callStausAction(object param)
     {
         //seed
         HashObject seed = GameMain.instance().getSeed();
@@ -709,19 +709,19 @@ public class StandardBuildingContent : UIObject
         }
     }
 
-    protected override void confirm_cancel()
+    protected virtual void confirm_cancel()
     {
         Building.instance().cancelAction(buildingInfo.curLevel, buildingInfo.slotId);
         toMainChrome();
     }
 
-    protected override void realUpgrade()
+    protected virtual void realUpgrade()
     {
         Building.instance().upgradeAction(buildingInfo.typeId, buildingInfo.curLevel, buildingInfo.slotId);
         toMainChrome();
     }
 
-    protected override void realInstantUpgrade()
+    protected virtual void realInstantUpgrade()
     {
         float resourceToGems = 0;
 
@@ -736,17 +736,17 @@ public class StandardBuildingContent : UIObject
     }
 
 
-    public override void DrawBackground()
+    public virtual void DrawBackground()
     {
 
     }
 
-    public override void toMainChrome()
+    public virtual void toMainChrome()
     {
         MenuMgr.instance.SwitchMenu("MainChrom", null);
     }
     
-    public override void Clear()
+    public virtual void Clear()
     {
         requirecon.Clear();		
         TryDestroy(requirecon);
@@ -868,7 +868,7 @@ public class StandardBuildingContent : UIObject
         l_NextLevel.txt = level.ToString();
     }
 
-    public override void CheckPrestigeOnOff()
+    public virtual void CheckPrestigeOnOff()
     {
         Button btn1 = null; Button btn2 = null;
         btn1 = statuscon.getChildByID("btn_ac1") as Button;
@@ -887,7 +887,7 @@ public class StandardBuildingContent : UIObject
         }
     }
 
-    public override void CheckCitySwitch()
+    public virtual void CheckCitySwitch()
     {
         Button btn1 = null; Button btn2 = null;
         btn1 = statuscon.getChildByID("btn_ac1") as Button;

@@ -7,6 +7,6 @@ using UnityEngine;
 public class StaticList : MonoBehaviour {
 
     //-- mono (start) --//
-    public override void Main () {}
+    public virtual void Main () {}
     //-- mono (end) --//
 }

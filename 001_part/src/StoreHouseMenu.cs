@@ -177,7 +177,7 @@ public class StoreHouseMenu : Menu, IEventHandler
         }
     }
     
-    protected  override void  UpdateData(object buildingInfo)
+    public  override void  UpdateData(object buildingInfo)
     {
         this.buildInfor = (buildingInfo as Building.BuildingInfo);
         // Label order must match selectedIndex: 0 is the building, 1 is treasure.

@@ -235,7 +235,7 @@ public class StrengthenItem : ListItem,ITouchable
     /// Moves the item so its top-left corner is at the given screen point, expressed in the current
     /// GUI group's coordinates.
     /// </summary>
-    public override void Screen2LocalPos(Vector2 screenPos)
+    public virtual void Screen2LocalPos(Vector2 screenPos)
     {
         GUI.BeginGroup(this.rect);
 
@@ -249,23 +249,23 @@ public class StrengthenItem : ListItem,ITouchable
         this.rect.y = localPos.y;
     }
 
-    public override Rect GetAbsoluteRect()
+    public virtual Rect GetAbsoluteRect()
     {
         return this.screenAbsoluteRect;
     }
 
-    public override string GetName()
+    public virtual string GetName()
     {
         return string.Empty;
     }
 
-    public override bool IsVisible()
+    public virtual bool IsVisible()
     {
         return this.visible;
     }
 
     [Boo.Lang.DuckTyped]
-    public override object GetTag()
+    public virtual object GetTag()
     {
         return null;
     }
@@ -273,12 +273,12 @@ public class StrengthenItem : ListItem,ITouchable
     /// <summary>
     /// All strengthen slots report the same fixed z-order of 10 to the gesture manager.
     /// </summary>
-    public override int GetZOrder()
+    public virtual int GetZOrder()
     {
         return 10;
     }
 
-    public override void SetTouchableActiveFunction (Boo.Lang.ICallable activated)
+    public virtual void SetTouchableActiveFunction (Boo.Lang.ICallable activated)
     {
         this.touchableActivated = activated;
     }
@@ -295,7 +295,7 @@ public class StrengthenItem : ListItem,ITouchable
     {
         this.Data = @object as UnityScript.Lang.Array;
     }
-    public override UnityScript.Lang.Array Data
+    public virtual UnityScript.Lang.Array Data
     {
         get
         {
@@ -322,7 +322,7 @@ public class StrengthenItem : ListItem,ITouchable
         }
     }
 
-    public override void OnlyShowHammer()
+    public virtual void OnlyShowHammer()
     {
         this.itemIcon.SetVisible(true);
         this.itemBackgroundBtn.SetVisible(false);
@@ -330,26 +330,26 @@ public class StrengthenItem : ListItem,ITouchable
         this.itemGems.SetVisible(false);
     }
     
-    public override int GetHammerId()
+    public virtual int GetHammerId()
     {
         return System.Int32.Parse(this.dataArray[0].ToString());
     }
-    public override int GetCostGems()
+    public virtual int GetCostGems()
     {
         return System.Int32.Parse(this.dataArray[3].ToString());
     }
-    public override bool IsCanUse()
+    public virtual bool IsCanUse()
     {
         return this.isCanUse;
     }
     
-    public override void UpdateItemDatas (int needItemId, int needItemCnt)
+    public virtual void UpdateItemDatas (int needItemId, int needItemCnt)
     {
         if(-1 != this.hammerId)
             this.UpdateItemDatas(this.hammerId,needItemId,needItemCnt);
     }
     
-    public override void UpdateItemDatas (int itemId, int needItemId, int needItemCnt)
+    public virtual void UpdateItemDatas (int itemId, int needItemId, int needItemCnt)
     {
         string disableBackground = "Equipment_bg2";
 
@@ -442,15 +442,13 @@ public class StrengthenItem : ListItem,ITouchable
     }
     
     //the item btn's OnClick
-    public override void SetOnClickDelegate(Boo.Lang.ICallable del)
+    public virtual void SetOnClickDelegate(Boo.Lang.ICallable del)
     {
         // Empty slots get no click handler, so tapping one does nothing.
         if(-1 != this.hammerId)
         {
             this.itemBackgroundBtn.clickParam = this;
-            // The incoming callable is cast straight to a delegate; this only works when the
-            // caller passes a delegate-backed object.
-            this.itemBackgroundBtn.OnClick = (System.MulticastDelegate)(object)del;
+            this.itemBackgroundBtn.OnClick = del;
         }
     }
     
@@ -502,7 +500,7 @@ public class StrengthenItem : ListItem,ITouchable
         this.hilight.Update();
     }
     
-    public override void Hilighten()
+    public virtual void Hilighten()
     {
         if(this.hilight == null)
             return;
@@ -510,7 +508,7 @@ public class StrengthenItem : ListItem,ITouchable
         this.hilight.Begin();
     }
     
-    public override void Darken()
+    public virtual void Darken()
     {
         if(this.hilight == null)
             return;
@@ -653,7 +651,7 @@ public class StrengthenMatMenu : PopMenu
         }
         return itemData;
     }
-    public override void newInitComponent(bool isInit)
+    public virtual void newInitComponent(bool isInit)
     {
         itemName.txt = Datas.getArString("itemName.i"+this.reqItemId);
         GearSysHelpUtils.SetMyItemIcon(icon,reqItemId);
@@ -664,14 +662,14 @@ public class StrengthenMatMenu : PopMenu
         label4.txt = string.Empty;
         buff.txt = string.Empty;
     }
-    public override void setAnimation()
+    public virtual void setAnimation()
     {
         this.aniOwnedLabel = label3;
         countForOwned = 0;
         timerOwned = 0;
     }
     
-    public override void playAnimation ()
+    public virtual void playAnimation ()
     {
         if(!aniOwnedLabel)
             return;
@@ -779,7 +777,7 @@ public class StrengthenSuccFail : UIObject
         return 0;
     }
     
-    public override void SetSuccessOrFail(bool success)
+    public virtual void SetSuccessOrFail(bool success)
     {
         this.SetVisible(true);
 
@@ -799,7 +797,7 @@ public class StrengthenSuccFail : UIObject
         this.BeginExtendAnim();
     }
     
-    public override void SetMight(int val)
+    public virtual void SetMight(int val)
     {
         this.mightText.txt = Datas.getArString("Common.Might")+"+"+val.ToString();
     }
@@ -832,7 +830,7 @@ public class DragDropedObject
     //data
     public StrengthenItem dragedItem;
     public Rect beginRect;
-    public DragDropEvent evt = null;
+    public DragDropEvent evt;
     
     /// <summary>
     /// Builds a separate copy of the slot to follow the finger, so the source slot stays in place

@@ -288,7 +288,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		return 0;
 	}
 
-    public override void DrawOthers()
+    public virtual void DrawOthers()
     {
         // The drop and target rects are computed here, inside the tab's GUI group, so their screen
         // positions match what the player sees.
@@ -381,13 +381,13 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		UnregisterGesture();
 	}
 
-	public override void UpdateData()
+	public virtual void UpdateData()
 	{
 	}
 
 	// >> implement from GestureReceiver
 	
-	public override void SetReceiverActiveFunction( Boo.Lang.ICallable activated )
+	public virtual void SetReceiverActiveFunction( Boo.Lang.ICallable activated )
 	{
 		receiverActivated = activated;
 	}
@@ -398,7 +398,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 			receiverActivated.Call( new object[]{ this } );
 	}
 
-	public override void OnGesture( GestureManager.GestureEventType type, List<ITouchable> touchables, System.Object time )
+	public virtual void OnGesture( GestureManager.GestureEventType type, List<ITouchable> touchables, System.Object time )
 	{
 		// can't do any action when current menu is not ArmMenu
 		if( null == MenuMgr.instance.Top() ) return;
@@ -646,27 +646,27 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		);
 	}
 
-	public override Rect GetAbsoluteRect()
+	public virtual Rect GetAbsoluteRect()
 	{
 		return mAbsoluteRect;
 	}
 
-	public override string GetName()
+	public virtual string GetName()
 	{
 		return string.Empty;
 	}
 
-	public override bool IsVisible()
+	public virtual bool IsVisible()
 	{
 		return visible;
 	}
 
-	public override int GetZOrder()
+	public virtual int GetZOrder()
 	{
 		return 0;
 	}
 
-	public override void SetTouchableActiveFunction( Boo.Lang.ICallable Activated )
+	public virtual void SetTouchableActiveFunction( Boo.Lang.ICallable Activated )
 	{
 		mActivated = Activated;
 	}
@@ -679,7 +679,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 
 	// >> implement from UIObject
 
-	public override void OnCurrentArmChanged ( Arm o, Arm n )
+	public virtual void OnCurrentArmChanged ( Arm o, Arm n )
 	{
 		if( null == n ) return;
 
@@ -729,7 +729,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 
 	// >> implement from UIObject
 
-	public override void OnStrengthenItemGesture( GestureManager.GestureEventType type, List<ITouchable> touchables, System.Object time )
+	public virtual void OnStrengthenItemGesture( GestureManager.GestureEventType type, List<ITouchable> touchables, System.Object time )
 	{
 		// step 1: find out StrengthenItem
 		StrengthenItem uiObj = null;
@@ -959,18 +959,18 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
             // A cancelled drag animates the item back to where the drag began, then destroys it
             // and clears dragDropedHammer so a new drag can start.
             StartLineAnimation( dragObj.dragedItem, dragObj.dragedItem.rect, dragObj.beginRect,
-                delegate()
+                new CompilerGenerated.sl(delegate()
                 {
                     UIObject.TryDestroy( dragObj.dragedItem );
                     dragDropedHammer = null;
-                } );
+                }) );
             // clear all 
             break;
 
         case DragDropEvent.Done:
             // line animation from dragpoint -> target
             StartLineAnimation( dragObj.dragedItem, dragObj.dragedItem.rect, dragDropedTargetAbsRect,
-                        		delegate()
+                        		new CompilerGenerated.sl(delegate()
                                 {
                                     NewFteMgr.Instance().OnTraceDragDropDone( dragObj.dragedItem, DragDropEvent.Done );
 
@@ -996,16 +996,16 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 
                                     UIObject.TryDestroy( dragObj.dragedItem );
                                     dragDropedHammer = null;
-                                } );
+                                }) );
 
             // generate need item mirror on the top and move from item -> target
             needItemMirror          = InstantiateNeedItemMirror();
 			StartLineAnimation( needItemMirror, needItemMirror.rect, dragDropedTargetAbsRect,
-                                delegate()
+                                new CompilerGenerated.sl(delegate()
                                 {
                                     UIObject.TryDestroy( needItemMirror );
                                     needItemMirror = null;
-                                } );
+                                }) );
             // clear all
             break;
         }
@@ -1046,8 +1046,8 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		dragDropedHammer		= null;
 	}
 
-	public override void SetRowData ( System.Object data ) { Data = data; }
-	public override System.Object Data
+	public virtual void SetRowData ( System.Object data ) { Data = data; }
+	public virtual System.Object Data
 	{
 		set 
 		{
@@ -1063,7 +1063,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		}
 	}
 
-	public override void UpdateItemData() 
+	public virtual void UpdateItemData() 
 	{
 		SetNeedItemData( data );
 		UpdateMyStrengthenItems( GetNeedItemId( data ), GetNeedItemCount( data ) );
@@ -1298,7 +1298,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 			stackData.Add( -1 );
 
 			main				= PrivateChatSheet.AddListItem( strengthenItemsView, (int)PrivateMessageItem.Type.TITANS, stackData, prefabStrengthenItem ) as StrengthenItem;
-			main.SetOnClickDelegate( OnClickStrengthenItem );
+			main.SetOnClickDelegate( new CompilerGenerated.sp(OnClickStrengthenItem) );
 		}
 		
 		strengthenItemsView.AutoLayout();

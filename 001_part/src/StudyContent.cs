@@ -97,7 +97,7 @@ public class StudyContent : UIObject {
 	}
 
 
-	public override void OnStudySuccess(HashObject param)
+	public virtual void OnStudySuccess(HashObject param)
 	{
 		StudyContent self = this;
 		if( param != null && param["recipeId"] != null )
@@ -120,7 +120,7 @@ public class StudyContent : UIObject {
 		SoundMgr.instance().PlayEffect("end_construction", false);
 	}
 
-	public override void updateData(HashObject data)
+	public virtual void updateData(HashObject data)
 	{
 		m_data = data;
 
@@ -159,7 +159,7 @@ public class StudyContent : UIObject {
 		}
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		requirecon.Clear();
 		TryDestroy(requirecon);

@@ -23,12 +23,12 @@ public class SubContainer : UIObject
         }
     }
     
-    public override void  addChild(UIObject child)
+    public virtual void  addChild(UIObject child)
     {
         _child.push(child);
     }
     
-    public override void  removeChild(UIObject child)
+    public virtual void  removeChild(UIObject child)
     {
         _child.remove(child);
     }
@@ -46,12 +46,12 @@ public class SubContainer : UIObject
         return 0;
     }
     
-    public override int  DrawItems()
+    public virtual int  DrawItems()
     {
         return this.Draw();
     }
     
-    public override void  ClearChild()
+    public virtual void  ClearChild()
     {
         this._child.Clear();
     }

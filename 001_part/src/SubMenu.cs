@@ -10,13 +10,13 @@ public class SubMenu : Menu
     /// Init must be given the parent before the back button works, because back pops this sub-menu
     /// from that parent.
     /// </summary>
-    public override void  Init(ComposedMenu parent)
+    public virtual void  Init(ComposedMenu parent)
     {
         this.m_parent = parent;
         this.btnBack.OnClick = new CompilerGenerated.sp(this.DefaultBack);
     }
     
-    public override void  DefaultBack(object parram)
+    public virtual void  DefaultBack(object parram)
     {
         this.m_parent.PopSubMenu();
     }

@@ -29,7 +29,7 @@ public class SwitchButton : Button
     /// <summary>
     /// The on/off state is shown by swapping the normal background texture.
     /// </summary>
-    public override void SetOn(bool b)
+    public virtual void SetOn(bool b)
     {
         on = b;
         if (on)

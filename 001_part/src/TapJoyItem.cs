@@ -20,7 +20,7 @@ public class TapJoyItem : UIObject
 		base.Init();
 	}
 	
-	protected override void selectClick(object clickParam)
+	protected virtual void selectClick(object clickParam)
 	{
 		// Opens the Tapjoy offer wall natively.
 		NativeCaller.ShowTapJoyOffers();

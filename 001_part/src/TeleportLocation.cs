@@ -139,7 +139,7 @@ public class TeleportLocation : PopMenu
         }
     }
     
-    public override void  StartTeleport()
+    public virtual void  StartTeleport()
     {
         System.Int32 xPos = _Global.INT32(this.xField.txt);
         System.Int32 yPos = _Global.INT32(this.yField.txt);

@@ -87,7 +87,7 @@ public class TeleportProvince : PopMenu, IEventHandler
         }
     }
     
-    public override void  InitProvinceData()
+    public virtual void  InitProvinceData()
     {
         UnityScript.Lang.Array provinces = _Global.GetObjectKeys(global::Datas.instance().provinceNames());
         for (int i = 0; (i < provinces.length); i++)
@@ -128,7 +128,7 @@ public class TeleportProvince : PopMenu, IEventHandler
         this.btnCancel.Draw();
     }
     
-    public override void  StartTeleport()
+    public virtual void  StartTeleport()
     {
         // Item 911 is the same id whose name and icon this menu shows.
         MyItems.instance().useTeleportProvinceDo(911, selectedProvince.id);

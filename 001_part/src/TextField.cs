@@ -6,7 +6,7 @@ public class TextField : InputText
 {
 	public TextField():base(){}
 	
-	public override void ClearField()
+	public virtual void ClearField()
 	{
 	     txt = string.Empty;
 	}
@@ -14,7 +14,7 @@ public class TextField : InputText
 	/// <summary>
 	/// Reads and writes txt directly, with no further processing.
 	/// </summary>
-	public override string _txt
+	public virtual string _txt
     {
     	get { return txt; }
         set

@@ -53,7 +53,7 @@ public class TileTroopItem : ListItem
 		btnSelect.OnClick = new System.Action<object>(onSelected);
 	}
 	
-	protected override void onSelected( object cp )
+	protected virtual void onSelected( object cp )
 	{
 		// The clicked button's parameter and the action string are ignored; the handler gets only
 		// the row's troop object.

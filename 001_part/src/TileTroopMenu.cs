@@ -84,7 +84,7 @@ public class TileTroopMenu : PopMenu, IEventHandler
 	/// <summary>
 	/// Runs when the detail view is popped; a troop flagged for removal there is dropped here.
 	/// </summary>
-	protected override void popedFunc(NavigatorController nc)
+	protected virtual void popedFunc(NavigatorController nc)
 	{
 		Attack.TileTroopInfo info = marchInfo.getTileTroopInfo();
 		if(info!=null && info.c_willBeRemoved)

@@ -78,7 +78,7 @@ public SimpleLabel wait= null;
 		return -1;
 	}
 	
-	public override void CancelTrain(object param)
+	public virtual void CancelTrain(object param)
 	{
 		Barracks.instance().removeTraining(this.troopInfo.id, this.troopInfo.cityId, this.troopInfo.itemType, this.troopInfo.quant, this.troopInfo.endTime, this.troopInfo.startTime, this.troopInfo.needed, new CallbackCallable(delegate
 		{
@@ -88,7 +88,7 @@ public SimpleLabel wait= null;
 		}));
 	}
 	
-	public override void SpeedUp(object param)
+	public virtual void SpeedUp(object param)
 	{
 		MenuMgr.instance.PushMenu("SpeedUpMenu", this.troopInfo, "trans_pop");
 	}

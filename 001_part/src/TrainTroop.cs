@@ -208,12 +208,12 @@ public class TrainTroop : SubMenu
 
 	}
 	
-	public override void DrawTab()
+	public virtual void DrawTab()
 	{
 		this.selectedTab = this.tab.Draw();
 	}
 	
-	public override void ChangeTab()
+	public virtual void ChangeTab()
 	{
 		if (this.tab.selectedIndex == 0)
 		{
@@ -237,7 +237,7 @@ public class TrainTroop : SubMenu
 		}
 	}
 	
-	public override void DrawStats()
+	public virtual void DrawStats()
 	{
 		this.attack.Draw();
 		this.health.Draw();
@@ -250,7 +250,7 @@ public class TrainTroop : SubMenu
 		this.win.Draw();
 	}
 	
-	public override void DrawTrainArea()
+	public virtual void DrawTrainArea()
 	{
 		if (bValide || this.tab.selectedIndex == 1)
 		{
@@ -284,7 +284,7 @@ public class TrainTroop : SubMenu
 		this.propertyBack.Draw();
 	}
 	
-	public override void Train(object param)
+	public virtual void Train(object param)
 	{
 		// A zero count sends nothing; Train and DisMiss both read the count from the slider, not
 		// from the text field.
@@ -300,7 +300,7 @@ public class TrainTroop : SubMenu
 		Barracks.instance().trainUnit(this.troopInfo.typeId, (int)this.slider.GetCurValue(), 0, callback);
 	}
 	
-	public override void DisMiss(object param)
+	public virtual void DisMiss(object param)
 	{
 		if (this.slider.GetCurValue() <= 0)
 		{
@@ -335,12 +335,12 @@ public class TrainTroop : SubMenu
 			this.owned.txt = "" + this.troopInfo.owned;
 		}
 	}
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		this.trainCnt.txt = "" + val;
 	}
 	
-	protected override string handlerFilterInputFunc(string oldStr, string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr, string newStr)
 	{
 		int max = this.maxTroop;
 		if (tab.selectedIndex != 0)
@@ -372,7 +372,7 @@ public class TrainTroop : SubMenu
 		return (num == 0) ? string.Empty : ("" + num);
 	}
 	
-	public override string handlerInputDoneFunc(string input)
+	public virtual string handlerInputDoneFunc(string input)
 	{
 		string result;
 		if (_Global.FilterStringToNumberStr(input) == string.Empty)
@@ -388,17 +388,17 @@ public class TrainTroop : SubMenu
 		return result;
 	}
 	
-	protected override ConfirmDialog PushCustomDialog(string content, string title, Boo.Lang.ICallable okFun, Boo.Lang.ICallable cancelFun)
+	protected virtual ConfirmDialog PushCustomDialog(string content, string title, Boo.Lang.ICallable okFun, Boo.Lang.ICallable cancelFun)
 	{
 		ConfirmDialog confirmDialog = MenuMgr.getInstance().getConfirmDialog();
 		confirmDialog.setLayout(600, 320);
-		confirmDialog.setContentRect(70f, 75f, 0f, 140f);
+		confirmDialog.setContentRect(70, 75, 0, 140);
 		confirmDialog.setDefaultButtonText();
 		MenuMgr.getInstance().PushConfirmDialog(content, title, okFun, cancelFun);
 		return confirmDialog;
 	}
 	
-	protected override void Confirm_Dismiss()
+	protected virtual void Confirm_Dismiss()
 	{
 		// The confirm dialog is popped first, then the dismiss is sent using the slider value at
 		// the moment of confirmation.
@@ -406,7 +406,7 @@ public class TrainTroop : SubMenu
 		Barracks.instance().dismissDo(this.troopInfo.typeId, (int)this.slider.GetCurValue());
 	}
 	
-	public override void Clear()
+	public virtual void Clear()
 	{
 		this.reqCon.Clear();
 	}

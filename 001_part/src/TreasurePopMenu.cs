@@ -222,7 +222,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler
 
 		// Opens the chest with the chosen key item; the server result is handled in
 		// successUseStake.
-		Treasure.getInstance().openTreasureChest(chestId, _Global.INT32(paramDic["itemId"]), successUseStake);
+		Treasure.getInstance().openTreasureChest(chestId, _Global.INT32(paramDic["itemId"]), new CompilerGenerated.sp(successUseStake));
 
 	}
 
@@ -259,7 +259,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler
 		// The param is kept so the same key item can be used once the purchase succeeds.
 		savedParam = param as Hashtable;
 
-		Shop.instance().swiftBuy((int)savedParam["itemId"],successBuyStake);
+		Shop.instance().swiftBuy((int)savedParam["itemId"],new CompilerGenerated.sl(successBuyStake));
 
 	}
 
@@ -284,7 +284,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler
 	{		
 
 		// Opens without a key item id, unlike useStake.
-		Treasure.getInstance().openTreasureChest(chestId, successOpenChest);
+		Treasure.getInstance().openTreasureChest(chestId, new CompilerGenerated.sp(successOpenChest));
 
 	}
 

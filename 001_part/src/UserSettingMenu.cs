@@ -105,25 +105,25 @@ public class UserSettingMenu : Menu {
 		invitationRecvEnable.b_switch.SetOn(IsAllianceAllowInvitations());
 	}
 
-	public override int getListType()
+	public virtual int getListType()
 	{
 		return barIndex;
 	}
 
-	public override void displayInfor()
+	public virtual void displayInfor()
 	{
 		scrollList.Clear ();
 		// On the block tab the list ends above the invitation switch. On the ignore tab, where the
 		// switch is not drawn, it runs to y 960.
 		if(barIndex == Constant.UserSetting.BLOCK_USER)
 		{
-			UserSetting.getInstance().getBlockUserList(successGetDataList);
+			UserSetting.getInstance().getBlockUserList(new CallableDelegate(successGetDataList));
 
 			scrollList.rect.height = invitation.rect.y - scrollList.rect.y;
 		}
 		else if(barIndex == Constant.UserSetting.IGNORE_USER)
 		{
-			UserSetting.getInstance().getIgnoreUserList(successGetDataList);
+			UserSetting.getInstance().getIgnoreUserList(new CallableDelegate(successGetDataList));
 			
 			scrollList.rect.height = 960 - scrollList.rect.y;
 		}
@@ -182,7 +182,7 @@ public class UserSettingMenu : Menu {
 		menuHead.Draw();
 	}
 
-	public override void RecvEnable_Click (object param)
+	public virtual void RecvEnable_Click (object param)
 	{
 	}
 

@@ -137,13 +137,13 @@ public class WallTroops : UIObject
 		return 0;
 	}
 	
-	public override void UpdateData()
+	public virtual void UpdateData()
 	{
 		troopList.UpdateData();
 		updateLimit();
 	}
 	
-	public override void checRequirement()
+	public virtual void checRequirement()
 	{
 		Utility utility = Utility.instance();
 		for (int i = 0; i < troopData.length; ++i)
@@ -169,7 +169,7 @@ public class WallTroops : UIObject
 		SetTroopList();
 	}
 	
-	public override void SetTroopList()
+	public virtual void SetTroopList()
 	{
 		troopList.SetData(troopData);
 		troopList.ResetPos();
@@ -215,7 +215,7 @@ public class WallTroops : UIObject
 		this.limitDesc.txt = global::Datas.getArString("Wall.LimitDesc");
 	}
 	
-	public override void Clear()
+	public virtual void Clear()
 	{
 		this.troopList.Clear();
 	}
@@ -229,7 +229,7 @@ public class AttackItem : ListItem
 	public Label seperateLine;
 	public Label leftTime;
 
-	public override void Copy(AttackItem src)
+	public virtual void Copy(AttackItem src)
 	{
 		this.target = new Label();
 		this.seperateLine = new Label();
@@ -481,7 +481,7 @@ public class ComingAttackDetail : SubMenu
 		this.scrollView.Draw();
 	}
 	
-	public override void Clear()
+	public virtual void Clear()
 	{
 		int i;
 		// Both the per-push troop rows and the tech rows made in Init are destroyed here.
@@ -707,7 +707,7 @@ public class WatchTowerMenu : ComposedMenu
 		}
 	}
 	
-	public override void ClickAttackItem(object param)
+	public virtual void ClickAttackItem(object param)
 	{
 		this.PushSubMenu(this.comingAttack, param);
 	}
@@ -740,7 +740,7 @@ public class WatchTowerMenu : ComposedMenu
 					}
 	}
 
-	protected override void handlAttackUpdate(object body)
+	protected virtual void handlAttackUpdate(object body)
 	{
 		this.attackList.SetData( Watchtower.instance().GetAttackList() );
 		// The detail view is updated only when a submenu is open, because it otherwise holds no

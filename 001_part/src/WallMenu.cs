@@ -159,14 +159,14 @@ public class WallMenu : ComposedMenu {
 			this.UpdateData(info);
 		}
 	}
-	public override void ClickTroop (object param)
+	public virtual void ClickTroop (object param)
 	{
 
 		PushSubMenu(menuTrainTroop, param);
 		SoundMgr.instance().PlayEffect("modal_open", false);
 	}
 	
-	public override void OnDismissOk() {
+	public virtual void OnDismissOk() {
 
 		// The troop detail is only refreshed while it is open on the sub menu stack.
 		if( subMenuStack.length  > 0 )  {
@@ -175,7 +175,7 @@ public class WallMenu : ComposedMenu {
 		wallTroops.UpdateData();
 	}
 
-	public override void SwitchToTrainList ()
+	public virtual void SwitchToTrainList ()
 	{
 		titleTab.SelectTab(2);
 		// The list data is reset here because it is otherwise set only in OnPush.

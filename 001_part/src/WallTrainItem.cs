@@ -89,17 +89,17 @@ public class WallTrainItem: ListItem {
 	}
 	
 
-	public override void CancelTrain (object param)
+	public virtual void CancelTrain (object param)
 	{
 		// Cancelling sends CANCEL_TRAINING, which makes WallMenu recheck troop requirements.
 		CYNcallback cancel = delegate(){
 			MenuMgr.getInstance().sendNotification(Constant.Notice.CANCEL_TRAINING,null);
 		};		
-		Walls.instance().removeFortifications(troopInfo.id, troopInfo.cityId, troopInfo.itemType, troopInfo.quant, troopInfo.endTime, troopInfo.startTime, troopInfo.needed, cancel);
+		Walls.instance().removeFortifications(troopInfo.id, troopInfo.cityId, troopInfo.itemType, troopInfo.quant, troopInfo.endTime, troopInfo.startTime, troopInfo.needed, new CallableDelegate(cancel));
 	}
 	
 
-	public override void SpeedUp (object param)
+	public virtual void SpeedUp (object param)
 	{
 		MenuMgr.instance.PushMenu("SpeedUpMenu",troopInfo,"trans_pop");
 	}

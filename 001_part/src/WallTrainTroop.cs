@@ -73,7 +73,7 @@ public class WallTrainTroop : SubMenu {
 		trainAreaBorder.setBackground("square_black",TextureType.DECORATION);
 	}
 	
-	protected override void handlerSliderValueChanged(long val)
+	protected virtual void handlerSliderValueChanged(long val)
 	{
 		trainCount.txt = string.Empty + val;
 	}
@@ -193,7 +193,7 @@ public class WallTrainTroop : SubMenu {
 		reqCon.Draw();
 	}
 	
-	public override void DrawStats()
+	public virtual void DrawStats()
 	{
 		attack.Draw();
 		health.Draw();
@@ -202,7 +202,7 @@ public class WallTrainTroop : SubMenu {
 		win.Draw ();
 	}
 	
-	public override void DrawTrainArea()
+	public virtual void DrawTrainArea()
 	{
 		trainLabel.Draw();
 		LimitLabel.Draw();
@@ -222,7 +222,7 @@ public class WallTrainTroop : SubMenu {
 	/// <summary>
 	/// start to train the troop
 	/// </summary>
-	public override void Train (object param)
+	public virtual void Train (object param)
 	{
 		// A count of zero sends no train request.
 		if (slider.GetCurValue() <= 0)	return;
@@ -232,7 +232,7 @@ public class WallTrainTroop : SubMenu {
 			MenuMgr.instance.UpdateTrainProgress();
 		};
 		
-		Walls.instance().trainDefense (troopInfo.typeId, (int)slider.GetCurValue(), 0, success);
+		Walls.instance().trainDefense (troopInfo.typeId, (int)slider.GetCurValue(), 0, new CallableDelegate(success));
 	}
 	
 	int trainNum;
@@ -261,7 +261,7 @@ public class WallTrainTroop : SubMenu {
 	}
 
 
-	protected override string handlerFilterInputFunc(string oldStr,string newStr)
+	protected virtual string handlerFilterInputFunc(string oldStr,string newStr)
 	{
 		// Keeps only the digits and clamps the result to 0..maxTroop. The slider follows the typed
 		// value, and 0 shows as an empty field.
@@ -279,7 +279,7 @@ public class WallTrainTroop : SubMenu {
 			return string.Empty+count;
 	}
 	
-	public override string handlerInputDoneFunc(string input)
+	public virtual string handlerInputDoneFunc(string input)
 	{
 		string head;
 		// Finishing with no digits sets both the slider and the field to 0.
@@ -293,7 +293,7 @@ public class WallTrainTroop : SubMenu {
 		return head;
 	}
 
-	public override void Clear()
+	public virtual void Clear()
 	{
 		reqCon.Clear ();
 

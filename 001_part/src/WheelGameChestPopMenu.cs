@@ -101,9 +101,9 @@ public class WheelGameChestPopMenu : PopMenu
         backlight.Screenplay.OnPlayFinish = delegate(IScreenplay screenplay) {
             OnFlashFinish(screenplay);
         };
-        backlight.From = (object)0.4f;
-        backlight.To = (object)1f;
-        backlight.Times = (object)1;
+        backlight.From = 0.4f;
+        backlight.To = 1f;
+        backlight.Times = 1;
         isFirst = true;
     }
 
@@ -235,7 +235,7 @@ public class WheelGameChestPopMenu : PopMenu
         confirm.SetVisible(false);
     }
 
-    protected override void LineAnimate(UnityEngine.Rect from, UnityEngine.Rect to, UIObject uiobject, double s, double v, double a)
+    protected virtual void LineAnimate(UnityEngine.Rect from, UnityEngine.Rect to, UIObject uiobject, double s, double v, double a)
     {
         LineGUIAnimation animation = null;
         animation = GUIAnimationManager.Instance().CreateLineAnimation(new ActionCallable(OnPlayFinish), from, to, uiobject);
@@ -249,7 +249,7 @@ public class WheelGameChestPopMenu : PopMenu
     /// <summary>
     /// Returns the chest's centred end rect rather than the popup rect.
     /// </summary>
-    public override Rect TargetRect
+    public virtual Rect TargetRect
     {
         get{
             return to;

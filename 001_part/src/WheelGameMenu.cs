@@ -226,7 +226,7 @@ public class WheelGameMenu : Menu
     {
         if (this.m_pfnUpdate != null)
         {
-            this.m_pfnUpdate();
+            this.m_pfnUpdate.Call(new object[0]);
         }
         this.priv_updateTimeLeft();
     }
@@ -266,7 +266,7 @@ public class WheelGameMenu : Menu
         UnityEngine.GUI.BeginGroup(this.rect);
         this.m_menuHead.Draw();
         UnityEngine.GUI.EndGroup();
-        if (this.IsPaint())
+        if (UnityEngine.Event.current.type == UnityEngine.EventType.Repaint)
         {
             UnityEngine.Matrix4x4 trs = UnityEngine.Matrix4x4.TRS(new UnityEngine.Vector3(0f, this.rect.y, 0f), UnityEngine.Quaternion.identity, UnityEngine.Vector3.one);
             this.m_backGroundDraw.Cache.VSMatrix = trs;
@@ -309,7 +309,7 @@ public class WheelGameMenu : Menu
         UnityEngine.GUI.matrix = matrix;
         return 0;
     }
-    public override MenuHead LocalMenuHead
+    public virtual MenuHead LocalMenuHead
     {
         get
         {
@@ -461,7 +461,7 @@ public class WheelGameMenu : Menu
             }
         }
     }
-    public override float priv_adjustWidthToInt(int x)
+    public virtual float priv_adjustWidthToInt(int x)
     {
         return (float)x;
     }

@@ -216,7 +216,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 		
 	}
 	
-	protected override void ChangeMainTab( int index ){
+	protected virtual void ChangeMainTab( int index ){
 		selectedIndex = index;
 		t_index = 0;
 		
@@ -236,14 +236,14 @@ public class WorkShopMenu : Menu, IEventHandler {
 		
 	}
 	
-	protected override void ChangeSubTab( int index )
+	protected virtual void ChangeSubTab( int index )
 	{
 		sub_index = index;
 		UpdateList();
 		nc.switchRootUI(craftList);
 	}
 	
-	public override void UpdateList() {
+	public virtual void UpdateList() {
 	
 		switch( sub_index )
 		{
@@ -265,7 +265,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 		}
 	}
 	
-	public override void UpdateCraftData() {
+	public virtual void UpdateCraftData() {
 		rubyList.updateData(m_RubyListData);
 		sapphireList.updateData(m_SapphireListData);
 		emeraldList.updateData(m_EmeraldListData);
@@ -340,7 +340,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 	/// 1 pops the study page, 2 the craft page; any other value pops nothing but still resets to
 	/// the list and refreshes its data.
 	/// </summary>
-	public override void showCraftList (int param)
+	public virtual void showCraftList (int param)
 	{
 		switch( param )
 		{
@@ -356,7 +356,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 		UpdateCraftData();
 	}
 	
-	protected override void showStudyContent(object param)
+	protected virtual void showStudyContent(object param)
 	{
 		t_index = 1;
 		curShowObject = studyContect;
@@ -364,7 +364,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 		nc.push(studyContect);
 	}
 	
-	protected override void showCraftContent(object param)
+	protected virtual void showCraftContent(object param)
 	{
 		t_index = 2;
 		curShowObject = craftContent;
@@ -372,7 +372,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 		nc.push(craftContent);
 	}
 
-	protected override UIObject curShowObject
+	protected virtual UIObject curShowObject
 	{
 		get
 		{
@@ -412,7 +412,7 @@ public class WorkShopMenu : Menu, IEventHandler {
 	/// True when any recipe in the list is unlocked and affordable in both resources and materials;
 	/// a null list gives false.
 	/// </summary>
-	public override bool hasSatisfyItem(UnityScript.Lang.Array list)
+	public virtual bool hasSatisfyItem(UnityScript.Lang.Array list)
 	{
 		var hasItem = false;
 		HashObject obj = null;

@@ -162,9 +162,9 @@ public class WorldItem : ListItem {
 			
 			string strMessage = Datas.getArString("SpeciallWorld.Entrance_Desc"); // in arstring instance
 			string strTitle = Datas.getArString("SpeciallWorld.Entrance_Title");
-			MenuMgr.instance.PushConfirmDialog(strMessage, strTitle, delegate(){
+			MenuMgr.instance.PushConfirmDialog(strMessage, strTitle, new CompilerGenerated.sl(delegate(){
 					UnityNet.signup(this.worldInfo.worldId, SwitchWorldOk, null);
-			        }, null);
+			        }), null);
 		}
 	}
 	
@@ -269,11 +269,11 @@ public class PopMenuComponent : Menu
 			popMenu.FixedUpdate();
 	}
 	
-	public override void  SetPopMenu ( Menu _menu ){
+	public virtual void  SetPopMenu ( Menu _menu ){
 		popMenu = _menu;		
 	}
 
-	public override Menu GetPopMenu (){
+	public virtual Menu GetPopMenu (){
 		return popMenu;		
 	}
 
@@ -839,7 +839,7 @@ public class HardUpdate : BaseTemplate
 			);
 		ErrorMgr.instance().m_errorDialog.setAction( Datas.getArString("PopUpInfor.ButtonUpdate") , null );
 		
-		ErrorMgr.instance().m_errorDialog.btnConfirm.OnClick = updateHandle;
+		ErrorMgr.instance().m_errorDialog.btnConfirm.OnClick = new System.Action(updateHandle);
 		// With close hidden, the only action left is the update link, and the dialog stays open
 		// after it is pressed.
 		ErrorMgr.instance().m_errorDialog.btnClose.SetVisible( false );
@@ -867,7 +867,7 @@ public class Maintenance : BaseTemplate
 			Datas.getArString("MaintenanceChat.GoToChatPrompt")  
 			,false,
 			Datas.getArString("Common.OK_Button"),
-			MaintainanceChat);
+			new CompilerGenerated.sl(MaintainanceChat));
 
 	}
 	
@@ -911,8 +911,8 @@ public class NormalUpdate : BaseTemplate
 		MenuMgr.getInstance()
 			.PushConfirmDialog( strMessage, 
 			                    string.Empty, 
-			                    viewHandler,
-			                    callBack,
+			                    new CompilerGenerated.sl(viewHandler),
+			                    new CompilerGenerated.sl(callBack),
 			                   true );
 		
 		// The dialog cannot be dismissed without choosing one of the two buttons.
@@ -949,7 +949,7 @@ public class PopupMessage : BaseTemplate
 	{
 		base.openWindow(_infor);
 		
-		ErrorMgr.instance().PushError( string.Empty, infor.message ,false, string.Empty , callBack );
+		ErrorMgr.instance().PushError( string.Empty, infor.message ,false, string.Empty , new CompilerGenerated.sl(callBack) );
 	}
 
 	

@@ -58,7 +58,7 @@ public class MountPanel : UIObject
         item.Draw();
     }
 
-    public override void SetUIData(object data)
+    public virtual void SetUIData(object data)
     {
         KnightInfoEquipItem.UIData uiData = data as KnightInfoEquipItem.UIData;
         if (null == data) return;
@@ -78,14 +78,14 @@ public class MountPanel : UIObject
         TryDestroy(this);
     }
 	
-    public override void OnPush(object param)
+    public virtual void OnPush(object param)
     {
         // The param is ignored; the panels are filled from GearData's current arm.
         Arm arm =	GearData.Instance().CurrentArm;
         SetPanels(arm);
     }
 
-    public override void SetPanels(Arm arm)
+    public virtual void SetPanels(Arm arm)
     {
         // A null arm leaves every panel as it was.
         if (arm != null)

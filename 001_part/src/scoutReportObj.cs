@@ -75,13 +75,13 @@ public class ScoutReportObj : UIObject {
 	/// <summary>
 	/// Count text, title and info share the color; the countdown label keeps its own.
 	/// </summary>
-	override public void setColor(Color _color){
+	virtual public void setColor(Color _color){
 		mystyle.normal.textColor = _color;
         titleLable.mystyle.normal.textColor = _color;
         inforLabel.mystyle.normal.textColor = _color;
 	}
 
-	override public void setData( object data){
+	virtual public void setData( object data){
 		// initInfor must run first: it sets g_isPic, the arrays, the text and g_inforStartY that
 		// the height below depends on.
 		initInfor(data);
@@ -104,7 +104,7 @@ public class ScoutReportObj : UIObject {
 		rect.height = g_totalHeight;
 	}
 
-	override public void initInfor( object data ){
+	virtual public void initInfor( object data ){
         HashObject v_data = data as HashObject;
         //初始化
         object v_dataVal = null;

@@ -17,8 +17,9 @@ public class KPush
 	private const string TOKEN_KEY = "token_key";
 	private const string TRACKID_KEY = "tid";
 
-	private string _RELEASE_ENDPOINT = "http://push-service.example:1800";
-	private string _DEBUG_ENDPOINT = "http://push-service.example:1800";
+	// The push service's address is a setting: env PUSH_SERVER_URL, else the game server's stand-in.
+	private string _RELEASE_ENDPOINT = Environment.GetEnvironmentVariable("PUSH_SERVER_URL") ?? UnityNet.getBaseURL() + "push";
+	private string _DEBUG_ENDPOINT = Environment.GetEnvironmentVariable("PUSH_SERVER_URL") ?? UnityNet.getBaseURL() + "push";
 
 	private static KPush _instance;
 	protected JsonRPC jsonRPC;
@@ -264,7 +265,7 @@ public class KPush
 	/// <summary>
 	/// local push Hanlder
 	/// </summary>
-	protected void wrap_lab_clearNotifications()
+	public void wrap_lab_clearNotifications()
 	{
 	}
 

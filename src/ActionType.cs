@@ -1,0 +1,7 @@
+/// <summary>
+/// What a leaderboard request is for.
+/// </summary>
+public enum ActionType
+{
+	Browse
+}

@@ -1,0 +1,8 @@
+// The bookmark list's filters.
+public enum BookMarkMenuType
+{
+	All,
+	Favorite,
+	Friendly,
+	Hostile
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// A click handler with no argument (InboxObj's buttons).
+/// </summary>
+public delegate void OnClickDelegate();

@@ -1,0 +1,772 @@
+// Stands in for the game's server (see GameServer.cs): the player among others. The account, the
+// player's profile, worlds and leaderboard, settings, the alliance (the ones the player founds are
+// the only ones here), chat (kept in the state; a reader gets the lines of others, the client shows
+// its own as it sends them), private chat, the maintenance chat, mail and reports, bookmarks, the
+// tutorial's progress, and the push service's JSON-RPC endpoint (KPush posts its pings to /push).
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+public partial class GameServer
+{
+	static void RegisterSocial()
+	{
+		handlers["register"] = RegisterAccount;
+		handlers["login"] = Login;
+		handlers["gameCenterStatus"] = GameCenterStatus;
+		handlers["gameCenterLeaderboard"] = GameCenterLeaderboard;
+		handlers["getUserInfo"] = GetUserInfo;
+		handlers["getUserGeneralInfo"] = GetUserGeneralInfo;
+		handlers["getHelp"] = GetHelp;
+		handlers["worldsInfo"] = WorldsInfo;
+		handlers["newWorlds"] = NewWorlds;
+		handlers["leaderboard"] = Leaderboard;
+		handlers["userSetting"] = UserSetting;
+		handlers["pushSetting"] = PushSetting;
+		handlers["pushToken"] = PushToken;
+		handlers["newFte"] = NewFte;
+		handlers["share"] = Accept;
+		handlers["reportUser"] = Accept;
+		handlers["giveHelp"] = Accept;
+		handlers["allianceHelp"] = Accept;
+		handlers["allianceResourceRequest"] = Accept;
+		handlers["allianceReinforceRequest"] = Accept;
+		handlers["allianceCreate"] = AllianceCreate;
+		handlers["allianceGetInfo"] = AllianceGetInfo;
+		handlers["allianceInfo"] = AllianceInfo;
+		handlers["allianceGetOtherInfo"] = AllianceGetOtherInfo;
+		handlers["allianceSearch"] = AllianceSearch;
+		handlers["allianceJoin"] = AllianceJoin;
+		handlers["alliancePendingAction"] = Accept;
+		handlers["allianceLeave"] = AllianceLeave;
+		handlers["allianceNewChancellor"] = NotAMember;
+		handlers["allianceRemoveMember"] = NotAMember;
+		handlers["allianceSetPosition"] = AllianceSetPosition;
+		handlers["allianceSetMVP"] = AllianceSetMVP;
+		handlers["allianceSetDiplomacies"] = AllianceSetDiplomacies;
+		handlers["allianceMemberNames"] = AllianceMemberNames;
+		handlers["allianceDescription"] = AllianceDescription;
+		handlers["allianceJoinLimit"] = AllianceJoinLimit;
+		handlers["allianceSendMessage"] = AllianceSendMessage;
+		handlers["allianceInvite"] = Accept;
+		handlers["allianceWall"] = AllianceWall;
+		handlers["getChat"] = GetChat;
+		handlers["sendChat"] = SendChat;
+		handlers["maintenanceChat"] = MaintenanceChat;
+		handlers["privateChat"] = PrivateChat;
+		handlers["blockUserList"] = BlockUserList;
+		handlers["unblockUser"] = UnblockUser;
+		handlers["ignoreUserList"] = IgnoreUserList;
+		handlers["ignoreUser"] = IgnoreUser;
+		handlers["messageAction"] = MessageAction;
+		handlers["getMessageHeaders"] = GetMessageHeaders;
+		handlers["viewMessage"] = ViewMessage;
+		handlers["viewReport"] = ViewReport;
+		handlers["sendMessage"] = SendMessage;
+		handlers["getBookmarks"] = GetBookmarks;
+		handlers["setBookmarks"] = SetBookmarks;
+		handlers["deleteBookmarks"] = DeleteBookmarks;
+		handlers["push"] = Push;
+	}
+
+	static string Uid { get { return state["tvuid"].ToString(); } }
+	static string PlayerName { get { return (string)Seed["player"]["name"]; } }
+
+	static JArray List(string key)
+	{
+		JArray a = state[key] as JArray;
+		if (a == null)
+			state[key] = a = new JArray();
+		return a;
+	}
+
+	#region account and profile
+
+	static JObject Account()
+	{
+		JObject a = Node(state, "account");
+		if (a["naid"] == null)
+		{
+			a["naid"] = "NA" + Uid;
+			a["privetor_id"] = L(state["tvuid"]);
+			a["access_token"] = Guid.NewGuid().ToString("N");
+		}
+		return a;
+	}
+
+	/// <summary>The player's email and password become the account's sign-in.</summary>
+	static object RegisterAccount(Request r)
+	{
+		JObject a = Account();
+		a["email"] = r.Need("email");
+		a["password"] = r.Need("password");
+		return Ok(new JObject { { "naid", a["naid"] }, { "privetor_id", a["privetor_id"] }, { "access_token", a["access_token"] }, { "rewards", new JObject() } });
+	}
+
+	static object Login(Request r)
+	{
+		JObject a = Account();
+		if ((string)a["email"] != r.Need("email") || (string)a["password"] != r.Need("password"))
+			return Error("wrong email or password", "1601");
+		return Ok(new JObject { { "naid", a["naid"] }, { "privetor_id", a["privetor_id"] }, { "access_token", a["access_token"] } });
+	}
+
+	/// <summary>exists: the Game Center id is the one bound to this player (signup binds it).</summary>
+	static object GameCenterStatus(Request r)
+	{
+		return Ok(new JObject { { "tvuid", L(state["tvuid"]) }, { "exists", (string)state["gcuid"] == r.Need("gcuid") }, { "guestexists", false } });
+	}
+
+	static object GameCenterLeaderboard(Request r)
+	{
+		return Ok(new JObject { { "gc_leaderboard", new JObject { { "might", L(Seed["player"]["might"]) } } } });
+	}
+
+	static string AllianceName()
+	{
+		JObject a = MyAlliance();
+		return a == null ? string.Empty : (string)a["name"];
+	}
+
+	/// <summary>The player is the only one here: another id is not found.</summary>
+	static void Me(Request r)
+	{
+		if (r.Need("userId") != Uid)
+			throw new BadRequest("no player " + r.Get("userId"));
+	}
+
+	static object GetUserInfo(Request r)
+	{
+		Me(r);
+		JObject a = MyAlliance();
+		return Ok(new JObject {
+			{ "userInfo", new JArray(new JObject {
+				{ "userId", Uid }, { "name", PlayerName }, { "allianceId", a == null ? 0 : L(a["allianceId"]) }, { "allianceName", AllianceName() },
+				{ "might", L(Seed["player"]["might"]) }, { "title", L(Seed["player"]["title"]) } }) },
+			{ "userOfficerType", a == null ? 0 : L(a["officerType"]) } });
+	}
+
+	static JObject GeneralInfo()
+	{
+		JObject a = MyAlliance();
+		JArray coords = new JArray();
+		foreach (JArray c in Cities)
+			coords.Add(new JObject { { "x", L(c[2]) }, { "y", L(c[3]) } });
+		return new JObject {
+			{ "userId", L(state["tvuid"]) }, { "name", PlayerName }, { "might", L(Seed["player"]["might"]) }, { "title", L(Seed["player"]["title"]) },
+			{ "cities", Cities.Count }, { "allianceId", a == null ? 0 : L(a["allianceId"]) }, { "allianceName", AllianceName() },
+			{ "officerType", a == null ? 0 : L(a["officerType"]) }, { "isMVP", false }, { "coords", coords } };
+	}
+
+	static object GetUserGeneralInfo(Request r)
+	{
+		Me(r);
+		return Ok(new JObject { { "userInfo", GeneralInfo() } });
+	}
+
+	/// <summary>The help pages (1 FAQ, 2 contact, 3 forum) are addressed on this server.</summary>
+	static object GetHelp(Request r)
+	{
+		return Ok(new JObject { { "url", r.baseUrl + "help.php?type=" + r.Need("type") } });
+	}
+
+	static object WorldsInfo(Request r)
+	{
+		return Ok(new JObject { { "myworlds", new JArray(new JObject {
+			{ "worldId", L(state["worldId"]) }, { "worldName", "World " + state["worldId"] }, { "playerName", PlayerName },
+			{ "worldDate", DateTimeOffset.FromUnixTimeSeconds(L(Seed["player"]["datejoinUnixTime"])).ToString("yyyy-MM-dd") },
+			{ "isTestWorld", false }, { "population", 1 }, { "language", "en" } }) } });
+	}
+
+	static object NewWorlds(Request r)
+	{
+		return Ok(new JObject { { "worlds", new JArray() } });
+	}
+
+	/// <summary>The player is the whole board (mode 2 searches by keyword).</summary>
+	static object Leaderboard(Request r)
+	{
+		string keyword = r.Get("keyword", string.Empty);
+		bool found = r.Get("mode") != "2" || PlayerName.IndexOf(keyword, StringComparison.OrdinalIgnoreCase) >= 0;
+		JObject a = MyAlliance();
+		JArray board = new JArray();
+		if (found && r.Int("page") == 0)
+			board.Add(new JObject {
+				{ "displayName", PlayerName }, { "allianceName", AllianceName() }, { "allianceId", a == null ? 0 : L(a["allianceId"]) },
+				{ "might", L(Seed["player"]["might"]) }, { "rank", 1 }, { "userId", L(state["tvuid"]) } });
+		return Ok(new JObject { { "lastUpdate", Now() }, { "totalPlayer", found ? 1 : 0 }, { "pageSize", 20 }, { "leaderboard", board } });
+	}
+
+	static object UserSetting(Request r)
+	{
+		Node(Seed, "playerSettings")["s" + r.NeedInt("settingId")] = r.Need("value");
+		return Ok(new JObject());
+	}
+
+	static object PushSetting(Request r)
+	{
+		Seed["push"] = new JObject { { "city_set", r.Need("city_set") }, { "march_set", r.Need("march_set") }, { "mail_set", r.Need("mail_set") } };
+		return Ok(new JObject());
+	}
+
+	static object PushToken(Request r)
+	{
+		state["pushToken"] = r.Get("token", string.Empty);
+		state["pushPlatform"] = r.Get("platform", string.Empty);
+		return Ok(new JObject());
+	}
+
+	/// <summary>The tutorial's progress: steps.fte<id> is 1 once finished (id = system * 100 + branch).</summary>
+	static object NewFte(Request r)
+	{
+		JObject steps = Node(state, "fteSteps");
+		string act = r.Need("act");
+		if (act == "list")
+			return Ok(new JObject { { "steps", steps } });
+		if (act == "finish")
+			steps["fte" + (r.NeedInt("system") * 100 + r.NeedInt("branch"))] = 1;
+		else if (act != "progress")
+			throw new BadRequest("unknown act " + act);
+		return Ok(new JObject { { "succ", true }, { "items", new JObject() }, { "gearItems", new JObject() } });
+	}
+
+	#endregion
+
+	#region alliance
+
+	/// <summary>The alliances founded here: state.alliances.<id> = {allianceId, name, description, hostUserId,
+	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall}.</summary>
+	static JObject Alliances { get { return Node(state, "alliances"); } }
+
+	static JObject MyAlliance()
+	{
+		return Alliances[L(Seed.SelectToken("allianceDiplomacies.allianceId")).ToString()] as JObject;
+	}
+
+	static JObject MyAllianceOrFail()
+	{
+		JObject a = MyAlliance();
+		if (a == null)
+			throw new BadRequest("not in an alliance");
+		return a;
+	}
+
+	static JObject AllianceInfoOf(JObject a)
+	{
+		bool mine = a == MyAlliance();
+		return new JObject {
+			{ "allianceId", L(a["allianceId"]) }, { "name", a["name"] }, { "description", a["description"] }, { "leaderName", a["leaderName"] },
+			{ "hostUserId", L(a["hostUserId"]) }, { "membersCount", mine ? 1 : 0 }, { "might", mine ? L(Seed["player"]["might"]) : 0 },
+			{ "ranking", 1 }, { "minLevelCanJoin", L(a["minLevel"]) }, { "minMightCanJoin", L(a["minMight"]) },
+			{ "userOfficerType", mine ? L(a["officerType"]) : 0 } };
+	}
+
+	static JObject DipOf(JObject a)
+	{
+		return new JObject {
+			{ "allianceId", L(a["allianceId"]) }, { "name", a["name"] }, { "host", a["leaderName"] }, { "founderName", a["leaderName"] },
+			{ "membersCount", a == MyAlliance() ? 1 : 0 }, { "might", 0 }, { "ranking", 1 } };
+	}
+
+	/// <summary>The seed's allianceDiplomacies: the alliance and its friendly and hostile ones.</summary>
+	static JObject Diplomacies()
+	{
+		JObject a = MyAlliance();
+		JObject d = new JObject { { "allianceId", a == null ? "0" : a["allianceId"].ToString() } };
+		foreach (string kind in new[] { "friendly", "hostile" })
+		{
+			JArray list = new JArray();
+			foreach (JToken id in (a?[kind] as JArray) ?? new JArray())
+				if (Alliances[id.ToString()] != null)
+					list.Add(DipOf((JObject)Alliances[id.ToString()]));
+			d[kind] = list;
+		}
+		d["friendlyToThem"] = new JArray();
+		d["friendlyToYou"] = new JArray();
+		Seed["allianceDiplomacies"] = d;
+		Node(Seed, "allianceNames");
+		if (a != null)
+			Seed["allianceNames"]["a" + a["allianceId"]] = a["name"];
+		Seed["players"]["u" + Uid]["a"] = d["allianceId"];
+		return d;
+	}
+
+	static object AllianceCreate(Request r)
+	{
+		if (MyAlliance() != null)
+			return Error("already in an alliance", "3000");
+		string name = r.Need("name"), id = NewId().ToString();
+		Alliances[id] = new JObject {
+			{ "allianceId", id }, { "name", name }, { "description", r.Get("description", string.Empty) }, { "hostUserId", Uid },
+			{ "leaderName", PlayerName }, { "minMight", 0 }, { "minLevel", 0 }, { "officerType", 1 },
+			{ "friendly", new JArray() }, { "hostile", new JArray() }, { "wall", new JArray() } };
+		Seed["allianceDiplomacies"]["allianceId"] = id;
+		return Ok(new JObject { { "allianceDiplomacies", Diplomacies() } });
+	}
+
+	static JObject Member()
+	{
+		JObject a = MyAlliance();
+		return new JObject {
+			{ "userId", L(state["tvuid"]) }, { "name", PlayerName }, { "might", L(Seed["player"]["might"]) }, { "cities", Cities.Count },
+			{ "lastLogin", DateTimeOffset.UtcNow.ToString("yyyy-MM-dd HH:mm") }, { "positionType", L(a["officerType"]) } };
+	}
+
+	static object AllianceGetInfo(Request r)
+	{
+		JObject a = MyAlliance();
+		JObject reply = new JObject { { "userIsMVP", false }, { "pendingApprovals", new JArray() }, { "allianceDiplomacies", Diplomacies() } };
+		if (a != null)
+		{
+			reply["allianceInfo"] = AllianceInfoOf(a);
+			reply["members"] = new JArray(Member());
+		}
+		else
+			reply["members"] = new JArray();
+		return Ok(reply);
+	}
+
+	/// <summary>allianceInfo.php: an alliance as the info popup shows it.</summary>
+	static object AllianceInfo(Request r)
+	{
+		JObject a = Alliances[r.Need("allianceId")] as JObject;
+		if (a == null)
+			throw new BadRequest("no alliance " + r.Get("allianceId"));
+		JObject info = AllianceInfoOf(a);
+		return Ok(new JObject { { "allianceInfo", new JObject {
+			{ "allianceId", info["allianceId"] }, { "allianceName", a["name"] }, { "leaderName", a["leaderName"] }, { "number", info["membersCount"] },
+			{ "ranking", 1 }, { "might", info["might"] }, { "descript", a["description"] }, { "mightLimit", L(a["minMight"]) }, { "levelLimit", L(a["minLevel"]) } } } });
+	}
+
+	static object AllianceGetOtherInfo(Request r)
+	{
+		string search = r.Get("searchName", string.Empty);
+		JArray list = new JArray();
+		foreach (JProperty p in Alliances.Properties())
+			if (((string)p.Value["name"]).IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0)
+				list.Add(AllianceInfoOf((JObject)p.Value));
+		return Ok(new JObject { { "alliancesInfo", list }, { "currentPage", 1 }, { "noOfPages", 1 } });
+	}
+
+	static object AllianceSearch(Request r)
+	{
+		string name = r.Need("name");
+		JArray list = new JArray();
+		foreach (JProperty p in Alliances.Properties())
+			if (((string)p.Value["name"]).IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0)
+				list.Add(DipOf((JObject)p.Value));
+		return Ok(new JObject { { "alliances", list } });
+	}
+
+	/// <summary>The player joins (as a member) an alliance that has nobody: one the player founded and left.</summary>
+	static object AllianceJoin(Request r)
+	{
+		JObject a = Alliances[r.Need("allianceId")] as JObject;
+		if (a == null)
+			throw new BadRequest("no alliance " + r.Get("allianceId"));
+		if (MyAlliance() != null)
+			return Error("already in an alliance", "3000");
+		a["officerType"] = 4;
+		Seed["allianceDiplomacies"]["allianceId"] = a["allianceId"].ToString();
+		Diplomacies();
+		return Ok(new JObject());
+	}
+
+	static object AllianceLeave(Request r)
+	{
+		MyAllianceOrFail();
+		Seed["allianceDiplomacies"]["allianceId"] = "0";
+		Diplomacies();
+		return Ok(new JObject());
+	}
+
+	/// <summary>Actions on other members: the player is the only member.</summary>
+	static object NotAMember(Request r)
+	{
+		MyAllianceOrFail();
+		return Error("no member " + r.Need("userId"), "404");
+	}
+
+	static object AllianceSetPosition(Request r)
+	{
+		JObject a = MyAllianceOrFail();
+		Me(r);
+		a["officerType"] = r.NeedInt("position");
+		return Ok(new JObject());
+	}
+
+	static object AllianceSetMVP(Request r)
+	{
+		MyAllianceOrFail();
+		Me(r);
+		return Ok(new JObject());
+	}
+
+	/// <summary>allianceIds (comma-separated) become friendly (1), hostile (2) or neutral (0).</summary>
+	static object AllianceSetDiplomacies(Request r)
+	{
+		JObject a = MyAllianceOrFail();
+		int status = r.NeedInt("status");
+		foreach (string id in r.Need("allianceIds").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			foreach (string kind in new[] { "friendly", "hostile" })
+				foreach (JToken t in new List<JToken>((JArray)a[kind]))
+					if (t.ToString() == id)
+						t.Remove();
+			if (status == 1 || status == 2)
+				((JArray)a[status == 1 ? "friendly" : "hostile"]).Add(id);
+		}
+		return Ok(new JObject { { "allianceDiplomacies", Diplomacies() } });
+	}
+
+	static object AllianceMemberNames(Request r)
+	{
+		MyAllianceOrFail();
+		return Ok(new JObject { { "members", new JArray(new JObject { { "userId", L(state["tvuid"]) }, { "displayName", PlayerName } }) } });
+	}
+
+	static object AllianceDescription(Request r)
+	{
+		MyAllianceOrFail()["description"] = r.Need("description");
+		return Ok(new JObject());
+	}
+
+	static object AllianceJoinLimit(Request r)
+	{
+		JObject a = MyAllianceOrFail();
+		a["minMight"] = L(r.Need("minMight"));
+		a["minLevel"] = r.NeedInt("minLevel");
+		return Ok(new JObject());
+	}
+
+	/// <summary>A letter to the alliance reaches its members' inboxes (the player's).</summary>
+	static object AllianceSendMessage(Request r)
+	{
+		MyAllianceOrFail();
+		Deliver(r.Get("subject", string.Empty), r.Get("message", string.Empty), 2);
+		return Ok(new JObject());
+	}
+
+	/// <summary>The alliance's wall: get, post (content) or clear (the posts from that id on).</summary>
+	static object AllianceWall(Request r)
+	{
+		JArray wall = (JArray)MyAllianceOrFail()["wall"];
+		string action = r.Need("action");
+		if (action == "post")
+			wall.Insert(0, new JObject { { "id", NewId() }, { "author", PlayerName }, { "content", r.Need("content") }, { "time", Now() } });
+		else if (action == "clear")
+			foreach (JToken post in new List<JToken>(wall))
+				if (L(post["id"]) >= L(r.Get("from")))
+					post.Remove();
+		return Ok(new JObject { { "posts", wall } });
+	}
+
+	#endregion
+
+	#region chat
+
+	/// <summary>The chat lines (state.chats): {id, channel 1 global, 2 alliance, 3 whisper, 5 officers, userId, name, to, message, time, additionalInfo}.</summary>
+	static object GetChat(Request r)
+	{
+		JObject news = new JObject(), next = new JObject();
+		JObject a = MyAlliance();
+		for (int ch = 1; ch <= 5; ch++)
+		{
+			long from = L(r.Get("c" + ch)), newest = from;
+			JArray lines = new JArray();
+			foreach (JObject c in List("chats"))
+			{
+				if (L(c["channel"]) != ch || L(c["id"]) <= from)
+					continue;
+				newest = Math.Max(newest, L(c["id"]));
+				if ((string)c["userId"] == Uid || ch == 3 && (string)c["to"] != PlayerName)
+					continue;
+				lines.Add(new JArray(c["name"], string.Empty, string.Empty, c["message"], c["userId"], "0", L(c["id"]), L(c["time"]),
+					a == null ? 0 : L(a["allianceId"]), AllianceName(), 0, c["additionalInfo"]));
+			}
+			news[ch.ToString()] = lines;
+			next[ch.ToString()] = newest;
+		}
+		return Ok(new JObject { { "resmicrotime", Now() }, { "data", new JObject {
+			{ "newChats", news }, { "nextNewests", next }, { "allianceOfficer", Officers() }, { "mvp", new JObject { { "dat", new JArray() } } } } } });
+	}
+
+	static JObject Officers()
+	{
+		JObject a = MyAlliance();
+		JObject o = new JObject { { "mvp", 0 } };
+		if (a != null)
+			o[Uid] = a["officerType"].ToString();
+		return o;
+	}
+
+	/// <summary>A line to a channel; a whisper names its reader (toName), who is found only if it is the player.</summary>
+	static object SendChat(Request r)
+	{
+		int ch = r.NeedInt("type");
+		string comment = r.Need("comment"), to = r.Get("toName", string.Empty);
+		if ((ch == 2 || ch == 5) && MyAlliance() == null)
+			return Error("not in an alliance", "3000");
+		long id = NewId();
+		List("chats").Add(new JObject {
+			{ "id", id }, { "channel", ch }, { "userId", Uid }, { "name", PlayerName }, { "to", to }, { "message", comment },
+			{ "time", Now() }, { "additionalInfo", r.Get("additionalInfo", string.Empty) } });
+		JObject reply = new JObject();
+		if (ch == 3)
+		{
+			bool me = string.Equals(to, PlayerName, StringComparison.OrdinalIgnoreCase);
+			reply["data"] = new JObject { { "recipientId", me ? L(state["tvuid"]) : 0 }, { "online", me ? 1 : 0 }, { "newChatId", id } };
+		}
+		else if (ch == 2 || ch == 5)
+			reply["allianceOfficer"] = Officers();
+		return Ok(reply);
+	}
+
+	/// <summary>The maintenance chat (state.maintenanceChat): get gives the lines after chatId, send adds one.</summary>
+	static object MaintenanceChat(Request r)
+	{
+		JArray lines = List("maintenanceChat");
+		string author = r.Get("author", string.Empty);
+		if (author.Length == 0)
+			author = PlayerName;
+		if (r.Need("act") == "send")
+		{
+			lines.Add(new JObject { { "id", NewId() }, { "author", author }, { "content", r.Need("comment") }, { "time", Now() } });
+			return Ok(new JObject());
+		}
+		long from = L(r.Get("chatId")), newest = from;
+		JArray entry = new JArray();
+		foreach (JObject line in lines)
+			if (L(line["id"]) > from)
+			{
+				entry.Add(line);
+				newest = Math.Max(newest, L(line["id"]));
+			}
+		return Ok(new JObject {
+			{ "chatId", newest.ToString() }, { "author", author }, { "serverId", L(state["worldId"]) }, { "maintenanceOver", "0" },
+			{ "interval", 10 }, { "entry", entry } });
+	}
+
+	/// <summary>Private chat (state.privateChats: {id, from, to, message, time}): list and detail give what others
+	/// wrote to the player, send keeps the line, delete forgets the conversations.</summary>
+	static object PrivateChat(Request r)
+	{
+		JArray lines = List("privateChats");
+		string type = r.Need("type");
+		if (type == "send")
+		{
+			long id = NewId();
+			lines.Add(new JObject { { "id", id }, { "from", Uid }, { "to", r.Need("recipient") }, { "message", r.Need("comment") }, { "time", Now() } });
+			return Ok(new JObject { { "recipient", r.NeedInt("recipient") }, { "chatId", id } });
+		}
+		if (type == "detail")
+		{
+			string other = r.Need("userId");
+			if (other != Uid)
+				throw new BadRequest("no player " + other);
+			return Ok(new JObject { { "userId", L(other) }, { "displayName", PlayerName }, { "allianceName", AllianceName() }, { "data", new JObject() } });
+		}
+		if (type == "delete")
+		{
+			for (int i = 0; i < r.Int("deleteCount"); i++)
+				foreach (JToken line in new List<JToken>(lines))
+					if ((string)line["to"] == r.Get("recipient" + i) && L(line["id"]) <= L(r.Get("chatId" + i)))
+						line.Remove();
+			return Ok(new JObject());
+		}
+		if (type != "list")
+			throw new BadRequest("unknown type " + type);
+		return Ok(new JObject { { "players", new JObject() }, { "data", new JObject() } });
+	}
+
+	/// <summary>state.blocked / the seed's ignoreList: the players the player blocks (their mail) or ignores (their chat).</summary>
+	static object BlockUserList(Request r)
+	{
+		JArray list = new JArray();
+		foreach (JProperty p in Node(state, "blocked").Properties())
+			list.Add(new JObject { { "blockedUserId", L(p.Name) }, { "displayName", p.Value } });
+		return Ok(new JObject { { "list", list } });
+	}
+
+	static object UnblockUser(Request r)
+	{
+		Node(state, "blocked").Remove(r.Need("userId"));
+		return Ok(new JObject());
+	}
+
+	static object IgnoreUserList(Request r)
+	{
+		JArray list = new JArray();
+		foreach (JProperty p in Node(Seed, "ignoreList").Properties())
+			list.Add(new JObject { { "ignoredUserId", L(p.Value["ignoreUserId"]) }, { "displayName", p.Value["displayName"] } });
+		return Ok(new JObject { { "list", list } });
+	}
+
+	static object IgnoreUser(Request r)
+	{
+		string id = r.Need("userId");
+		JObject list = Node(Seed, "ignoreList");
+		if (r.Need("ignore") == "1")
+			list["u" + id] = new JObject { { "ignoreUserId", id }, { "displayName", id == Uid ? PlayerName : "Lord" + id } };
+		else
+			list.Remove("u" + id);
+		return Ok(new JObject());
+	}
+
+	/// <summary>An action on a letter: blockUser blocks its writer, delete removes it.</summary>
+	static object MessageAction(Request r)
+	{
+		string act = r.Need("act"), box = r.Get("boxType", "inbox");
+		JObject letter = Letter(box, r.Need("messageId"));
+		if (act == "blockUser")
+			Node(state, "blocked")[(string)letter["userId"]] = letter["displayName"];
+		else if (act == "delete")
+			letter.Remove();
+		else
+			throw new BadRequest("unknown act " + act);
+		return Ok(new JObject { { "displayName", letter["displayName"] } });
+	}
+
+	#endregion
+
+	#region mail and reports
+
+	/// <summary>state.mail: inbox / outbox (letter headers with their body), report (reports), and newInbox /
+	/// newOutbox / newReport while there is something the client has not fetched.</summary>
+	static JArray Box(string box)
+	{
+		JObject mail = Node(state, "mail");
+		JArray a = mail[box] as JArray;
+		if (a == null)
+			mail[box] = a = new JArray();
+		return a;
+	}
+
+	static JObject Letter(string box, string id)
+	{
+		foreach (JObject m in Box(box))
+			if ((string)(m["messageId"] ?? m["rid"]) == id)
+				return m;
+		throw new BadRequest("no message " + id);
+	}
+
+	/// <summary>A letter from the player into the player's inbox (type 0 letter, 2 alliance letter).</summary>
+	static void Deliver(string subject, string body, int type)
+	{
+		string id = NewId().ToString();
+		Box("inbox").Add(new JObject {
+			{ "messageId", id }, { "messageType", type }, { "messageRead", 0 }, { "displayName", PlayerName }, { "allianceName", AllianceName() },
+			{ "subject", subject }, { "unixTime", Now() }, { "userId", Uid }, { "isSystemUser", 0 }, { "isSys", 0 }, { "body", body } });
+		Node(state, "mail")["newInbox"] = true;
+	}
+
+	/// <summary>The headers after fromId (inbox: the system letters when isSys is 1, else the players').</summary>
+	static object GetMessageHeaders(Request r)
+	{
+		string box = r.Need("boxType");
+		if (box != "inbox" && box != "outbox" && box != "report")
+			throw new BadRequest("no box " + box);
+		long from = L(r.Get("fromId"));
+		JArray headers = new JArray();
+		foreach (JObject m in Box(box))
+		{
+			if (L(m["messageId"] ?? m["rid"]) <= from || box == "inbox" && L(m["isSys"]) != L(r.Get("isSys")))
+				continue;
+			JObject h = (JObject)m.DeepClone();
+			h.Remove("body");
+			headers.Add(h);
+		}
+		Node(state, "mail").Remove(box == "inbox" ? "newInbox" : box == "outbox" ? "newOutbox" : "newReport");
+		return Ok(new JObject { { "messages", headers } });
+	}
+
+	static object ViewMessage(Request r)
+	{
+		JObject m = Letter(r.Need("boxType"), r.Need("messageId"));
+		m["messageRead"] = 1;
+		return Ok(new JObject { { "messageBody", m["body"] }, { "isInvitation", 0 }, { "destination", string.Empty }, { "displayTxt", string.Empty } });
+	}
+
+	/// <summary>A report as it was written (no report is written here: the marches fight no battles).</summary>
+	static object ViewReport(Request r)
+	{
+		JObject m = Letter("report", r.Need("rid"));
+		m["messageRead"] = 1;
+		return Ok((JObject)m.DeepClone());
+	}
+
+	/// <summary>A letter to a player (only the player is found): into the outbox and the reader's inbox.</summary>
+	static object SendMessage(Request r)
+	{
+		string to = r.Need("toName"), subject = r.Get("subject", string.Empty), body = r.Get("message", string.Empty);
+		if (!string.Equals(to, PlayerName, StringComparison.OrdinalIgnoreCase))
+			return Error("no player " + to, "404");
+		Deliver(subject, body, 0);
+		Box("outbox").Add(new JObject {
+			{ "messageId", NewId().ToString() }, { "messageType", 0 }, { "messageRead", 1 }, { "displayName", PlayerName }, { "allianceName", AllianceName() },
+			{ "subject", subject }, { "unixTime", Now() }, { "userId", Uid }, { "isSystemUser", 0 }, { "body", body } });
+		Node(state, "mail")["newOutbox"] = true;
+		return Ok(new JObject());
+	}
+
+	#endregion
+
+	#region bookmarks
+
+	/// <summary>state.bookmarks: [{id, name, x, y, favorite, friendly, hostile}].</summary>
+	static object GetBookmarks(Request r)
+	{
+		return Ok(new JObject { { "bookmarks", List("bookmarks") } });
+	}
+
+	/// <summary>The bookmarks named by ids (comma lists in the same order) take their names and flags.</summary>
+	static object SetBookmarks(Request r)
+	{
+		string[] ids = r.Need("ids").Split(','), names = r.Get("names", string.Empty).Split(','),
+			fav = r.Get("favorite", string.Empty).Split(','), friend = r.Get("friendly", string.Empty).Split(','), foe = r.Get("hostile", string.Empty).Split(',');
+		for (int i = 0; i < ids.Length; i++)
+			foreach (JObject b in List("bookmarks"))
+				if (b["id"].ToString() == ids[i])
+				{
+					if (i < names.Length)
+						b["name"] = names[i];
+					b["favorite"] = i < fav.Length && fav[i] == "1";
+					b["friendly"] = i < friend.Length && friend[i] == "1";
+					b["hostile"] = i < foe.Length && foe[i] == "1";
+				}
+		return Ok(new JObject());
+	}
+
+	static object DeleteBookmarks(Request r)
+	{
+		List<string> ids = new List<string>(r.Need("ids").Split(','));
+		foreach (JToken b in new List<JToken>(List("bookmarks")))
+			if (ids.Contains(b["id"].ToString()))
+				b.Remove();
+		return Ok(new JObject());
+	}
+
+	#endregion
+
+	/// <summary>The push service's JSON-RPC 2.0 endpoint (iosPing, iosPingTest): the raw body is one call,
+	/// answered with result true; the device token it sends is kept.</summary>
+	static object Push(Request r)
+	{
+		JObject call;
+		try
+		{
+			call = JObject.Parse(r.body);
+		}
+		catch (JsonException)
+		{
+			call = null;
+		}
+		if (call == null || call["method"] == null)
+			return new JObject { { "jsonrpc", "2.0" }, { "id", null }, { "error", new JObject { { "code", -32700 }, { "message", "parse error" } } } };
+		JArray ps = call["params"] as JArray;
+		if (ps != null && ps.Count > 0)
+			state["pushToken"] = ps[0];
+		return new JObject { { "jsonrpc", "2.0" }, { "id", call["id"] }, { "result", true } };
+	}
+}
