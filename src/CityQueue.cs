@@ -131,7 +131,8 @@ public class CityQueue
 		city.reqItem.needItem = true;
 		city.reqItem.need = _Global.INT32(req["item"]);
 		city.reqItem.title = Datas.getArString("itemName.i" + city.reqItem.need);
-		city.reqItem.isMet = MyItems.instance().countForItem(city.reqItem.need) >= 1;
+		// From the seed: GameMain inits the city queue before MyItems has the seed.
+		city.reqItem.isMet = _Global.INT32(seed["items"]["i" + city.reqItem.need]) >= 1;
 
 		city.reqPlain.title = Datas.getArString("PlayerInfo.CityReqPlain");
 		city.reqPlain.isMet = _Global.INT32(req["plain"]) == 0 || hasPlain();

@@ -106,7 +106,8 @@ public class FTEMgr
 	}
 
 	/// <summary>
-	/// After the seed: whether this player plays the tutorial, and from which step.
+	/// After the seed: whether this player plays the tutorial, and from which step; then GameMain
+	/// goes on loading (OnFTEInited).
 	/// </summary>
 	public virtual void Init()
 	{
@@ -117,11 +118,13 @@ public class FTEMgr
 		HashObject player = seed["players"] == null ? null : seed["players"]["u" + tvuid];
 		bool newPlayer = player != null && player["fteFinishTime"] != null && _Global.parseTime(player["fteFinishTime"]) == 0;
 		isFinished = skip || saved < 0 || !newPlayer || steps[FTEConstant.Step.FTE_FIRST_STEP] == null;
-		if (isFinished)
-			return;
-		curStep = steps[saved] != null ? (steps[saved] as StepVO).rollStep : FTEConstant.Step.FTE_FIRST_STEP;
-		PlayerPrefs.SetInt(key, curStep);
-		FTELocalServer.getInstance().setMgr(this);
+		if (!isFinished)
+		{
+			curStep = steps[saved] != null ? (steps[saved] as StepVO).rollStep : FTEConstant.Step.FTE_FIRST_STEP;
+			PlayerPrefs.SetInt(key, curStep);
+			FTELocalServer.getInstance().setMgr(this);
+		}
+		GameMain.instance().OnFTEInited();
 	}
 
 	/// <summary>
@@ -136,14 +139,18 @@ public class FTEMgr
 	}
 
 	/// <summary>
-	/// The first scene is up: the current step shows.
+	/// The first scene is up: the current step shows; with no tutorial to play the game goes on as
+	/// after one (OnFTEComplete(false)).
 	/// </summary>
 	public virtual void startFTE()
 	{
-		if (isFinished || started)
+		if (started)
 			return;
 		started = true;
-		ShowStep(curStep);
+		if (isFinished)
+			GameMain.instance().OnFTEComplete(false);
+		else
+			ShowStep(curStep);
 	}
 
 	//---------------- steps ----------------//

@@ -10,7 +10,8 @@ public class FTEStoryText : SimpleLabel
 {
 	protected float delay;
 	protected float fadeTime = 1;
-	protected float startTime = -1;
+	// NaN until the first Update (a start before the clock's zero, as ShowAll gives, is a start).
+	protected float startTime = float.NaN;
 
 	public virtual void Init(ElementVO elvo)
 	{
@@ -33,7 +34,7 @@ public class FTEStoryText : SimpleLabel
 
 	public override void Update()
 	{
-		if (startTime < 0)
+		if (float.IsNaN(startTime))
 			startTime = Time.time;
 		alpha = Mathf.Clamp01((Time.time - startTime - delay) / fadeTime);
 	}

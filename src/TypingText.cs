@@ -10,7 +10,8 @@ public class TypingText : SimpleLabel
 {
 	public string wholeText = string.Empty;
 	public float speed = 20;
-	protected float startTime = -1;
+	// NaN until the first Update (a start before the clock's zero, as ShowAll gives, is a start).
+	protected float startTime = float.NaN;
 
 	public virtual bool IsTyping
 	{
@@ -27,7 +28,7 @@ public class TypingText : SimpleLabel
 	{
 		if (wholeText == null)
 			return;
-		if (startTime < 0)
+		if (float.IsNaN(startTime))
 			startTime = Time.time;
 		int count = (int)((Time.time - startTime) * speed);
 		txt = wholeText.Substring(0, Mathf.Min(count, wholeText.Length));

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using UnityEngine.Internal;
 using UnityScript.Lang;
 
 [System.SerializableAttribute]

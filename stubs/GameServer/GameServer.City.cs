@@ -538,7 +538,7 @@ public partial class GameServer
 		}
 		CityFigures(cid);
 		Node(Seed, "tech")["tch1"] = "1";
-		Seed["xp"]["lvl"] = Seed["player"]["title"] = "2";
+		Seed["xp"]["lvl"] = Seed["player"]["title"] = player["t"] = "2";
 		if (ItemCount(1001) > 0)
 		{
 			AddItem(1001, -1);

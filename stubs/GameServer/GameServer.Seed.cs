@@ -256,7 +256,8 @@ public partial class GameServer
 					Rec(cid, k)[0] = Math.Min(cap, Math.Max(0, stock + (L(Rec(cid, k)[2]) - (k == 1 ? L(Rec(cid, k)[3]) : 0)) * dt)).ToString();
 			}
 			long pop = L(Pop(cid)[0]), popCap = L(Pop(cid)[1]);
-			AddRes(cid, 0, Grow("gold" + cid, pop * L(Gold(cid)[1]) / 100.0 * dt / 3600));
+			int boost = L(Seed.SelectToken("bonus.bC1000.bT1001")) > now ? 2 : 1;
+			AddRes(cid, 0, Grow("gold" + cid, boost * pop * L(Gold(cid)[1]) / 100.0 * dt / 3600));
 			if (pop < popCap)
 				Pop(cid)[0] = Math.Min(popCap, pop + Grow("pop" + cid, popCap * dt / 3600.0)).ToString();
 			SettleBuildings(cid, now);
@@ -349,11 +350,11 @@ public partial class GameServer
 				if (type == 2 || type == 9 || conquered)
 				{
 					m["marchStatus"] = "2";
-					JObject news = new JObject { { "marchStatus", 2 } };
+					for (int u = 1; u <= 12; u++)
+						m["unit" + u + "Return"] = m["unit" + u + "Count"];
+					JObject news = MarchState(m);
 					if (conquered)
 						news["conquered"] = 1;
-					for (int u = 1; u <= 12; u++)
-						news["unit" + u + "Return"] = m["unit" + u + "Return"] = m["unit" + u + "Count"];
 					MarchNews(cid, m, news);
 					continue;
 				}
@@ -388,10 +389,21 @@ public partial class GameServer
 		m["marchUnixTime"] = (t - way).ToString();
 		m["destinationUnixTime"] = t.ToString();
 		m["returnUnixTime"] = (t + way).ToString();
-		JObject news = new JObject { { "marchStatus", 8 }, { "returningTime", t } };
 		for (int u = 1; u <= 12; u++)
-			news["unit" + u + "Return"] = m["unit" + u + "Return"] = (L(m["unit" + u + "Count"])).ToString();
-		MarchNews(cid, m, news);
+			m["unit" + u + "Return"] = m["unit" + u + "Count"];
+		MarchNews(cid, m, MarchState(m));
+	}
+
+	/// <summary>What updateMarch tells of a march: its status, the troops coming back and, on the way home,
+	/// when it turned (returningTime).</summary>
+	static JObject MarchState(JObject m)
+	{
+		JObject news = new JObject { { "marchStatus", L(m["marchStatus"]) } };
+		if (L(m["marchStatus"]) == 8)
+			news["returningTime"] = L(m["destinationUnixTime"]);
+		for (int u = 1; u <= 12; u++)
+			news["unit" + u + "Return"] = L(m["unit" + u + "Return"]);
+		return news;
 	}
 
 	/// <summary>The march's troops and load join the city; its knight is free.</summary>
@@ -495,7 +507,7 @@ public partial class GameServer
 			foreach (JProperty city in Node(Seed, "outgoing_marches").Properties())
 				foreach (JProperty m in ((JObject)city.Value).Properties())
 					if (L(m.Value["marchStatus"]) != 4)
-						Node(news, city.Name)[m.Name] = new JObject { { "marchStatus", L(m.Value["marchStatus"]) } };
+						Node(news, city.Name)[m.Name] = MarchState((JObject)m.Value);
 		state.Remove("marchNews");
 		JObject free = new JObject();
 		foreach (JProperty city in Node(Seed, "outgoing_marches").Properties())

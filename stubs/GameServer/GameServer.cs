@@ -2,6 +2,8 @@
 // requests to (a form, answered with JSON). A plain stand-in for one player: the player's account and
 // seed live in a JSON state file beside the program, made from default-seed.json when missing; each
 // answer carries the fields the client's handlers read. Requests are answered one at a time.
+// Here: the core and sign-in; the other actions by area in GameServer.Seed.cs (time passing,
+// updateSeed), .City.cs, .World.cs, .Items.cs and .Social.cs (also the push service's /push).
 //
 //   mono GameServer.exe [port]
 // Settings: port (argument, or env GAME_SERVER_PORT; default 8470, UnityNet's default too),

@@ -44,9 +44,3 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
 }
-
-namespace UnityEngine.Internal
-{
-	[AttributeUsage(AttributeTargets.Method)]
-	public sealed class ExcludeFromDocsAttribute : Attribute { }
-}

@@ -62,6 +62,14 @@ namespace UnityEngine
 			{
 				Transform next = null;
 				foreach (Transform c in t.children) if (!c.destroyed && c.name == part) { next = c; break; }
+				if (next == null && t.m_gameObject.placeholder)
+				{
+					// A placeholder stands in for a prefab: it has the child that the code asks for.
+					GameObject child = new GameObject(part, t.m_gameObject.asset);
+					child.placeholder = true;
+					child.m_transform.parent = t;
+					next = child.m_transform;
+				}
 				if (next == null) return null;
 				t = next;
 			}

@@ -20,7 +20,10 @@ namespace UnityEngine
 
 		WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			ThreadPool.QueueUserWorkItem(delegate { Run(url, postData, headers); });
+			// A thread of its own: Mono's synchronous HttpWebRequest needs free pool threads to finish.
+			Thread thread = new Thread(delegate() { Run(url, postData, headers); });
+			thread.IsBackground = true;
+			thread.Start();
 		}
 
 		void Run(string url, byte[] postData, Dictionary<string, string> headers)
