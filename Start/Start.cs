@@ -113,13 +113,23 @@ public static class Start
 	static void CityLevel()
 	{
 		View("cityCamera");
-		Scene("City", typeof(CityController), 0, 33);
+		CityController city = (CityController)Scene("City", typeof(CityController), 0, 33);
+		Prefab(city.palace, "box");
+		Prefab(city.palaceBuildingAni, "box");
+		// The wall's boxes are named as CityController.hitSlot knows them.
+		Prefab(city.walls, "collider");
+		city.gameObject.SetActive(true);
 	}
 
 	static void FieldsLevel()
 	{
 		View("fieldCamera");
-		Scene("Fields", typeof(FieldsController), 100, 40);
+		FieldsController fields = (FieldsController)Scene("Fields", typeof(FieldsController), 100, 40);
+		// The castle is an object of the scene, named as FieldsController.hitSlot knows it, after the plots.
+		fields.castle.name = "CastleBuilding";
+		fields.castle.transform.position = Grid(40);
+		Box(fields.castle);
+		fields.gameObject.SetActive(true);
 	}
 
 	static void WorldLevel()
@@ -128,27 +138,57 @@ public static class Start
 		new GameObject("Map").AddComponent(typeof(MapController));
 	}
 
-	// A camera looking down on the x-z plane of the scene (x to the right, z upwards on the screen).
+	// A camera looking down on the x-z plane of the scene (x to the right, z upwards on the screen), above
+	// all its layers (Constant.LayerY).
 	static Camera View(string name)
 	{
 		GameObject go = new GameObject(name);
 		go.tag = "MainCamera";
-		go.transform.position = new Vector3(0, 10, 0);
+		go.transform.position = new Vector3(0, 100, 0);
 		go.transform.rotation = Quaternion.Euler(90, 0, 0);
 		return (Camera)go.AddComponent(typeof(Camera));
 	}
 
-	// A scene root whose children "PosSlot<first>".."PosSlot<first+count-1>" are the building slots, in
-	// rows of 5 across the view; the controller is added last, as its Awake reads the slots.
-	static void Scene(string name, Type controller, int first, int count)
+	// A scene root whose children "PosSlot<first>".."PosSlot<first+count-1>" are the building slots, on the
+	// grid. What stands on a slot (a plot, a building, one being built) is made from the controller's prefabs,
+	// each with a box that a tap hits: hitSlot takes the slot id from the name of the box's parent, which
+	// addChildObjWithBuilding names after the slot. The root stays inactive, so the controller (whose Awake
+	// builds the slots) wakes when the caller has set up the rest of its prefabs and switches it on.
+	static SlotBuildController Scene(string name, Type controller, int first, int count)
 	{
 		GameObject root = new GameObject(name);
 		for (int i = 0; i < count; i++)
 		{
 			GameObject slot = new GameObject("PosSlot" + (first + i));
 			slot.transform.parent = root.transform;
-			slot.transform.position = new Vector3((i % 5 - 2) * 1.2f, 0, 4 - i / 5 * 1.2f);
+			slot.transform.position = Grid(i);
 		}
-		root.AddComponent(controller);
+		root.SetActive(false);
+		SlotBuildController slots = (SlotBuildController)root.AddComponent(controller);
+		Prefab(slots.groundSlot, "box");
+		Prefab(slots.normalBuilding, "box");
+		Prefab(slots.normalBuildingAni, "box");
+		return slots;
+	}
+
+	// The scene's layout: rows of 9 places 0.7 apart, in the middle of the view, between the main chrome's
+	// bars (the camera shows 96 pixels a unit).
+	static Vector3 Grid(int i)
+	{
+		return new Vector3((i % 9 - 4) * 0.7f, 0, 1.6f - i / 9 * 0.7f);
+	}
+
+	// A prefab stays out of the scene (its copies are switched on where they are placed); it gets a box child.
+	static void Prefab(GameObject prefab, string box)
+	{
+		prefab.SetActive(false);
+		GameObject child = new GameObject(box);
+		child.transform.parent = prefab.transform;
+		Box(child);
+	}
+
+	static void Box(GameObject go)
+	{
+		((BoxCollider)go.AddComponent(typeof(BoxCollider))).size = new Vector3(0.5f, 0.5f, 0.5f);
 	}
 }

@@ -6,7 +6,8 @@ using UnityEngine;
 /// viewRect pans the scene (move, limited by edgeCheck), two fingers pinch the zoom curScaleFactor
 /// (MIN_SCALE_FACTOR .. MAX_SCALE_FACTOR, 1 = closest; actScale applies it to curCamera's size).
 /// Nothing moves while a menu covers the map or the press starts on the main chrome's UI.
-/// onTouchBegin / onMoveEnd tell subclasses about a press and the end of a drag;
+/// onTouchBegin / onMoveEnd tell subclasses about a press and the end of a drag; a tap on a device goes
+/// to the subclass's hitSlot with what it hits;
 /// getInputMoveWorldDis is the last frame's drag in world units (x and z).
 /// </summary>
 [Serializable]
@@ -90,6 +91,8 @@ public class GestureController : MonoBehaviour
 			mTouching = false;
 			if (mMoved)
 				onMoveEnd(touch);
+			else if (touch.phase == TouchPhase.Ended)
+				onTap(touch);
 			return;
 		}
 		Vector3 from = curCamera.ScreenToWorldPoint(new Vector3(mLastPos.x, mLastPos.y, curCamera.nearClipPlane));
@@ -132,6 +135,17 @@ public class GestureController : MonoBehaviour
 
 	protected virtual void onMoveEnd(Touch touch)
 	{
+	}
+
+	// A touch that ends where it began, on a device (GameMain picks mouse clicks on the other platforms):
+	// what it hits in the scene goes to the controller's hitSlot (the slot controllers have one).
+	private void onTap(Touch touch)
+	{
+		if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer)
+			return;
+		RaycastHit hit;
+		if (Physics.Raycast(curCamera.ScreenPointToRay(touch.position), out hit))
+			gameObject.SendMessage("hitSlot", hit, SendMessageOptions.DontRequireReceiver);
 	}
 
 	protected Vector3 getInputMoveWorldDis()

@@ -1,4 +1,4 @@
-// The engine's plain stand-in (UnityEngine): camera, renderer, mesh, particles and physics queries, inert (no rendering, no physics).
+// The engine's plain stand-in (UnityEngine): camera, renderer, mesh, particles, inert (no rendering), and the one physics query (a ray against box colliders).
 using System;
 
 namespace UnityEngine
@@ -84,10 +84,53 @@ namespace UnityEngine
 		public Transform transform;
 	}
 
+	public class Collider : Component { }
+
+	// A box of this size (world units) around its object's position; the stand-in's boxes are not turned.
+	public class BoxCollider : Collider
+	{
+		public Vector3 size = Vector3.one;
+	}
+
 	public static class Physics
 	{
-		// No physics: nothing is ever hit.
-		public static bool Raycast(Ray ray, out RaycastHit hit) { hit = new RaycastHit(); return false; }
+		// No physics but the ray query: the nearest box along the ray, ahead of its origin, of an active object.
+		public static bool Raycast(Ray ray, out RaycastHit hit)
+		{
+			hit = new RaycastHit();
+			float nearest = float.MaxValue, enter;
+			foreach (GameObject go in PlayerLoop.objects)
+			{
+				if (go.destroyed || !go.activeInHierarchy) continue;
+				foreach (Component c in go.components)
+					if (c is BoxCollider && !c.destroyed && Enter(ray, go.transform.position, ((BoxCollider)c).size / 2, out enter) && enter < nearest)
+					{
+						nearest = enter;
+						hit.transform = go.transform;
+					}
+			}
+			return hit.transform != null;
+		}
+
+		// The slab test: where the ray enters the box (centre c, half sizes e), if it meets it at all.
+		static bool Enter(Ray ray, Vector3 c, Vector3 e, out float enter)
+		{
+			float[] o = { ray.origin.x - c.x, ray.origin.y - c.y, ray.origin.z - c.z }, d = { ray.direction.x, ray.direction.y, ray.direction.z }, h = { e.x, e.y, e.z };
+			float leave = float.MaxValue;
+			enter = 0;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1e-6f)
+				{
+					if (Math.Abs(o[i]) > h[i]) return false;
+					continue;
+				}
+				float t1 = (-h[i] - o[i]) / d[i], t2 = (h[i] - o[i]) / d[i];
+				enter = Math.Max(enter, Math.Min(t1, t2));
+				leave = Math.Min(leave, Math.Max(t1, t2));
+			}
+			return enter <= leave;
+		}
 	}
 
 	public static class RenderSettings
