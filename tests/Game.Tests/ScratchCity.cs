@@ -8,22 +8,28 @@ public class ScratchCity
 	ITestOutputHelper o;
 	public ScratchCity(ITestOutputHelper o) { this.o = o; }
 	void Dump(Transform t, string ind) { o.WriteLine(ind + t.name + " " + t.position + (t.gameObject.activeInHierarchy ? "" : " (off)")); foreach (Transform c in t) Dump(c, ind + "  "); }
-	void Show(string what) { o.WriteLine(what + ": " + string.Join(" | ", PlayerLoop.DrawnTexts())); foreach (var c in PlayerLoop.drawn) o.WriteLine("   " + c.kind + " '" + c.text + "' " + c.rect); }
+	void Show(string what, bool all = false) { o.WriteLine("== " + what + ": top " + TopName() + ": " + string.Join(" | ", PlayerLoop.DrawnTexts())); if (all) foreach (var c in PlayerLoop.drawn) o.WriteLine("   " + c.kind + " '" + c.text + "' " + c.rect); }
+	string TopName() { var m = MenuMgr.getInstance(); return m.menuStack.length > 0 ? m.menuStack[m.menuStack.length - 1].ToString() : "-"; }
+	void Tap(GameRun run, int slot) { Vector2 p = GameMain.instance().getSlotScreenPos(slot); Input.Click(new Vector2(p.x, Screen.height - p.y)); PlayerLoop.RunFrames(60); }
 
+	class W : System.IO.TextWriter { public ITestOutputHelper o; public override System.Text.Encoding Encoding { get { return System.Text.Encoding.UTF8; } } public override void WriteLine(string v) { try { o.WriteLine("ERR " + v); } catch { } } }
 	[Fact]
 	public void Explore()
 	{
+		Console.SetError(new W { o = o });
 		using (GameRun run = new GameRun())
 		{
-			Show("city");
-			Vector2 p = GameMain.instance().getSlotScreenPos(5);
-			o.WriteLine("slot5 at " + p);
-			Input.Click(new Vector2(p.x, Screen.height - p.y));
-			run.RunUntil(() => run.TopMenu() != MenuMgr.getInstance().MainChrom, 10);
-			PlayerLoop.RunFrames(10);
-			o.WriteLine("top " + run.TopMenu());
-			Show("after tap");
-			o.WriteLine("cam " + Camera.main.orthographicSize + " " + Camera.main.transform.position + " view " + GameMain.instance().getSeed()["buildings"].ToString());
+			Tap(run, 5);
+			Show("tap 5");
+			run.Click("Villa");
+			PlayerLoop.RunFrames(30);
+			Show("villa", true);
+			run.Click("Build");
+			PlayerLoop.RunFrames(60);
+			Show("build");
+			PlayerLoop.RunFrames(30*35);
+			Show("build");
+			o.WriteLine(GameMain.instance().getSeed()["buildings"].ToString());
 		}
 	}
 }
