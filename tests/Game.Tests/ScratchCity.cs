@@ -27,7 +27,12 @@ public class ScratchCity
 			run.Click("Build");
 			PlayerLoop.RunFrames(60);
 			Show("build");
-			PlayerLoop.RunFrames(30*35);
+			run.Click("Speed Up");
+			PlayerLoop.RunFrames(30);
+			Show("speedup");
+			run.Click("1 gems: Finish Now");
+			PlayerLoop.RunFrames(60);
+			Show("finished", true);
 			Show("build");
 			o.WriteLine(GameMain.instance().getSeed()["buildings"].ToString());
 		}
