@@ -32,7 +32,16 @@ public class ScratchCity
 			Show("speedup");
 			run.Click("1 gems: Finish Now");
 			PlayerLoop.RunFrames(60);
-			Show("finished", true);
+			Show("finished");
+			Tap(run, 5);
+			Show("villa menu", true);
+			run.Click("Upgrade");
+			PlayerLoop.RunFrames(30);
+			Show("upgrading");
+			o.WriteLine(GameMain.instance().getSeed()["resources"].ToString());
+			run.Click("Cancel");
+			PlayerLoop.RunFrames(30);
+			Show("cancel?", true);
 			Show("build");
 			o.WriteLine(GameMain.instance().getSeed()["buildings"].ToString());
 		}
