@@ -172,10 +172,10 @@ public static class Start
 	}
 
 	// The scene's layout: rows of 9 places 0.7 apart, in the middle of the view, between the main chrome's
-	// bars (the camera shows 96 pixels a unit).
+	// bars and what shows under the queue tabs (the camera shows 96 pixels a unit: screen y 330-650).
 	static Vector3 Grid(int i)
 	{
-		return new Vector3((i % 9 - 4) * 0.7f, 0, 1.6f - i / 9 * 0.7f);
+		return new Vector3((i % 9 - 4) * 0.7f, 0, 1.3f - i / 9 * 0.7f);
 	}
 
 	// A prefab stays out of the scene (its copies are switched on where they are placed); it gets a box child.

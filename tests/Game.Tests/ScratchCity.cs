@@ -10,7 +10,9 @@ public class ScratchCity
 	void Dump(Transform t, string ind) { o.WriteLine(ind + t.name + " " + t.position + (t.gameObject.activeInHierarchy ? "" : " (off)")); foreach (Transform c in t) Dump(c, ind + "  "); }
 	void Show(string what, bool all = false) { o.WriteLine("== " + what + ": top " + TopName() + ": " + string.Join(" | ", PlayerLoop.DrawnTexts())); if (all) foreach (var c in PlayerLoop.drawn) o.WriteLine("   " + c.kind + " '" + c.text + "' " + c.rect); }
 	string TopName() { var m = MenuMgr.getInstance(); return m.menuStack.length > 0 ? m.menuStack[m.menuStack.length - 1].ToString() : "-"; }
-	void Tap(GameRun run, int slot) { Vector2 p = GameMain.instance().getSlotScreenPos(slot); Input.Click(new Vector2(p.x, Screen.height - p.y)); PlayerLoop.RunFrames(60); }
+	static void Wait(int n) { for (int i = 0; i < n; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(10); } }
+	void Click(GameRun run, string t) { run.Click(t); Wait(20); }
+	void Tap(GameRun run, int slot) { Vector2 p = GameMain.instance().getSlotScreenPos(slot); Input.Click(new Vector2(p.x, Screen.height - p.y)); Wait(60); }
 
 	class W : System.IO.TextWriter { public ITestOutputHelper o; public override System.Text.Encoding Encoding { get { return System.Text.Encoding.UTF8; } } public override void WriteLine(string v) { try { o.WriteLine("ERR " + v); } catch { } } }
 	[Fact]
@@ -21,26 +23,33 @@ public class ScratchCity
 		{
 			Tap(run, 5);
 			Show("tap 5");
-			run.Click("Villa");
-			PlayerLoop.RunFrames(30);
+			Click(run, "Villa");
+			Wait(30);
 			Show("villa", true);
-			run.Click("Build");
-			PlayerLoop.RunFrames(60);
+			Click(run, "Build");
+			Wait(60);
 			Show("build");
-			run.Click("Speed Up");
-			PlayerLoop.RunFrames(30);
+			Click(run, "Speed Up");
+			Wait(30);
 			Show("speedup");
-			run.Click("1 gems: Finish Now");
-			PlayerLoop.RunFrames(60);
+			Click(run, "1 gems: Finish Now");
+			Wait(60);
 			Show("finished");
 			Tap(run, 5);
-			Show("villa menu", true);
-			run.Click("Upgrade");
-			PlayerLoop.RunFrames(30);
+			Show("villa menu");
+			Click(run, "Upgrade");
+			Wait(30);
 			Show("upgrading");
 			o.WriteLine(GameMain.instance().getSeed()["resources"].ToString());
-			run.Click("Cancel");
-			PlayerLoop.RunFrames(30);
+			{ Vector2 p = GameMain.instance().getSlotScreenPos(5); RaycastHit h; bool ok = Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(p.x, p.y, 0)), out h); o.WriteLine("ray " + ok + " " + (ok ? h.transform.name + " < " + h.transform.parent.name + " at " + h.transform.position : "")); o.WriteLine("hitui " + MenuMgr.getInstance().MainChrom.isHitUI(p) + " touch " + MenuMgr.getInstance().CanTouchMap() + " view " + GameMain.instance().getCityController().viewRect + " p " + p);
+				var mgr = typeof(MainChrom).GetField("m_uiElementMgr", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(MenuMgr.getInstance().MainChrom);
+				var els = (System.Collections.IList)mgr.GetType().GetField("m_elements", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(mgr);
+				foreach (IUIElement e in els) if (e.IsShow && e.rect.Contains(new Vector2(p.x, Screen.height - p.y))) o.WriteLine("  covers: " + e + " " + e.rect);
+			}
+			Tap(run, 5);
+			Show("upgrading menu");
+			Click(run, "Cancel");
+			Wait(30);
 			Show("cancel?", true);
 			Show("build");
 			o.WriteLine(GameMain.instance().getSeed()["buildings"].ToString());
