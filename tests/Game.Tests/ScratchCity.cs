@@ -41,16 +41,22 @@ public class ScratchCity
 			Wait(30);
 			Show("upgrading");
 			o.WriteLine(GameMain.instance().getSeed()["resources"].ToString());
-			{ Vector2 p = GameMain.instance().getSlotScreenPos(5); RaycastHit h; bool ok = Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(p.x, p.y, 0)), out h); o.WriteLine("ray " + ok + " " + (ok ? h.transform.name + " < " + h.transform.parent.name + " at " + h.transform.position : "")); o.WriteLine("hitui " + MenuMgr.getInstance().MainChrom.isHitUI(p) + " touch " + MenuMgr.getInstance().CanTouchMap() + " view " + GameMain.instance().getCityController().viewRect + " p " + p);
-				var mgr = typeof(MainChrom).GetField("m_uiElementMgr", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(MenuMgr.getInstance().MainChrom);
-				var els = (System.Collections.IList)mgr.GetType().GetField("m_elements", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(mgr);
-				foreach (IUIElement e in els) if (e.IsShow && e.rect.Contains(new Vector2(p.x, Screen.height - p.y))) o.WriteLine("  covers: " + e + " " + e.rect);
-			}
 			Tap(run, 5);
 			Show("upgrading menu");
 			Click(run, "Cancel");
 			Wait(30);
-			Show("cancel?", true);
+			Show("cancel?");
+			Click(run, "Confirm");
+			Wait(60);
+			Show("cancelled");
+			o.WriteLine(GameMain.instance().getSeed()["resources"].ToString() + GameMain.instance().getSeed()["buildings"].ToString());
+			Tap(run, 5);
+			Click(run, "Salvage");
+			Show("salvage?");
+			Click(run, "Confirm");
+			Wait(60);
+			Show("salvaged");
+			o.WriteLine(GameMain.instance().getSeed()["resources"].ToString() + GameMain.instance().getSeed()["buildings"].ToString());
 			Show("build");
 			o.WriteLine(GameMain.instance().getSeed()["buildings"].ToString());
 		}
