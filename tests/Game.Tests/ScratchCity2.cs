@@ -1,0 +1,49 @@
+using System;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class ScratchCity2
+{
+	ITestOutputHelper o;
+	public ScratchCity2(ITestOutputHelper o) { this.o = o; }
+	void Show(string what, bool all = false) { o.WriteLine("== " + what + ": top " + TopName() + ": " + string.Join(" | ", PlayerLoop.DrawnTexts().FindAll(t => t != ""))); if (all) foreach (var c in PlayerLoop.drawn) if (c.text != "" || c.kind == "Button") o.WriteLine("   " + c.kind + " '" + c.text + "' " + c.rect); }
+	string TopName() { var m = MenuMgr.getInstance(); return m.menuStack.length > 0 ? m.menuStack[m.menuStack.length - 1].ToString() : "-"; }
+	static void Wait(int n) { for (int i = 0; i < n; i++) { PlayerLoop.RunFrame(); System.Threading.Thread.Sleep(10); } }
+	void Click(GameRun run, string t) { run.Click(t); Wait(20); }
+	void Tap(GameRun run, int slot) { Vector2 p = GameMain.instance().getSlotScreenPos(slot); Input.Click(new Vector2(p.x, Screen.height - p.y)); Wait(60); }
+	class W : System.IO.TextWriter { public ITestOutputHelper o; public override System.Text.Encoding Encoding { get { return System.Text.Encoding.UTF8; } } public override void WriteLine(string v) { try { o.WriteLine("ERR " + v); } catch { } } }
+
+	[Fact]
+	public void Academy()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun(false, s => { s["seed"]["buildings"]["city10001"]["pos2"] = new JArray("11", "1", "2", "1002"); }))
+		{
+			Tap(run, 2);
+			Show("academy", true);
+			Click(run, "Technologies");
+			Show("techs", true);
+			Click(run, "Irrigation (Lv.0)");
+			Wait(30);
+			Show("irrigation");
+			Click(run, "Research");
+			Wait(40);
+			Show("researching");
+			o.WriteLine(GameMain.instance().getSeed()["queue_tch"].ToString());
+			Tap(run, 2);
+			Click(run, "Technologies");
+			Click(run, "Irrigation (Lv.0)");
+			Wait(30);
+			Show("irrigation 2", true);
+			Click(run, "Speed Up");
+			Wait(30);
+			Show("speed up");
+			run.Click(run.TopMenu() is SpeedUpMenu ? PlayerLoop.drawn.FindLast(c => c.text.EndsWith("Finish Now")).text : "x");
+			Wait(60);
+			Show("done");
+			o.WriteLine(GameMain.instance().getSeed()["tech"].ToString() + GameMain.instance().getSeed()["queue_tch"].ToString());
+		}
+	}
+}
