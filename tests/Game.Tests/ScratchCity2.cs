@@ -46,4 +46,24 @@ public class ScratchCity2
 			o.WriteLine(GameMain.instance().getSeed()["tech"].ToString() + GameMain.instance().getSeed()["queue_tch"].ToString());
 		}
 	}
+
+	[Fact]
+	public void Castle()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun())
+		{
+			Tap(run, 0);
+			Show("palace");
+			Click(run, "Overview");
+			Show("overview", true);
+			Click(run, "20");
+			Input.TypeText("\b\b35"); Wait(5); o.WriteLine("active " + (InputText.activeTarget != null) + " kb " + (InputText.keyboard != null ? InputText.keyboard.text : "null")); Input.TypeText("\n"); Wait(5);
+			Show("typed");
+			Click(run, "Change Tax Rate");
+			Wait(40);
+			Show("changed");
+			o.WriteLine(GameMain.instance().getSeed()["citystats"].ToString());
+		}
+	}
 }
