@@ -92,9 +92,11 @@ public static class Start
 		MenuMgr menus = (MenuMgr)new GameObject("MenuMgr").AddComponent(typeof(MenuMgr));
 		SwitchOff(menus.transform);
 		new GameObject("AmazonIAPManager");
-		// What the main chrome's prefab held beyond its fields: the buff icons' slots.
+		// What the main chrome's prefab held beyond its fields: the buff icons' slots,
 		BuffIcon buffs = menus.MainChrom.buffObj;
 		buffs.buffComponent.component = new UIObject[] { buffs.iconBuff1, buffs.iconBuff2, buffs.iconBuff3, buffs.iconBuff4, buffs.iconBuff5 };
+		// and its strip of buttons, a row.
+		menus.MainChrom.chromBtnsScroll.horizontal = true;
 	}
 
 	// The menus and their parts are switched off in the scene: MenuMgr updates and draws the menus, and

@@ -5,7 +5,8 @@ using UnityEngine;
 /// A ComposedUIObj whose children are stacked into a column taller than the view and scrolled by
 /// dragging inside actRect: a drag moves the column, a release lets it slide on and slow down, and
 /// a column pulled past either end moves back. m_nOffSet is the column's y in the view (0 at the
-/// top, -m_nMaxOffset at the bottom).
+/// top, -m_nMaxOffset at the bottom). A horizontal view (the prefab's setting, as the chrome's button
+/// strip) does the same along x: a row, m_nOffSet its x.
 /// </summary>
 [System.Serializable]
 public class ScrollView : ComposedUIObj
@@ -68,6 +69,7 @@ public class ScrollView : ComposedUIObj
 	public bool scrollAble = true;
 	public bool touchEnable = true;
 	public bool HoleScreenAct;
+	public bool horizontal;
 	public bool m_bTouch;
 	public int IntervalSize;
 	public ScrollBar scrollBar = new ScrollBar();
@@ -160,10 +162,10 @@ public class ScrollView : ComposedUIObj
 			return;
 		}
 		Vector2 pos = GetTouchPos();
-		if (!m_moved && Mathf.Abs(pos.y - m_pressPos.y) < MOVE_THRESHOLD)
+		if (!m_moved && Mathf.Abs(horizontal ? pos.x - m_pressPos.x : pos.y - m_pressPos.y) < MOVE_THRESHOLD)
 			return;
 		m_moved = true;
-		float dy = pos.y - m_lastPos.y;
+		float dy = horizontal ? pos.x - m_lastPos.x : pos.y - m_lastPos.y;
 		m_nOffSet += dy;
 		if (Time.deltaTime > 0)
 			m_speed = dy / Time.deltaTime;
@@ -218,12 +220,16 @@ public class ScrollView : ComposedUIObj
 		prot_calcScreenRect();
 		GUI.BeginGroup(rect);
 		DrawBackGround();
-		GUI.BeginGroup(new Rect(0, m_nOffSet, rect.width, Mathf.Max(windowRect.height, rect.height)));
+		if (horizontal)
+			GUI.BeginGroup(new Rect(m_nOffSet, 0, Mathf.Max(windowRect.width, rect.width), rect.height));
+		else
+			GUI.BeginGroup(new Rect(0, m_nOffSet, rect.width, Mathf.Max(windowRect.height, rect.height)));
 		// Only the children that reach into the view are drawn.
 		for (int i = 0; i < component.Length + newComponent.Count; i++)
 		{
 			UIObject obj = i < component.Length ? component[i] : newComponent[i - component.Length];
-			if (obj && obj.rect.yMax > -m_nOffSet && obj.rect.y < rect.height - m_nOffSet)
+			if (obj && (horizontal ? obj.rect.xMax > -m_nOffSet && obj.rect.x < rect.width - m_nOffSet
+				: obj.rect.yMax > -m_nOffSet && obj.rect.y < rect.height - m_nOffSet))
 				obj.Draw();
 		}
 		GUI.EndGroup();
@@ -233,7 +239,7 @@ public class ScrollView : ComposedUIObj
 	}
 
 	/// <summary>
-	/// Stacks the children with IntervalSize between them and measures the column.
+	/// Stacks the children with IntervalSize between them and measures the column (or row).
 	/// </summary>
 	public override void AutoLayout()
 	{
@@ -243,13 +249,16 @@ public class ScrollView : ComposedUIObj
 			UIObject obj = i < component.Length ? component[i] : newComponent[i - component.Length];
 			if (!obj)
 				continue;
-			obj.rect.y = y;
-			y += obj.rect.height + IntervalSize;
+			if (horizontal)
+				obj.rect.x = y;
+			else
+				obj.rect.y = y;
+			y += (horizontal ? obj.rect.width : obj.rect.height) + IntervalSize;
 		}
 		if (y > 0)
 			y -= IntervalSize;
-		windowRect = new Rect(0, 0, rect.width, y);
-		m_nMaxOffset = Mathf.Max(0, y - rect.height);
+		windowRect = horizontal ? new Rect(0, 0, y, rect.height) : new Rect(0, 0, rect.width, y);
+		m_nMaxOffset = Mathf.Max(0, y - (horizontal ? rect.width : rect.height));
 		m_nOffSet = Mathf.Clamp(m_nOffSet, -m_nMaxOffset, 0);
 	}
 

@@ -18,6 +18,17 @@ namespace C2DEngine
 		private float m_time;
 		private float m_iconY;
 
+		/// <summary>
+		/// The prefab's size: 150 wide (MainChrom counts how many fit across the strip by it), the icon
+		/// above the caption.
+		/// </summary>
+		public override void Init()
+		{
+			rect = new Rect(0, 0, 150, 94);
+			lblIcon.rect = new Rect(45, 4, 60, 60);
+			lblCnt.rect = new Rect(110, 0, 40, 30);
+		}
+
 		public object OnClick
 		{
 			get { return btn.OnClick; }

@@ -66,4 +66,27 @@ public class ScratchCity2
 			o.WriteLine(GameMain.instance().getSeed()["citystats"].ToString());
 		}
 	}
+
+	[Fact]
+	public void Fields()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun())
+		{
+			Input.Click(MenuMgr.getInstance().MainChrom.btnSwitchView.GetAbsoluteRect().center);
+			run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.FIELD_SCENCE_LEVEL && GameMain.instance().getFieldController() != null, 20);
+			Wait(30);
+			Show("fields");
+			Tap(run, 100);
+			Show("plot 100");
+			Click(run, "Farm");
+			Wait(30);
+			Click(run, "Build");
+			Wait(60);
+			Show("farm");
+			o.WriteLine(GameMain.instance().getSeed()["buildings"].ToString());
+			Tap(run, 1000);
+			Show("castle");
+		}
+	}
 }
