@@ -89,4 +89,20 @@ public class ScratchCity2
 			Show("castle");
 		}
 	}
+
+	[Fact]
+	public void Quests()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun(false, s => { s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("5", "1", "5", "1005"); }))
+		{
+			Click(run, "Quests");
+			Wait(30);
+			Show("quests", true);
+			Click(run, "Claim");
+			Wait(40);
+			Show("claimed", true);
+			o.WriteLine(GameMain.instance().getSeed()["quests"].ToString() + GameMain.instance().getSeed()["resources"].ToString());
+		}
+	}
 }
