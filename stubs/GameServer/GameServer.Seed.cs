@@ -271,6 +271,15 @@ public partial class GameServer
 					if (L(p.Value["endTime"]) <= now)
 						p.Remove();
 		}
+		// The lord's experience is his might (the client's xp bar: might of nextlvlxp + 1); past
+		// nextlvlxp he is a level up, which the client claims (claimLevelUp, the level's quest).
+		JObject xp = (JObject)Seed["xp"];
+		xp["xp"] = L(Seed["player"]["might"]).ToString();
+		for (long lvl = L(xp["lvl"]); L(xp["xp"]) > L(xp["nextlvlxp"]); lvl++)
+		{
+			xp["lvl"] = (lvl + 1).ToString();
+			xp["nextlvlxp"] = (100 * (lvl + 1) * (lvl + 1)).ToString();
+		}
 	}
 
 	/// <summary>queue_con.city<id>: [type, level, buildingId, start, end, 0, progress, help_cur, help_max, slot, lastLevel];

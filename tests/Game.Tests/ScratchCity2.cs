@@ -105,4 +105,16 @@ public class ScratchCity2
 			o.WriteLine(GameMain.instance().getSeed()["quests"].ToString() + GameMain.instance().getSeed()["resources"].ToString());
 		}
 	}
+
+	[Fact]
+	public void LevelUp()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun(false, s => { s["seed"]["player"]["might"] = "150"; }))
+		{
+			Wait(60);
+			Show("levelup", true);
+			o.WriteLine(GameMain.instance().getSeed()["quests"].ToString() + GameMain.instance().getSeed()["player"]["title"]);
+		}
+	}
 }
