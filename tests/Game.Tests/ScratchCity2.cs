@@ -117,4 +117,22 @@ public class ScratchCity2
 			o.WriteLine(GameMain.instance().getSeed()["quests"].ToString() + GameMain.instance().getSeed()["player"]["title"]);
 		}
 	}
+
+	[Fact]
+	public void Screens()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun(false, s => { var c = s["seed"]["buildings"]["city10001"]; c["pos6"] = new JArray("9", "1", "6", "1006"); c["pos7"] = new JArray("14", "1", "7", "1007"); c["pos8"] = new JArray("8", "1", "8", "1008"); c["pos9"] = new JArray("16", "1", "9", "1009"); }))
+		{
+			Input.Click(MenuMgr.getInstance().MainChrom.btnRes.GetAbsoluteRect().center); Wait(40);
+			Show("resources", true);
+			MenuMgr.getInstance().PopMenu(""); Wait(30);
+			foreach (int slot in new int[] { 6, 7, 8, 9 })
+			{
+				Tap(run, slot);
+				Show("slot " + slot, true);
+				MenuMgr.getInstance().PopMenu(""); Wait(30);
+			}
+		}
+	}
 }
