@@ -135,4 +135,25 @@ public class ScratchCity2
 			}
 		}
 	}
+
+	[Fact]
+	public void Workshop()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun(false, s => { s["seed"]["buildings"]["city10001"]["pos9"] = new JArray("16", "1", "9", "1009"); s["seed"]["items"]["i3101"] = "3"; }))
+		{
+			Tap(run, 9);
+			Click(run, "Crafting");
+			Wait(20);
+			Show("crafting", true);
+			WorkShopMenu ws = (WorkShopMenu)run.TopMenu();
+			Input.Click(((CraftItem)ws.rubyList.scroll.newComponent[0]).btn_next.GetAbsoluteRect().center);
+			Wait(30);
+			Show("ruby", true);
+			Click(run, "Craft");
+			Wait(40);
+			Show("crafted");
+			o.WriteLine(GameMain.instance().getSeed()["items"].ToString());
+		}
+	}
 }
