@@ -156,4 +156,27 @@ public class ScratchCity2
 			o.WriteLine(GameMain.instance().getSeed()["items"].ToString());
 		}
 	}
+
+	[Fact]
+	public void Cities()
+	{
+		Console.SetError(new W { o = o });
+		using (GameRun run = new GameRun(false, s => {
+			JObject seed = (JObject)s["seed"];
+			((JArray)seed["cities"]).Add(new JArray("10002", "Second City", "110", "110", "1", "110110", "2"));
+			foreach (JProperty p in seed.Properties())
+				foreach (string key in new string[] { "city", "c" })
+					if (p.Value is JObject && p.Value[key + "10001"] != null) p.Value[key + "10002"] = p.Value[key + "10001"].DeepClone();
+			seed["knights"]["city10002"] = new JObject();
+		}))
+		{
+			Input.Click(MenuMgr.getInstance().MainChrom.btnCities.GetAbsoluteRect().center); Wait(40);
+			Show("cities", true);
+			Cities cities = (Cities)MenuMgr.getInstance().getMenu("Cities");
+			o.WriteLine("rows " + cities.cityList.newComponent.Count);
+			Input.Click(((NewcityItem)cities.cityList.newComponent[1]).btnSelect.GetAbsoluteRect().center); Wait(60);
+			Show("switched");
+			o.WriteLine("city " + GameMain.instance().getCurCityId());
+		}
+	}
 }
