@@ -49,7 +49,11 @@ public class Flags
 	public static Flags instance()
 	{
 		if (singleton == null)
+		{
 			singleton = new Flags();
+			// A restart loads everything again: its start waits for its own loads.
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+		}
 		return singleton;
 	}
 
