@@ -8,6 +8,8 @@ using System.Collections;
 public class Flags
 {
 	private static Flags singleton;
+	// The game whose loads these are.
+	private UnityEngine.Object game;
 
 	public const int Data_RestartGame_Offset = 0;
 	public const int String_RestartGame_Offset = 1;
@@ -48,11 +50,11 @@ public class Flags
 
 	public static Flags instance()
 	{
-		if (singleton == null)
+		// A new game (a restart makes one) loads everything again: its start waits for its own loads.
+		if (singleton == null || singleton.game != GameMain.instance())
 		{
 			singleton = new Flags();
-			// A restart loads everything again: its start waits for its own loads.
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			singleton.game = GameMain.instance();
 		}
 		return singleton;
 	}
