@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,14 +19,20 @@ public class GameRun : IDisposable
 	public string dir;
 	Process server;
 
-	public GameRun(bool newPlayer = false)
+	/// <summary>edit: changes to the returning player's state (seed, arms...) before the server starts.</summary>
+	public GameRun(bool newPlayer = false, Action<JObject> edit = null)
 	{
 		dir = Path.Combine(Path.GetTempPath(), "GameRun-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		string home = AppDomain.CurrentDomain.BaseDirectory;
 		string state = Path.Combine(dir, "state.json");
 		if (!newPlayer)
-			File.WriteAllText(state, File.ReadAllText(Path.Combine(home, "default-seed.json")).Replace("\"fteFinishTime\": \"0\"", "\"fteFinishTime\": \"1\""));
+		{
+			JObject returning = JObject.Parse(File.ReadAllText(Path.Combine(home, "default-seed.json")).Replace("\"fteFinishTime\": \"0\"", "\"fteFinishTime\": \"1\""));
+			if (edit != null)
+				edit(returning);
+			File.WriteAllText(state, returning.ToString());
+		}
 		int port = FreePort();
 		ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(home, "GameServer.exe") + "\" " + port);
 		info.UseShellExecute = false;
