@@ -96,8 +96,8 @@ public class GDS_Troop : GDS
 	}
 
 	/// <summary>
-	/// The cost of one as Barracks and Walls read it: Cost0 to Cost5 (resources, then idle
-	/// population); null for an unknown kind.
+	/// The cost of one as Barracks (Cost0 to Cost5) and Walls (a0 to a5) read it: resources, then
+	/// idle population; null for an unknown kind.
 	/// </summary>
 	public virtual HashObject GetTrainCostData(string troopType, int id)
 	{
@@ -105,7 +105,10 @@ public class GDS_Troop : GDS
 			return null;
 		HashObject cost = new HashObject();
 		for (int i = 0; i <= 5; i++)
+		{
 			cost["Cost" + i] = new HashObject(GetTrainCostResource(troopType, id, i));
+			cost[_Global.ap + i] = new HashObject(GetTrainCostResource(troopType, id, i));
+		}
 		return cost;
 	}
 

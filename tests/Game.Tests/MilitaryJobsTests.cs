@@ -46,11 +46,23 @@ public class MilitaryJobsTests
 	}
 
 	// The count field of a train page: tapped, what it shows erased, the count typed.
-	static void TypeCount(GameRun run, TrainTroop page, string count)
+	static void TypeCount(GameRun run, Menu page, InputText field, string count)
 	{
-		Tap(run, page.rect.position + page.trainCnt.rect.center);
-		Input.TypeText(new string('\b', page.trainCnt.txt.Length) + count);
+		Tap(run, page.rect.position + field.rect.center);
+		Input.TypeText(new string('\b', field.txt.Length) + count);
 		PlayerLoop.RunFrames(4);
+	}
+
+	// A queue row's Speed Up, then the speed-up menu's instant finish (it waits for the time bar to fill
+	// in); the menu closes once the bar has run full.
+	static void FinishWithGems(GameRun run, Button speedUpButton)
+	{
+		Tap(run, speedUpButton.GetAbsoluteRect().center);
+		run.RunUntil(() => run.TopMenu() is SpeedUpMenu);
+		SpeedUpMenu speedUp = (SpeedUpMenu)run.TopMenu();
+		run.RunUntil(() => speedUp.percentBar.getCurBarState() == 0);
+		Tap(run, speedUp.instantFinishBtn.GetAbsoluteRect().center);
+		run.RunUntil(() => !(run.TopMenu() is SpeedUpMenu));
 	}
 
 	// Runs frames until the screen shows this text.
@@ -79,26 +91,23 @@ public class MilitaryJobsTests
 			Click(run, "Militia");
 			Assert.Contains("Speed: 950", PlayerLoop.DrawnTexts());
 			Assert.Contains("50", PlayerLoop.DrawnTexts());
-			TypeCount(run, barracks.menuTrainTroop, "10");
+			TypeCount(run, barracks.menuTrainTroop, barracks.menuTrainTroop.trainCnt, "10");
 			Click(run, "Train");
 			See(run, "Train:10");
 			Assert.Equal(2, barracks.titleTab.selectedIndex);
 			Assert.Equal(1, Barracks.instance().Queue.GetTraiQueue().length);
 
 			// Speed up with gems: the batch joins the city's troops at once.
-			Tap(run, ((TrainItem)barracks.trainningList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
-			run.RunUntil(() => run.TopMenu() is SpeedUpMenu);
-			SpeedUpMenu speedUp = (SpeedUpMenu)run.TopMenu();
-			// The instant finish waits for the time bar to fill in.
-			run.RunUntil(() => speedUp.percentBar.getCurBarState() == 0);
-			Tap(run, speedUp.instantFinishBtn.GetAbsoluteRect().center);
+			FinishWithGems(run, ((TrainItem)barracks.trainningList.GetItem(0)).btnSelect);
 			run.RunUntil(() => Units(2) == 210);
 			See(run, "No troops are in training.");
 
-			// Train again and cancel: the queue empties, half the cost comes back.
+			// Train again and cancel: the queue empties, half the cost comes back. (The slot is free
+			// once the client's clock, which the test's fast frames push ahead, is set back by the server's.)
+			run.RunUntil(() => Barracks.instance().Queue.available());
 			Click(run, "Troops");
 			Click(run, "Militia");
-			TypeCount(run, barracks.menuTrainTroop, "10");
+			TypeCount(run, barracks.menuTrainTroop, barracks.menuTrainTroop.trainCnt, "10");
 			Click(run, "Train");
 			See(run, "Cancel");
 			double lumber = Resource.instance().getCountForType(Constant.ResourceType.LUMBER, CITY);
@@ -111,11 +120,36 @@ public class MilitaryJobsTests
 			Click(run, "Troops");
 			Click(run, "Militia");
 			Click(run, "Dismiss");
-			TypeCount(run, barracks.menuTrainTroop, "20");
+			TypeCount(run, barracks.menuTrainTroop, barracks.menuTrainTroop.trainCnt, "20");
 			Click(run, "Dismiss");
 			run.RunUntil(() => run.TopMenu() is ConfirmDialog);
 			Click(run, "Dismiss");
 			run.RunUntil(() => Units(2) == 190);
+		}
+	}
+
+	[Fact]
+	public void WallTrainsDefensesAndFinishesThemWithGems()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The seed's wall stands on slot 1.
+			Building.instance().openStandardBuilding(Constant.Building.WALL, 1);
+			See(run, "Wall (Lv.1)");
+			WallMenu wall = (WallMenu)run.TopMenu();
+			Click(run, "Defenses");
+			Assert.Contains("Traps and caltrops: 0/1000", PlayerLoop.DrawnTexts());
+			Click(run, "Traps");
+			// As many as the stock pays for: the scarcest is stone, 5000 at 300 a trap.
+			Assert.Contains("Limit:16", PlayerLoop.DrawnTexts());
+			TypeCount(run, wall.menuTrainTroop, wall.menuTrainTroop.trainCount, "5");
+			Click(run, "Train");
+			See(run, "Train:5");
+
+			FinishWithGems(run, ((WallTrainItem)wall.trainningList.GetItem(0)).btnSelect);
+			run.RunUntil(() => _Global.INT32(GameMain.instance().getSeed()["fortifications"]["city" + CITY]["fort51"]) == 5);
+			Click(run, "Defenses");
+			See(run, "Traps and caltrops: 5/1000");
 		}
 	}
 }
