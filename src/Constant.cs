@@ -243,11 +243,12 @@ public class Constant
 		public const int RESOURCE = 1;
 	}
 
-	// Knights' state.
+	// Knights' state (seed knightStatus): a free knight is 1 (General.getIdleKinghtsList takes only
+	// those; NewFte's new knight has 1).
 	public class GeneralStatus
 	{
-		public const int IDLE = 0;
-		public const int MARCH = 1;
+		public const int IDLE = 1;
+		public const int MARCH = 10;
 	}
 
 	// Notification types of MenuMgr.sendNotification.

@@ -4,7 +4,8 @@ using UnityEngine;
 /// A stack of pages inside a menu: the top page is the one updated and drawn. push slides a page in
 /// from the right over the current one, pop slides the top page out to the right; pushedFunc or
 /// popedFunc (a PopFunction, any delegate or an ICallable, see UIElement.CallHandler) is called with
-/// the controller once the slide is over. The slide runs in u_FixedUpdate.
+/// the controller once the slide is over, and a page pushed in gets didShowed (if it has one). The
+/// slide runs in u_FixedUpdate.
 /// </summary>
 [System.Serializable]
 public class NavigatorController
@@ -117,6 +118,9 @@ public class NavigatorController
 	{
 		m_slide = 1f;
 		m_leaving = null;
+		// A page pushed in is told it shows (RallyMarchInfo.didShowed loads the march it shows).
+		if (m_direction > 0 && topUI)
+			topUI.gameObject.SendMessage("didShowed", SendMessageOptions.DontRequireReceiver);
 		UIElement.CallHandler(m_direction > 0 ? pushedFunc : popedFunc, this);
 	}
 

@@ -621,7 +621,7 @@ public partial class GameServer
 		string kid = NewId().ToString();
 		JObject k = new JObject {
 			{ "knightId", kid }, { "cityId", cid }, { "knightName", "Knight" + kid }, { "knightLevel", "1" },
-			{ "experience", "0" }, { "knightStatus", "0" }, { "knightEnergy", "10" } };
+			{ "experience", "0" }, { "knightStatus", "1" }, { "knightEnergy", "10" } };
 		Node(Node(Seed, "knights"), "city" + cid)["knt" + kid] = k;
 		AddItem(r.NeedInt("itemId"), -1);
 		return Ok(new JObject { { "info", k } });

@@ -415,7 +415,7 @@ public partial class GameServer
 		MarchLoad(m, cid);
 		JToken knight = Seed.SelectToken("knights.city" + m["fromCityId"] + ".knt" + m["knightId"]);
 		if (knight != null)
-			knight["knightStatus"] = "0";
+			knight["knightStatus"] = "1";
 	}
 
 	static void MarchLoad(JObject m, string cid)

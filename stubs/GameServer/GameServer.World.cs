@@ -125,7 +125,7 @@ public partial class GameServer
 		m["returnUnixTime"] = (now + 2 * time).ToString();
 		JToken knight = Seed.SelectToken("knights.city" + cid + ".knt" + m["knightId"]);
 		if (knight != null)
-			knight["knightStatus"] = "1";
+			knight["knightStatus"] = "10";
 		Seed["outgoing_marches"]["c" + cid]["m" + mid] = m;
 		return Ok(new JObject {
 			{ "marchId", mid }, { "initTS", now.ToString() }, { "eta", (now + time).ToString() },
