@@ -24,11 +24,13 @@ public class MilitaryJobsTests
 
 	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
-	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen.
+	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen;
+	// then some frames while a page slides in (a navigator's slide, a quarter of a second).
 	static void Ready(GameRun run)
 	{
 		MenuMgr menus = MenuMgr.getInstance();
 		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
 	}
 
 	static void Click(GameRun run, string text)
@@ -48,9 +50,7 @@ public class MilitaryJobsTests
 	// The count field of a train page: tapped, what it shows erased, the count typed.
 	static void TypeCount(GameRun run, Menu page, InputText field, string count)
 	{
-		Tap(run, page.rect.position + field.rect.center);
-		Input.TypeText(new string('\b', field.txt.Length) + count);
-		PlayerLoop.RunFrames(4);
+		TypeInto(run, page.rect.position + field.rect.center, new string('\b', field.txt.Length) + count);
 	}
 
 	// A queue row's Speed Up, then the speed-up menu's instant finish (it waits for the time bar to fill
@@ -65,10 +65,19 @@ public class MilitaryJobsTests
 		run.RunUntil(() => !(run.TopMenu() is SpeedUpMenu));
 	}
 
-	// Runs frames until the screen shows this text.
+	// A field tapped and a text typed into it.
+	static void TypeInto(GameRun run, Vector2 field, string text)
+	{
+		Tap(run, field);
+		Input.TypeText(text);
+		PlayerLoop.RunFrames(text.Length + 2);
+	}
+
+	// Runs frames until the screen shows this text (and the menus take input).
 	static void See(GameRun run, string text)
 	{
 		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
+		Ready(run);
 	}
 
 	static int Units(int unit)
@@ -150,6 +159,68 @@ public class MilitaryJobsTests
 			run.RunUntil(() => _Global.INT32(GameMain.instance().getSeed()["fortifications"]["city" + CITY]["fort51"]) == 5);
 			Click(run, "Defenses");
 			See(run, "Traps and caltrops: 5/1000");
+		}
+	}
+
+	static HashObject OwnMarch(int id)
+	{
+		return GameMain.instance().getSeed()["outgoing_marches"]["c" + CITY]["m" + id];
+	}
+
+	[Fact]
+	public void AMarchAttacksAWildIsSpedUpRecalledAndComesHome()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.RALLY_SPOT, 3); Build(s, Constant.Building.GENERALS_QUARTERS, 6); Troops(s, 2, 200); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.RALLY_SPOT, 3);
+			See(run, "Rally Spot (Lv.1)");
+			RallyPointBuilding rally = (RallyPointBuilding)run.TopMenu();
+			Click(run, "My Troops");
+			Assert.Contains("Militia", PlayerLoop.DrawnTexts());
+			Click(run, "Troop Movement");
+			Assert.Contains("No troops are on the move.", PlayerLoop.DrawnTexts());
+
+			// The march screen: the target, the kind (attack is chosen first), the knight, the troops.
+			Click(run, "March");
+			run.RunUntil(() => run.TopMenu() is MarchMenu);
+			MarchMenu march = (MarchMenu)run.TopMenu();
+			See(run, "Coordinates");
+			Vector2 page = march.rect.position + new Vector2(10, 0) + march.mc_type.rect.position;
+			TypeInto(run, page + march.mc_type.p_it_x.rect.center, "101");
+			TypeInto(run, page + march.mc_type.p_it_y.rect.center, "102");
+			Click(run, "Next");
+			See(run, "Arthur");
+			Click(run, "Arthur");
+			Click(run, "Next");
+			See(run, "Militia");
+			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
+			Assert.Contains("200/1,000", PlayerLoop.DrawnTexts());
+			Click(run, "Next");
+			See(run, "Attack");
+			Click(run, "Attack");
+			run.RunUntil(() => OwnMarch(1) != null && run.TopMenu() == rally);
+			Assert.Equal(0, Units(2));
+			Assert.Equal(Constant.GeneralStatus.MARCH, General.instance().getGeneralStatus(CITY, 1));
+
+			// The rally point's movements: the march and its details, loaded from the server.
+			Click(run, "Troop Movement");
+			See(run, "(101,102)");
+			Click(run, "Attack");
+			See(run, "Knight: Arthur");
+			Assert.Contains("Status: Marching", PlayerLoop.DrawnTexts());
+			// Sped up with gems it arrives at once: the free wild is taken and the troops defend it.
+			FinishWithGems(run, rally.rmInfo.btn_speedup);
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.DEFENDING);
+			Assert.NotNull(GameMain.instance().getSeed()["wilderness"]["city" + CITY]["t101102"]);
+
+			// The main chrome's march queue: recall, then the way home sped up; the troops are back.
+			See(run, "Recall");
+			Click(run, "Recall");
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
+			See(run, "Returning 00:00:29");
+			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
+			run.RunUntil(() => Units(2) == 200 && General.instance().getGeneralStatus(CITY, 1) == Constant.GeneralStatus.IDLE);
 		}
 	}
 }
