@@ -119,9 +119,13 @@ public class MapController : GestureController
 	/// </summary>
 	public override void Update()
 	{
+		Touch[] touches = Input.touches;
+		// A press on the popup is for its buttons, not the map.
+		if (touches.Length == 1 && touches[0].phase == TouchPhase.Began && Popup().IsDisplaying()
+			&& Popup().ScreenRect.Contains(new Vector2(touches[0].position.x, Screen.height - touches[0].position.y)))
+			return;
 		bool wasTouching = mTouching;
 		base.Update();
-		Touch[] touches = Input.touches;
 		if (wasTouching && !mTouching && !mMoved && touches.Length == 1 && touches[0].phase == TouchPhase.Ended && MenuMgr.instance.CanTouchMap())
 			hit(touches[0].position);
 	}

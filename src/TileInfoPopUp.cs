@@ -149,7 +149,8 @@ public class TileInfoPopUp : UIObject
 	private void Scout()
 	{
 		dismiss();
-		MenuMgr.getInstance().PushMenu("ScoutMenu", new System.Collections.Hashtable { { "x", x }, { "y", y } }, "trans_pop");
+		// As text: ScoutMenu hands them to Scout.scout as they are.
+		MenuMgr.getInstance().PushMenu("ScoutMenu", new System.Collections.Hashtable { { "x", x + string.Empty }, { "y", y + string.Empty } }, "trans_pop");
 	}
 
 	private void ShowTroops()
@@ -195,6 +196,7 @@ public class TileInfoPopUp : UIObject
 	{
 		if (!displaying)
 			return -1;
+		prot_calcScreenRect();
 		GUI.BeginGroup(rect);
 		nc.DrawItems();
 		GUI.EndGroup();
