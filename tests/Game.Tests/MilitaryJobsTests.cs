@@ -223,4 +223,48 @@ public class MilitaryJobsTests
 			run.RunUntil(() => Units(2) == 200 && General.instance().getGeneralStatus(CITY, 1) == Constant.GeneralStatus.IDLE);
 		}
 	}
+
+	[Fact]
+	public void TheWorldMapShowsATileWhoseAttackAndScoutOpenTheirScreens()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The main chrome's view button: city, fields, world.
+			Button view = MenuMgr.getInstance().MainChrom.btnSwitchView;
+			Tap(run, view.GetAbsoluteRect().center);
+			run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.FIELD_SCENCE_LEVEL);
+			Tap(run, view.GetAbsoluteRect().center);
+			run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL);
+			// The tiles around the city come from the server.
+			run.RunUntil(() => MapMemCache.instance().getTileInfoData(100, 100) != null);
+			TileInfoPopUp popup = (TileInfoPopUp)GameMain.instance().getMapController().tileInfoPopUp.GetComponent("TileInfoPopUp");
+
+			// A tap on the map (not on the chrome) shows the tile there.
+			Tap(run, new Vector2(320, 700));
+			Assert.True(popup.IsDisplaying());
+			string[] at = popup.coordinate.txt.Trim('(', ')').Split(',');
+			HashObject tile = MapMemCache.instance().getTileInfoData(_Global.INT32(at[0]), _Global.INT32(at[1]));
+			See(run, MapView.instance().TileTypeNames[_Global.GetString(tile["tileType"])] + " Lv." + _Global.INT32(tile["tileLevel"]));
+
+			// Attack: the march screen, for that tile, on its knight page.
+			Click(run, "Attack");
+			run.RunUntil(() => run.TopMenu() is MarchMenu);
+			MarchMenu march = (MarchMenu)run.TopMenu();
+			Assert.Equal(at[0], march.mc_type.p_it_x.txt);
+			Assert.Equal(at[1], march.mc_type.p_it_y.txt);
+			See(run, "Knight");
+			// The device's back key closes it.
+			Input.PressKey(KeyCode.Escape);
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+
+			// Scout now: 2 gems, the scout is back at once.
+			Tap(run, new Vector2(320, 700));
+			Click(run, "Scout");
+			See(run, "Scout(" + at[0] + "," + at[1] + ")");
+			long gems = Payment.instance().DisplayGems;
+			Click(run, "Scout Now");
+			See(run, "Your scout has returned. See the report in your messages.");
+			Assert.Equal(gems - 2, Payment.instance().DisplayGems);
+		}
+	}
 }
