@@ -190,8 +190,10 @@ public class MilitaryJobsTests
 			TypeInto(run, page + march.mc_type.p_it_x.rect.center, "101");
 			TypeInto(run, page + march.mc_type.p_it_y.rect.center, "102");
 			Click(run, "Next");
-			See(run, "Arthur");
-			Click(run, "Arthur");
+			// The seed's knight: name id 1, shown by its name in the strings.
+			string knight = General.getKnightShowName("1", 1);
+			See(run, knight);
+			Click(run, knight);
 			Click(run, "Next");
 			See(run, "Militia");
 			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
@@ -207,7 +209,7 @@ public class MilitaryJobsTests
 			Click(run, "Troop Movement");
 			See(run, "(101,102)");
 			Click(run, "Attack");
-			See(run, "Knight: Arthur");
+			See(run, "Knight: " + knight);
 			Assert.Contains("Status: Marching", PlayerLoop.DrawnTexts());
 			// Sped up with gems it arrives at once: the free wild is taken and the troops defend it.
 			FinishWithGems(run, rally.rmInfo.btn_speedup);
@@ -265,6 +267,42 @@ public class MilitaryJobsTests
 			Click(run, "Scout Now");
 			See(run, "Your scout has returned. See the report in your messages.");
 			Assert.Equal(gems - 2, Payment.instance().DisplayGems);
+		}
+	}
+
+	[Fact]
+	public void AHeldWildIsAbandonedFromThePalacesConquests()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["seed"]["wilderness"]["city" + CITY] = JObject.Parse("{t101102: {tileId: '101102', xCoord: '101', yCoord: '102', tileLevel: '4', tileType: '50', orgTileLevel: '4', "
+				+ "tileCityId: '10001', tileUserId: '1001', tileAllianceId: '0', tileProvinceId: '1', tileBlockId: '0', freezeEndTime: '0', freezeNeedTimes: '0', inSurvey: 0}}"); }))
+		{
+			// The main chrome's Wilds list: nothing recovering; Manage opens the palace on its conquests.
+			Click(run, "Wilds");
+			See(run, "No wilds are recovering.");
+			Click(run, "Manage");
+			See(run, "(101,102)");
+			Assert.IsType<NewCastleMenu>(run.TopMenu());
+			Click(run, "Abandon");
+			See(run, "Abandon this wild?");
+			Click(run, "OK");
+			See(run, "The wild is abandoned.");
+			Assert.Null(GameMain.instance().getSeed()["wilderness"]["city" + CITY]["t101102"]);
+			run.RunUntil(() => !PlayerLoop.DrawnTexts().Contains("(101,102)"));
+		}
+	}
+
+	[Fact]
+	public void TheEmbassyOpensWithItsBuildingAndTheAlliesTab()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.EMBASSY, 4); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.EMBASSY, 4);
+			See(run, "Embassy (Lv.1)");
+			EmbassyMenu embassy = (EmbassyMenu)run.TopMenu();
+			Assert.Equal(Constant.Building.EMBASSY, Building.instance().buildingInfo(4, Constant.Building.EMBASSY).typeId);
+			Click(run, Datas.getArString("Embassy.EncampedAllies"));
+			See(run, Datas.getArString("Embassy.NotInAlliance"));
 		}
 	}
 }
