@@ -106,18 +106,38 @@ public class Bookmark
 		{
 			bookmarks = cityBookmarks();
 			foreach (HashObject data in _Global.GetObjectValues(result["bookmarks"]))
-			{
-				BookmarkItemInfo info = new BookmarkItemInfo();
-				info.id = _Global.INT32(data["id"]);
-				info.name = _Global.GetString(data["name"]);
-				info.x = _Global.GetString(data["x"]);
-				info.y = _Global.GetString(data["y"]);
-				info.permitDel = true;
-				info.isFavorite = _Global.GetBoolean(data["favorite"]);
-				info.isFriendly = _Global.GetBoolean(data["friendly"]);
-				info.isHostile = _Global.GetBoolean(data["hostile"]);
-				bookmarks.Add(info);
-			}
+				bookmarks.Add(saved(data));
+			done();
+		}), null);
+	}
+
+	private BookmarkItemInfo saved(HashObject data)
+	{
+		BookmarkItemInfo info = new BookmarkItemInfo();
+		info.id = _Global.INT32(data["id"]);
+		info.name = _Global.GetString(data["name"]);
+		info.x = _Global.GetString(data["x"]);
+		info.y = _Global.GetString(data["y"]);
+		info.permitDel = true;
+		info.isFavorite = _Global.GetBoolean(data["favorite"]);
+		info.isFriendly = _Global.GetBoolean(data["friendly"]);
+		info.isHostile = _Global.GetBoolean(data["hostile"]);
+		return info;
+	}
+
+	/// <summary>
+	/// Saves the location (x, y) under name (the map's tile popup); reply: bookmark {id, name, x, y...}.
+	/// </summary>
+	public void addBookmark(string name, int x, int y, Action done)
+	{
+		WWWForm form = new WWWForm();
+		form.AddField("name", name);
+		form.AddField("x", x);
+		form.AddField("y", y);
+		UnityNet.DoRequest("addBookmark.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		{
+			if (bookmarks != null)
+				bookmarks.Add(saved(result["bookmark"]));
 			done();
 		}), null);
 	}

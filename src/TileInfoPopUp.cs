@@ -5,7 +5,7 @@ using UnityEngine;
 /// The world map's tile popup (on MapController.tileInfoPopUp): what the tile is (type and level, or the
 /// city and its owner: level, might, alliance and diplomacy), and what can be done there: attack, scout,
 /// march (transport, reinforce...), the troops stationed on a wild tile (TileTroopMenu), the owner's
-/// profile. It is drawn over the map, under the menus, while displayed; its pages are in a
+/// profile, bookmark it. It is drawn over the map, under the menus, while displayed; its pages are in a
 /// NavigatorController (MenuMgr's back key pops them, then dismisses it).
 /// </summary>
 [Serializable]
@@ -41,6 +41,7 @@ public class TileInfoPopUp : UIObject
 	public Button btnMarch;
 	public Button btnTroops;
 	public Button btnProfile;
+	public Button btnBookmark;
 	public Button btnClose;
 
 	[NonSerialized]
@@ -53,7 +54,7 @@ public class TileInfoPopUp : UIObject
 
 	public override void Init()
 	{
-		rect = new Rect(70, 300, 500, 420);
+		rect = new Rect(70, 300, 500, 485);
 		infoPage.rect = new Rect(0, 0, rect.width, rect.height);
 		bg.rect = infoPage.rect;
 		bg.setBackground("popup1_transparent", TextureType.DECORATION);
@@ -67,8 +68,9 @@ public class TileInfoPopUp : UIObject
 		Place(btnMarch, 30, 345, "Common.March", new Action(delegate() { March(0); }));
 		Place(btnTroops, 260, 345, "Common.Troops", new Action(ShowTroops));
 		Place(btnProfile, 260, 345, "Common.PlayerProfile_Tilte", new Action(ShowProfile));
+		Place(btnBookmark, 30, 410, "Bookmark.Add", new Action(AddBookmark));
 		btnClose.OnClick = new Action(dismiss);
-		infoPage.component = new UIObject[] { bg, tileName, btnClose, coordinate, ownerLabel, allianceLabel, btnAttack, btnScout, btnMarch, btnTroops, btnProfile };
+		infoPage.component = new UIObject[] { bg, tileName, btnClose, coordinate, ownerLabel, allianceLabel, btnAttack, btnScout, btnMarch, btnTroops, btnProfile, btnBookmark };
 		nc.Init();
 		nc.soundOn = false;
 		nc.push(infoPage);
@@ -151,6 +153,12 @@ public class TileInfoPopUp : UIObject
 		dismiss();
 		// As text: ScoutMenu hands them to Scout.scout as they are.
 		MenuMgr.getInstance().PushMenu("ScoutMenu", new System.Collections.Hashtable { { "x", x + string.Empty }, { "y", y + string.Empty } }, "trans_pop");
+	}
+
+	// The tile is kept among the bookmarks under its name.
+	private void AddBookmark()
+	{
+		Bookmark.instance().addBookmark(tileName.txt, x, y, delegate() { MenuMgr.getInstance().PushMessage(Datas.getArString("bookmark.BookmarkSaved")); });
 	}
 
 	private void ShowTroops()

@@ -67,6 +67,7 @@ public partial class GameServer
 		handlers["getBookmarks"] = GetBookmarks;
 		handlers["setBookmarks"] = SetBookmarks;
 		handlers["deleteBookmarks"] = DeleteBookmarks;
+		handlers["addBookmark"] = AddBookmark;
 		handlers["push"] = Push;
 	}
 
@@ -736,6 +737,15 @@ public partial class GameServer
 					b["hostile"] = i < foe.Length && foe[i] == "1";
 				}
 		return Ok(new JObject());
+	}
+
+	/// <summary>A new bookmark (name, x, y), untagged; the reply carries it.</summary>
+	static object AddBookmark(Request r)
+	{
+		JObject b = new JObject { { "id", NewId() }, { "name", r.Need("name") }, { "x", r.Need("x") }, { "y", r.Need("y") },
+			{ "favorite", false }, { "friendly", false }, { "hostile", false } };
+		List("bookmarks").Add(b);
+		return Ok(new JObject { { "bookmark", b } });
 	}
 
 	static object DeleteBookmarks(Request r)

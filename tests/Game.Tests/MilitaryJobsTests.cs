@@ -73,6 +73,17 @@ public class MilitaryJobsTests
 		PlayerLoop.RunFrames(text.Length + 2);
 	}
 
+	// The main chrome's view button, city to fields to world; the tiles around the city come in.
+	static void ToWorld(GameRun run)
+	{
+		Button view = MenuMgr.getInstance().MainChrom.btnSwitchView;
+		Tap(run, view.GetAbsoluteRect().center);
+		run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.FIELD_SCENCE_LEVEL);
+		Tap(run, view.GetAbsoluteRect().center);
+		run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL);
+		run.RunUntil(() => MapMemCache.instance().getTileInfoData(100, 100) != null);
+	}
+
 	// Runs frames until the screen shows this text (and the menus take input).
 	static void See(GameRun run, string text)
 	{
@@ -231,14 +242,7 @@ public class MilitaryJobsTests
 	{
 		using (GameRun run = new GameRun())
 		{
-			// The main chrome's view button: city, fields, world.
-			Button view = MenuMgr.getInstance().MainChrom.btnSwitchView;
-			Tap(run, view.GetAbsoluteRect().center);
-			run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.FIELD_SCENCE_LEVEL);
-			Tap(run, view.GetAbsoluteRect().center);
-			run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL);
-			// The tiles around the city come from the server.
-			run.RunUntil(() => MapMemCache.instance().getTileInfoData(100, 100) != null);
+			ToWorld(run);
 			TileInfoPopUp popup = (TileInfoPopUp)GameMain.instance().getMapController().tileInfoPopUp.GetComponent("TileInfoPopUp");
 
 			// A tap on the map (not on the chrome) shows the tile there.
@@ -303,6 +307,56 @@ public class MilitaryJobsTests
 			Assert.Equal(Constant.Building.EMBASSY, Building.instance().buildingInfo(4, Constant.Building.EMBASSY).typeId);
 			Click(run, Datas.getArString("Embassy.EncampedAllies"));
 			See(run, Datas.getArString("Embassy.NotInAlliance"));
+		}
+	}
+
+	[Fact]
+	public void ABookmarkIsAddedFromTheMapRenamedDeletedAndGoneTo()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToWorld(run);
+			TileInfoPopUp popup = (TileInfoPopUp)GameMain.instance().getMapController().tileInfoPopUp.GetComponent("TileInfoPopUp");
+			Tap(run, new Vector2(320, 700));
+			string place = popup.tileName.txt + " " + popup.coordinate.txt;
+			Click(run, "Bookmark");
+			See(run, "Bookmarks saved.");
+
+			// The coordinate bar's bookmarks: the city and the new one.
+			Button bookmarks = MenuMgr.getInstance().MainChrom.coordinateBar.bookmarkBtn;
+			Tap(run, bookmarks.GetAbsoluteRect().center);
+			See(run, place);
+			BookmarkMenu menu = (BookmarkMenu)run.TopMenu();
+			Assert.Contains("New City (100,100)", PlayerLoop.DrawnTexts());
+
+			// Edit: the new one renamed; back saves it.
+			Tap(run, menu.btn_edit.GetAbsoluteRect().center);
+			BookmarkItem row = (BookmarkItem)menu.scrollList.GetItem(1);
+			Tap(run, row.btnEdit.GetAbsoluteRect().center);
+			Input.TypeText(new string('\b', row.inputTextTitle.txt.Length) + "Camp");
+			PlayerLoop.RunFrames(8);
+			Input.TypeText("\n");
+			PlayerLoop.RunFrames(4);
+			Tap(run, menu.btn_home.GetAbsoluteRect().center);
+			See(run, "Bookmarks saved.");
+			Assert.Equal("Camp", ((Bookmark.BookmarkItemInfo)Bookmark.instance().getBookmarks()[1]).name);
+
+			// Delete: chosen in edit mode (the city's own is not deletable).
+			Tap(run, bookmarks.GetAbsoluteRect().center);
+			See(run, "Camp " + popup.coordinate.txt);
+			menu = (BookmarkMenu)run.TopMenu();
+			Tap(run, menu.btn_edit.GetAbsoluteRect().center);
+			// The last box drawn: the row's (the city's has none).
+			Tap(run, PlayerLoop.drawn.FindLast(c => c.kind == "Toggle").rect.center);
+			Tap(run, menu.btn_del.GetAbsoluteRect().center);
+			run.RunUntil(() => Bookmark.instance().getBookmarks().length == 1);
+			Tap(run, menu.btn_edit.GetAbsoluteRect().center);
+
+			// Go to: the map is centred on the city.
+			Click(run, "New City (100,100)");
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+			Tap(run, new Vector2(320, 700));
+			Assert.Equal("(100,103)", popup.coordinate.txt);
 		}
 	}
 }
