@@ -359,4 +359,39 @@ public class MilitaryJobsTests
 			Assert.Equal("(100,103)", popup.coordinate.txt);
 		}
 	}
+
+	[Fact]
+	public void TeleportItemsMoveTheCityToAPlaceOrAProvince()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { s["seed"]["items"]["i912"] = "1"; s["seed"]["items"]["i911"] = "1"; }))
+		{
+			// The item's Use (what the inventory's button calls).
+			MyItems.instance().Use(912, false);
+			See(run, "Move your city to");
+			TeleportLocation teleport = (TeleportLocation)run.TopMenu();
+			// The fields hold 1 (never empty); typed after it: 150, 160.
+			TypeInto(run, teleport.rect.position + teleport.xField.rect.center, "50");
+			TypeInto(run, teleport.rect.position + teleport.yField.rect.center, "60");
+			Click(run, "Submit");
+			See(run, "Move your city?\n(150,160)");
+			Click(run, "OK");
+			// The city moves and the world map shows it there (its coordinate bar).
+			run.RunUntil(() => _Global.GetString(GameMain.instance().GetCityInfo(CITY)[_Global.ap + 2]) == "150");
+			run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL);
+			See(run, "160");
+			Assert.Equal(0L, MyItems.instance().countForItem(912));
+
+			// To a province: a free place in it, chosen by the server.
+			MyItems.instance().Use(911, false);
+			See(run, "Eastvale");
+			// The radio button on its row.
+			DrawnControl eastvale = PlayerLoop.drawn.Find(c => c.text == "Eastvale");
+			Tap(run, PlayerLoop.drawn.Find(c => c.kind == "Toggle" && Mathf.Abs(c.rect.center.y - eastvale.rect.center.y) < 20).rect.center);
+			Click(run, "Submit");
+			See(run, "Move your city?\nEastvale");
+			Click(run, "OK");
+			run.RunUntil(() => _Global.GetString(GameMain.instance().GetCityInfo(CITY)[_Global.ap + 4]) == "2");
+			Assert.NotEqual("150", _Global.GetString(GameMain.instance().GetCityInfo(CITY)[_Global.ap + 2]));
+		}
+	}
 }
