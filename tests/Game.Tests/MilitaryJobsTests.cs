@@ -394,4 +394,57 @@ public class MilitaryJobsTests
 			Assert.NotEqual("150", _Global.GetString(GameMain.instance().GetCityInfo(CITY)[_Global.ap + 2]));
 		}
 	}
+
+	// Rules the jobs rest on.
+
+	[Fact]
+	public void TheMarchScreenGoesOnOnlyWithATargetAKnightAndTroops()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.RALLY_SPOT, 3); Build(s, Constant.Building.GENERALS_QUARTERS, 6); Troops(s, 2, 200); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.RALLY_SPOT, 3);
+			See(run, "Rally Spot (Lv.1)");
+			Click(run, "March");
+			See(run, "Coordinates");
+			MarchMenu march = (MarchMenu)run.TopMenu();
+			Click(run, "Next");
+			See(run, "Choose where to march.");
+			Click(run, "OK");
+			Vector2 page = march.rect.position + new Vector2(10, 0) + march.mc_type.rect.position;
+			TypeInto(run, page + march.mc_type.p_it_x.rect.center, "101");
+			TypeInto(run, page + march.mc_type.p_it_y.rect.center, "102");
+			Click(run, "Next");
+			See(run, General.getKnightShowName("1", 1));
+			Click(run, "Next");
+			See(run, "Choose a knight to lead the march.");
+			Click(run, "OK");
+			Click(run, General.getKnightShowName("1", 1));
+			Click(run, "Next");
+			See(run, "0/1,000");
+			Click(run, "Next");
+			See(run, "Choose troops for the march.");
+			Click(run, "OK");
+			// Nothing went out.
+			Assert.Equal(200, Units(2));
+			Assert.Equal(Constant.MarchStatus.INACTIVE, _Global.INT32(OwnMarch(1)["marchStatus"]));
+		}
+	}
+
+	[Fact]
+	public void TrainingOffersOnlyWhatTheStockThePeopleAndTheWallAllow()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.BARRACKS, 2);
+			// Tier 1 of a level 1 wall holds 1000 (a trap takes 1): 995 traps stand.
+			s["seed"]["fortifications"]["city" + CITY]["fort51"] = "995"; }))
+		{
+			// A militia costs 100 lumber (5000 held), 50 food and 30 iron (5000 each) and a person: the lumber decides.
+			Assert.Equal(50, Barracks.instance().trainMax(2));
+			// A trap costs 300 stone (5000 held: 16), but the wall has room for 5 more of its tier.
+			Assert.Equal(5f, Walls.instance().trainMax(51));
+			GameMain.instance().getSeed()["fortifications"]["city" + CITY]["fort51"].Value = "0";
+			Assert.Equal(16f, Walls.instance().trainMax(51));
+		}
+	}
 }
