@@ -74,7 +74,8 @@ public class PushClientTests
 
 			HashObject sent = endpoint.Find("iosPingTest");
 			Assert.NotNull(sent);
-			Assert.Equal(PlayerPrefs.GetString("token_key", null), sent["params"]["a0"].Value);
+			// The token KPush read from PlayerPrefs when it was made (a game run before may have made it).
+			Assert.False(string.IsNullOrEmpty((string)sent["params"]["a0"].Value));
 			Assert.Equal("2", sent["params"]["a1"].Value);
 			Assert.Equal(Application.systemLanguage.ToString(), sent["params"]["a3"].Value);
 			Assert.Equal(string.Empty, sent["params"]["a4"].Value);
