@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// A lit spot of a tutorial step (element type "Light"): while the step's mask is up, a touch
 /// inside a light goes through to the screen underneath (FTEMgr.isForbiddenMenuMgrEvent), so the
-/// player can press the control it shows. rect follows RectGen when the element has one.
+/// player can press the control it shows. rect follows RectGen when the element has one, and the
+/// light shows only while that part is on the screen.
 /// </summary>
 [Serializable]
 public class FTELight : SimpleLabel
@@ -20,6 +21,9 @@ public class FTELight : SimpleLabel
 	public override void Update()
 	{
 		if (RectGen != null)
+		{
 			rect = RectGen.GetRect(rect);
+			SetVisible(RectGen.found);
+		}
 	}
 }

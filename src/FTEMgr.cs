@@ -29,11 +29,12 @@ public class FTEMgr
 	[NonSerialized]
 	protected Hashtable steps = new Hashtable();
 	[NonSerialized]
-	protected FTEStepView curView;
+	public FTEStepView curView;
 	[NonSerialized]
 	protected FTEStepView closingView;
 	protected bool started;
 	protected float stepStartTime;
+	protected int nextLightFrame = -1;
 
 	public static FTEMgr getInstance()
 	{
@@ -230,29 +231,32 @@ public class FTEMgr
 	}
 
 	/// <summary>
-	/// What a step's button does: "next" (to the next step); "slot" (taps the step's focusSlotId),
-	/// "field" / "city" (go to that scene), "menu:Name" (opens the menu): these hide the step,
-	/// which then waits for the game to reach the next step.
+	/// What a step's button does: "next" (to the next step); "slot" (taps the step's focusSlotId)
+	/// and "menu:Name" (opens the menu): the next step then guides inside the menu (at once, unless
+	/// the menu's own hook moved the tutorial on); "field" / "city" (go to that scene): the step
+	/// hides and waits for the scene's hook.
 	/// </summary>
 	public virtual void doAction(string action)
 	{
 		if (isFinished || curView == null || string.IsNullOrEmpty(action))
 			return;
-		StepVO vo = curView.stepVO;
+		int step = curStep;
 		if (action == "next")
 		{
-			SetStep(getNextStepBy(curStep));
+			SetStep(getNextStepBy(step));
 			return;
 		}
 		curView.SetVisible(false);
 		if (action == "slot")
-			GameMain.instance().onHitSlot(vo.focusSlotId);
+			GameMain.instance().onHitSlot(curView.stepVO.focusSlotId);
 		else if (action == "field")
 			GameMain.instance().loadLevel(GameMain.FIELD_SCENCE_LEVEL);
 		else if (action == "city")
 			GameMain.instance().loadLevel(GameMain.CITY_SCENCE_LEVEL);
 		else if (action.StartsWith("menu:"))
 			MenuMgr.instance.PushMenu(action.Substring(5), null);
+		if ((action == "slot" || action.StartsWith("menu:")) && curStep == step && !isFinished)
+			SetStep(getNextStepBy(step));
 	}
 
 	protected virtual void SetStep(int step)
@@ -270,6 +274,10 @@ public class FTEMgr
 		}
 		curStep = step;
 		PlayerPrefs.SetInt(PrefKey(Datas.instance().tvuid(), Datas.instance().worldid()), step);
+		// A talk's results (the quest it says is claimed, the level it announces, the gift it
+		// uses) come from no tap of the player: the seed gets them as a restart replays them.
+		if ((steps[step] as StepVO).touchNext)
+			FTELocalServer.getInstance().fillSeedByStep(step);
 		if (started)
 			ShowStep(step);
 	}
@@ -328,9 +336,15 @@ public class FTEMgr
 		{
 			if (curView == null || !curView.isVisible() || !curView.HasMask())
 				return false;
-			Vector3 mouse = Input.mousePosition;
-			return !curView.IsInLight(new Vector2(mouse.x / KBN.GameMain.horizRatio, (Screen.height - mouse.y) / KBN.GameMain.vertRatio));
+			return curView.LightAt(MousePos(), null) == null;
 		}
+	}
+
+	// The pointer in screen units.
+	protected static Vector2 MousePos()
+	{
+		Vector3 mouse = Input.mousePosition;
+		return new Vector2(mouse.x / KBN.GameMain.horizRatio, (Screen.height - mouse.y) / KBN.GameMain.vertRatio);
 	}
 
 	public virtual bool isAllowContentTouch
@@ -365,6 +379,14 @@ public class FTEMgr
 
 	public virtual void Draw()
 	{
+		// A release inside a light marked "next": the menus, drawn before, gave the control under
+		// it the tap; the tutorial moves on.
+		if (curView != null && Event.current.type != EventType.Repaint && Input.GetMouseButtonUp(0) && nextLightFrame != Time.frameCount
+			&& curView.isVisible() && curView.LightAt(MousePos(), "next") != null)
+		{
+			nextLightFrame = Time.frameCount;
+			SetStep(getNextStepBy(curStep));
+		}
 		// A step fading out is only seen: its buttons take no more presses.
 		if (closingView != null && Event.current.type == EventType.Repaint)
 			closingView.Draw();

@@ -93,23 +93,40 @@ public class FTEStepView : UIElement
 	}
 
 	/// <summary>
-	/// p (screen units) is inside one of the step's lights.
+	/// The data of the step's shown light that p (screen units) is inside, null if none; with
+	/// action, only a light of that action.
 	/// </summary>
-	public virtual bool IsInLight(Vector2 p)
+	public virtual ElementVO LightAt(Vector2 p, string action)
 	{
-		foreach (object element in elements)
+		for (int i = 0; i < elements.length; i++)
 		{
-			FTELight light = element as FTELight;
-			if (light != null && light.isVisible() && light.rect.Contains(new Vector2(p.x - rect.x, p.y - rect.y)))
-				return true;
+			FTELight light = elements[i] as FTELight;
+			ElementVO elvo = elementVOs[i] as ElementVO;
+			if (light != null && light.isVisible() && light.rect.Contains(new Vector2(p.x - rect.x, p.y - rect.y)) && (action == null || elvo.action == action))
+				return elvo;
 		}
-		return false;
+		return null;
 	}
 
 	public override void Update()
 	{
 		foreach (object element in elements)
 			(element as UIElement).Update();
+		// Of the menu parts the step points at, only the last one on the screen is lit (the
+		// furthest the player has come): its light and hand.
+		string shown = null;
+		for (int i = elementVOs.length - 1; i >= 0 && shown == null; i--)
+		{
+			GenRect gen = (elementVOs[i] as ElementVO).genRect;
+			if (gen != null && gen.found)
+				shown = gen.target;
+		}
+		for (int i = 0; i < elementVOs.length; i++)
+		{
+			GenRect gen = (elementVOs[i] as ElementVO).genRect;
+			if (gen != null && gen.target != shown)
+				(elements[i] as UIElement).SetVisible(false);
+		}
 		if (closeTime >= 0)
 		{
 			if (stepVO.fadeOutEffect != null)

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial's pointing hand (element type "Hand"): it taps up and down at rect, which follows
-/// the element's generated rect (GenRect) when it has one.
+/// the element's generated rect (GenRect) when it has one, shown only while that part is on the
+/// screen.
 /// </summary>
 [Serializable]
 public class HandView : SimpleLabel
@@ -22,7 +23,10 @@ public class HandView : SimpleLabel
 	public override void Update()
 	{
 		if (RectGen != null)
+		{
 			baseRect = RectGen.GetRect(baseRect);
+			SetVisible(RectGen.found);
+		}
 		rect = baseRect;
 		rect.y += Mathf.Abs(Mathf.Sin(Time.time * 4)) * 12;
 	}

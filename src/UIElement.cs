@@ -28,6 +28,7 @@ public class UIElement : MonoBehaviour
 	public object clickParam;
 
 	protected Rect m_screenRect;
+	protected int m_screenRectFrame = int.MinValue;
 	protected FontSize m_font;
 	protected FontType m_fontType;
 	protected FontColor m_normalTxtColor;
@@ -171,9 +172,18 @@ public class UIElement : MonoBehaviour
 		get { return m_screenRect; }
 	}
 
+	/// <summary>
+	/// ScreenRect was worked out while drawing the last frame (or this one): the part is on the screen.
+	/// </summary>
+	public bool IsScreenRectCurrent
+	{
+		get { return m_screenRectFrame >= Time.frameCount - 1; }
+	}
+
 	public void prot_calcScreenRect()
 	{
 		m_screenRect = LocalToScreen(rect);
+		m_screenRectFrame = Time.frameCount;
 	}
 
 	protected static Rect LocalToScreen(Rect r)

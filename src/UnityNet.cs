@@ -133,7 +133,8 @@ public class UnityNet
 				HashObject local = FTELocalServer.getInstance().doRequest(url, form) as HashObject;
 				if (local != null)
 				{
-					okFuncWrapper(url, form, local, okFunc, errorFunc);
+					MonoBehaviour lr = runner ? runner : GameMain.instance();
+					lr.StartCoroutine(localReply(local, okFunc));
 					return;
 				}
 			}
@@ -184,6 +185,17 @@ public class UnityNet
 			Debug.LogException(e);
 			fail(okFunc, errorFunc, e.Message, CLIENT_EXCEPTION);
 		}
+	}
+
+	// A tutorial's local answer arrives in the next frame, as a reply would. okFunc reads "ok"
+	// itself: the local updateSeed (ok false, error_code "0") is no error, and the quest checks
+	// that wait for an updateSeed reply still run.
+	static IEnumerator localReply(HashObject local, object okFunc)
+	{
+		int gen = generation;
+		yield return null;
+		if (gen == generation)
+			call(okFunc, local);
 	}
 
 	static void fail(object okFunc, object errorFunc, string msg, string errorCode)

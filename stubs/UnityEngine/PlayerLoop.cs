@@ -228,6 +228,7 @@ namespace UnityEngine
 			if (init)
 			{
 				Serializer.Fill(c, go);
+				Serializer.ApplyPrefab(c);
 				Awaken(c);
 			}
 			return c;
