@@ -51,6 +51,8 @@ public class ToolBar : UIObject
 	{
 		if (!visible || m_strings.Length == 0)
 			return selectedIndex;
+		if (NeedScreenRect)
+			prot_calcScreenRect();
 		float width = rect.width / m_strings.Length;
 		for (int i = 0; i < m_strings.Length; i++)
 		{

@@ -43,6 +43,69 @@ public class TutorialTests
 		PlayerLoop.RunFrame();
 	}
 
+	//---------------- the job ----------------//
+
+	// Where the player taps now: the lit menu part, the step's button or Next, anywhere on a talk (a
+	// first tap shows a text still typing whole); null while the step waits (a build, a scene, a
+	// menu on its way).
+	static Vector2? TapPoint(FTEMgr fte)
+	{
+		FTEStepView view = fte.curView;
+		if (view == null || !view.isVisible() || !view.IsShown)
+			return null;
+		if (!view.IsTextShowing())
+			foreach (object element in view.elements)
+			{
+				UIElement e = element as UIElement;
+				if ((e is FTELight || e is FTEActionButton || e is FTEBlueNextButton) && e.isVisible() && e.rect.width > 0)
+					return new Vector2(view.rect.x + e.rect.center.x, view.rect.y + e.rect.center.y);
+			}
+		return view.stepVO.touchNext ? new Vector2(320, 40) : (Vector2?)null;
+	}
+
+	[Fact]
+	public void ANewPlayerTapsWhatTheTutorialShowsToItsEndAndStaysInTheCity()
+	{
+		using (GameRun run = new GameRun(true))
+		{
+			FTEMgr fte = FTEMgr.getInstance();
+			Assert.Equal(FTEConstant.Step.FTE_FIRST_STEP, fte.curStep);
+			List<int> steps = new List<int>();
+			while (!fte.isFinished && steps.Count < 40)
+			{
+				run.RunUntil(delegate() { return fte.isFinished || TapPoint(fte) != null; }, 30);
+				if (fte.isFinished)
+					break;
+				if (steps.Count == 0 || steps[steps.Count - 1] != fte.curStep)
+					steps.Add(fte.curStep);
+				Input.Click(TapPoint(fte).Value);
+				PlayerLoop.RunFrames(15);
+			}
+			// Every step of the chain was shown and its taps led on: through the build menu, the farm's
+			// menu, the quests, the academy and the speed-up to the end panel.
+			Assert.Equal(new int[] { 101, 111, 102, 103, 201, 211, 301, 311, 302, 401, 402, 403, 413, 601, 602, 603, 701, 702, 801, 901, 1001, 1002, 1003 }, steps.ToArray());
+			HashObject seed = GameMain.instance().getSeed();
+			int cid = GameMain.instance().getCurCityId();
+			Assert.Equal(Constant.Building.VILLA, _Global.INT32(seed["buildings"]["city" + cid]["pos3"][_Global.ap + 0]));
+			Assert.Equal(2, _Global.INT32(seed["buildings"]["city" + cid]["pos100"][_Global.ap + 1]));
+			Assert.Equal(1, _Global.INT32(seed["tech"]["tch" + Constant.Research.IRRIGATION]));
+			Assert.Equal(2, _Global.INT32(seed["xp"]["lvl"]));
+			// Finished on the client, and on the server, whose answer gave the buildings their ids.
+			Assert.Equal(-1, PlayerPrefs.GetInt("FTE_STEP_" + Datas.instance().tvuid() + "_" + Datas.instance().worldid()));
+			run.RunUntil(delegate() { return _Global.INT32(seed["buildings"]["city" + cid]["pos3"][_Global.ap + 3]) != 0; }, 10);
+			HashObject state = Json(System.IO.File.ReadAllText(System.IO.Path.Combine(run.dir, "state.json")));
+			Assert.NotEqual(0, _Global.INT64(state["seed"]["players"]["u" + Datas.instance().tvuid()]["fteFinishTime"]));
+			Assert.Equal(_Global.INT32(state["seed"]["buildings"]["city" + cid]["pos3"][_Global.ap + 3]), _Global.INT32(seed["buildings"]["city" + cid]["pos3"][_Global.ap + 3]));
+
+			// A restart does not play it again: the city, no story card.
+			GameMain.instance().restartGame();
+			run.RunUntil(GameRun.CityUp, 90);
+			PlayerLoop.RunFrames(30);
+			Assert.True(FTEMgr.getInstance().isFinished);
+			Assert.DoesNotContain("Long ago these valleys lay empty and quiet.", PlayerLoop.DrawnTexts());
+		}
+	}
+
 	//---------------- next step ----------------//
 
 	[Fact]
@@ -73,15 +136,16 @@ public class TutorialTests
 	public void AHookMovesTheTutorialOnlyToTheStepThatComesNext()
 	{
 		StartGame();
-		FTEMgr mgr = Running(FTEConstant.Step.BUILD_HOUSE_CLICK_BUILD);
-		// Entering the fields is no step of building the house.
-		mgr.checkNextFTE(FTEConstant.Step.UP_BUILD_CLICK_FARM);
-		Assert.Equal(FTEConstant.Step.BUILD_HOUSE_CLICK_BUILD, mgr.curStep);
-		// A finished building: the house's completion comes next.
+		// The farm's upgrade is under way.
+		FTEMgr mgr = Running(311);
+		// Entering the city is no step of upgrading the farm.
+		mgr.checkNextFTE(FTEConstant.Step.UP_TECH_CLICK_ACADEMY);
+		Assert.Equal(311, mgr.curStep);
+		// A finished building: the farm's completion comes next.
 		mgr.checkNextFTE(new int[] { FTEConstant.Step.BUILD_HOUSE_COMPLETE, FTEConstant.Step.UP_BUILD_COMPLETE, FTEConstant.Step.BUILD_ACADEMY_COMPLETE });
-		Assert.Equal(FTEConstant.Step.BUILD_HOUSE_COMPLETE, mgr.curStep);
+		Assert.Equal(FTEConstant.Step.UP_BUILD_COMPLETE, mgr.curStep);
 		mgr.showFTENext(FTEConstant.Step.TASK_2_CLICK_REWARD);
-		Assert.Equal(FTEConstant.Step.BUILD_HOUSE_COMPLETE, mgr.curStep);
+		Assert.Equal(FTEConstant.Step.UP_BUILD_COMPLETE, mgr.curStep);
 
 		mgr.curStep = FTEConstant.Step.TASK_2_CLICK_QUEST;
 		mgr.showFTENext(FTEConstant.Step.TASK_2_CLICK_REWARD);
@@ -104,7 +168,7 @@ public class TutorialTests
 	public void ATapMovesATalkOnAndAGuideWaitsForItsButton()
 	{
 		StartGame();
-		FTEMgr mgr = Running(FTEConstant.Step.BUILD_HOUSE_COMPLETE);
+		FTEMgr mgr = Running(FTEConstant.Step.UP_BUILD_COMPLETE);
 		mgr.startFTE();
 		// A talk has the mask up: the menus and the map take no input.
 		Assert.True(mgr.isForbiddenMenuMgrEvent);
@@ -113,22 +177,23 @@ public class TutorialTests
 		Tap();
 		mgr.Update();
 		Release();
-		if (mgr.curStep == FTEConstant.Step.BUILD_HOUSE_COMPLETE)
+		if (mgr.curStep == FTEConstant.Step.UP_BUILD_COMPLETE)
 		{
 			Tap();
 			mgr.Update();
 			Release();
 		}
-		Assert.Equal(FTEConstant.Step.TASK_1_CLICK_HOME, mgr.curStep);
+		Assert.Equal(FTEConstant.Step.TASK_2_CLICK_QUEST, mgr.curStep);
 
-		// The reward guide has no mask (its menu takes the input) and waits for its Next button.
+		// The reward guide keeps the menus from input outside its light (none while the quests are
+		// not on top) and a tap does not move it on: its light's control does.
 		mgr = Running(FTEConstant.Step.TASK_2_CLICK_REWARD);
 		mgr.startFTE();
-		Assert.False(mgr.isForbiddenMenuMgrEvent);
+		Assert.True(mgr.isForbiddenMenuMgrEvent);
 		Tap();
 		mgr.Update();
-		Assert.Equal(FTEConstant.Step.TASK_2_CLICK_REWARD, mgr.curStep);
 		Release();
+		Assert.Equal(FTEConstant.Step.TASK_2_CLICK_REWARD, mgr.curStep);
 		mgr.doAction("next");
 		Assert.Equal(FTEConstant.Step.TASK_2_CLICK_HOME, mgr.curStep);
 	}
