@@ -6,8 +6,10 @@ using UnityEngine;
 /// The first-time tutorial (FTE) of a new player: a chain of steps read from the step data
 /// (Resources/Data/Ftes/FteSteps: {"steps": [StepVO data...]}), each shown by a step view over the
 /// screen. A step moves to its nextStep by a tap (touchNext), after time2Next seconds, by one of
-/// its buttons ("next" action, BlueNext), or by the game reaching the next step's hook
-/// (checkNextFTE / showFTENext, called where a building completes, a scene loads or a menu opens).
+/// its buttons ("next" action, BlueNext), by a tap on the menu part under a light marked "next", or
+/// by the game reaching the next step's hook (checkNextFTE / showFTENext, called where a building
+/// completes, a scene loads or a menu opens). Lights and hands may follow a part of the menu on
+/// top (GenRect): the player taps the real control through the mask.
 /// hideFTE(step) falls back to the step's rollStep. While it runs, FTELocalServer answers the
 /// game's requests in its place, and the step reached is kept in PlayerPrefs, so a restarted
 /// game replays the steps (FTELocalServer.firstInitSeed) and goes on from the step's rollStep.
@@ -28,6 +30,7 @@ public class FTEMgr
 	public bool isFinished = true;
 	[NonSerialized]
 	protected Hashtable steps = new Hashtable();
+	// The step shown (null between steps and when none runs).
 	[NonSerialized]
 	public FTEStepView curView;
 	[NonSerialized]
@@ -232,9 +235,10 @@ public class FTEMgr
 
 	/// <summary>
 	/// What a step's button does: "next" (to the next step); "slot" (taps the step's focusSlotId)
-	/// and "menu:Name" (opens the menu): the next step then guides inside the menu (at once, unless
-	/// the menu's own hook moved the tutorial on); "field" / "city" (go to that scene): the step
-	/// hides and waits for the scene's hook.
+	/// and "menu:Name" (opens the menu): once a menu opened, the next step guides inside it (at
+	/// once, unless the menu's own hook moved the tutorial on; a slot tap that opened nothing, as
+	/// outside the slot's scene, leaves the step shown); "field" / "city" (go to that scene): the
+	/// step hides and waits for the scene's hook.
 	/// </summary>
 	public virtual void doAction(string action)
 	{
@@ -246,6 +250,7 @@ public class FTEMgr
 			SetStep(getNextStepBy(step));
 			return;
 		}
+		Menu top = MenuMgr.instance.Top();
 		curView.SetVisible(false);
 		if (action == "slot")
 			GameMain.instance().onHitSlot(curView.stepVO.focusSlotId);
@@ -255,8 +260,10 @@ public class FTEMgr
 			GameMain.instance().loadLevel(GameMain.CITY_SCENCE_LEVEL);
 		else if (action.StartsWith("menu:"))
 			MenuMgr.instance.PushMenu(action.Substring(5), null);
-		if ((action == "slot" || action.StartsWith("menu:")) && curStep == step && !isFinished)
+		if (curStep == step && !isFinished && MenuMgr.instance.Top() != top)
 			SetStep(getNextStepBy(step));
+		else if (curStep == step && action == "slot")
+			curView.SetVisible(true);
 	}
 
 	protected virtual void SetStep(int step)
