@@ -46,10 +46,20 @@ public class Flags
 	// Cache files written this session, by name ("d_1", "s_en"...).
 	private Hashtable values = new Hashtable();
 
+	// The game (its GameMain) these flags belong to.
+	private GameMain owner;
+
+	/// <summary>
+	/// The flags of the running game: a restarted game (a new GameMain) loads everything again,
+	/// and its init waits for its own loads.
+	/// </summary>
 	public static Flags instance()
 	{
-		if (singleton == null)
+		if (singleton == null || !object.ReferenceEquals(singleton.owner, GameMain.instance()))
+		{
 			singleton = new Flags();
+			singleton.owner = GameMain.instance();
+		}
 		return singleton;
 	}
 
