@@ -58,7 +58,9 @@ public class NewFte
 		stepIndex = index;
 		if (index >= fteData.StepDatas.Count)
 		{
+			// Over: no step answers requests any more (the finish report goes to the server).
 			currStep = null;
+			isActive = false;
 			NewFteMgr.Instance().UnityNetReqFteFinish(fteData.id);
 			if (doneDelegate != null)
 				doneDelegate.Call(new object[] { this });
