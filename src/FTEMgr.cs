@@ -6,8 +6,10 @@ using UnityEngine;
 /// The first-time tutorial (FTE) of a new player: a chain of steps read from the step data
 /// (Resources/Data/Ftes/FteSteps: {"steps": [StepVO data...]}), each shown by a step view over the
 /// screen. A step moves to its nextStep by a tap (touchNext), after time2Next seconds, by one of
-/// its buttons ("next" action, BlueNext), or by the game reaching the next step's hook
-/// (checkNextFTE / showFTENext, called where a building completes, a scene loads or a menu opens).
+/// its buttons ("next" action, BlueNext), by a tap on the menu part under a light marked "next", or
+/// by the game reaching the next step's hook (checkNextFTE / showFTENext, called where a building
+/// completes, a scene loads or a menu opens). Lights and hands may follow a part of the menu on
+/// top (GenRect): the player taps the real control through the mask.
 /// hideFTE(step) falls back to the step's rollStep. While it runs, FTELocalServer answers the
 /// game's requests in its place, and the step reached is kept in PlayerPrefs, so a restarted
 /// game replays the steps (FTELocalServer.firstInitSeed) and goes on from the step's rollStep.
@@ -28,12 +30,14 @@ public class FTEMgr
 	public bool isFinished = true;
 	[NonSerialized]
 	protected Hashtable steps = new Hashtable();
+	// The step shown (null between steps and when none runs).
 	[NonSerialized]
-	protected FTEStepView curView;
+	public FTEStepView curView;
 	[NonSerialized]
 	protected FTEStepView closingView;
 	protected bool started;
 	protected float stepStartTime;
+	protected int nextLightFrame = -1;
 
 	public static FTEMgr getInstance()
 	{
@@ -230,29 +234,36 @@ public class FTEMgr
 	}
 
 	/// <summary>
-	/// What a step's button does: "next" (to the next step); "slot" (taps the step's focusSlotId),
-	/// "field" / "city" (go to that scene), "menu:Name" (opens the menu): these hide the step,
-	/// which then waits for the game to reach the next step.
+	/// What a step's button does: "next" (to the next step); "slot" (taps the step's focusSlotId)
+	/// and "menu:Name" (opens the menu): once a menu opened, the next step guides inside it (at
+	/// once, unless the menu's own hook moved the tutorial on; a slot tap that opened nothing, as
+	/// outside the slot's scene, leaves the step shown); "field" / "city" (go to that scene): the
+	/// step hides and waits for the scene's hook.
 	/// </summary>
 	public virtual void doAction(string action)
 	{
 		if (isFinished || curView == null || string.IsNullOrEmpty(action))
 			return;
-		StepVO vo = curView.stepVO;
+		int step = curStep;
 		if (action == "next")
 		{
-			SetStep(getNextStepBy(curStep));
+			SetStep(getNextStepBy(step));
 			return;
 		}
+		Menu top = MenuMgr.instance.Top();
 		curView.SetVisible(false);
 		if (action == "slot")
-			GameMain.instance().onHitSlot(vo.focusSlotId);
+			GameMain.instance().onHitSlot(curView.stepVO.focusSlotId);
 		else if (action == "field")
 			GameMain.instance().loadLevel(GameMain.FIELD_SCENCE_LEVEL);
 		else if (action == "city")
 			GameMain.instance().loadLevel(GameMain.CITY_SCENCE_LEVEL);
 		else if (action.StartsWith("menu:"))
 			MenuMgr.instance.PushMenu(action.Substring(5), null);
+		if (curStep == step && !isFinished && MenuMgr.instance.Top() != top)
+			SetStep(getNextStepBy(step));
+		else if (curStep == step && action == "slot")
+			curView.SetVisible(true);
 	}
 
 	protected virtual void SetStep(int step)
@@ -270,6 +281,10 @@ public class FTEMgr
 		}
 		curStep = step;
 		PlayerPrefs.SetInt(PrefKey(Datas.instance().tvuid(), Datas.instance().worldid()), step);
+		// A talk's results (the quest it says is claimed, the level it announces, the gift it
+		// uses) come from no tap of the player: the seed gets them as a restart replays them.
+		if ((steps[step] as StepVO).touchNext)
+			FTELocalServer.getInstance().fillSeedByStep(step);
 		if (started)
 			ShowStep(step);
 	}
@@ -328,9 +343,15 @@ public class FTEMgr
 		{
 			if (curView == null || !curView.isVisible() || !curView.HasMask())
 				return false;
-			Vector3 mouse = Input.mousePosition;
-			return !curView.IsInLight(new Vector2(mouse.x / KBN.GameMain.horizRatio, (Screen.height - mouse.y) / KBN.GameMain.vertRatio));
+			return curView.LightAt(MousePos(), null) == null;
 		}
+	}
+
+	// The pointer in screen units.
+	protected static Vector2 MousePos()
+	{
+		Vector3 mouse = Input.mousePosition;
+		return new Vector2(mouse.x / KBN.GameMain.horizRatio, (Screen.height - mouse.y) / KBN.GameMain.vertRatio);
 	}
 
 	public virtual bool isAllowContentTouch
@@ -365,6 +386,14 @@ public class FTEMgr
 
 	public virtual void Draw()
 	{
+		// A release inside a light marked "next": the menus, drawn before, gave the control under
+		// it the tap; the tutorial moves on.
+		if (curView != null && Event.current.type != EventType.Repaint && Input.GetMouseButtonUp(0) && nextLightFrame != Time.frameCount
+			&& curView.isVisible() && curView.LightAt(MousePos(), "next") != null)
+		{
+			nextLightFrame = Time.frameCount;
+			SetStep(getNextStepBy(curStep));
+		}
 		// A step fading out is only seen: its buttons take no more presses.
 		if (closingView != null && Event.current.type == EventType.Repaint)
 			closingView.Draw();
