@@ -8,8 +8,6 @@ using System.Collections;
 public class Flags
 {
 	private static Flags singleton;
-	// The game whose loads these are.
-	private UnityEngine.Object game;
 
 	public const int Data_RestartGame_Offset = 0;
 	public const int String_RestartGame_Offset = 1;
@@ -48,13 +46,19 @@ public class Flags
 	// Cache files written this session, by name ("d_1", "s_en"...).
 	private Hashtable values = new Hashtable();
 
+	// The game (its GameMain) these flags belong to.
+	private GameMain owner;
+
+	/// <summary>
+	/// The flags of the running game: a restarted game (a new GameMain) loads everything again,
+	/// and its init waits for its own loads.
+	/// </summary>
 	public static Flags instance()
 	{
-		// A new game (a restart makes one) loads everything again: its start waits for its own loads.
-		if (singleton == null || singleton.game != GameMain.instance())
+		if (singleton == null || !object.ReferenceEquals(singleton.owner, GameMain.instance()))
 		{
 			singleton = new Flags();
-			singleton.game = GameMain.instance();
+			singleton.owner = GameMain.instance();
 		}
 		return singleton;
 	}
