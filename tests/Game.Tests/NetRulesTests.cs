@@ -1,0 +1,63 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using Xunit;
+
+// UnityNet's request and reply rules, against the game server's stand-in started by the test: an ok
+// reply reaches okFunc, an error reply reaches errorFunc with the server's message and code, and the
+// screen is blocked while a request waits; with no errorFunc the player sees the error's text (the
+// string table's for the code, else the server's message); an unreachable server is a network error.
+public class NetRulesTests
+{
+	[Fact]
+	public void RepliesReachTheirCallbackAndErrorsTurnIntoThePlayersText()
+	{
+		using (GameRun run = new GameRun())
+		{
+			HashObject ok = null;
+			string[] error = null;
+			Action<HashObject> onOk = delegate(HashObject r) { ok = r; };
+			Action<string, string> onError = delegate(string msg, string code) { error = new string[] { msg, code }; };
+
+			UnityNet.reqWWW("getServerTime.php", new Hashtable(), onOk, onError);
+			Assert.True(MenuMgr.getInstance().netBlock);
+			run.RunUntil(() => ok != null || error != null);
+			Assert.Null(error);
+			Assert.True(_Global.GetBoolean(ok["ok"]));
+			Assert.False(MenuMgr.getInstance().netBlock);
+
+			ok = null;
+			UnityNet.reqWWW("noSuchAction.php", new Hashtable(), onOk, onError);
+			run.RunUntil(() => ok != null || error != null);
+			Assert.Null(ok);
+			Assert.Equal(new string[] { "unknown action noSuchAction", "404" }, error);
+
+			// No errorFunc: the player is told.
+			UnityNet.reqWWW("noSuchAction.php", new Hashtable(), onOk, null);
+			run.RunUntil(() => ErrorMgr.instance().IsShowError());
+			PlayerLoop.RunFrames(2);
+			Assert.Contains("unknown action noSuchAction", PlayerLoop.DrawnTexts());
+			Assert.Null(ok);
+			ErrorMgr.instance().PopError();
+
+			Assert.Equal(Datas.getArString("Error.err_1600"), UnityNet.localError("1600", "the server's words", null));
+			Assert.Equal("the server's words", UnityNet.localError("99999", "the server's words", null));
+			Assert.Equal("default", UnityNet.localError("99999", string.Empty, "default"));
+
+			string server = UnityNet.serverUrl;
+			UnityNet.serverUrl = "http://127.0.0.1:1/";
+			try
+			{
+				error = null;
+				UnityNet.reqWWW("getServerTime.php", new Hashtable(), onOk, onError);
+				run.RunUntil(() => error != null);
+				Assert.Equal(UnityNet.NET_ERROR, error[1]);
+				Assert.Null(ok);
+			}
+			finally
+			{
+				UnityNet.serverUrl = server;
+			}
+		}
+	}
+}
