@@ -70,11 +70,13 @@ namespace KBN
 			o = Raw(o);
 			if (o is int)
 				return (int)o;
-			return (int)INT64(o);
+			long l = INT64(o);
+			return l > int.MaxValue ? int.MaxValue : l < int.MinValue ? int.MinValue : (int)l;
 		}
 
 		/// <summary>
-		/// Fractions are cut off: "12.7" gives 12, -1.5 gives -1.
+		/// Fractions are cut off: "12.7" gives 12, -1.5 gives -1. A number past the range gives the
+		/// largest (smallest) there is, so a field that caps what is typed caps it (INT32 too).
 		/// </summary>
 		public static long INT64(object o)
 		{
@@ -87,7 +89,8 @@ namespace KBN
 				if (long.TryParse((o as string).Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
 					return l;
 			}
-			return (long)DOULBE64(o);
+			double d = DOULBE64(o);
+			return d >= long.MaxValue ? long.MaxValue : d <= long.MinValue ? long.MinValue : (long)d;
 		}
 
 		public static float FLOAT(object o)
