@@ -266,4 +266,67 @@ public class UiRulesTests
 		Assert.Equal(1, nav.uiNumbers);
 		Assert.Equal(new[] { "Detail" }, PlayerLoop.DrawnTexts());
 	}
+
+	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	// Frames until no menu moves and no request blocks the screen.
+	static void Settle(GameRun run)
+	{
+		MenuMgr menus = MenuMgr.getInstance();
+		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
+	}
+
+	// The stack from the bottom, a menu that takes no input marked "(off)".
+	static string Stack()
+	{
+		System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+		foreach (object m in MenuMgr.getInstance().menuStack)
+			names.Add(((Menu)m).menuName + (((Menu)m).disabled ? "(off)" : ""));
+		return string.Join(" ", names);
+	}
+
+	[Fact]
+	public void TheMenuStackPushesPopsSwitchesAndGoesBack()
+	{
+		using (GameRun run = new GameRun())
+		{
+			MenuMgr menus = MenuMgr.getInstance();
+			Tap(menus.MainChrom.btnRes.GetAbsoluteRect().center.x, menus.MainChrom.btnRes.GetAbsoluteRect().center.y);
+			Settle(run);
+			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
+
+			// A popup over a menu: the menu shows under it but takes no tap (its head's back button).
+			ResourceMenu resources = (ResourceMenu)menus.getMenu("ResourceMenu");
+			Vector2 back = resources.menuHead.btn_back.GetAbsoluteRect().center;
+			run.Click("Boost");
+			Settle(run);
+			Assert.Equal("MainChrom(off) ResourceMenu(off) BoostResource", Stack());
+			Assert.Contains("Food", PlayerLoop.DrawnTexts());
+			Tap(back.x, back.y);
+			Settle(run);
+			Assert.Equal("MainChrom(off) ResourceMenu(off) BoostResource", Stack());
+
+			// The back key takes the top away and gives the menu under it the input again.
+			Input.PressKey(KeyCode.Escape);
+			PlayerLoop.RunFrame();
+			Settle(run);
+			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
+
+			// A switch pushes a menu not on the stack, and goes down to one on it.
+			menus.SwitchMenu("PlayerSetting", null, "trans_pop");
+			Settle(run);
+			Assert.Equal("MainChrom(off) ResourceMenu(off) PlayerSetting", Stack());
+			menus.SwitchMenu("ResourceMenu", null);
+			Settle(run);
+			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
+
+			// Closing a menu closes what lies above it.
+			run.Click("Boost");
+			Settle(run);
+			resources.close();
+			Settle(run);
+			Assert.Equal("MainChrom", Stack());
+		}
+	}
 }
