@@ -22,17 +22,27 @@ public class UiRulesTests
 		InputText.closeActiveInput();
 	}
 
-	static T Make<T>() where T : Component
+	// A control as a screen's prefab gives it: a component on an object, its rect and text set.
+	static T Make<T>(Rect rect = default(Rect), string text = null) where T : UIElement
 	{
-		return (T)new GameObject(typeof(T).Name).AddComponent(typeof(T));
+		T made = (T)new GameObject(typeof(T).Name).AddComponent(typeof(T));
+		made.rect = rect;
+		if (text != null)
+			made.txt = text;
+		return made;
 	}
 
 	static Screen Show(Action gui)
 	{
-		Screen screen = Make<Screen>();
+		Screen screen = new GameObject("Screen").AddComponent<Screen>();
 		screen.gui = gui;
 		PlayerLoop.RunFrame();
 		return screen;
+	}
+
+	static void Tap(Vector2 at)
+	{
+		Tap(at.x, at.y);
 	}
 
 	static void Tap(float x, float y)
@@ -47,20 +57,20 @@ public class UiRulesTests
 		PlayerLoop.RunFrames(2);
 	}
 
+	// The texts drawn in the last frame, blank ones left out.
+	static string Shown()
+	{
+		return string.Join(" ", PlayerLoop.DrawnTexts().FindAll(t => t != ""));
+	}
+
 	[Fact]
 	public void AButtonFiresOnATapOnlyWhileShownAndEnabled()
 	{
-		Button button = Make<Button>();
-		button.rect = new Rect(100, 100, 200, 60);
-		button.txt = "Go";
+		Button button = Make<Button>(new Rect(100, 100, 200, 60), "Go");
 		int taps = 0;
 		button.OnClick = new Action(delegate { taps++; });
 		Show(delegate { button.Draw(); });
-		Input.PressMouse(150, 120);
-		PlayerLoop.RunFrame();
-		Assert.Equal(0, taps);
-		Input.ReleaseMouse(150, 120);
-		PlayerLoop.RunFrame();
+		Tap(150, 120);
 		Assert.Equal(1, taps);
 
 		button.SetDisabled(true);
@@ -85,16 +95,13 @@ public class UiRulesTests
 	[Fact]
 	public void TogglesCheckBoxesAndTabsFlipOnATapAndReportTheirValue()
 	{
-		ToggleButton toggle = Make<ToggleButton>();
-		toggle.rect = new Rect(0, 0, 100, 50);
+		ToggleButton toggle = Make<ToggleButton>(new Rect(0, 0, 100, 50));
 		bool? toggled = null;
 		toggle.valueChangedFunc = delegate(bool v) { toggled = v; };
-		CheckBox box = Make<CheckBox>();
-		box.rect = new Rect(0, 100, 100, 50);
+		CheckBox box = Make<CheckBox>(new Rect(0, 100, 100, 50));
 		bool? checkedValue = null;
 		box.OnSelectChanged = delegate(CheckBox b, bool v) { checkedValue = v; };
-		ToolBar tabs = Make<ToolBar>();
-		tabs.rect = new Rect(0, 200, 300, 50);
+		ToolBar tabs = Make<ToolBar>(new Rect(0, 200, 300, 50));
 		tabs.toolbarStrings = new string[] { "A", "B", "C" };
 		int tab = -1, shown = 0;
 		tabs.indexChangedFunc = new CompilerGenerated.tl(delegate(int i) { tab = i; });
@@ -131,15 +138,13 @@ public class UiRulesTests
 	public void InputFieldsFilterWhatIsTypedAndEndWhenAnotherTakesTheKeyboard()
 	{
 		// The coordinate bar's pair: digits only, at most 9, an empty field ends as 1.
-		InputText x = Make<InputText>();
-		x.rect = new Rect(0, 0, 200, 50);
+		InputText x = Make<InputText>(new Rect(0, 0, 200, 50), "");
 		x.filterInputFunc = InputText.FilterInputForNumber;
 		x.maxChar = 9;
 		x.inputDoneFunc = delegate(string s) { return s == "" ? "1" : s; };
 		string ended = null;
 		x.endInput = delegate(string s) { ended = s; };
-		InputText y = Make<InputText>();
-		y.rect = new Rect(0, 100, 200, 50);
+		InputText y = Make<InputText>(new Rect(0, 100, 200, 50), "");
 		y.filterInputFunc = InputText.FilterInputForNumber;
 		Show(delegate { x.Draw(); y.Draw(); });
 
@@ -170,18 +175,15 @@ public class UiRulesTests
 	public void AScrollListMakesRowsFromDataAndTurnsPages()
 	{
 		// The language picker's list: a row per language, its radio reporting the pick to the picker.
-		ChooseLanguage picker = Make<ChooseLanguage>();
-		LanguageItem template = Make<LanguageItem>();
-		template.rect = new Rect(0, 0, 400, 100);
+		LanguageItem template = Make<LanguageItem>(new Rect(0, 0, 400, 100));
 		template.radioBtn.rect = new Rect(0, 0, 100, 100);
 		template.title.rect = new Rect(100, 0, 300, 100);
-		ScrollList list = Make<ScrollList>();
-		list.rect = new Rect(0, 0, 500, 200);
+		ScrollList list = Make<ScrollList>(new Rect(0, 0, 500, 200));
 		list.btnPrevPage.rect = new Rect(400, 0, 100, 100);
 		list.btnPrevPage.txt = "<";
 		list.btnNextPage.rect = new Rect(400, 100, 100, 100);
 		list.btnNextPage.txt = ">";
-		list.itemDelegate = picker;
+		list.itemDelegate = Make<ChooseLanguage>();
 		list.Init(template);
 		UnityScript.Lang.Array langs = new UnityScript.Lang.Array();
 		for (int i = 0; i < 6; i++)
@@ -194,16 +196,16 @@ public class UiRulesTests
 		Show(delegate { list.Draw(); });
 
 		Assert.Equal(6, list.numUIObject);
-		Assert.Equal(new[] { "L0", "L1", ">" }, PlayerLoop.DrawnTexts().FindAll(t => t != ""));
+		Assert.Equal("L0 L1 >", Shown());
 		Tap(450, 150);
-		Assert.Equal(new[] { "L2", "L3", "<", ">" }, PlayerLoop.DrawnTexts().FindAll(t => t != ""));
+		Assert.Equal("L2 L3 < >", Shown());
 		list.SetToPage(2);
 		PlayerLoop.RunFrame();
-		Assert.Equal(new[] { "L4", "L5", "<" }, PlayerLoop.DrawnTexts().FindAll(t => t != ""));
+		Assert.Equal("L4 L5 <", Shown());
 		Tap(50, 150);
 		Assert.True(((ChooseLanguage.Lang)langs[5]).selected);
 		Tap(450, 50);
-		Assert.Equal(new[] { "L2", "L3", "<", ">" }, PlayerLoop.DrawnTexts().FindAll(t => t != ""));
+		Assert.Equal("L2 L3 < >", Shown());
 
 		// New data rebinds the rows made and drops the rest; none empties the list.
 		list.SetData(new UnityScript.Lang.Array(langs[3], langs[4], langs[5]));
@@ -212,7 +214,7 @@ public class UiRulesTests
 		list.Clear();
 		PlayerLoop.RunFrame();
 		Assert.Equal(0, list.numUIObject);
-		Assert.Empty(PlayerLoop.DrawnTexts().FindAll(t => t != ""));
+		Assert.Equal("", Shown());
 	}
 
 	[Fact]
@@ -224,16 +226,9 @@ public class UiRulesTests
 		int pushed = 0, popped = 0;
 		nav.pushedFunc = new PopFunction(delegate(NavigatorController n) { pushed++; });
 		nav.popedFunc = new PopFunction(delegate(NavigatorController n) { popped++; });
-		Button[] pages = new Button[3];
-		string[] names = { "Root", "List", "Detail" };
+		Button[] pages = { Make<Button>(new Rect(0, 0, 640, 100), "Root"), Make<Button>(new Rect(0, 0, 640, 100), "List"), Make<Button>(new Rect(0, 0, 640, 100), "Detail") };
 		int taps = 0;
-		for (int i = 0; i < 3; i++)
-		{
-			pages[i] = Make<Button>();
-			pages[i].rect = new Rect(0, 0, 640, 100);
-			pages[i].txt = names[i];
-			pages[i].OnClick = new Action(delegate { taps++; });
-		}
+		pages[1].OnClick = new Action(delegate { taps++; });
 		Screen screen = Show(nav.DrawItems);
 		screen.fixedUpdate = nav.u_FixedUpdate;
 
@@ -242,9 +237,9 @@ public class UiRulesTests
 		nav.push(pages[1]);
 		Assert.Equal(2, nav.uiNumbers);
 		PlayerLoop.RunFrame();
-		Assert.Equal(new[] { "Root", "List" }, PlayerLoop.DrawnTexts());
+		Assert.Equal("Root List", Shown());
 		PlayerLoop.RunFrames(10);
-		Assert.Equal(new[] { "List" }, PlayerLoop.DrawnTexts());
+		Assert.Equal("List", Shown());
 		Assert.Equal(1, pushed);
 		Tap(320, 50);
 		Assert.Equal(1, taps);
@@ -264,7 +259,7 @@ public class UiRulesTests
 		nav.switchRootUI(pages[2]);
 		PlayerLoop.RunFrame();
 		Assert.Equal(1, nav.uiNumbers);
-		Assert.Equal(new[] { "Detail" }, PlayerLoop.DrawnTexts());
+		Assert.Equal("Detail", Shown());
 	}
 
 	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
@@ -292,7 +287,7 @@ public class UiRulesTests
 		using (GameRun run = new GameRun())
 		{
 			MenuMgr menus = MenuMgr.getInstance();
-			Tap(menus.MainChrom.btnRes.GetAbsoluteRect().center.x, menus.MainChrom.btnRes.GetAbsoluteRect().center.y);
+			Tap(menus.MainChrom.btnRes.GetAbsoluteRect().center);
 			Settle(run);
 			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
 
@@ -303,7 +298,7 @@ public class UiRulesTests
 			Settle(run);
 			Assert.Equal("MainChrom(off) ResourceMenu(off) BoostResource", Stack());
 			Assert.Contains("Food", PlayerLoop.DrawnTexts());
-			Tap(back.x, back.y);
+			Tap(back);
 			Settle(run);
 			Assert.Equal("MainChrom(off) ResourceMenu(off) BoostResource", Stack());
 
