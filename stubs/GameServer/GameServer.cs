@@ -3,7 +3,8 @@
 // seed live in a JSON state file beside the program, made from default-seed.json when missing; each
 // answer carries the fields the client's handlers read. Requests are answered one at a time.
 // Here: the core and sign-in; the other actions by area in GameServer.Seed.cs (time passing,
-// updateSeed), .City.cs, .World.cs, .Items.cs and .Social.cs (also the push service's /push).
+// updateSeed), .City.cs, .World.cs, .Items.cs and .Social.cs (also the push service's /push), and
+// .Socket.cs (the socket that test worlds' clients subscribe to).
 //
 //   mono GameServer.exe [port]
 // Settings: port (argument, or env GAME_SERVER_PORT; default 8470, UnityNet's default too),
@@ -96,6 +97,7 @@ public partial class GameServer
 		RegisterWorld();
 		RegisterItems();
 		RegisterSocial();
+		StartSocket();
 		foreach (JArray city in Cities)
 			CityFigures((string)city[0]);
 		Save();
@@ -109,7 +111,8 @@ public partial class GameServer
 			HttpListenerContext ctx = listener.GetContext();
 			try
 			{
-				Answer(ctx);
+				lock (stateLock)
+					Answer(ctx);
 			}
 			catch (Exception e)
 			{
@@ -141,7 +144,7 @@ public partial class GameServer
 		{
 			try
 			{
-				Settle();
+				SettleJobs();
 				reply = h(req);
 				Save();
 			}

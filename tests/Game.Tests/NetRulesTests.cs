@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -58,6 +59,36 @@ public class NetRulesTests
 			{
 				UnityNet.serverUrl = server;
 			}
+		}
+	}
+
+	// In a test world the client subscribes to the server's socket and no longer asks for the seed when
+	// a queue ends: the server tells it (job_completed), and it updates its seed then.
+	[Fact]
+	public void ATestWorldsClientHearsThroughTheSocketThatAJobEndedAndUpdatesItsSeed()
+	{
+		long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 15;
+		using (GameRun run = new GameRun(false, delegate(JObject s)
+		{
+			s["seed"]["player"]["inTestWorld"] = true;
+			s["seed"]["queue_tch"]["city10001"] = JArray.Parse("[[\"1\", \"1\", \"" + (end - 60) + "\", \"" + end + "\", 0, 60, \"\", 0, 0]]");
+		}))
+		{
+			Assert.True(SocketAdapter.Ready());
+			// GameMain logs which of the two started an update.
+			System.IO.StringWriter log = new System.IO.StringWriter();
+			System.IO.TextWriter console = Console.Out;
+			Console.SetOut(System.IO.TextWriter.Synchronized(log));
+			try
+			{
+				run.RunUntil(() => log.ToString().Contains("Update start by Socket server"), 25);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.True(DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= end);
+			Assert.DoesNotContain("Update start by Local", log.ToString());
 		}
 	}
 }
