@@ -68,27 +68,36 @@ public class NetRulesTests
 	public void ATestWorldsClientHearsThroughTheSocketThatAJobEndedAndUpdatesItsSeed()
 	{
 		long end = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 15;
-		using (GameRun run = new GameRun(false, delegate(JObject s)
+		try
 		{
-			s["seed"]["player"]["inTestWorld"] = true;
-			s["seed"]["queue_tch"]["city10001"] = JArray.Parse("[[\"1\", \"1\", \"" + (end - 60) + "\", \"" + end + "\", 0, 60, \"\", 0, 0]]");
-		}))
+			using (GameRun run = new GameRun(false, delegate(JObject s)
+			{
+				s["seed"]["player"]["inTestWorld"] = true;
+				s["seed"]["queue_tch"]["city10001"] = JArray.Parse("[[\"1\", \"1\", \"" + (end - 60) + "\", \"" + end + "\", 0, 60, \"\", 0, 0]]");
+			}))
+			{
+				Assert.True(SocketAdapter.Ready());
+				// GameMain logs which of the two started an update.
+				System.IO.StringWriter log = new System.IO.StringWriter();
+				System.IO.TextWriter console = Console.Out;
+				Console.SetOut(System.IO.TextWriter.Synchronized(log));
+				try
+				{
+					run.RunUntil(() => log.ToString().Contains("Update start by Socket server"), 25);
+				}
+				finally
+				{
+					Console.SetOut(console);
+				}
+				Assert.True(DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= end);
+				Assert.DoesNotContain("Update start by Local", log.ToString());
+			}
+		}
+		finally
 		{
-			Assert.True(SocketAdapter.Ready());
-			// GameMain logs which of the two started an update.
-			System.IO.StringWriter log = new System.IO.StringWriter();
-			System.IO.TextWriter console = Console.Out;
-			Console.SetOut(System.IO.TextWriter.Synchronized(log));
-			try
-			{
-				run.RunUntil(() => log.ToString().Contains("Update start by Socket server"), 25);
-			}
-			finally
-			{
-				Console.SetOut(console);
-			}
-			Assert.True(DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= end);
-			Assert.DoesNotContain("Update start by Local", log.ToString());
+			// The socket is the process's: the next game, with a server of its own, starts without it.
+			foreach (string field in new string[] { "client", "stream", "hostAddress", "curPlayer", "handlers" })
+				typeof(SocketAdapter).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		}
 	}
 }

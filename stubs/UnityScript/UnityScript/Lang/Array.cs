@@ -38,7 +38,13 @@ namespace UnityScript.Lang
 		public object this[int index]
 		{
 			get { return InnerList[index]; }
-			set { InnerList[index] = value; }
+			// As in JavaScript, a set past the end grows the array (with nulls between).
+			set
+			{
+				while (InnerList.Count <= index)
+					InnerList.Add(null);
+				InnerList[index] = value;
+			}
 		}
 
 		public int length
