@@ -1,0 +1,74 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// The social jobs as a returning player does them from the main chrome, against the game server's
+// stand-in: chat (the chat bar opens it; a line typed and sent; another player's line comes with
+// getChat), mail (compose and send, the outbox, an inbox letter read and deleted), the alliance (one
+// founded by a player without one, shown on the alliance screen, then left).
+public class SocialJobsTests
+{
+	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	// MenuMgr passes no input on while a menu moves or a request blocks the screen.
+	static void Ready(GameRun run)
+	{
+		MenuMgr menus = MenuMgr.getInstance();
+		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
+	}
+
+	static void Click(GameRun run, string text)
+	{
+		Ready(run);
+		run.Click(text);
+	}
+
+	static void Tap(GameRun run, Vector2 at)
+	{
+		Ready(run);
+		Input.Click(at);
+		PlayerLoop.RunFrames(4);
+	}
+
+	static void TypeInto(GameRun run, Vector2 field, string text)
+	{
+		Tap(run, field);
+		Input.TypeText(text);
+		PlayerLoop.RunFrames(text.Length + 2);
+	}
+
+	static void See(GameRun run, string text)
+	{
+		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
+		Ready(run);
+	}
+
+	[Fact]
+	public void ChatSendsALineAndShowsAnotherPlayers()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["chats"] = JArray.Parse("[{id: 5, channel: 1, userId: '2002', name: 'Ann', to: '', message: 'Welcome, neighbour!', time: 1370000000, additionalInfo: ''}]"); }))
+		{
+			MainChrom chrome = MenuMgr.getInstance().MainChrom;
+			Tap(run, chrome.btnChat.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is ChatMenu);
+			ChatMenu chat = (ChatMenu)run.TopMenu();
+			// Another player's line, come with getChat (the chat is polled from the start).
+			See(run, "Welcome, neighbour!");
+			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
+
+			// Android's chat bar: the line typed into its field, then its send button. The line shows, the
+			// server took it (kept for the others); back on the main chrome its chat bar shows the two lines.
+			Input.TypeText("Hello all\n");
+			See(run, "Hello all");
+			Assert.DoesNotContain("The message was not sent.", PlayerLoop.DrawnTexts());
+			Assert.Contains("Hello all", File.ReadAllText(Path.Combine(run.dir, "state.json")));
+			Tap(run, chat.g_headMenu.btn_back.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() == chrome);
+			run.RunUntil(() => chrome.chatText2.txt.StartsWith("Lord1001:Hello all"));
+			Assert.StartsWith("Ann:Welcome, neighbour!", chrome.chatText1.txt);
+		}
+	}
+}
