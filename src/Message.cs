@@ -195,7 +195,8 @@ public class Message
 	}
 
 	/// <summary>
-	/// Sends a letter to the player named toName; resultFunc gets the reply, ok or not.
+	/// Sends a letter to the player named toName; resultFunc gets the reply, ok or not. A letter sent
+	/// is in the outbox: its header is fetched before resultFunc hears of it.
 	/// </summary>
 	public void SendMessage(string toName, string subject, string body, ICallable resultFunc)
 	{
@@ -205,7 +206,10 @@ public class Message
 		form.AddField("message", body);
 		UnityNet.DoRequest("sendMessage.php", form, new CompilerGenerated.ss(delegate(HashObject result)
 		{
-			resultFunc.Call(new object[] { result });
+			if (_Global.GetBoolean(result["ok"]))
+				DownLoadOutboxs(new CompilerGenerated.sl(delegate() { resultFunc.Call(new object[] { result }); }));
+			else
+				resultFunc.Call(new object[] { result });
 		}), null);
 	}
 }

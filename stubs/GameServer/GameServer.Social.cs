@@ -697,16 +697,22 @@ public partial class GameServer
 		return Ok((JObject)m.DeepClone());
 	}
 
-	/// <summary>A letter to a player (only the player is found): into the outbox and the reader's inbox.</summary>
+	/// <summary>A letter to a player the seed knows (its players, u<id>.n): into the outbox, headed with the
+	/// reader's name, and into the inbox when the reader is the player.</summary>
 	static object SendMessage(Request r)
 	{
 		string to = r.Need("toName"), subject = r.Get("subject", string.Empty), body = r.Get("message", string.Empty);
-		if (!string.Equals(to, PlayerName, StringComparison.OrdinalIgnoreCase))
+		JProperty reader = null;
+		foreach (JProperty p in ((JObject)Seed["players"]).Properties())
+			if (string.Equals((string)p.Value["n"], to, StringComparison.OrdinalIgnoreCase))
+				reader = p;
+		if (reader == null)
 			return Error("no player " + to, "404");
-		Deliver(subject, body, 0);
+		if (reader.Name == "u" + Uid)
+			Deliver(subject, body, 0);
 		Box("outbox").Add(new JObject {
-			{ "messageId", NewId().ToString() }, { "messageType", 0 }, { "messageRead", 1 }, { "displayName", PlayerName }, { "allianceName", AllianceName() },
-			{ "subject", subject }, { "unixTime", Now() }, { "userId", Uid }, { "isSystemUser", 0 }, { "body", body } });
+			{ "messageId", NewId().ToString() }, { "messageType", 0 }, { "messageRead", 1 }, { "displayName", reader.Value["n"] }, { "allianceName", string.Empty },
+			{ "subject", subject }, { "unixTime", Now() }, { "userId", reader.Name.Substring(1) }, { "isSystemUser", 0 }, { "body", body } });
 		Node(state, "mail")["newOutbox"] = true;
 		return Ok(new JObject());
 	}

@@ -64,11 +64,58 @@ public class SocialJobsTests
 			Input.TypeText("Hello all\n");
 			See(run, "Hello all");
 			Assert.DoesNotContain("The message was not sent.", PlayerLoop.DrawnTexts());
-			Assert.Contains("Hello all", File.ReadAllText(Path.Combine(run.dir, "state.json")));
+			Assert.Contains("Hello all", ServerState(run));
 			Tap(run, chat.g_headMenu.btn_back.GetAbsoluteRect().center);
 			run.RunUntil(() => run.TopMenu() == chrome);
 			run.RunUntil(() => chrome.chatText2.txt.StartsWith("Lord1001:Hello all"));
 			Assert.StartsWith("Ann:Welcome, neighbour!", chrome.chatText1.txt);
+		}
+	}
+
+	static string ServerState(GameRun run)
+	{
+		return File.ReadAllText(Path.Combine(run.dir, "state.json"));
+	}
+
+	[Fact]
+	public void MailIsSentToAPlayerAndALetterReadAndDeleted()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// Ann, a player the seed knows, and her letter in the inbox.
+			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
+			s["mail"] = JObject.Parse("{inbox: [{messageId: '7', messageType: 0, messageRead: 0, displayName: 'Ann', allianceName: '', subject: 'Hello neighbour', "
+				+ "unixTime: 1370000000, userId: '2002', isSystemUser: 0, isSys: 0, body: 'Shall we trade wood for stone?'}]}"); }))
+		{
+			// The main chrome's Messages: the last of its row of buttons, tapped on its edge that shows.
+			Ready(run);
+			Tap(run, new Vector2(635, PlayerLoop.drawn.Find(c => c.text == "Messages").rect.center.y));
+			run.RunUntil(() => run.TopMenu() is EmailMenu);
+			EmailMenu mail = (EmailMenu)run.TopMenu();
+			See(run, "Hello neighbour");
+
+			// A letter to Ann: sent, it shows in the outbox.
+			Click(run, "Compose");
+			Vector2 form = mail.rect.position + mail.composeObj.rect.position;
+			TypeInto(run, form + mail.composeObj.txtTo.rect.center, "Ann");
+			TypeInto(run, form + mail.composeObj.txtSubject.rect.center, "Wood");
+			TypeInto(run, form + mail.composeObj.txtMessage.rect.center, "Yes, 1000 for 1000.");
+			Click(run, "Send");
+			See(run, "Message sent.");
+			Click(run, "Sent");
+			See(run, "Wood");
+			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
+
+			// Ann's letter: opened, its text comes from the server; back, then deleted in edit mode.
+			Click(run, "Inbox");
+			Click(run, "Hello neighbour");
+			See(run, "Shall we trade wood for stone?");
+			Tap(run, mail.menuHead.btn_back.GetAbsoluteRect().center);
+			Click(run, "Edit");
+			Ready(run);
+			Tap(run, PlayerLoop.drawn.FindLast(c => c.kind == "Toggle").rect.center);
+			Click(run, "Delete");
+			See(run, "No messages.");
+			Assert.DoesNotContain("Shall we trade wood for stone?", ServerState(run));
 		}
 	}
 }
