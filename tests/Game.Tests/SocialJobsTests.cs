@@ -118,4 +118,41 @@ public class SocialJobsTests
 			Assert.DoesNotContain("Shall we trade wood for stone?", ServerState(run));
 		}
 	}
+
+	[Fact]
+	public void APlayerFoundsAnAllianceSeesItAndLeavesIt()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// An embassy (slot 4): the alliance screen opens only with one.
+			s["seed"]["buildings"]["city10001"]["pos4"] = new JArray("" + Constant.Building.EMBASSY, "1", "4", "104"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			AllianceMenu menu = (AllianceMenu)run.TopMenu();
+			See(run, "You are not in an alliance.");
+
+			// Found one: the create row's button, the form (name, description), Create.
+			Tap(run, menu.info1.info_btn_creat.GetAbsoluteRect().center);
+			See(run, "Name");
+			Vector2 form = menu.info1.rect.position + menu.info1.allianceCreatCon.rect.position;
+			TypeInto(run, form + menu.info1.aln_it_name.rect.center, "Oak Guard");
+			TypeInto(run, form + menu.info1.aln_it_desc.rect.center, "Friends of the forest");
+			Click(run, "Create");
+			See(run, "Your alliance is founded.");
+
+			// The screen shows it: its name, the player as chancellor, and the member tabs.
+			See(run, "Oak Guard");
+			Assert.Contains("Chancellor", PlayerLoop.DrawnTexts());
+			Assert.Contains("Members", PlayerLoop.DrawnTexts());
+			Assert.Equal("Oak Guard", Alliance.getInstance().myAlliance.name);
+
+			// Leave: the only member leaves after the confirmation; the screen closes.
+			Click(run, "Leave Alliance");
+			See(run, "You are the only member. Leave the alliance?");
+			Click(run, "Leave");
+			See(run, "You left the alliance.");
+			Assert.Equal(0, Alliance.getInstance().MyAllianceId());
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+		}
+	}
 }
