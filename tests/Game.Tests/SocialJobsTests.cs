@@ -64,7 +64,7 @@ public class SocialJobsTests
 			Input.TypeText("Hello all\n");
 			See(run, "Hello all");
 			Assert.DoesNotContain("The message was not sent.", PlayerLoop.DrawnTexts());
-			Assert.Contains("Hello all", ServerState(run));
+			Assert.Contains(ServerState(run)["chats"], line => (string)line["message"] == "Hello all");
 			Tap(run, chat.g_headMenu.btn_back.GetAbsoluteRect().center);
 			run.RunUntil(() => run.TopMenu() == chrome);
 			run.RunUntil(() => chrome.chatText2.txt.StartsWith("Lord1001:Hello all"));
@@ -72,9 +72,16 @@ public class SocialJobsTests
 		}
 	}
 
-	static string ServerState(GameRun run)
+	// The server's state file, rewritten after each request: read until a whole one is there.
+	static JObject ServerState(GameRun run)
 	{
-		return File.ReadAllText(Path.Combine(run.dir, "state.json"));
+		JObject state = null;
+		run.RunUntil(delegate() {
+			try { state = JObject.Parse(File.ReadAllText(Path.Combine(run.dir, "state.json"))); }
+			catch (Newtonsoft.Json.JsonException) { }
+			catch (IOException) { }
+			return state != null; });
+		return state;
 	}
 
 	[Fact]
@@ -115,7 +122,7 @@ public class SocialJobsTests
 			Tap(run, PlayerLoop.drawn.FindLast(c => c.kind == "Toggle").rect.center);
 			Click(run, "Delete");
 			See(run, "No messages.");
-			Assert.DoesNotContain("Shall we trade wood for stone?", ServerState(run));
+			Assert.Empty(ServerState(run)["mail"]["inbox"]);
 		}
 	}
 
