@@ -1,0 +1,165 @@
+using System.IO;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// The social jobs as a returning player does them from the main chrome, against the game server's
+// stand-in: chat (the chat bar opens it; a line typed and sent; another player's line comes with
+// getChat), mail (compose and send, the outbox, an inbox letter read and deleted), the alliance (one
+// founded by a player without one, shown on the alliance screen, then left).
+public class SocialJobsTests
+{
+	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	// MenuMgr passes no input on while a menu moves or a request blocks the screen.
+	static void Ready(GameRun run)
+	{
+		MenuMgr menus = MenuMgr.getInstance();
+		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
+	}
+
+	static void Click(GameRun run, string text)
+	{
+		Ready(run);
+		run.Click(text);
+	}
+
+	static void Tap(GameRun run, Vector2 at)
+	{
+		Ready(run);
+		Input.Click(at);
+		PlayerLoop.RunFrames(4);
+	}
+
+	static void TypeInto(GameRun run, Vector2 field, string text)
+	{
+		Tap(run, field);
+		Input.TypeText(text);
+		PlayerLoop.RunFrames(text.Length + 2);
+	}
+
+	static void See(GameRun run, string text)
+	{
+		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
+		Ready(run);
+	}
+
+	[Fact]
+	public void ChatSendsALineAndShowsAnotherPlayers()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["chats"] = JArray.Parse("[{id: 5, channel: 1, userId: '2002', name: 'Ann', to: '', message: 'Welcome, neighbour!', time: 1370000000, additionalInfo: ''}]"); }))
+		{
+			MainChrom chrome = MenuMgr.getInstance().MainChrom;
+			Tap(run, chrome.btnChat.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is ChatMenu);
+			ChatMenu chat = (ChatMenu)run.TopMenu();
+			// Another player's line, come with getChat (the chat is polled from the start).
+			See(run, "Welcome, neighbour!");
+			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
+
+			// Android's chat bar: the line typed into its field, then its send button. The line shows, the
+			// server took it (kept for the others); back on the main chrome its chat bar shows the two lines.
+			Input.TypeText("Hello all\n");
+			See(run, "Hello all");
+			Assert.DoesNotContain("The message was not sent.", PlayerLoop.DrawnTexts());
+			Assert.Contains(ServerState(run)["chats"], line => (string)line["message"] == "Hello all");
+			Tap(run, chat.g_headMenu.btn_back.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() == chrome);
+			run.RunUntil(() => chrome.chatText2.txt.StartsWith("Lord1001:Hello all"));
+			Assert.StartsWith("Ann:Welcome, neighbour!", chrome.chatText1.txt);
+		}
+	}
+
+	// The server's state file, rewritten after each request: read until a whole one is there.
+	static JObject ServerState(GameRun run)
+	{
+		JObject state = null;
+		run.RunUntil(delegate() {
+			try { state = JObject.Parse(File.ReadAllText(Path.Combine(run.dir, "state.json"))); }
+			catch (Newtonsoft.Json.JsonException) { }
+			catch (IOException) { }
+			return state != null; });
+		return state;
+	}
+
+	[Fact]
+	public void MailIsSentToAPlayerAndALetterReadAndDeleted()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// Ann, a player the seed knows, and her letter in the inbox.
+			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
+			s["mail"] = JObject.Parse("{inbox: [{messageId: '7', messageType: 0, messageRead: 0, displayName: 'Ann', allianceName: '', subject: 'Hello neighbour', "
+				+ "unixTime: 1370000000, userId: '2002', isSystemUser: 0, isSys: 0, body: 'Shall we trade wood for stone?'}]}"); }))
+		{
+			// The main chrome's Messages: the last of its row of buttons, tapped on its edge that shows.
+			Ready(run);
+			Tap(run, new Vector2(635, PlayerLoop.drawn.Find(c => c.text == "Messages").rect.center.y));
+			run.RunUntil(() => run.TopMenu() is EmailMenu);
+			EmailMenu mail = (EmailMenu)run.TopMenu();
+			See(run, "Hello neighbour");
+
+			// A letter to Ann: sent, it shows in the outbox.
+			Click(run, "Compose");
+			Vector2 form = mail.rect.position + mail.composeObj.rect.position;
+			TypeInto(run, form + mail.composeObj.txtTo.rect.center, "Ann");
+			TypeInto(run, form + mail.composeObj.txtSubject.rect.center, "Wood");
+			TypeInto(run, form + mail.composeObj.txtMessage.rect.center, "Yes, 1000 for 1000.");
+			Click(run, "Send");
+			See(run, "Message sent.");
+			Click(run, "Sent");
+			See(run, "Wood");
+			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
+
+			// Ann's letter: opened, its text comes from the server; back, then deleted in edit mode.
+			Click(run, "Inbox");
+			Click(run, "Hello neighbour");
+			See(run, "Shall we trade wood for stone?");
+			Tap(run, mail.menuHead.btn_back.GetAbsoluteRect().center);
+			Click(run, "Edit");
+			Ready(run);
+			Tap(run, PlayerLoop.drawn.FindLast(c => c.kind == "Toggle").rect.center);
+			Click(run, "Delete");
+			See(run, "No messages.");
+			Assert.Empty(ServerState(run)["mail"]["inbox"]);
+		}
+	}
+
+	[Fact]
+	public void APlayerFoundsAnAllianceSeesItAndLeavesIt()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// An embassy (slot 4): the alliance screen opens only with one.
+			s["seed"]["buildings"]["city10001"]["pos4"] = new JArray("" + Constant.Building.EMBASSY, "1", "4", "104"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			AllianceMenu menu = (AllianceMenu)run.TopMenu();
+			See(run, "You are not in an alliance.");
+
+			// Found one: the create row's button, the form (name, description), Create.
+			Tap(run, menu.info1.info_btn_creat.GetAbsoluteRect().center);
+			See(run, "Name");
+			Vector2 form = menu.info1.rect.position + menu.info1.allianceCreatCon.rect.position;
+			TypeInto(run, form + menu.info1.aln_it_name.rect.center, "Oak Guard");
+			TypeInto(run, form + menu.info1.aln_it_desc.rect.center, "Friends of the forest");
+			Click(run, "Create");
+			See(run, "Your alliance is founded.");
+
+			// The screen shows it: its name, the player as chancellor, and the member tabs.
+			See(run, "Oak Guard");
+			Assert.Contains("Chancellor", PlayerLoop.DrawnTexts());
+			Assert.Contains("Members", PlayerLoop.DrawnTexts());
+			Assert.Equal("Oak Guard", Alliance.getInstance().myAlliance.name);
+
+			// Leave: the only member leaves after the confirmation; the screen closes.
+			Click(run, "Leave Alliance");
+			See(run, "You are the only member. Leave the alliance?");
+			Click(run, "Leave");
+			See(run, "You left the alliance.");
+			Assert.Equal(0, Alliance.getInstance().MyAllianceId());
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+		}
+	}
+}
