@@ -36,7 +36,7 @@ public class AllianceMenu : Menu{
 	
 	public override void Init(){
 		menuHead = Instantiate(clone_menuHead) as MenuHead;		
-		tabUI = new UnityScript.Lang.Array(4);
+		tabUI = new UnityScript.Lang.Array();
 		// Order sets the tab indexes: 0 info, 1 members, 2 alliances, 3 wall; indexChangedFunc and
 		// CanShowChatBar rely on it.
 		tabStrings = new UnityScript.Lang.Array(new string[]{Datas.getArString("Common.Info"),Datas.getArString("Alliance.Members"),Datas.getArString("Common.Alliances"),Datas.getArString("Common.AllianceWall")});
