@@ -1,0 +1,77 @@
+using System;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// The jobs of the leaderboard and the items as a returning player does them, against the game
+// server's stand-in: the main chrome's Rank button opens the leaderboard with the rows the server
+// sends; the items screen buys in the shop and uses an item of my items.
+public class ItemJobsTests
+{
+	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen.
+	static void Ready(GameRun run)
+	{
+		MenuMgr menus = MenuMgr.getInstance();
+		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
+	}
+
+	static void Tap(GameRun run, Vector2 at)
+	{
+		Ready(run);
+		Input.Click(at);
+		PlayerLoop.RunFrames(4);
+	}
+
+	static void Click(GameRun run, string text)
+	{
+		Ready(run);
+		run.Click(text);
+	}
+
+	// A finger drawn across the screen, in steps.
+	static void Drag(GameRun run, Vector2 from, Vector2 to)
+	{
+		Ready(run);
+		Input.PressMouse(from.x, from.y);
+		for (int i = 1; i <= 10; i++)
+			Input.MoveMouse(from.x + (to.x - from.x) * i / 10, from.y + (to.y - from.y) * i / 10);
+		Input.ReleaseMouse(to.x, to.y);
+		PlayerLoop.RunFrames(40);
+	}
+
+	// Runs frames until the screen shows this text (and the menus take input).
+	static void See(GameRun run, string text)
+	{
+		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
+		Ready(run);
+	}
+
+	[Fact]
+	public void TheRankButtonOpensTheLeaderboardWithTheServersRows()
+	{
+		using (GameRun run = new GameRun(false, s => { s["seed"]["player"]["might"] = "99"; }))
+		{
+			// The Rank button is further along the chrome's strip: the strip is drawn aside.
+			See(run, "Quests");
+			float y = PlayerLoop.drawn.FindLast(c => c.text == "Quests").rect.center.y;
+			Drag(run, new Vector2(620, y), new Vector2(20, y));
+			Drag(run, new Vector2(620, y), new Vector2(20, y));
+			Click(run, "Rank");
+			run.RunUntil(() => run.TopMenu() is LeaderboardMenu);
+			LeaderboardMenu board = (LeaderboardMenu)run.TopMenu();
+			// The server's board: the player alone, first, on the one page.
+			See(run, "99");
+			Assert.Equal(1, board.rankList.items.length);
+			LeaderboardItem row = (LeaderboardItem)board.rankList.GetItem(0);
+			Assert.Equal(new[] { "1", "Lord1001", "99" }, new[] { row.lblRank.txt, row.lblName.txt, row.lblMight.txt });
+			Assert.Contains("/ 1", PlayerLoop.DrawnTexts());
+			// The row opens the player's profile, which loads the player's details.
+			Click(run, "Lord1001");
+			run.RunUntil(() => run.TopMenu() is PlayerProfile);
+			See(run, "Might: 99");
+		}
+	}
+}
