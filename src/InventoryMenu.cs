@@ -42,12 +42,33 @@ public class InventoryMenu : ComposedMenu
 		listTab.setColorChangedValue(new Color(20 / 255.0f, 20 / 255.0f, 0f, 0f), 5, 2, new Color(155 / 255.0f, 110 / 255.0f, 60 / 255.0f, 1f));
 		listTab.indexChangedFunc = new Action<int>(delegate(int index) { ShowList(titleTab.selectedIndex, index); });
 		Rect listRect = new Rect(0, listTab.rect.yMax + 10, 640, rect.height - listTab.rect.yMax - 10);
-		shopItem.rect = myItem.rect = new Rect(0, 0, 640, 160);
+		LayoutRows();
 		shopList.rect = myItemList.rect = listRect;
 		shopList.Init(shopItem);
 		myItemList.Init(myItem);
 		emptyLabel.rect = new Rect(40, listRect.y + 40, 560, 60);
 		emptyLabel.txt = Datas.getArString("Inventory.Empty");
+	}
+
+	// The row templates' parts, copied to every row: the icon (a tap on it turns the row over to its
+	// description), the name, the description or Look Inside, the count, the price (a shop row) or the
+	// time left (an own row), the Buy / Use button.
+	private void LayoutRows()
+	{
+		shopItem.rect = myItem.rect = new Rect(0, 0, 640, 160);
+		shopItem.icon.rect = shopItem.frame.rect = shopItem.btnDetail.rect = new Rect(20, 20, 110, 110);
+		myItem.icon.rect = myItem.frame.rect = myItem.btnDetail.rect = new Rect(20, 20, 110, 110);
+		shopItem.inforIcon.rect = myItem.inforIcon.rect = new Rect(100, 20, 30, 30);
+		shopItem.title.rect = myItem.title.rect = new Rect(150, 10, 320, 40);
+		shopItem.description.rect = myItem.description.rect = new Rect(150, 50, 320, 60);
+		shopItem.btnPeekInside.rect = myItem.btnPeekInside.rect = new Rect(150, 50, 200, 50);
+		shopItem.owned.rect = myItem.owned.rect = new Rect(150, 110, 200, 40);
+		shopItem.reverseBg.rect = myItem.reverseBg.rect = new Rect(0, 0, 640, 160);
+		shopItem.saleComponent.rect = new Rect(490, 10, 130, 30);
+		shopItem.sale.rect = new Rect(0, 0, 60, 30);
+		myItem.countDown.rect = new Rect(490, 10, 130, 30);
+		shopItem.btnSelect.rect = myItem.btnSelect.rect = new Rect(490, 80, 130, 60);
+		shopItem.line.rect = myItem.line.rect = new Rect(10, 158, 620, 2);
 	}
 
 	public override void OnPush(object param)

@@ -74,4 +74,36 @@ public class ItemJobsTests
 			See(run, "Might: 99");
 		}
 	}
+
+	[Fact]
+	public void TheShopSellsAnItemForGemsAndMyItemsUsesOne()
+	{
+		using (GameRun run = new GameRun(false, s => { s["seed"]["items"]["i1001"] = "3"; }))
+		{
+			Click(run, "Inventory");
+			run.RunUntil(() => run.TopMenu() is InventoryMenu);
+			InventoryMenu inventory = (InventoryMenu)run.TopMenu();
+			// The shop: a 1-Minute Speedup, 1 gem.
+			Click(run, "Speed Ups");
+			See(run, "1-Minute Speedup");
+			InventoryObj speedup = (InventoryObj)inventory.shopList.GetItem(0);
+			Assert.Equal("Owned: 0", speedup.owned.txt);
+			Tap(run, speedup.btnSelect.GetAbsoluteRect().center);
+			See(run, "Owned: 1");
+			Assert.Equal(99L, Payment.instance().DisplayGems);
+			Assert.Contains("99", PlayerLoop.DrawnTexts());
+
+			// My items: a Gold Coin used, one less of them, a gold more in the city.
+			Click(run, "My Items");
+			Click(run, "Production");
+			See(run, "Owned:3");
+			Tap(run, ((InventoryObj2)inventory.myItemList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			See(run, "Owned:2");
+			Assert.Equal(2L, MyItems.instance().countForItem(1001));
+			// Back in the city, the chrome's gold (1,000 before) shows it.
+			Input.PressKey(KeyCode.Escape);
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+			See(run, "1,001");
+		}
+	}
 }
