@@ -212,15 +212,16 @@ public partial class GameServer
 		return WithCity(cid, new JObject());
 	}
 
-	/// <summary>A chest opens into the game data's chestlist.i<id>.items ({i<item>: count}), else three of the
-	/// shop's items; the fountain pack (942) holds five of item 941.</summary>
+	/// <summary>A chest opens into what it holds ({i<item>: count}): a mystery chest's items (MystryChests), a
+	/// chest's the game data's chestlist.i<id> (as the client shows it), else three of the shop's items; the
+	/// fountain pack (942) holds five of item 941. No gear drops (gearDrop is empty).</summary>
 	static object ItemChest(Request r)
 	{
 		int item = UseItem(r);
 		JObject got = item == 942 ? new JObject { { "i941", 5 } }
-			: (JObject)(Table("d").SelectToken("chestlist.i" + item + ".items") as JObject)?.DeepClone() ?? Draw(3);
+			: (JObject)(MystryChests.SelectToken("i" + item + ".items") as JObject ?? Table("d").SelectToken("chestlist.i" + item) as JObject)?.DeepClone() ?? Draw(3);
 		Give(got);
-		return Ok(new JObject { { "items", got } });
+		return Ok(new JObject { { "items", got }, { "gearDrop", new JObject() } });
 	}
 
 	static object UseSRMap(Request r)
@@ -385,10 +386,14 @@ public partial class GameServer
 		return Ok(new JObject { { "blocked", false }, { "times", 0 }, { "reward", new JArray() } });
 	}
 
-	/// <summary>The mystery chests are the game data's chestlist.</summary>
+	/// <summary>The mystery chests the server sells: the state's "mystryChests", i<id>: {name, desc, descMyst,
+	/// image, price, salePrice, startTime, endTime, discountStartTime, discountEndTime, isShow, mayDropGear,
+	/// items: what it holds, {i<item>: count}} (none unless the state has them).</summary>
+	static JObject MystryChests { get { return Node(state, "mystryChests"); } }
+
 	static object MystryChest(Request r)
 	{
-		JObject chests = Table("d")["chestlist"] as JObject ?? new JObject();
+		JObject chests = MystryChests;
 		JArray order = new JArray();
 		foreach (JProperty p in chests.Properties())
 			order.Add(long.Parse(p.Name.Substring(1)));

@@ -5,7 +5,8 @@ using Xunit;
 
 // The jobs of the leaderboard and the items as a returning player does them, against the game
 // server's stand-in: the main chrome's Rank button opens the leaderboard with the rows the server
-// sends; the items screen buys in the shop and uses an item of my items.
+// sends; the items screen buys in the shop and uses an item of my items; a mystery chest of my items
+// opens into what it holds.
 public class ItemJobsTests
 {
 	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
@@ -104,6 +105,31 @@ public class ItemJobsTests
 			Input.PressKey(KeyCode.Escape);
 			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
 			See(run, "1,001");
+		}
+	}
+
+	[Fact]
+	public void AMysteryChestFromMyItemsOpensIntoWhatItHolds()
+	{
+		using (GameRun run = new GameRun(false, s => {
+			s["mystryChests"] = JObject.Parse("{i10005: {name: 'Mystery Chest', desc: 'What is inside?', descMyst: 'Open it to see.', image: 'i10005', price: 30, items: {i1: 2, i1001: 5}}}");
+			s["seed"]["items"]["i10005"] = "1"; }))
+		{
+			Click(run, "Inventory");
+			run.RunUntil(() => run.TopMenu() is InventoryMenu);
+			InventoryMenu inventory = (InventoryMenu)run.TopMenu();
+			Click(run, "My Items");
+			Click(run, "Chests");
+			See(run, "Mystery Chest");
+			Tap(run, ((InventoryObj2)inventory.myItemList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			// The chest's popup lists what came out; the items are the player's, the chest is gone.
+			run.RunUntil(() => run.TopMenu() is ChestDetail);
+			See(run, "You found:");
+			foreach (string text in new[] { "1-Minute Speedup", "x2", "Gold Coin", "x5" })
+				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			Assert.Equal(2L, MyItems.instance().countForItem(1));
+			Assert.Equal(6L, MyItems.instance().countForItem(1001));
+			Assert.Equal(0L, MyItems.instance().countForItem(10005));
 		}
 	}
 }
