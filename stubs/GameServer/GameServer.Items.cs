@@ -212,9 +212,9 @@ public partial class GameServer
 		return WithCity(cid, new JObject());
 	}
 
-	/// <summary>A chest opens into what it holds ({i<item>: count}): a mystery chest's items (MystryChests), a
-	/// chest's the game data's chestlist.i<id> (as the client shows it), else three of the shop's items; the
-	/// fountain pack (942) holds five of item 941. No gear drops (gearDrop is empty).</summary>
+	/// <summary>A chest opens into what it holds ({i<item>: count}): a mystery chest's items (MystryChests), another
+	/// chest's the game data's chestlist.i<id> (what the client's ChestDetail lists), else three of the shop's items;
+	/// the fountain pack (942) holds five of item 941. No gear drops (gearDrop is empty).</summary>
 	static object ItemChest(Request r)
 	{
 		int item = UseItem(r);
