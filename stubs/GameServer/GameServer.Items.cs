@@ -337,7 +337,7 @@ public partial class GameServer
 			{ "hasActivity", false }, { "needToken", 6 }, { "title", string.Empty }, { "description", string.Empty }, { "rewards", new JArray() } } } });
 	}
 
-	/// <summary>The wheel (12 segments of the shop's items, kept in the state until it is rolled): 10 gems or a wheel token (9001) a roll.</summary>
+	/// <summary>The wheel (8 segments, as many as the client's wheel shows, of the shop's items, kept in the state): 10 gems or a wheel token (9001) a roll.</summary>
 	static object WheelGameInfo(Request r)
 	{
 		string id = r.Need("wheelGameId");
@@ -346,7 +346,7 @@ public partial class GameServer
 		{
 			JArray segments = new JArray();
 			List<int> ids = ShopItems();
-			for (int i = 0; i < 12 && ids.Count > 0; i++)
+			for (int i = 0; i < 8 && ids.Count > 0; i++)
 				segments.Add(ids[random.Next(ids.Count)]);
 			wheel[id] = segments;
 		}

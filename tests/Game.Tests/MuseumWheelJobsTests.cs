@@ -1,0 +1,94 @@
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// The museum and the games of chance as a returning player does them, against the game server's
+// stand-in: the museum's artifacts (a set of pieces claimed for its artifact), the wheel game (one
+// turn with a wheel token) and the gamble (the day's free play).
+public class MuseumWheelJobsTests
+{
+	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	// MenuMgr passes no input on while a menu moves or a request blocks the screen.
+	static void Ready(GameRun run)
+	{
+		MenuMgr menus = MenuMgr.getInstance();
+		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
+	}
+
+	static void Click(GameRun run, string text)
+	{
+		Ready(run);
+		run.Click(text);
+	}
+
+	static void See(GameRun run, string text)
+	{
+		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
+		Ready(run);
+	}
+
+	[Fact]
+	public void TheMuseumTakesAnArtifactsPiecesForIt()
+	{
+		// The game data's artifact 1: item 20401 for one 20411 and two 20412.
+		using (GameRun run = new GameRun(false, s => {
+			s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("18", "1", "5", "105");
+			s["seed"]["items"]["i20411"] = "2"; s["seed"]["items"]["i20412"] = "2"; }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.MUSEUM, 5);
+			See(run, "Museum (Lv.1)");
+			Click(run, "Artifacts");
+			See(run, "Old Crown");
+			Assert.Contains("Owned: <color=white>2</color>/1", PlayerLoop.DrawnTexts());
+			Assert.Contains("Owned: <color=white>2</color>/2", PlayerLoop.DrawnTexts());
+			// Claim: the server's reward comes in, the pieces go, the rows show what is left.
+			Click(run, "Claim");
+			See(run, "Done!");
+			Assert.Contains("Owned: <color=white>1</color>/1", PlayerLoop.DrawnTexts());
+			Assert.Contains("Owned: <color=red>0</color>/2", PlayerLoop.DrawnTexts());
+			Assert.Equal(1, MyItems.instance().countForItem(20401));
+		}
+	}
+
+	// A tap on a part drawn without a text, at a point on the screen.
+	static void Tap(GameRun run, Vector2 at)
+	{
+		Ready(run);
+		Input.Click(at);
+		PlayerLoop.RunFrames(4);
+	}
+
+	[Fact]
+	public void TheWheelTurnsOnceForAWheelTokenAndItsPrizeComesIn()
+	{
+		// Wheel 1 runs three days more; its segments (the server's state) are all 24-hour speedups (item 7).
+		using (GameRun run = new GameRun(false, s => {
+			s["seed"]["wheelgame"] = new JObject { { "wheelid", 1 }, { "endtime", (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3 * 86400).ToString() } };
+			s["seed"]["items"]["i9001"] = "1";
+			s["wheel"] = new JObject { { "1", new JArray(7, 7, 7, 7, 7, 7, 7, 7) } }; }))
+		{
+			// The main chrome's wheel button; the token pays for the turn.
+			Tap(run, MenuMgr.getInstance().MainChrom.btnWheelGame.GetAbsoluteRect().center);
+			See(run, "You own 1 wheel tokens.");
+			WheelGameMenu wheel = (WheelGameMenu)run.TopMenu();
+			Tap(run, wheel.btnSpin.GetAbsoluteRect().center);
+			See(run, "Swipe the wheel to spin it!");
+			Assert.Equal(0, MyItems.instance().countForItem(9001));
+
+			// A quick swipe along the rim: the wheel spins, stops on the server's prize and shows it.
+			Vector2 centre = wheel.rect.position + wheel.lbWheelPanel.rect.center;
+			Input.PressMouse(centre.x - 200, centre.y);
+			for (int i = 1; i <= 5; i++)
+				Input.MoveMouse(centre.x - 200 * Mathf.Cos(i * 0.3f), centre.y - 200 * Mathf.Sin(i * 0.3f));
+			Input.ReleaseMouse(centre.x - 200 * Mathf.Cos(1.5f), centre.y - 200 * Mathf.Sin(1.5f));
+			run.RunUntil(() => run.TopMenu() is WheelGameChestPopMenu, 60);
+			See(run, "You won 24-Hour Speedup!");
+			Assert.Equal(1, MyItems.instance().countForItem(7));
+			See(run, "OK");
+			Click(run, "OK");
+			See(run, "Tap the chest to see its grand prize.");
+		}
+	}
+}
