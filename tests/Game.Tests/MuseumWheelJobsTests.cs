@@ -91,4 +91,29 @@ public class MuseumWheelJobsTests
 			See(run, "Tap the chest to see its grand prize.");
 		}
 	}
+
+	[Fact]
+	public void TheDaysFreeGambleOpensABoxAndItsPrizeComesIn()
+	{
+		using (GameRun run = new GameRun(false, s => { s["seed"]["hasFreePlay"] = "true"; }))
+		{
+			// With the day's free play the game opens the gamble once the city is up.
+			run.RunUntil(() => run.TopMenu() is GambleMenu);
+			GambleMenu gamble = (GambleMenu)run.TopMenu();
+			Click(run, "Play Free");
+			See(run, "Choose a box.");
+			Tap(run, gamble.btnBox5.GetAbsoluteRect().center);
+			See(run, "OK");
+			// The server's prize, named under the opened box, is in the player's items.
+			string prize = null;
+			foreach (object key in _Global.GetObjectKeys(GameMain.instance().getSeed()["items"]))
+				if (Datas.getArString("itemName." + key) == gamble.giftName.txt)
+					prize = (string)key;
+			Assert.NotNull(prize);
+			Assert.Equal(1, MyItems.instance().countForItem(prize.Substring(1)));
+			// The free play is used: the next costs gems.
+			Click(run, "OK");
+			run.RunUntil(() => PlayerLoop.DrawnTexts().Exists(s => s.EndsWith("Cost: 5 Gems\nYou Own: 0 Token")));
+		}
+	}
 }
