@@ -23,6 +23,14 @@ public class MuseumWheelJobsTests
 		run.Click(text);
 	}
 
+	// A tap on a part drawn without a text, at a point on the screen.
+	static void Tap(GameRun run, Vector2 at)
+	{
+		Ready(run);
+		Input.Click(at);
+		PlayerLoop.RunFrames(4);
+	}
+
 	static void See(GameRun run, string text)
 	{
 		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
@@ -50,14 +58,6 @@ public class MuseumWheelJobsTests
 			Assert.Contains("Owned: <color=red>0</color>/2", PlayerLoop.DrawnTexts());
 			Assert.Equal(1, MyItems.instance().countForItem(20401));
 		}
-	}
-
-	// A tap on a part drawn without a text, at a point on the screen.
-	static void Tap(GameRun run, Vector2 at)
-	{
-		Ready(run);
-		Input.Click(at);
-		PlayerLoop.RunFrames(4);
 	}
 
 	[Fact]
