@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// A menu of tabs under a menu head: titleTab picks which of tabArray is shown. A sub menu pushed
-/// with PushSubMenu covers the tabs until it is popped.
+/// with PushSubMenu covers the tabs until it is popped; its OnPopOver comes in the next Update.
 /// </summary>
 [Serializable]
 public class ComposedMenu : Menu
@@ -25,6 +25,7 @@ public class ComposedMenu : Menu
 	public State curState = State.Normal;
 	[NonSerialized]
 	public UnityScript.Lang.Array subMenuStack = new UnityScript.Lang.Array();
+	private UnityScript.Lang.Array poppedSubMenus = new UnityScript.Lang.Array();
 
 	public override void Init()
 	{
@@ -62,6 +63,17 @@ public class ComposedMenu : Menu
 	public override void Update()
 	{
 		menuHead.Update();
+		PopOverSubMenus();
+	}
+
+	/// <summary>
+	/// OnPopOver of the sub menus popped since: they are gone once the frame of their pop is over (as
+	/// MenuMgr's menus are once their transition ends).
+	/// </summary>
+	protected void PopOverSubMenus()
+	{
+		while (poppedSubMenus.length > 0)
+			(poppedSubMenus.Shift() as Menu).OnPopOver();
 	}
 
 	public virtual void PushSubMenu(Menu subMenu, object param)
@@ -77,7 +89,9 @@ public class ComposedMenu : Menu
 	{
 		if (subMenuStack.length == 0)
 			return;
-		(subMenuStack.Pop() as Menu).OnPop();
+		Menu subMenu = subMenuStack.Pop() as Menu;
+		subMenu.OnPop();
+		poppedSubMenus.Push(subMenu);
 		if (subMenuStack.length == 0)
 			curState = State.Normal;
 	}

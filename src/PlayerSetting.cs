@@ -51,7 +51,7 @@ public class PlayerSetting : ComposedMenu
 				if (page != null)
 					PushSubMenu(page, false);
 				else
-					MenuMgr.getInstance().PushMenu("UserSettingMenu", null);
+					MenuMgr.getInstance().PushMenu("UserSettingMenu", new Hash { { "barIndex", Constant.UserSetting.BLOCK_USER } });
 			}));
 		}
 		settingList.component = rows;
