@@ -9,15 +9,15 @@ using Xunit;
 // (Building.openStandardBuilding, what CityController.hitSlot calls).
 public class MilitaryJobsTests
 {
-	const int CITY = 10001;
+	internal const int CITY = 10001;
 
 	// The returning player's city with a building of this type on this slot (level 1).
-	static void Build(JObject state, int type, int slot)
+	internal static void Build(JObject state, int type, int slot)
 	{
 		state["seed"]["buildings"]["city" + CITY]["pos" + slot] = new JArray("" + type, "1", "" + slot, "" + (100 + slot));
 	}
 
-	static void Troops(JObject state, int unit, int count)
+	internal static void Troops(JObject state, int unit, int count)
 	{
 		state["seed"]["units"]["city" + CITY]["unt" + unit] = "" + count;
 	}
@@ -26,21 +26,21 @@ public class MilitaryJobsTests
 
 	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen;
 	// then some frames while a page slides in (a navigator's slide, a quarter of a second).
-	static void Ready(GameRun run)
+	internal static void Ready(GameRun run)
 	{
 		MenuMgr menus = MenuMgr.getInstance();
 		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
 		PlayerLoop.RunFrames(10);
 	}
 
-	static void Click(GameRun run, string text)
+	internal static void Click(GameRun run, string text)
 	{
 		Ready(run);
 		run.Click(text);
 	}
 
 	// A tap on a part drawn without a text (an icon button, a field), at a point on the screen.
-	static void Tap(GameRun run, Vector2 at)
+	internal static void Tap(GameRun run, Vector2 at)
 	{
 		Ready(run);
 		Input.Click(at);
@@ -55,7 +55,7 @@ public class MilitaryJobsTests
 
 	// A queue row's Speed Up, then the speed-up menu's instant finish (it waits for the time bar to fill
 	// in); the menu closes once the bar has run full.
-	static void FinishWithGems(GameRun run, Button speedUpButton)
+	internal static void FinishWithGems(GameRun run, Button speedUpButton)
 	{
 		Tap(run, speedUpButton.GetAbsoluteRect().center);
 		run.RunUntil(() => run.TopMenu() is SpeedUpMenu);
@@ -66,7 +66,7 @@ public class MilitaryJobsTests
 	}
 
 	// A field tapped and a text typed into it.
-	static void TypeInto(GameRun run, Vector2 field, string text)
+	internal static void TypeInto(GameRun run, Vector2 field, string text)
 	{
 		Tap(run, field);
 		Input.TypeText(text);
@@ -74,7 +74,7 @@ public class MilitaryJobsTests
 	}
 
 	// The main chrome's view button, city to fields to world; the tiles around the city come in.
-	static void ToWorld(GameRun run)
+	internal static void ToWorld(GameRun run)
 	{
 		Button view = MenuMgr.getInstance().MainChrom.btnSwitchView;
 		Tap(run, view.GetAbsoluteRect().center);
@@ -85,13 +85,13 @@ public class MilitaryJobsTests
 	}
 
 	// Runs frames until the screen shows this text (and the menus take input).
-	static void See(GameRun run, string text)
+	internal static void See(GameRun run, string text)
 	{
 		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
 		Ready(run);
 	}
 
-	static int Units(int unit)
+	internal static int Units(int unit)
 	{
 		return _Global.INT32(GameMain.instance().getSeed()["units"]["city" + CITY]["unt" + unit]);
 	}
@@ -173,7 +173,7 @@ public class MilitaryJobsTests
 		}
 	}
 
-	static HashObject OwnMarch(int id)
+	internal static HashObject OwnMarch(int id)
 	{
 		return GameMain.instance().getSeed()["outgoing_marches"]["c" + CITY]["m" + id];
 	}

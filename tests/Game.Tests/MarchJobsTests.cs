@@ -1,0 +1,69 @@
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using static MilitaryJobsTests;
+
+// The marches other than attack as a returning player sends them, against the game server's stand-in:
+// a transport from the rally point's march screen to the player's second city (the load lands there,
+// the troops come home), a reinforcement from the world map to that city (the troops stay there), and
+// a scout of a wild tile whose report shows among the mail's reports.
+public class MarchJobsTests
+{
+	const int SECOND = 10002;
+
+	// The second city, a copy of the first, on the tile a tap at (320, 700) shows on the world map.
+	static void SecondCity(JObject state)
+	{
+		JObject seed = (JObject)state["seed"];
+		((JArray)seed["cities"]).Add(new JArray("" + SECOND, "Second City", "100", "103", "1", "100103", "2"));
+		foreach (JProperty p in seed.Properties())
+			foreach (string key in new string[] { "city", "c" })
+				if (p.Value is JObject && p.Value[key + CITY] != null)
+					p.Value[key + SECOND] = p.Value[key + CITY].DeepClone();
+		seed["knights"]["city" + SECOND] = new JObject();
+	}
+
+	[Fact]
+	public void ATransportLeavesItsLoadInTheSecondCityAndComesHome()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.RALLY_SPOT, 3); Troops(s, 2, 200); SecondCity(s); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.RALLY_SPOT, 3);
+			See(run, "Rally Spot (Lv.1)");
+			RallyPointBuilding rally = (RallyPointBuilding)run.TopMenu();
+			Click(run, "March");
+			run.RunUntil(() => run.TopMenu() is MarchMenu);
+			MarchMenu march = (MarchMenu)run.TopMenu();
+			See(run, "Coordinates");
+			// The target and the third kind, transport: troops, then their load.
+			Vector2 page = march.rect.position + new Vector2(10, 0) + march.mc_type.rect.position;
+			TypeInto(run, page + march.mc_type.p_it_x.rect.center, "100");
+			TypeInto(run, page + march.mc_type.p_it_y.rect.center, "103");
+			Tap(run, march.mc_type.t_scroll.GetItem(2).btnSelect.GetAbsoluteRect().center);
+			Click(run, "Next");
+			See(run, "Militia");
+			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
+			Click(run, "Next");
+			See(run, "Transport");
+			double food = Resource.instance().getCountForType(Constant.ResourceType.FOOD, SECOND);
+			MarchResourceItem2 foodRow = (MarchResourceItem2)march.scroll_resource.GetItem(1);
+			// 1000 food typed into its row's field (beside the row's Max).
+			TypeInto(run, foodRow.btn_max.GetAbsoluteRect().center + foodRow.input_number.rect.center - foodRow.btn_max.rect.center, "\b1000");
+			Assert.Contains("1,000/4,000", PlayerLoop.DrawnTexts());
+			Click(run, "Transport");
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.OUTBOUND && run.TopMenu() == rally);
+			Assert.Equal(0, Units(2));
+			Ready(run);
+			Input.PressKey(KeyCode.Escape);
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+
+			// The main chrome's march queue: sped up it arrives: the load is the second city's, the troops turn home.
+			See(run, "Speed Up");
+			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
+			run.RunUntil(() => Resource.instance().getCountForType(Constant.ResourceType.FOOD, SECOND) >= food + 1000);
+			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
+			run.RunUntil(() => Units(2) == 200);
+		}
+	}
+}
