@@ -59,11 +59,54 @@ public class MarchJobsTests
 
 			// The main chrome's march queue: sped up it arrives: the load is the second city's, the troops turn home.
 			See(run, "Speed Up");
+			Assert.StartsWith("Transporting to (100,103)", MenuMgr.getInstance().MainChrom.marchSlots[0].title.txt);
 			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
 			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
 			run.RunUntil(() => Resource.instance().getCountForType(Constant.ResourceType.FOOD, SECOND) >= food + 1000);
 			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
 			run.RunUntil(() => Units(2) == 200);
+		}
+	}
+
+	[Fact]
+	public void AReinforcementSentFromTheWorldMapStaysInTheSecondCity()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.RALLY_SPOT, 3); Build(s, Constant.Building.GENERALS_QUARTERS, 6); Troops(s, 2, 200); SecondCity(s); }))
+		{
+			// The second city's tile: its March opens the march screen on the type page, for that tile.
+			ToWorld(run);
+			Tap(run, new Vector2(320, 700));
+			TileInfoPopUp popup = (TileInfoPopUp)GameMain.instance().getMapController().tileInfoPopUp.GetComponent("TileInfoPopUp");
+			See(run, "Second City");
+			// Its March (the main chrome has one too).
+			Tap(run, popup.rect.position + popup.btnMarch.rect.center);
+			run.RunUntil(() => run.TopMenu() is MarchMenu);
+			MarchMenu march = (MarchMenu)run.TopMenu();
+			See(run, "Coordinates");
+			Assert.Equal("103", march.mc_type.p_it_y.txt);
+			// The second kind, reinforce: a knight, troops, then the march's page.
+			Tap(run, march.mc_type.t_scroll.GetItem(1).btnSelect.GetAbsoluteRect().center);
+			Click(run, "Next");
+			string knight = General.getKnightShowName("1", 1);
+			See(run, knight);
+			Click(run, knight);
+			Click(run, "Next");
+			See(run, "Militia");
+			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
+			Click(run, "Next");
+			See(run, "Reinforce");
+			Click(run, "Reinforce");
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.OUTBOUND && run.TopMenu() == MenuMgr.getInstance().MainChrom);
+			Assert.Equal(0, Units(2));
+
+			// The main chrome's march queue: sped up it arrives and stays, the troops encamped there.
+			See(run, "Speed Up");
+			Assert.StartsWith("Reinforcing (100,103)", MenuMgr.getInstance().MainChrom.marchSlots[0].title.txt);
+			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.DEFENDING);
+			See(run, "Encamped at (100,103) with 200 troops");
+			Assert.Equal(0, Units(2));
 		}
 	}
 }
