@@ -269,7 +269,10 @@ public partial class GameServer
 			if (scouts != null)
 				foreach (JProperty p in new List<JProperty>(scouts.Properties()))
 					if (L(p.Value["endTime"]) <= now)
+					{
+						ScoutReport(L(p.Value["toXCoord"]), L(p.Value["toYCoord"]), false);
 						p.Remove();
+					}
 		}
 		// The lord's experience is his might (the client's xp bar: might of nextlvlxp + 1); past
 		// nextlvlxp he is a level up, which the client claims (claimLevelUp, the level's quest).

@@ -689,7 +689,7 @@ public partial class GameServer
 		return Ok(new JObject { { "messageBody", m["body"] }, { "isInvitation", 0 }, { "destination", string.Empty }, { "displayTxt", string.Empty } });
 	}
 
-	/// <summary>A report as it was written (no report is written here: the marches fight no battles).</summary>
+	/// <summary>A report as it was written (the scouts' reports: ScoutReport; the marches fight no battles).</summary>
 	static object ViewReport(Request r)
 	{
 		JObject m = Letter("report", r.Need("rid"));

@@ -1,5 +1,5 @@
 // Stands in for the game's server (see GameServer.cs): the world map's actions. Marches and their
-// recall, surveys, scouts, the wilderness the player holds, teleports, and founding, naming and
+// recall, surveys, scouts and their reports, the wilderness the player holds, teleports, and founding, naming and
 // abandoning cities. The map is the server's: a tile's id, type and level follow from its
 // coordinates (Tile), the player's cities are their own tiles. No battles: a march reaches its
 // tile and turns back with all it took; an attack on a free wild tile takes it while the palace
@@ -274,6 +274,7 @@ public partial class GameServer
 		long x = r.NeedInt("xcoord"), y = r.NeedInt("ycoord");
 		if (r.Get("instant") == "1")
 		{
+			ScoutReport(x, y, true);
 			AddGems(-2);
 			return Ok(new JObject { { "isWorldGem", false } });
 		}
@@ -285,6 +286,36 @@ public partial class GameServer
 			{ "startTime", now }, { "endTime", now + Math.Max(30, (long)(Math.Sqrt(dx * dx + dy * dy) * 6000 / 3000)) } };
 		Node(Node(Seed, "scouts"), "city" + cid)["s" + id] = scout;
 		return Ok(new JObject { { "scout", scout } });
+	}
+
+	/// <summary>A scout at (x, y) reports (state.mail.report, the scouting side 1): the tile's type and level, the
+	/// troops of the player's marches on it if any (unts: u<unit>) and, on a wild tile, its survey state (tileSurveyInfo).
+	/// The header and the report are one record, as viewReport sends it.</summary>
+	static void ScoutReport(long x, long y, bool instant)
+	{
+		JObject tile = Tile(x, y);
+		foreach (JProperty held in Node(Seed, "wilderness").Properties())
+			if (held.Value["t" + tile["tileId"]] != null)
+				tile = (JObject)held.Value["t" + tile["tileId"]];
+		JObject units = new JObject();
+		foreach (JProperty city in Node(Seed, "outgoing_marches").Properties())
+			foreach (JProperty p in ((JObject)city.Value).Properties())
+				if ((string)p.Value["toTileId"] == (string)tile["tileId"] && L(p.Value["marchStatus"]) == 2)
+					for (int u = 1; u <= 12; u++)
+						if (L(p.Value["unit" + u + "Return"]) > 0)
+							units["u" + u] = (L(units["u" + u]) + L(p.Value["unit" + u + "Return"])).ToString();
+		long now = Now();
+		JObject report = new JObject {
+			{ "rid", NewId().ToString() }, { "marchtype", 3 }, { "side", 1 }, { "messageRead", 0 }, { "unixTime", now },
+			{ "date", DateTimeOffset.FromUnixTimeSeconds(now).ToString("yyyy-MM-dd HH:mm") }, { "subject", "Scouting Report (" + x + "," + y + ")" },
+			{ "xcoord", x.ToString() }, { "ycoord", y.ToString() }, { "tiletype", tile["tileType"] }, { "tilelv", tile["tileLevel"] }, { "defid", tile["tileUserId"] },
+			{ "success", 1 }, { "score", 1 }, { "instant", instant ? 1 : 0 } };
+		if (units.Count > 0)
+			report["unts"] = units;
+		if (Array.IndexOf(WILD, (int)L(tile["tileType"])) >= 0)
+			report["tileSurveyInfo"] = new JObject { { "canSurveyType", 1 }, { "inSurvey", tile["inSurvey"] }, { "freezeEndTime", tile["freezeEndTime"] } };
+		Box("report").Add(report);
+		Node(state, "mail")["newReport"] = true;
 	}
 
 	/// <summary>The city hides from scouts for a day, for 5 gems.</summary>

@@ -109,4 +109,35 @@ public class MarchJobsTests
 			Assert.Equal(0, Units(2));
 		}
 	}
+
+	[Fact]
+	public void AScoutOfAWildArrivesAndItsReportShowsInTheMail()
+	{
+		using (GameRun run = new GameRun())
+		{
+			ToWorld(run);
+			Tap(run, new Vector2(320, 700));
+			TileInfoPopUp popup = (TileInfoPopUp)GameMain.instance().getMapController().tileInfoPopUp.GetComponent("TileInfoPopUp");
+			string place = popup.tileName.txt;
+			// The tile's Scout, then the scout screen's (not Scout Now).
+			Click(run, "Scout");
+			See(run, "Scout(100,103)");
+			Click(run, "Scout");
+
+			// The scout in the march queue; sped up it arrives.
+			See(run, "Speed Up");
+			Assert.StartsWith("Scout (100,103)", MenuMgr.getInstance().MainChrom.marchSlots[0].title.txt);
+			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
+			run.RunUntil(() => Scout.instance().getScout() == null);
+
+			// The chrome's Messages (at the screen's edge of its button bar): the reports, the scout's opened.
+			Tap(run, new Vector2(630, 817));
+			Click(run, "Reports");
+			See(run, "Scouting Report (100,103)");
+			Click(run, "Scouting Report (100,103)");
+			// The title's parts (kind, tile, level) joined by spaces; the wild's survey state.
+			See(run, "Scouting at  " + place.Replace(" Lv.", "  Lv."));
+			Assert.Contains("Ready to survey", PlayerLoop.DrawnTexts());
+		}
+	}
 }
