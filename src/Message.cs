@@ -22,7 +22,11 @@ public class Message
 	public static Message getInstance()
 	{
 		if (singleton == null)
+		{
 			singleton = new Message();
+			// A restart (another world or player) starts with no headers.
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+		}
 		return singleton;
 	}
 
