@@ -1,6 +1,6 @@
 // Stands in for the game's server (see GameServer.cs): the world map's actions. Marches and their
-// recall, surveys, scouts and their reports, the wilderness the player holds, teleports, and founding, naming and
-// abandoning cities. The map is the server's: a tile's id, type and level follow from its
+// recall, surveys, scouts and their reports, the wilderness the player holds, teleports, and founding,
+// naming and abandoning cities. The map is the server's: a tile's id, type and level follow from its
 // coordinates (Tile), the player's cities are their own tiles. No battles: a march reaches its
 // tile and turns back with all it took; an attack on a free wild tile takes it while the palace
 // allows more (the building data's effect 13).
