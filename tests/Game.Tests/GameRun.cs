@@ -102,3 +102,48 @@ public class GameRun : IDisposable
 		return port;
 	}
 }
+
+/// <summary>What a player does on the screen, for the job tests (`using static Player;`): each waits
+/// until the menus take input.</summary>
+public static class Player
+{
+	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen;
+	// then some frames while a page slides in (a navigator's slide, a quarter of a second).
+	public static void Ready(GameRun run)
+	{
+		MenuMgr menus = MenuMgr.getInstance();
+		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		PlayerLoop.RunFrames(10);
+	}
+
+	public static void Click(GameRun run, string text)
+	{
+		Ready(run);
+		run.Click(text);
+	}
+
+	// A tap on a part drawn without a text (an icon button, a field), at a point on the screen.
+	public static void Tap(GameRun run, Vector2 at)
+	{
+		Ready(run);
+		Input.Click(at);
+		PlayerLoop.RunFrames(4);
+	}
+
+	// A field tapped and a text typed into it.
+	public static void TypeInto(GameRun run, Vector2 field, string text)
+	{
+		Tap(run, field);
+		Input.TypeText(text);
+		PlayerLoop.RunFrames(text.Length + 2);
+	}
+
+	// Runs frames until the screen shows this text (and the menus take input).
+	public static void See(GameRun run, string text)
+	{
+		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
+		Ready(run);
+	}
+}

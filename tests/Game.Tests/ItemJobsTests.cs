@@ -2,6 +2,7 @@ using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The jobs of the leaderboard and the items as a returning player does them, against the game
 // server's stand-in: the main chrome's Rank button opens the leaderboard with the rows the server
@@ -9,29 +10,6 @@ using Xunit;
 // opens into what it holds.
 public class ItemJobsTests
 {
-	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
-	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen.
-	static void Ready(GameRun run)
-	{
-		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
-		PlayerLoop.RunFrames(10);
-	}
-
-	static void Tap(GameRun run, Vector2 at)
-	{
-		Ready(run);
-		Input.Click(at);
-		PlayerLoop.RunFrames(4);
-	}
-
-	static void Click(GameRun run, string text)
-	{
-		Ready(run);
-		run.Click(text);
-	}
-
 	// A finger drawn across the screen, in steps.
 	static void Drag(GameRun run, Vector2 from, Vector2 to)
 	{
@@ -41,13 +19,6 @@ public class ItemJobsTests
 			Input.MoveMouse(from.x + (to.x - from.x) * i / 10, from.y + (to.y - from.y) * i / 10);
 		Input.ReleaseMouse(to.x, to.y);
 		PlayerLoop.RunFrames(40);
-	}
-
-	// Runs frames until the screen shows this text (and the menus take input).
-	static void See(GameRun run, string text)
-	{
-		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
-		Ready(run);
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 using static MilitaryJobsTests;
+using static Player;
 
 // The marches other than attack as a returning player sends them, against the game server's stand-in:
 // a transport from the rally point's march screen to the player's second city (the load lands there,

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The military jobs as a returning player does them, against the game server's stand-in: the barracks
 // (train, the queue, speed up, cancel, dismiss), the wall, the rally point, marches, the world map,
@@ -22,31 +23,6 @@ public class MilitaryJobsTests
 		state["seed"]["units"]["city" + CITY]["unt" + unit] = "" + count;
 	}
 
-	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
-	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen;
-	// then some frames while a page slides in (a navigator's slide, a quarter of a second).
-	internal static void Ready(GameRun run)
-	{
-		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
-		PlayerLoop.RunFrames(10);
-	}
-
-	internal static void Click(GameRun run, string text)
-	{
-		Ready(run);
-		run.Click(text);
-	}
-
-	// A tap on a part drawn without a text (an icon button, a field), at a point on the screen.
-	internal static void Tap(GameRun run, Vector2 at)
-	{
-		Ready(run);
-		Input.Click(at);
-		PlayerLoop.RunFrames(4);
-	}
-
 	// The count field of a train page: tapped, what it shows erased, the count typed.
 	static void TypeCount(GameRun run, Menu page, InputText field, string count)
 	{
@@ -65,14 +41,6 @@ public class MilitaryJobsTests
 		run.RunUntil(() => !(run.TopMenu() is SpeedUpMenu));
 	}
 
-	// A field tapped and a text typed into it.
-	internal static void TypeInto(GameRun run, Vector2 field, string text)
-	{
-		Tap(run, field);
-		Input.TypeText(text);
-		PlayerLoop.RunFrames(text.Length + 2);
-	}
-
 	// The main chrome's view button, city to fields to world; the tiles around the city come in.
 	internal static void ToWorld(GameRun run)
 	{
@@ -82,13 +50,6 @@ public class MilitaryJobsTests
 		Tap(run, view.GetAbsoluteRect().center);
 		run.RunUntil(() => GameMain.instance().getScenceLevel() == GameMain.WORLD_SCENCE_LEVEL);
 		run.RunUntil(() => MapMemCache.instance().getTileInfoData(100, 100) != null);
-	}
-
-	// Runs frames until the screen shows this text (and the menus take input).
-	internal static void See(GameRun run, string text)
-	{
-		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
-		Ready(run);
 	}
 
 	internal static int Units(int unit)

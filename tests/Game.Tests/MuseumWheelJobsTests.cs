@@ -1,42 +1,13 @@
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The museum and the games of chance as a returning player does them, against the game server's
 // stand-in: the museum's artifacts (a set of pieces claimed for its artifact), the wheel game (one
 // turn with a wheel token) and the gamble (the day's free play).
 public class MuseumWheelJobsTests
 {
-	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
-	// MenuMgr passes no input on while a menu moves or a request blocks the screen.
-	static void Ready(GameRun run)
-	{
-		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
-		PlayerLoop.RunFrames(10);
-	}
-
-	static void Click(GameRun run, string text)
-	{
-		Ready(run);
-		run.Click(text);
-	}
-
-	// A tap on a part drawn without a text, at a point on the screen.
-	static void Tap(GameRun run, Vector2 at)
-	{
-		Ready(run);
-		Input.Click(at);
-		PlayerLoop.RunFrames(4);
-	}
-
-	static void See(GameRun run, string text)
-	{
-		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
-		Ready(run);
-	}
-
 	[Fact]
 	public void TheMuseumTakesAnArtifactsPiecesForIt()
 	{

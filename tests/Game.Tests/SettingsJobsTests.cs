@@ -1,48 +1,13 @@
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The settings and profile jobs as a returning player does them from the main chrome, against the game
 // server's stand-in: the settings (sound switched off and kept, another language picked, a blocked player
 // unblocked), the lord's profile (name, might, cities; a new name) and the account's log-in.
 public class SettingsJobsTests
 {
-	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
-	// MenuMgr passes no input on while a menu moves or a request blocks the screen.
-	static void Ready(GameRun run)
-	{
-		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
-		PlayerLoop.RunFrames(10);
-	}
-
-	static void Click(GameRun run, string text)
-	{
-		Ready(run);
-		run.Click(text);
-	}
-
-	static void Tap(GameRun run, Vector2 at)
-	{
-		Ready(run);
-		Input.Click(at);
-		PlayerLoop.RunFrames(4);
-	}
-
-	static void TypeInto(GameRun run, Vector2 field, string text)
-	{
-		Tap(run, field);
-		Input.TypeText(text);
-		PlayerLoop.RunFrames(text.Length + 2);
-	}
-
-	static void See(GameRun run, string text)
-	{
-		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
-		Ready(run);
-	}
-
 	// The chrome's strip of buttons swiped along to its Settings, which is tapped.
 	static PlayerSetting OpenSettings(GameRun run)
 	{

@@ -2,6 +2,7 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static Player;
 
 // The social jobs as a returning player does them from the main chrome, against the game server's
 // stand-in: chat (the chat bar opens it; a line typed and sent; another player's line comes with
@@ -9,42 +10,6 @@ using Xunit;
 // founded by a player without one, shown on the alliance screen, then left).
 public class SocialJobsTests
 {
-	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
-	// MenuMgr passes no input on while a menu moves or a request blocks the screen.
-	static void Ready(GameRun run)
-	{
-		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
-		PlayerLoop.RunFrames(10);
-	}
-
-	static void Click(GameRun run, string text)
-	{
-		Ready(run);
-		run.Click(text);
-	}
-
-	static void Tap(GameRun run, Vector2 at)
-	{
-		Ready(run);
-		Input.Click(at);
-		PlayerLoop.RunFrames(4);
-	}
-
-	static void TypeInto(GameRun run, Vector2 field, string text)
-	{
-		Tap(run, field);
-		Input.TypeText(text);
-		PlayerLoop.RunFrames(text.Length + 2);
-	}
-
-	static void See(GameRun run, string text)
-	{
-		run.RunUntil(() => PlayerLoop.DrawnTexts().Contains(text));
-		Ready(run);
-	}
-
 	[Fact]
 	public void ChatSendsALineAndShowsAnotherPlayers()
 	{

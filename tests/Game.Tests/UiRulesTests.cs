@@ -262,16 +262,6 @@ public class UiRulesTests
 		Assert.Equal("Detail", Shown());
 	}
 
-	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-
-	// Frames until no menu moves and no request blocks the screen.
-	static void Settle(GameRun run)
-	{
-		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
-		PlayerLoop.RunFrames(10);
-	}
-
 	// The stack from the bottom, a menu that takes no input marked "(off)".
 	static string Stack()
 	{
@@ -288,39 +278,39 @@ public class UiRulesTests
 		{
 			MenuMgr menus = MenuMgr.getInstance();
 			Tap(menus.MainChrom.btnRes.GetAbsoluteRect().center);
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
 
 			// A popup over a menu: the menu shows under it but takes no tap (its head's back button).
 			ResourceMenu resources = (ResourceMenu)menus.getMenu("ResourceMenu");
 			Vector2 back = resources.menuHead.btn_back.GetAbsoluteRect().center;
 			run.Click("Boost");
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom(off) ResourceMenu(off) BoostResource", Stack());
 			Assert.Contains("Food", PlayerLoop.DrawnTexts());
 			Tap(back);
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom(off) ResourceMenu(off) BoostResource", Stack());
 
 			// The back key takes the top away and gives the menu under it the input again.
 			Input.PressKey(KeyCode.Escape);
 			PlayerLoop.RunFrame();
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
 
 			// A switch pushes a menu not on the stack, and goes down to one on it.
 			menus.SwitchMenu("PlayerSetting", null, "trans_pop");
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom(off) ResourceMenu(off) PlayerSetting", Stack());
 			menus.SwitchMenu("ResourceMenu", null);
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom(off) ResourceMenu", Stack());
 
 			// Closing a menu closes what lies above it.
 			run.Click("Boost");
-			Settle(run);
+			Player.Ready(run);
 			resources.close();
-			Settle(run);
+			Player.Ready(run);
 			Assert.Equal("MainChrom", Stack());
 		}
 	}
