@@ -104,8 +104,8 @@ public class MilitaryJobsTests
 			TypeCount(run, barracks.menuTrainTroop, barracks.menuTrainTroop.trainCnt, "20");
 			Click(run, "Dismiss");
 			run.RunUntil(() => run.TopMenu() is ConfirmDialog);
-			Click(run, "Dismiss");
-			run.RunUntil(() => Units(2) == 190);
+			// The dialog's Dismiss (tapped again if a tap went by while the dialog was still coming in).
+			run.RunUntil(() => { if (run.TopMenu() is ConfirmDialog) Click(run, "Dismiss"); return Units(2) == 190; });
 		}
 	}
 
