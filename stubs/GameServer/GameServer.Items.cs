@@ -1,6 +1,6 @@
 // Stands in for the game's server (see GameServer.cs): items and what comes of them. The shop (the
 // game data's itemlist with a category and a price), using items, chests, the gamble, the wheel game
-// and the slot machine, the museum's artifacts and events, the event center, the knights' gear
+// and the slot machine, the museum's artifacts and events, the event center (the seed's geEvent), the knights' gear
 // (kept in the state's "arms", as the gear list sends them) and the store, which answers unpaid:
 // no purchase is verified here.
 using System;
@@ -421,12 +421,31 @@ public partial class GameServer
 		return Error("no event " + r.Get("eventId"), "404");
 	}
 
-	/// <summary>No event is on: the list is empty, and an event's detail, ranking or prize is not found.</summary>
+	/// <summary>The events on are the seed's geEvent.events (as the list sends them; none when it has none). An
+	/// event's detail has no ranking; its prize is its "rewards" ({i<item>: count}): they go to the items and the
+	/// event's prize is claimed (prize "2").</summary>
 	static object EventCenter(Request r)
 	{
-		if (r.Need("act") == "list")
-			return Ok(new JObject { { "events", new JObject() } });
-		return Error("no event " + r.Get("eventId"), "404");
+		JObject events = Seed.SelectToken("geEvent.events") as JObject ?? new JObject();
+		string act = r.Need("act");
+		if (act == "list")
+			return Ok(new JObject { { "events", events } });
+		JObject ev = null;
+		foreach (JProperty p in events.Properties())
+			if ((string)p.Value["eventId"] == r.Get("eventId"))
+				ev = (JObject)p.Value;
+		if (ev == null)
+			return Error("no event " + r.Get("eventId"), "404");
+		if (act == "detail")
+			return Ok(new JObject { { "detail", new JObject { { "eventId", ev["eventId"] }, { "slotTimes", ev["slotTimes"] ?? 0 } } } });
+		if (act != "prize")
+			return Ok(new JObject { { "ranking", new JObject { { "curPage", 0 }, { "totalPage", 0 }, { "list", new JObject() } } } });
+		if ((string)ev["prize"] != "1")
+			return Error("no prize to claim", "3000");
+		JObject rewards = ev["rewards"] as JObject ?? new JObject();
+		Give(rewards);
+		ev["prize"] = "2";
+		return Ok(new JObject { { "rewards", rewards } });
 	}
 
 	#endregion

@@ -63,4 +63,29 @@ public class GearKnightEventJobsTests
 			Assert.Equal(9, _Global.INT32(GameMain.instance().getSeed()["knights"]["city" + CITY]["knt1"]["knightEnergy"]));
 		}
 	}
+
+	[Fact]
+	public void AnEventIsSeenInTheEventCenterAndItsPrizeClaimed()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// An event that has ended, its prize (two 1-minute speedups) won and not yet claimed.
+			s["seed"]["geEvent"] = JObject.Parse("{events: {e7: {eventId: '7', name: 'Harvest Festival', image: 'event_7', startTime: " + (now - 86400)
+				+ ", endTime: " + (now - 3600) + ", rewardEndTime: " + (now + 86400) + ", viewDetail: '1', status: '1', prize: '1', rewardType: '3',"
+				+ " desc1: 'Gather the most food.', desc2: '', scoreName: 'Food', rewards: {i1: 2}}}}"); }))
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnEventCenter.GetAbsoluteRect().center);
+			See(run, "Harvest Festival");
+			EventCenterMenu events = (EventCenterMenu)run.TopMenu();
+			Assert.Contains("You won a prize!", PlayerLoop.DrawnTexts());
+			Tap(run, ((EventCenterItem)events.eventList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			See(run, "Gather the most food.");
+			Click(run, "Claim");
+			See(run, "1-Minute Speedup x2");
+			Assert.Equal(2L, MyItems.instance().countForItem(1));
+			Click(run, "OK");
+			See(run, "Prize claimed.");
+			Assert.DoesNotContain("Claim", PlayerLoop.DrawnTexts());
+		}
+	}
 }
