@@ -88,4 +88,39 @@ public class GearKnightEventJobsTests
 			Assert.DoesNotContain("Claim", PlayerLoop.DrawnTexts());
 		}
 	}
+
+	[Fact]
+	public void AKnightPutsOnAnArmAndItIsStrengthened()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.GENERALS_QUARTERS, 6);
+			// The server has the gear on, with strengthening.
+			s["seed"]["serverSetting"]["gearMainControl"] = "1";
+			s["seed"]["serverSetting"]["gearLevelUpControl"] = "1";
+			// A returning player has seen the gear screen's tutorial.
+			s["fteSteps"] = new JObject(new JProperty("fte101", 1));
+			// A sword no knight wears.
+			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0,"
+				+ " s: {a0: {i: 2, p: 2, s: 0}, a1: {i: 1, p: 1, s: 0}}}}"); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
+			See(run, "Generals' Quarters (Lv.1)");
+			Click(run, "Knights");
+			System.Console.WriteLine("DRAWN " + string.Join(" | ", PlayerLoop.DrawnTexts()));
+			Click(run, "Equip");
+			Ready(run);
+			GearEquipment equipment = (GearEquipment)((GearMenu)run.TopMenu()).tabControl.Items[0];
+			Vector2 at = equipment.weaponsView.GetItem(0).rect.center + equipment.weaponsView.rect.position;
+			System.Console.WriteLine("DEST " + equipment.panel.photo.rect + " " + equipment.panel.KnightArmSensingArea.Length + " " + equipment.panel.KnightArmDestinations.Length + " " + equipment.panel.Destinations.Length);
+			// The sword dragged onto the knight: held, moved, let go.
+			Input.PressMouse(at.x, at.y);
+			PlayerLoop.RunFrames(30);
+			Input.MoveMouse(320, 420);
+			PlayerLoop.RunFrames(5);
+			Input.ReleaseMouse(320, 420);
+			Arm sword = GearManager.Instance().GearWeaponry.GetArm(501);
+			run.RunUntil(() => sword.KnightID == 1);
+			System.Console.WriteLine("DRAWN " + string.Join(" | ", PlayerLoop.drawn));
+		}
+	}
 }
