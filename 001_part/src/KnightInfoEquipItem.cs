@@ -525,7 +525,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 			}
 			// If this arm is not found, the index equals the array length.
 			hashtable["currentarm"] = num;
-			hashtable["arms"] = array;
+			hashtable["arms"] = array.ToBuiltin(typeof(Arm));
 		}
 		else if (visitSource == KnightInfoEquipItem.VisitSourceType.BlackSmith)
 		{

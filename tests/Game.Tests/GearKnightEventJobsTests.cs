@@ -89,30 +89,39 @@ public class GearKnightEventJobsTests
 		}
 	}
 
+	// The server's state file as it stands (null while it is being written).
+	static JObject ServerState(GameRun run)
+	{
+		try { return JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(run.dir, "state.json"))); }
+		catch (System.Exception) { return null; }
+	}
+
 	[Fact]
 	public void AKnightPutsOnAnArmAndItIsStrengthened()
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) {
 			Build(s, Constant.Building.GENERALS_QUARTERS, 6);
-			// The server has the gear on, with strengthening.
+			// The server has the gear on, with strengthening; the player has seen the gear screen's tutorial.
 			s["seed"]["serverSetting"]["gearMainControl"] = "1";
 			s["seed"]["serverSetting"]["gearLevelUpControl"] = "1";
-			// A returning player has seen the gear screen's tutorial.
 			s["fteSteps"] = new JObject(new JProperty("fte101", 1));
-			// A sword no knight wears.
+			// A sword no knight wears, a hammer.
 			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0,"
-				+ " s: {a0: {i: 2, p: 2, s: 0}, a1: {i: 1, p: 1, s: 0}}}}"); }))
+				+ " s: {a0: {i: 2, p: 2, s: 0}, a1: {i: 1, p: 1, s: 0}}}}");
+			s["seed"]["items"]["i3201"] = "1"; }))
 		{
+			// The generals' quarters: the knight's Equip opens his gear.
 			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
 			See(run, "Generals' Quarters (Lv.1)");
 			Click(run, "Knights");
-			System.Console.WriteLine("DRAWN " + string.Join(" | ", PlayerLoop.DrawnTexts()));
 			Click(run, "Equip");
-			Ready(run);
-			GearEquipment equipment = (GearEquipment)((GearMenu)run.TopMenu()).tabControl.Items[0];
-			Vector2 at = equipment.weaponsView.GetItem(0).rect.center + equipment.weaponsView.rect.position;
-			System.Console.WriteLine("DEST " + equipment.panel.photo.rect + " " + equipment.panel.KnightArmSensingArea.Length + " " + equipment.panel.KnightArmDestinations.Length + " " + equipment.panel.Destinations.Length);
-			// The sword dragged onto the knight: held, moved, let go.
+			run.RunUntil(() => run.TopMenu() is GearMenu);
+			See(run, "Equipment");
+			GearMenu gear = (GearMenu)run.TopMenu();
+
+			// The sword dragged from the list onto the knight: held, moved, let go. He wears it; the server keeps it.
+			ScrollList list = ((GearEquipment)gear.tabControl.Items[0]).weaponsView;
+			Vector2 at = list.rect.position + list.GetItem(0).rect.center;
 			Input.PressMouse(at.x, at.y);
 			PlayerLoop.RunFrames(30);
 			Input.MoveMouse(320, 420);
@@ -120,7 +129,27 @@ public class GearKnightEventJobsTests
 			Input.ReleaseMouse(320, 420);
 			Arm sword = GearManager.Instance().GearWeaponry.GetArm(501);
 			run.RunUntil(() => sword.KnightID == 1);
-			System.Console.WriteLine("DRAWN " + string.Join(" | ", PlayerLoop.drawn));
+			run.RunUntil(() => ServerState(run) != null && (string)ServerState(run)["arms"]["501"]["knight"] == "1");
+
+			// His information: the sword's row; its forge button opens the strengthen page.
+			Click(run, "Information");
+			See(run, "Iron Sword");
+			Assert.Contains("No shield worn", PlayerLoop.DrawnTexts());
+			Tap(run, ((GearGeneralsInfoPanel)gear.tabControl.Items[1]).prefabKnightInfo.prefabEquipItem.reinforceBtn.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is ArmMenu);
+			See(run, "Next level:1");
+
+			// The hammer (the row after the no-hammer one) tapped twice: the server raises the sword a level.
+			StrengthenTab forge = (StrengthenTab)((ArmMenu)run.TopMenu()).tabControl.Items[1];
+			Vector2 hammer = ((StrengthenItem)forge.strengthenItemsView.getUIObjectAt(1)).GetAbsoluteRect().center;
+			Input.Click(hammer);
+			PlayerLoop.RunFrames(3);
+			Input.Click(hammer);
+			See(run, "Strengthened!");
+			Assert.Equal(1, sword.SkillLevel);
+			Assert.Contains("Next level:2", PlayerLoop.DrawnTexts());
+			Assert.Equal(0L, MyItems.instance().countForItem(3201));
+			Assert.Equal(1, (int)ServerState(run)["arms"]["501"]["cl"]);
 		}
 	}
 }
