@@ -4,7 +4,7 @@ using Xunit;
 
 // The gear, knight and event jobs as a returning player does them, against the game server's stand-in:
 // the knight's gear (equip an arm, strengthen it), the generals' quarters (a knight assigned to a post),
-// the event center (an event, its details, its prize claimed).
+// the event center (an event, its details, its prize claimed); the gamble played once.
 public class GearKnightEventJobsTests
 {
 	const int CITY = 10001;
@@ -150,6 +150,48 @@ public class GearKnightEventJobsTests
 			Assert.Contains("Next level:2", PlayerLoop.DrawnTexts());
 			Assert.Equal(0L, MyItems.instance().countForItem(3201));
 			Assert.Equal(1, (int)ServerState(run)["arms"]["501"]["cl"]);
+		}
+	}
+
+	// How many items of the game data's item list the player holds.
+	static long ItemsHeld()
+	{
+		long n = 0;
+		foreach (object key in _Global.GetObjectKeys(Datas.instance().itemlist()))
+			n += MyItems.instance().countForItem(_Global.INT32(((string)key).Substring(1)));
+		return n;
+	}
+
+	[Fact]
+	public void TheGambleIsPlayedOnceForFree()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { s["seed"]["hasFreePlay"] = "true"; }))
+		{
+			// The chrome's buttons swiped to the left: Gamble comes into view.
+			Ready(run);
+			Input.PressMouse(600, 817);
+			for (int i = 1; i <= 10; i++)
+				Input.MoveMouse(600 - 40 * i, 817);
+			Input.ReleaseMouse(200, 817);
+			Click(run, "Gamble");
+			See(run, "Merlin's Gift");
+			GambleMenu gamble = (GambleMenu)run.TopMenu();
+			long held = ItemsHeld();
+
+			// The day's free game: a box chosen, the server's prize is in it and joins the items.
+			Click(run, "Free Play");
+			See(run, "Choose a box.");
+			Tap(run, gamble.btnBox5.GetAbsoluteRect().center);
+			See(run, "The gift is in your items.");
+			Assert.Contains(gamble.giftName.txt, PlayerLoop.DrawnTexts());
+			Assert.Equal(held + 1, ItemsHeld());
+			Assert.Equal("false", _Global.GetString(GameMain.instance().getSeed()["hasFreePlay"]));
+
+			// OK: the next game takes a token (none is held: it is bought and played).
+			Click(run, "OK");
+			See(run, "Play");
+			Assert.True(gamble.btnBuyAndPlay.isVisible());
+			Assert.DoesNotContain("Free Play", PlayerLoop.DrawnTexts());
 		}
 	}
 }
