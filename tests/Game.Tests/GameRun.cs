@@ -43,6 +43,10 @@ public class GameRun : IDisposable
 		// The request log is not read: drained so the server never blocks on a full pipe.
 		server.StandardOutput.ReadToEndAsync();
 
+		// A GameMain a model test left behind is restarted first: the singletons that registered their
+		// restart hooks with it (the newer tutorials' manager...) do not carry over into this game.
+		if (GameMain.instance())
+			GameMain.instance().restartGame();
 		PlayerLoop.Reset();
 		Start.Setup("http://127.0.0.1:" + port + "/", Path.Combine(dir, "data"), Path.Combine(dir, "cache"), null);
 		RunUntil(CityUp, 90);
