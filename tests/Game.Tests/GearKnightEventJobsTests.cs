@@ -171,8 +171,8 @@ public class GearKnightEventJobsTests
 			Ready(run);
 			Input.PressMouse(600, 817);
 			for (int i = 1; i <= 10; i++)
-				Input.MoveMouse(600 - 40 * i, 817);
-			Input.ReleaseMouse(200, 817);
+				Input.MoveMouse(600 - 30 * i, 817);
+			Input.ReleaseMouse(300, 817);
 			Click(run, "Gamble");
 			See(run, "Merlin's Gift");
 			GambleMenu gamble = (GambleMenu)run.TopMenu();
