@@ -43,6 +43,10 @@ public class GameRun : IDisposable
 		// The request log is not read: drained so the server never blocks on a full pipe.
 		server.StandardOutput.ReadToEndAsync();
 
+		// A GameMain a model test left behind is restarted first: the singletons that registered their
+		// restart hooks with it (the newer tutorials' manager...) do not carry over into this game.
+		if (GameMain.instance())
+			GameMain.instance().restartGame();
 		PlayerLoop.Reset();
 		Start.Setup("http://127.0.0.1:" + port + "/", Path.Combine(dir, "data"), Path.Combine(dir, "cache"), null);
 		RunUntil(CityUp, 90);
@@ -76,6 +80,18 @@ public class GameRun : IDisposable
 		Assert.True(control != null, "no \"" + text + "\" on the screen: " + string.Join(" | ", PlayerLoop.DrawnTexts()));
 		Input.Click(control.rect.center);
 		PlayerLoop.RunFrames(4);
+	}
+
+	/// <summary>The server's state file, rewritten after each request: read until a whole one is there.</summary>
+	public JObject ServerState()
+	{
+		JObject state = null;
+		RunUntil(delegate() {
+			try { state = JObject.Parse(File.ReadAllText(Path.Combine(dir, "state.json"))); }
+			catch (Newtonsoft.Json.JsonException) { }
+			catch (IOException) { }
+			return state != null; });
+		return state;
 	}
 
 	public Menu TopMenu()

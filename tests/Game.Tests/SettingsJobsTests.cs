@@ -67,7 +67,7 @@ public class SettingsJobsTests
 			See(run, "The player is removed from the list.");
 			See(run, "No players are on this list.");
 			Assert.DoesNotContain("Grim", PlayerLoop.DrawnTexts());
-			Assert.Empty((JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(run.dir, "state.json")))["blocked"]);
+			Assert.Empty((JObject)run.ServerState()["blocked"]);
 		}
 	}
 
@@ -93,7 +93,7 @@ public class SettingsJobsTests
 			Tap(run, info.menuHead.btn_back.GetAbsoluteRect().center);
 			run.RunUntil(GameRun.CityUp);
 			See(run, "Aldric");
-			Assert.Equal("Aldric", (string)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(run.dir, "state.json")))["seed"]["player"]["name"]);
+			Assert.Equal("Aldric", (string)run.ServerState()["seed"]["player"]["name"]);
 		}
 	}
 

@@ -29,24 +29,12 @@ public class SocialJobsTests
 			Input.TypeText("Hello all\n");
 			See(run, "Hello all");
 			Assert.DoesNotContain("The message was not sent.", PlayerLoop.DrawnTexts());
-			Assert.Contains(ServerState(run)["chats"], line => (string)line["message"] == "Hello all");
+			Assert.Contains(run.ServerState()["chats"], line => (string)line["message"] == "Hello all");
 			Tap(run, chat.g_headMenu.btn_back.GetAbsoluteRect().center);
 			run.RunUntil(() => run.TopMenu() == chrome);
 			run.RunUntil(() => chrome.chatText2.txt.StartsWith("Lord1001:Hello all"));
 			Assert.StartsWith("Ann:Welcome, neighbour!", chrome.chatText1.txt);
 		}
-	}
-
-	// The server's state file, rewritten after each request: read until a whole one is there.
-	static JObject ServerState(GameRun run)
-	{
-		JObject state = null;
-		run.RunUntil(delegate() {
-			try { state = JObject.Parse(File.ReadAllText(Path.Combine(run.dir, "state.json"))); }
-			catch (Newtonsoft.Json.JsonException) { }
-			catch (IOException) { }
-			return state != null; });
-		return state;
 	}
 
 	[Fact]
@@ -87,7 +75,7 @@ public class SocialJobsTests
 			Tap(run, PlayerLoop.drawn.FindLast(c => c.kind == "Toggle").rect.center);
 			Click(run, "Delete");
 			See(run, "No messages.");
-			Assert.Empty(ServerState(run)["mail"]["inbox"]);
+			Assert.Empty(run.ServerState()["mail"]["inbox"]);
 		}
 	}
 

@@ -95,7 +95,7 @@ public class TutorialTests
 			// Finished on the client, and on the server, whose answer gave the buildings their ids.
 			Assert.Equal(-1, PlayerPrefs.GetInt("FTE_STEP_" + Datas.instance().tvuid() + "_" + Datas.instance().worldid()));
 			run.RunUntil(delegate() { return _Global.INT32(seed["buildings"]["city" + cid]["pos3"][_Global.ap + 3]) != 0; }, 10);
-			HashObject state = Json(System.IO.File.ReadAllText(System.IO.Path.Combine(run.dir, "state.json")));
+			HashObject state = Json(run.ServerState().ToString());
 			Assert.NotEqual(0, _Global.INT64(state["seed"]["players"]["u" + Datas.instance().tvuid()]["fteFinishTime"]));
 			Assert.Equal(_Global.INT32(state["seed"]["buildings"]["city" + cid]["pos3"][_Global.ap + 3]), _Global.INT32(seed["buildings"]["city" + cid]["pos3"][_Global.ap + 3]));
 
