@@ -145,6 +145,9 @@ public class ScrollList : ScrollView, ITouchable
 
 	private int priv_curPage()
 	{
+		// Scrolled to the end: the last page, however few rows it has.
+		if (m_nMaxOffset > 0 && m_nOffSet <= -m_nMaxOffset)
+			return (newComponent.Count - 1) / Mathf.Max(1, rowPerPage);
 		int row = 0;
 		while (row + 1 < newComponent.Count && newComponent[row + 1].rect.y <= -m_nOffSet)
 			row++;

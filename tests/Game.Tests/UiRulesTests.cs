@@ -186,7 +186,7 @@ public class UiRulesTests
 		list.itemDelegate = Make<ChooseLanguage>();
 		list.Init(template);
 		UnityScript.Lang.Array langs = new UnityScript.Lang.Array();
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < 5; i++)
 		{
 			ChooseLanguage.Lang lang = new ChooseLanguage.Lang();
 			lang.name = "L" + i;
@@ -195,22 +195,23 @@ public class UiRulesTests
 		list.SetData(langs);
 		Show(delegate { list.Draw(); });
 
-		Assert.Equal(6, list.numUIObject);
+		Assert.Equal(5, list.numUIObject);
 		Assert.Equal("L0 L1 >", Shown());
 		Tap(450, 150);
 		Assert.Equal("L2 L3 < >", Shown());
+		// The last page, one row: the list ends with it, and no page comes after.
 		list.SetToPage(2);
 		PlayerLoop.RunFrame();
-		Assert.Equal("L4 L5 <", Shown());
+		Assert.Equal("L3 L4 <", Shown());
 		Tap(50, 150);
-		Assert.True(((ChooseLanguage.Lang)langs[5]).selected);
+		Assert.True(((ChooseLanguage.Lang)langs[4]).selected);
 		Tap(450, 50);
 		Assert.Equal("L2 L3 < >", Shown());
 
 		// New data rebinds the rows made and drops the rest; none empties the list.
-		list.SetData(new UnityScript.Lang.Array(langs[3], langs[4], langs[5]));
+		list.SetData(new UnityScript.Lang.Array(langs[2], langs[3], langs[4]));
 		Assert.Equal(3, list.numUIObject);
-		Assert.Equal("L3", list.GetItem(0).title.txt);
+		Assert.Equal("L2", list.GetItem(0).title.txt);
 		list.Clear();
 		PlayerLoop.RunFrame();
 		Assert.Equal(0, list.numUIObject);
