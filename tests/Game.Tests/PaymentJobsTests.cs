@@ -1,0 +1,34 @@
+using System;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using static Player;
+
+// The payment jobs as a returning player does them from the main chrome, against the game server's
+// stand-in and the app store's (which answers every purchase unpaid): the gems button opens the gem
+// shop with the server's packages, and a package bought goes unpaid; the beginner offer shows the
+// seed's offer, and buying it goes unpaid the direct way; the quests show the seed's quests, and a
+// done quest's reward is claimed from its page; the notice popup shows the server's notice.
+public class PaymentJobsTests
+{
+	[Fact]
+	public void TheGemShopListsTheServersPackagesAndAPurchaseGoesUnpaid()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnMoney.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is PaymentMenu);
+			// The server's three packages, priced from their cents, and the player's gems by the title.
+			See(run, "$19.99");
+			foreach (string text in new[] { "Gems", "100", "$4.99", "$9.99", "Buy" })
+				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			// A package picked and bought: the shop closes, the store answers unpaid, nothing changes.
+			Click(run, "$9.99");
+			Click(run, "Buy");
+			Ready(run);
+			Assert.Same(MenuMgr.getInstance().MainChrom, run.TopMenu());
+			Assert.Equal(100L, Payment.instance().Gems);
+			Assert.Contains("100", PlayerLoop.DrawnTexts());
+		}
+	}
+}
