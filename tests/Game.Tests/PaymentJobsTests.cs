@@ -31,4 +31,27 @@ public class PaymentJobsTests
 			Assert.Contains("100", PlayerLoop.DrawnTexts());
 		}
 	}
+
+	[Fact]
+	public void TheBeginnerOfferShowsTheSeedsOfferAndBuyingItDirectGoesUnpaid()
+	{
+		// A running beginner offer in the seed, bought directly at its price point (the 100 gems package).
+		using (GameRun run = new GameRun(false, s => s["seed"]["activity"] = JObject.Parse("{payingStatus: 0, t1: {isRunning: 1, isTop: 1, type: 1, "
+			+ "endTime: 4102444800, offer: {offerId: 1, offerName: 'Welcome Chest', chestName: 'Welcome Chest', chestDesc: '5 Gold Coins and 100 gems', "
+			+ "bannerDesc: 'For new lords', offerDesc: 'Once only', chestWorth: 250, pricePointDesc: 'Only $9.99', buyDirect: 1, pricePoint: 100}}}")))
+		{
+			// The chrome's offer button (its timer: more than three days left) opens the offer.
+			Assert.Contains("Special", PlayerLoop.DrawnTexts());
+			Tap(run, MenuMgr.getInstance().MainChrom.btnBeginner.GetAbsoluteRect().center);
+			See(run, "Buy Now");
+			foreach (string text in new[] { "Welcome Chest", "A chest worth", "Only $9.99", "5 Gold Coins and 100 gems", "For a limited time" })
+				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			// Bought: the package list is fetched, the offer closes, the store answers unpaid.
+			Click(run, "Buy Now");
+			Ready(run);
+			Assert.Same(MenuMgr.getInstance().MainChrom, run.TopMenu());
+			Assert.Equal(100L, Payment.instance().Gems);
+			Assert.Equal(3, Payment.instance().getPaymentItems().length);
+		}
+	}
 }
