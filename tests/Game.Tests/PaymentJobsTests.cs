@@ -54,4 +54,28 @@ public class PaymentJobsTests
 			Assert.Equal(3, Payment.instance().getPaymentItems().length);
 		}
 	}
+
+	[Fact]
+	public void ADoneQuestsPageGetsItsRewardFromTheServer()
+	{
+		// A villa in the city: the recommended quest (build a villa) is done.
+		using (GameRun run = new GameRun(false, s => s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("5", "1", "5", "205")))
+		{
+			Click(run, "Quests");
+			foreach (string text in new[] { "Recommended", "A Home for Your People", "Claim", "A Place of Learning", "Open a Chest" })
+				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			// The recommended quest's area opens its page: what to do, the rewards, Get Reward.
+			Click(run, "A Home for Your People");
+			PlayerLoop.RunFrames(40); // the page slides in over half a second
+			foreach (string text in new[] { "Build a Villa", "Rewards:", "Food 500", "Lumber 500" })
+				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			Click(run, "Get Reward");
+			// The server's answer: the page slides away, the reward is told and is in the city.
+			See(run, "Reward claimed:\nFood: 500  Lumber: 500  \n");
+			// The next quest is recommended now.
+			Assert.Contains("More Food", PlayerLoop.DrawnTexts());
+			Assert.DoesNotContain("A Home for Your People", PlayerLoop.DrawnTexts());
+			Assert.Equal(5500, Resource.instance().getCountForTypeInSeed(Constant.ResourceType.FOOD, 10001));
+		}
+	}
 }
