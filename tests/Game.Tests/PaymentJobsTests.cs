@@ -78,4 +78,23 @@ public class PaymentJobsTests
 			Assert.Equal(5500, Resource.instance().getCountForTypeInSeed(Constant.ResourceType.FOOD, 10001));
 		}
 	}
+
+	[Fact]
+	public void TheNoticeBarOpensTheNoticesAndANoticeLeadsWhereItSays()
+	{
+		// An urgent notice of the seed's sales, leading to the quests.
+		using (GameRun run = new GameRun(false, s => s["seed"]["chatSales"] = JArray.Parse("[{saleId: 7, title: 'Gem sale today', "
+			+ "detail: 'Every gem package gives a bonus today.', image: 'sale', destination: 'Mission', urgent: 1, startTime: 0, endTime: 0}]")))
+		{
+			// The chrome's notice bar shows its title; a tap opens the notices with its text.
+			See(run, "Gem sale today");
+			Tap(run, MenuMgr.getInstance().MainChrom.noticeButton.GetAbsoluteRect().center);
+			See(run, "Every gem package gives a bonus today.");
+			Assert.Contains("Notices", PlayerLoop.DrawnTexts());
+			// The notice tapped: the notices close and the quests open.
+			Click(run, "Every gem package gives a bonus today.");
+			run.RunUntil(() => run.TopMenu() is Mission);
+			See(run, "Recommended");
+		}
+	}
 }
