@@ -1,4 +1,3 @@
-using System;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,7 +7,8 @@ using static Player;
 // stand-in and the app store's (which answers every purchase unpaid): the gems button opens the gem
 // shop with the server's packages, and a package bought goes unpaid; the beginner offer shows the
 // seed's offer, and buying it goes unpaid the direct way; the quests show the seed's quests, and a
-// done quest's reward is claimed from its page; the notice popup shows the server's notice.
+// done quest's reward is claimed from its page; the seed's urgent notice shows in the chrome's notice
+// bar, opens in the notice popup and leads to the menu it names.
 public class PaymentJobsTests
 {
 	[Fact]
