@@ -96,7 +96,9 @@ public class EmailMenu : ComposedMenu
 		reportObj.headerDate.rect = new Rect(20, 50, 300, 40);
 		reportObj.headerNo.rect = new Rect(340, 50, 280, 40);
 		reportObj.componentHeader.component = new UIObject[] { reportObj.headerTitle, reportObj.headerDate, reportObj.headerNo };
-		reportObj.scrollDisplay.rect = new Rect(0, page.y + 100, 640, page.height - 100);
+		// The loot panel (a battle's or a transport's) under the header, the scroll under it.
+		reportObj.componentLoot.rect = new Rect(0, page.y + 100, 640, 220);
+		reportObj.scrollDisplay.rect = new Rect(0, page.y + 320, 640, page.height - 320);
 		reportObj.Init();
 		composeObj.labelTitle.rect = new Rect(20, 10, 600, 50);
 		composeObj.labelTo.rect = new Rect(20, 70, 120, 50);
