@@ -137,6 +137,15 @@ public partial class GameServer
 			throw new BadRequest("no player " + r.Get("userId"));
 	}
 
+	/// <summary>Another member of the player's alliance (its members list) with that userId, or null.</summary>
+	static JObject OtherMember(string userId)
+	{
+		foreach (JObject m in Others(MyAlliance()))
+			if (m["userId"].ToString() == userId)
+				return m;
+		return null;
+	}
+
 	static object GetUserInfo(Request r)
 	{
 		Me(r);
@@ -162,6 +171,12 @@ public partial class GameServer
 
 	static object GetUserGeneralInfo(Request r)
 	{
+		JObject m = OtherMember(r.Need("userId"));
+		if (m != null)
+			return Ok(new JObject { { "userInfo", new JObject {
+				{ "userId", L(m["userId"]) }, { "name", m["name"] }, { "might", L(m["might"]) }, { "title", 1 }, { "cities", L(m["cities"]) },
+				{ "allianceId", L(MyAlliance()["allianceId"]) }, { "allianceName", AllianceName() }, { "officerType", L(m["positionType"]) },
+				{ "isMVP", false }, { "coords", new JArray() } } } });
 		Me(r);
 		return Ok(new JObject { { "userInfo", GeneralInfo() } });
 	}
@@ -237,8 +252,14 @@ public partial class GameServer
 	#region alliance
 
 	/// <summary>The alliances founded here: state.alliances.<id> = {allianceId, name, description, hostUserId,
-	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall}.</summary>
+	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall, and members:
+	/// the other members, [{userId, name, might, cities, lastLogin, positionType}...], none unless the state has them}.</summary>
 	static JObject Alliances { get { return Node(state, "alliances"); } }
+
+	static JArray Others(JObject a)
+	{
+		return (a?["members"] as JArray) ?? new JArray();
+	}
 
 	static JObject MyAlliance()
 	{
@@ -258,7 +279,7 @@ public partial class GameServer
 		bool mine = a == MyAlliance();
 		return new JObject {
 			{ "allianceId", L(a["allianceId"]) }, { "name", a["name"] }, { "description", a["description"] }, { "leaderName", a["leaderName"] },
-			{ "hostUserId", L(a["hostUserId"]) }, { "membersCount", mine ? 1 : 0 }, { "might", mine ? L(Seed["player"]["might"]) : 0 },
+			{ "hostUserId", L(a["hostUserId"]) }, { "membersCount", mine ? 1 + Others(a).Count : 0 }, { "might", mine ? L(Seed["player"]["might"]) : 0 },
 			{ "ranking", 1 }, { "minLevelCanJoin", L(a["minLevel"]) }, { "minMightCanJoin", L(a["minMight"]) },
 			{ "userOfficerType", mine ? L(a["officerType"]) : 0 } };
 	}
@@ -322,6 +343,8 @@ public partial class GameServer
 		{
 			reply["allianceInfo"] = AllianceInfoOf(a);
 			reply["members"] = new JArray(Member());
+			foreach (JObject m in Others(a))
+				((JArray)reply["members"]).Add(m);
 		}
 		else
 			reply["members"] = new JArray();
@@ -391,7 +414,12 @@ public partial class GameServer
 
 	static object AllianceSetPosition(Request r)
 	{
-		JObject a = MyAllianceOrFail();
+		JObject a = MyAllianceOrFail(), m = OtherMember(r.Need("userId"));
+		if (m != null)
+		{
+			m["positionType"] = r.NeedInt("position");
+			return Ok(new JObject());
+		}
 		Me(r);
 		a["officerType"] = r.NeedInt("position");
 		return Ok(new JObject());
