@@ -11,14 +11,16 @@ public class LotteryPopupMenu : PopMenu
 {
 	public SlotMachine slotMachine;
 
+	// The slot machine's parts stand where SlotMachineConstance puts them on the 640 x 960 screen (the
+	// lever's strip is read from the touch's screen position): the popup covers the screen.
 	public override void Init()
 	{
-		rect = new Rect(0, 80, 640, 800);
+		rect = new Rect(0, 0, 640, 960);
 		base.Init();
-		title.rect = new Rect(0, 20, rect.width, 50);
+		title.rect = new Rect(0, 100, rect.width, 50);
 		title.txt = Datas.getArString("EventCenter.PlaySlot");
-		btnClose.rect = new Rect(rect.width - 70, 10, 60, 60);
-		slotMachine.rect = new Rect(0, 80, rect.width, rect.height - 80);
+		btnClose.rect = new Rect(rect.width - 70, 90, 60, 60);
+		slotMachine.rect = new Rect(0, 0, rect.width, rect.height);
 		slotMachine.Init();
 	}
 

@@ -379,11 +379,23 @@ public partial class GameServer
 		return Ok(new JObject { { "prize", item }, { "itemid", item }, { "slot", slot }, { "keyslot", new JArray() } });
 	}
 
-	/// <summary>A pull that wins nothing.</summary>
+	/// <summary>A pull of the event's slot machine (an event with a random prize): a spin of its slotTimes is
+	/// used and one of its rewards ({i<item>: count}), drawn here, goes to the items; none left, nothing is won.</summary>
 	static object SlotMachine(Request r)
 	{
-		r.Need("eventId");
-		return Ok(new JObject { { "blocked", false }, { "times", 0 }, { "reward", new JArray() } });
+		JObject ev = GeEvent(r.Need("eventId"));
+		if (ev == null)
+			return Error("no event " + r.Get("eventId"), "404");
+		List<JProperty> rewards = new List<JProperty>((ev["rewards"] as JObject ?? new JObject()).Properties());
+		long times = L(ev["slotTimes"]);
+		if (times <= 0 || rewards.Count == 0)
+			return Ok(new JObject { { "blocked", false }, { "times", Math.Max(times, 0) }, { "reward", new JArray() } });
+		JProperty prize = rewards[random.Next(rewards.Count)];
+		long item = long.Parse(prize.Name.Substring(1));
+		AddItem(item, L(prize.Value));
+		ev["slotTimes"] = times - 1;
+		return Ok(new JObject { { "blocked", false }, { "times", times - 1 },
+			{ "reward", new JArray(new JObject { { "itemId", item }, { "quantity", L(prize.Value) } }) } });
 	}
 
 	/// <summary>The mystery chests the server sells: the state's "mystryChests", i<id>: {name, desc, descMyst,
@@ -431,14 +443,10 @@ public partial class GameServer
 	/// event's prize is claimed (prize "2").</summary>
 	static object EventCenter(Request r)
 	{
-		JObject events = Seed.SelectToken("geEvent.events") as JObject ?? new JObject();
 		string act = r.Need("act");
 		if (act == "list")
-			return Ok(new JObject { { "events", events } });
-		JObject ev = null;
-		foreach (JProperty p in events.Properties())
-			if ((string)p.Value["eventId"] == r.Get("eventId"))
-				ev = (JObject)p.Value;
+			return Ok(new JObject { { "events", Seed.SelectToken("geEvent.events") as JObject ?? new JObject() } });
+		JObject ev = GeEvent(r.Get("eventId"));
 		if (ev == null)
 			return Error("no event " + r.Get("eventId"), "404");
 		if (act == "detail")
@@ -451,6 +459,15 @@ public partial class GameServer
 		Give(rewards);
 		ev["prize"] = "2";
 		return Ok(new JObject { { "rewards", rewards } });
+	}
+
+	/// <summary>The seed's event (geEvent.events) with that eventId, or null.</summary>
+	static JObject GeEvent(string eventId)
+	{
+		foreach (JProperty p in (Seed.SelectToken("geEvent.events") as JObject ?? new JObject()).Properties())
+			if ((string)p.Value["eventId"] == eventId)
+				return (JObject)p.Value;
+		return null;
 	}
 
 	#endregion

@@ -38,4 +38,48 @@ public class RightsLotteryJobsTests
 			Assert.Equal(3, (int)run.ServerState()["alliances"]["50"]["members"][0]["positionType"]);
 		}
 	}
+
+	[Fact]
+	public void AnEventsRandomPrizeIsDrawnOnTheSlotMachine()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// An ended event whose prize is drawn at random (no ranking), one spin left; its prize list: two 1-minute speedups.
+			s["seed"]["geEvent"] = JObject.Parse("{events: {e8: {eventId: '8', name: 'Lucky Fair', image: 'event_8', startTime: " + (now - 86400)
+				+ ", endTime: " + (now - 3600) + ", rewardEndTime: " + (now + 86400) + ", viewDetail: '1', status: '1', prize: '1', rewardType: '4',"
+				+ " desc1: 'Try your luck.', desc2: '', scoreName: '', slotTimes: 1, rewards: {i1: 2}}}}"); }))
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnEventCenter.GetAbsoluteRect().center);
+			See(run, "Lucky Fair");
+			Tap(run, ((EventCenterItem)((EventCenterMenu)run.TopMenu()).eventList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			See(run, "Try your luck.");
+			Click(run, "Play Slot(1)");
+			run.RunUntil(() => run.TopMenu() is LotteryPopupMenu);
+			SlotMachine slot = ((LotteryPopupMenu)run.TopMenu()).slotMachine;
+			Ready(run);
+
+			// The lever pulled down: the server draws the prize, the reels turn and stop on three of a kind.
+			Input.PressMouse(590, 300);
+			PlayerLoop.RunFrames(3);
+			Input.MoveMouse(590, 360);
+			PlayerLoop.RunFrames(3);
+			Input.ReleaseMouse(590, 410);
+			See(run, "Chest opened!");
+			int[] shown = new int[3];
+			for (int i = 0; i < 3; i++)
+			{
+				SDK.SlotScreen.SlotLabel reel = slot.mSlotScreen.SlotLabels[i];
+				shown[i] = reel.mPositionToIndex[(int)SlotMachineProvider.Instance().GetCoodinates(-reel.mCurrent, SlotMachineConstance.ScreenIconNum)];
+			}
+			Assert.Equal(shown[0], shown[1]);
+			Assert.Equal(shown[0], shown[2]);
+			Assert.Equal(2L, MyItems.instance().countForItem(1));
+			Assert.Equal(0, SlotMachineProvider.Instance().GetTimes());
+			Assert.Equal(0, (int)run.ServerState()["seed"]["geEvent"]["events"]["e8"]["slotTimes"]);
+			// The prize shown on the tray, taken with Claim: the popup can be closed again.
+			See(run, "Claim");
+			Click(run, "Claim");
+			run.RunUntil(() => slot.mCanShowExit);
+		}
+	}
 }
