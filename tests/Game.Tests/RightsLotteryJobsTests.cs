@@ -65,14 +65,9 @@ public class RightsLotteryJobsTests
 			PlayerLoop.RunFrames(3);
 			Input.ReleaseMouse(590, 410);
 			See(run, "Chest opened!");
-			int[] shown = new int[3];
-			for (int i = 0; i < 3; i++)
-			{
-				SDK.SlotScreen.SlotLabel reel = slot.mSlotScreen.SlotLabels[i];
-				shown[i] = reel.mPositionToIndex[(int)SlotMachineProvider.Instance().GetCoodinates(-reel.mCurrent, SlotMachineConstance.ScreenIconNum)];
-			}
-			Assert.Equal(shown[0], shown[1]);
-			Assert.Equal(shown[0], shown[2]);
+			int[] shown = System.Array.ConvertAll(slot.mSlotScreen.SlotLabels,
+				reel => reel.mPositionToIndex[(int)SlotMachineProvider.Instance().GetCoodinates(-reel.mCurrent, SlotMachineConstance.ScreenIconNum)]);
+			Assert.All(shown, symbol => Assert.Equal(shown[0], symbol));
 			Assert.Equal(2L, MyItems.instance().countForItem(1));
 			Assert.Equal(0, SlotMachineProvider.Instance().GetTimes());
 			Assert.Equal(0, (int)run.ServerState()["seed"]["geEvent"]["events"]["e8"]["slotTimes"]);
