@@ -1,8 +1,9 @@
 // Stands in for the game's server (see GameServer.cs): the player among others. The account, the
 // player's profile, worlds and leaderboard, settings, the alliance (the ones the player founds are
 // the only ones here; the state may give one other members, whose profile and post are kept), chat
-// (kept in the state; a reader gets the lines of others, the client shows its own as it sends them), private chat, the maintenance chat, mail and reports, bookmarks, the
-// tutorial's progress, and the push service's JSON-RPC endpoint (KPush posts its pings to /push).
+// (kept in the state; a reader gets the lines of others, the client shows its own as it sends them),
+// private chat, the maintenance chat, mail and reports, bookmarks, the tutorial's progress, and the
+// push service's JSON-RPC endpoint (KPush posts its pings to /push).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
