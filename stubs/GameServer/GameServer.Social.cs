@@ -1,8 +1,9 @@
 // Stands in for the game's server (see GameServer.cs): the player among others. The account, the
 // player's profile, worlds and leaderboard, settings, the alliance (the ones the player founds are
-// the only ones here), chat (kept in the state; a reader gets the lines of others, the client shows
-// its own as it sends them), private chat, the maintenance chat, mail and reports, bookmarks, the
-// tutorial's progress, and the push service's JSON-RPC endpoint (KPush posts its pings to /push).
+// the only ones here; the state may give one other members, whose profile and post are kept), chat
+// (kept in the state; a reader gets the lines of others, the client shows its own as it sends them),
+// private chat, the maintenance chat, mail and reports, bookmarks, the tutorial's progress, and the
+// push service's JSON-RPC endpoint (KPush posts its pings to /push).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -137,6 +138,15 @@ public partial class GameServer
 			throw new BadRequest("no player " + r.Get("userId"));
 	}
 
+	/// <summary>Another member of the player's alliance (its members list) with that userId, or null.</summary>
+	static JObject OtherMember(string userId)
+	{
+		foreach (JObject m in Others(MyAlliance()))
+			if (m["userId"].ToString() == userId)
+				return m;
+		return null;
+	}
+
 	static object GetUserInfo(Request r)
 	{
 		Me(r);
@@ -162,6 +172,12 @@ public partial class GameServer
 
 	static object GetUserGeneralInfo(Request r)
 	{
+		JObject m = OtherMember(r.Need("userId"));
+		if (m != null)
+			return Ok(new JObject { { "userInfo", new JObject {
+				{ "userId", L(m["userId"]) }, { "name", m["name"] }, { "might", L(m["might"]) }, { "title", 1 }, { "cities", L(m["cities"]) },
+				{ "allianceId", L(MyAlliance()["allianceId"]) }, { "allianceName", AllianceName() }, { "officerType", L(m["positionType"]) },
+				{ "isMVP", false }, { "coords", new JArray() } } } });
 		Me(r);
 		return Ok(new JObject { { "userInfo", GeneralInfo() } });
 	}
@@ -237,8 +253,14 @@ public partial class GameServer
 	#region alliance
 
 	/// <summary>The alliances founded here: state.alliances.<id> = {allianceId, name, description, hostUserId,
-	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall}.</summary>
+	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall, and members:
+	/// the other members, [{userId, name, might, cities, lastLogin, positionType}...], none unless the state has them}.</summary>
 	static JObject Alliances { get { return Node(state, "alliances"); } }
+
+	static JArray Others(JObject a)
+	{
+		return (a?["members"] as JArray) ?? new JArray();
+	}
 
 	static JObject MyAlliance()
 	{
@@ -258,7 +280,7 @@ public partial class GameServer
 		bool mine = a == MyAlliance();
 		return new JObject {
 			{ "allianceId", L(a["allianceId"]) }, { "name", a["name"] }, { "description", a["description"] }, { "leaderName", a["leaderName"] },
-			{ "hostUserId", L(a["hostUserId"]) }, { "membersCount", mine ? 1 : 0 }, { "might", mine ? L(Seed["player"]["might"]) : 0 },
+			{ "hostUserId", L(a["hostUserId"]) }, { "membersCount", mine ? 1 + Others(a).Count : 0 }, { "might", mine ? L(Seed["player"]["might"]) : 0 },
 			{ "ranking", 1 }, { "minLevelCanJoin", L(a["minLevel"]) }, { "minMightCanJoin", L(a["minMight"]) },
 			{ "userOfficerType", mine ? L(a["officerType"]) : 0 } };
 	}
@@ -322,6 +344,8 @@ public partial class GameServer
 		{
 			reply["allianceInfo"] = AllianceInfoOf(a);
 			reply["members"] = new JArray(Member());
+			foreach (JObject m in Others(a))
+				((JArray)reply["members"]).Add(m);
 		}
 		else
 			reply["members"] = new JArray();
@@ -382,7 +406,7 @@ public partial class GameServer
 		return Ok(new JObject());
 	}
 
-	/// <summary>Actions on other members: the player is the only member.</summary>
+	/// <summary>Removing another member or handing the alliance over: not kept here, no member is found.</summary>
 	static object NotAMember(Request r)
 	{
 		MyAllianceOrFail();
@@ -391,7 +415,12 @@ public partial class GameServer
 
 	static object AllianceSetPosition(Request r)
 	{
-		JObject a = MyAllianceOrFail();
+		JObject a = MyAllianceOrFail(), m = OtherMember(r.Need("userId"));
+		if (m != null)
+		{
+			m["positionType"] = r.NeedInt("position");
+			return Ok(new JObject());
+		}
 		Me(r);
 		a["officerType"] = r.NeedInt("position");
 		return Ok(new JObject());
