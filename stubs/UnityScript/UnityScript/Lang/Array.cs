@@ -37,8 +37,8 @@ namespace UnityScript.Lang
 
 		public object this[int index]
 		{
-			get { return InnerList[index]; }
-			// As in JavaScript, a set past the end grows the array (with nulls between).
+			// As in JavaScript, a get past the end is nothing (null), a set there grows the array (with nulls between).
+			get { return index >= 0 && index < InnerList.Count ? InnerList[index] : null; }
 			set
 			{
 				while (InnerList.Count <= index)
