@@ -41,8 +41,8 @@ public partial class GameServer
 		handlers["allianceJoin"] = AllianceJoin;
 		handlers["alliancePendingAction"] = Accept;
 		handlers["allianceLeave"] = AllianceLeave;
-		handlers["allianceNewChancellor"] = NotAMember;
-		handlers["allianceRemoveMember"] = NotAMember;
+		handlers["allianceNewChancellor"] = AllianceNewChancellor;
+		handlers["allianceRemoveMember"] = AllianceRemoveMember;
 		handlers["allianceSetPosition"] = AllianceSetPosition;
 		handlers["allianceSetMVP"] = AllianceSetMVP;
 		handlers["allianceSetDiplomacies"] = AllianceSetDiplomacies;
@@ -406,11 +406,26 @@ public partial class GameServer
 		return Ok(new JObject());
 	}
 
-	/// <summary>Removing another member or handing the alliance over: not kept here, no member is found.</summary>
-	static object NotAMember(Request r)
+	/// <summary>Another member of the player's alliance (state: the alliance's members) leaves it.</summary>
+	static object AllianceRemoveMember(Request r)
 	{
 		MyAllianceOrFail();
-		return Error("no member " + r.Need("userId"), "404");
+		JObject m = OtherMember(r.Need("userId"));
+		if (m == null)
+			return Error("no member " + r.Need("userId"), "404");
+		m.Remove();
+		return Ok(new JObject());
+	}
+
+	/// <summary>The alliance handed over: that member is its chancellor, and the player leaves it (as the client does).</summary>
+	static object AllianceNewChancellor(Request r)
+	{
+		MyAllianceOrFail();
+		JObject m = OtherMember(r.Need("userId"));
+		if (m == null)
+			return Error("no member " + r.Need("userId"), "404");
+		m["positionType"] = 1;
+		return AllianceLeave(r);
 	}
 
 	static object AllianceSetPosition(Request r)

@@ -1,3 +1,4 @@
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -5,11 +6,11 @@ using static Player;
 
 // The alliance's posts and the event's slot machine as a returning player does them, against the game
 // server's stand-in: the chancellor gives a member another post (the members tab, the member's profile,
-// its posts and rights), and an event's random prize is drawn on the lottery popup's reels.
+// its posts and rights) and then removes her, and an event's random prize is drawn on the lottery popup's reels.
 public class RightsLotteryJobsTests
 {
 	[Fact]
-	public void TheChancellorMakesAMemberAnOfficer()
+	public void TheChancellorMakesAMemberAnOfficerThenRemovesHer()
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) {
 			// An embassy; the player's alliance, held as chancellor, with Ann, a member.
@@ -36,6 +37,13 @@ public class RightsLotteryJobsTests
 			Assert.True(run.TopMenu() is AllianceUserProfile);
 			Assert.Equal("Ann", ((AllianceMemberVO)Alliance.getInstance().allianceOfficers[1]).name);
 			Assert.Equal(3, (int)run.ServerState()["alliances"]["50"]["members"][0]["positionType"]);
+
+			// Removed: the profile closes, Ann is no member any more, here or on the server.
+			Click(run, "Remove");
+			See(run, "The member is removed from the alliance.");
+			Assert.False(run.TopMenu() is AllianceUserProfile);
+			Assert.DoesNotContain(Alliance.getInstance().Members.Cast<AllianceMemberVO>(), m => m.name == "Ann");
+			Assert.Empty(run.ServerState()["alliances"]["50"]["members"]);
 		}
 	}
 
