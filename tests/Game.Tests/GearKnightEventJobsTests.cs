@@ -49,6 +49,7 @@ public class GearKnightEventJobsTests
 			See(run, "Gather the most food.");
 			Click(run, "Claim");
 			See(run, "1-Minute Speedup x2");
+			Assert.True(run.TopMenu() is EventAwardMenu);
 			Assert.Equal(2L, MyItems.instance().countForItem(1));
 			Click(run, "OK");
 			See(run, "Prize claimed.");
