@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The level-up popup LevelUp.open pushes with {level}: the new level, what it unlocks and the rewards
-/// given (LevelUp.GetUnlockItems / GetRewards, filled before the push). Closing it lets LevelUp check again.
+/// given (LevelUp.GetUnlockItems / GetRewards, filled before the push). Closing it lets LevelUp check again,
+/// and brings the tip to join an alliance when the claim's answer asked for it (JoinAllianceTip).
 /// </summary>
 [Serializable]
 public class LevelupMenu : PopMenu
@@ -46,6 +47,7 @@ public class LevelupMenu : PopMenu
 	public override void OnPop()
 	{
 		LevelUp.instance().CloseMenu();
+		JoinAllianceTip.getInstance().popupJoinAllianceTip();
 	}
 
 	public override void DrawItem()

@@ -507,7 +507,8 @@ public partial class GameServer
 	static object ClaimLevelUp(Request r)
 	{
 		JObject reply = ClaimQuest(r);
-		reply["popAllianceTips"] = false;
+		// The tip to join an alliance, for a player in none.
+		reply["popAllianceTips"] = MyAlliance() == null;
 		return reply;
 	}
 

@@ -384,7 +384,8 @@ public partial class GameServer
 		return Ok(new JObject { { "alliances", list } });
 	}
 
-	/// <summary>The player joins (as a member) an alliance that has nobody: one the player founded and left.</summary>
+	/// <summary>The player joins (as a member) an alliance that has nobody: one the player founded and left. Another
+	/// player's alliance keeps the request (its requests: [{userId, name, might, subject, message}]) for its chancellor.</summary>
 	static object AllianceJoin(Request r)
 	{
 		JObject a = Alliances[r.Need("allianceId")] as JObject;
@@ -392,6 +393,13 @@ public partial class GameServer
 			throw new BadRequest("no alliance " + r.Get("allianceId"));
 		if (MyAlliance() != null)
 			return Error("already in an alliance", "3000");
+		if (a["hostUserId"].ToString() != Uid)
+		{
+			JArray requests = (a["requests"] as JArray) ?? (JArray)(a["requests"] = new JArray());
+			requests.Add(new JObject { { "userId", L(state["tvuid"]) }, { "name", PlayerName }, { "might", L(Seed["player"]["might"]) },
+				{ "subject", r.Get("subject", string.Empty) }, { "message", r.Get("message", string.Empty) } });
+			return Ok(new JObject());
+		}
 		a["officerType"] = 4;
 		Seed["allianceDiplomacies"]["allianceId"] = a["allianceId"].ToString();
 		Diplomacies();
