@@ -1,9 +1,10 @@
 // Stands in for the game's server (see GameServer.cs): the player among others. The account, the
-// player's profile, worlds and leaderboard, settings, the alliance (the ones the player founds are
-// the only ones here; the state may give one other members, whose profile and post are kept), chat
-// (kept in the state; a reader gets the lines of others, the client shows its own as it sends them),
-// private chat, the maintenance chat, mail and reports, bookmarks, the tutorial's progress, and the
-// push service's JSON-RPC endpoint (KPush posts its pings to /push).
+// player's profile, worlds and leaderboard, settings, the alliance (the ones the player founds, and
+// those the state gives: other members, whose profile and post are kept, or another player's alliance,
+// which keeps the player's request to join), chat (kept in the state; a reader gets the lines of others,
+// the client shows its own as it sends them), private chat, the maintenance chat, mail and reports,
+// bookmarks, the tutorial's progress, and the push service's JSON-RPC endpoint (KPush posts its pings
+// to /push).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -254,7 +255,8 @@ public partial class GameServer
 
 	/// <summary>The alliances founded here: state.alliances.<id> = {allianceId, name, description, hostUserId,
 	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall, and members:
-	/// the other members, [{userId, name, might, cities, lastLogin, positionType}...], none unless the state has them}.</summary>
+	/// the other members, [{userId, name, might, cities, lastLogin, positionType}...], none unless the state has them;
+	/// requests: the player's requests to join another player's alliance}.</summary>
 	static JObject Alliances { get { return Node(state, "alliances"); } }
 
 	static JArray Others(JObject a)

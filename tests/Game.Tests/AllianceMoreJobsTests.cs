@@ -65,7 +65,9 @@ public class AllianceMoreJobsTests
 			Click(run, "Message All");
 			run.RunUntil(() => run.TopMenu() is AllianceMail);
 			AllianceMail mail = (AllianceMail)run.TopMenu();
-			See(run, "Oak Guard");
+			// Addressed to the alliance: its name after To.
+			See(run, "To:");
+			Assert.Equal("Oak Guard", PlayerLoop.DrawnTexts()[PlayerLoop.DrawnTexts().IndexOf("To:") + 1]);
 			TypeInto(run, mail.rect.position + mail.it_subject.rect.center, "Muster");
 			TypeInto(run, mail.rect.position + mail.it_message.rect.center, "All to the east gate at dawn.");
 			Click(run, "Send");
