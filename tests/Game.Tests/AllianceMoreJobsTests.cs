@@ -1,4 +1,3 @@
-using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,24 +15,24 @@ public class AllianceMoreJobsTests
 		s["seed"]["buildings"]["city10001"]["pos4"] = new JArray("" + Constant.Building.EMBASSY, "1", "4", "104");
 	}
 
-	// Ann's alliance Oak Guard, with the player (post: officerType) in it unless none.
-	static void OakGuard(JObject s, string host, int officerType, string members)
+	// The alliance Oak Guard, its chancellor the host (the player, 1001, or Ann, 2002), with Ann a member and
+	// the player in it at the post officerType (none: 0).
+	static void OakGuard(JObject s, string host, int officerType)
 	{
 		Embassy(s);
 		if (officerType > 0)
 			s["seed"]["allianceDiplomacies"] = JObject.Parse("{allianceId: '50'}");
 		s["alliances"] = JObject.Parse("{'50': {allianceId: '50', name: 'Oak Guard', description: 'Friends of the forest', hostUserId: '" + host
 			+ "', leaderName: '" + (host == "1001" ? "Lord1001" : "Ann") + "', minMight: 100, minLevel: 2, officerType: " + officerType
-			+ ", friendly: [], hostile: [], wall: [], members: " + members + "}}");
+			+ ", friendly: [], hostile: [], wall: [], members: [{userId: 2002, name: 'Ann', might: 300, cities: 1, lastLogin: '2013-06-01 10:00',"
+			+ " positionType: " + (host == "1001" ? 4 : 1) + "}]}}");
 	}
-
-	const string ANN = "[{userId: 2002, name: 'Ann', might: 300, cities: 1, lastLogin: '2013-06-01 10:00', positionType: 1}]";
 
 	[Fact]
 	public void TheTipAfterALevelUpLeadsToAskingToJoinAnAlliance()
 	{
 		// Might past the next level: the level-up is claimed, and the server asks for the tip (no alliance).
-		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "2002", 0, ANN); s["seed"]["player"]["might"] = "150"; }))
+		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "2002", 0); s["seed"]["player"]["might"] = "150"; }))
 		{
 			run.RunUntil(() => run.TopMenu() is LevelupMenu);
 			Click(run, "OK");
@@ -57,7 +56,7 @@ public class AllianceMoreJobsTests
 	[Fact]
 	public void TheChancellorWritesToAllTheMembers()
 	{
-		using (GameRun run = new GameRun(false, s => OakGuard(s, "1001", 1, ANN)))
+		using (GameRun run = new GameRun(false, s => OakGuard(s, "1001", 1)))
 		{
 			Click(run, "Alliance");
 			run.RunUntil(() => run.TopMenu() is AllianceMenu);
@@ -82,7 +81,7 @@ public class AllianceMoreJobsTests
 	[Fact]
 	public void AMemberReadsTheAlliancesDescriptionAndJoinConditions()
 	{
-		using (GameRun run = new GameRun(false, s => OakGuard(s, "2002", 4, ANN)))
+		using (GameRun run = new GameRun(false, s => OakGuard(s, "2002", 4)))
 		{
 			Click(run, "Alliance");
 			run.RunUntil(() => run.TopMenu() is AllianceMenu);
