@@ -65,7 +65,9 @@ namespace UnityEngine
 		public static void LoadLevelAdditive(int index) { PlayerLoop.LoadLevel(index, true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return PlayerLoop.LoadLevel(index, true); }
 
-		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+		// The last address opened (a test sees what the game sent the player to).
+		public static string openedURL;
+		public static void OpenURL(string url) { openedURL = url; Console.WriteLine("OpenURL: " + url); }
 
 		public static void Quit()
 		{

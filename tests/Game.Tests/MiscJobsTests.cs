@@ -1,0 +1,95 @@
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+using static MilitaryJobsTests;
+using static Player;
+
+// Screens a returning player meets now and then, against the game server's stand-in: the warning
+// before an attack a protected beginner's army is too weak for (MarchConfirmDialog), the terms the
+// server asks to accept (TOSMenu), the support form's bug report (BugsAndIssues), an event's rules
+// (EventRulesMenu).
+public class MiscJobsTests
+{
+	[Fact]
+	public void ABeginnersTooWeakAttackIsConfirmedAndMarches()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.RALLY_SPOT, 3); Build(s, Constant.Building.GENERALS_QUARTERS, 6); Troops(s, 2, 1);
+			s["seed"]["player"]["beginnerProtectionExpireUnixTime"] = "" + (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400); }))
+		{
+			ToWorld(run);
+			Tap(run, new Vector2(320, 700));
+			HashObject tile = MapMemCache.instance().getTileInfoData(100, 103);
+			Click(run, "Attack");
+			run.RunUntil(() => run.TopMenu() is MarchMenu);
+			MarchMenu march = (MarchMenu)run.TopMenu();
+			string knight = General.getKnightShowName("1", 1);
+			See(run, knight);
+			Click(run, knight);
+			Click(run, "Next");
+			See(run, "Militia");
+			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
+			Click(run, "Next");
+			See(run, "Attack");
+			Click(run, "Attack");
+			// One militia against the wild's defenders: asked first; OK sends the march.
+			See(run, Datas.getArString("March.newUserWild" + _Global.INT32(tile["tileLevel"])));
+			Assert.IsType<MarchConfirmDialog>(run.TopMenu());
+			Assert.Equal(1, Units(2));
+			Click(run, "OK");
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.OUTBOUND);
+			Assert.Equal(0, Units(2));
+		}
+	}
+
+	[Fact]
+	public void TheTermsTheServerAsksForAreAccepted()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["seed"]["tos"] = new JObject { { "privacyPolicy", "http://example.com/privacy" }, { "serviceTerms", "http://example.com/terms" }, { "accept", "http://example.com/tos.php" } }; }))
+		{
+			run.RunUntil(() => run.TopMenu() is TOSMenu);
+			See(run, "Terms of Service");
+			Click(run, "Accept");
+			run.RunUntil(() => run.ServerState()["seed"]["tos"] == null);
+			run.RunUntil(GameRun.CityUp);
+		}
+	}
+
+	[Fact]
+	public void ABugIsReportedFromTheLordsSupport()
+	{
+		using (GameRun run = new GameRun())
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnHome.GetAbsoluteRect().center);
+			See(run, "Lord1001");
+			Click(run, "Support");
+			See(run, "Report a Bug");
+			Assert.IsType<BugsAndIssues>(run.TopMenu());
+			Click(run, "Report a Bug");
+			// The server's page for bug reports is opened.
+			run.RunUntil(() => Application.openedURL != null && Application.openedURL.EndsWith("help.php?type=2"));
+		}
+	}
+
+	[Fact]
+	public void AnEventsRulesAreShown()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["seed"]["geEvent"] = JObject.Parse("{events: {e7: {eventId: '7', name: 'Harvest Festival', image: 'event_7', startTime: " + (now - 3600)
+				+ ", endTime: " + (now + 86400) + ", rewardEndTime: " + (now + 2 * 86400) + ", viewDetail: '1', status: '0', prize: '0', rewardType: '3',"
+				+ " desc1: 'Gather the most food.', desc2: 'Food gathered from wilds counts twice.', scoreName: 'Food', rewards: {i1: 2}}}}"); }))
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnEventCenter.GetAbsoluteRect().center);
+			See(run, "Harvest Festival");
+			EventCenterMenu events = (EventCenterMenu)run.TopMenu();
+			Tap(run, ((EventCenterItem)events.eventList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			See(run, "Gather the most food.");
+			Tap(run, events.detailInfo.btn_Help.GetAbsoluteRect().center);
+			See(run, "Food gathered from wilds counts twice.");
+			Assert.IsType<EventRulesMenu>(run.TopMenu());
+			Assert.Contains("Rules", PlayerLoop.DrawnTexts());
+		}
+	}
+}
