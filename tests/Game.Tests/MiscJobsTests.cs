@@ -7,7 +7,7 @@ using static Player;
 // Screens a returning player meets now and then, against the game server's stand-in: the warning
 // before an attack a protected beginner's army is too weak for (MarchConfirmDialog), the terms the
 // server asks to accept (TOSMenu), the support form's bug report (BugsAndIssues), an event's rules
-// (EventRulesMenu).
+// (EventRulesMenu), the troops on a held wild (TileTroopMenu) and their recall.
 public class MiscJobsTests
 {
 	[Fact]
@@ -90,6 +90,38 @@ public class MiscJobsTests
 			See(run, "Food gathered from wilds counts twice.");
 			Assert.IsType<EventRulesMenu>(run.TopMenu());
 			Assert.Contains("Rules", PlayerLoop.DrawnTexts());
+		}
+	}
+
+	[Fact]
+	public void TheTroopsOnAHeldWildAreSeenAndRecalled()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// The wild a tap at (320, 700) shows is the city's, 200 militia under the knight defending it.
+			s["seed"]["wilderness"]["city" + CITY] = JObject.Parse("{t100103: {tileId: '100103', xCoord: '100', yCoord: '103', tileLevel: '4', tileType: '50', orgTileLevel: '4', "
+				+ "tileCityId: '10001', tileUserId: '1001', tileAllianceId: '0', tileProvinceId: '1', tileBlockId: '0', freezeEndTime: '0', freezeNeedTimes: '0', inSurvey: 0}}");
+			s["seed"]["outgoing_marches"]["c" + CITY]["m1"] = JObject.Parse("{marchId: '1', marchType: '4', marchStatus: '2', fromCityId: '10001', toXCoord: '100', toYCoord: '103',"
+				+ " toTileId: '100103', toTileType: '50', toTileLevel: '4', knightId: '1', surveyStatus: '0', gold: '0', unit2Count: '200', unit2Return: '200',"
+				+ " marchUnixTime: '" + (now - 120) + "', destinationUnixTime: '" + (now - 60) + "', returnUnixTime: '" + now + "'}");
+			s["seed"]["knights"]["city" + CITY]["knt1"]["knightStatus"] = "10"; }))
+		{
+			ToWorld(run);
+			Tap(run, new Vector2(320, 700));
+			Click(run, "Troops");
+			string knight = General.getKnightShowName("1", 1);
+			See(run, "Knight: " + knight);
+			TileTroopMenu troops = (TileTroopMenu)run.TopMenu();
+			Assert.Contains("From: 100,100", PlayerLoop.DrawnTexts());
+			// The row opens the march: its troops, and Recall sends them home.
+			Tap(run, ((TileTroopItem)troops.list.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			See(run, "Recall");
+			Assert.Contains("Militia", PlayerLoop.DrawnTexts());
+			// Its own Recall (the main chrome's march queue has one too).
+			Tap(run, troops.marchInfo.btn_recall.GetAbsoluteRect().center);
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
+			See(run, "No troops are on the move.");
+			Assert.Equal("8", (string)run.ServerState()["seed"]["outgoing_marches"]["c" + CITY]["m1"]["marchStatus"]);
 		}
 	}
 }
