@@ -439,7 +439,8 @@ public partial class GameServer
 	}
 
 	/// <summary>The events on are the seed's geEvent.events (as the list sends them; none when it has none). An
-	/// event's detail has no ranking; its prize is its "rewards" ({i<item>: count}): they go to the items and the
+	/// event's detail has its "ranking" when the seed's event has one (curPage, totalPage, list of rows with their
+	/// rewards, myScore, lastUpdateTime); its prize is its "rewards" ({i<item>: count}): they go to the items and the
 	/// event's prize is claimed (prize "2").</summary>
 	static object EventCenter(Request r)
 	{
@@ -450,7 +451,12 @@ public partial class GameServer
 		if (ev == null)
 			return Error("no event " + r.Get("eventId"), "404");
 		if (act == "detail")
-			return Ok(new JObject { { "detail", new JObject { { "eventId", ev["eventId"] }, { "slotTimes", ev["slotTimes"] ?? 0 } } } });
+		{
+			JObject detail = new JObject { { "eventId", ev["eventId"] }, { "slotTimes", ev["slotTimes"] ?? 0 } };
+			if (ev["ranking"] != null)
+				detail["ranking"] = ev["ranking"];
+			return Ok(new JObject { { "detail", detail } });
+		}
 		if (act != "prize")
 			return Ok(new JObject { { "ranking", new JObject { { "curPage", 0 }, { "totalPage", 0 }, { "list", new JObject() } } } });
 		if ((string)ev["prize"] != "1")

@@ -7,7 +7,7 @@ using static Player;
 // Screens a returning player meets now and then, against the game server's stand-in: the warning
 // before an attack a protected beginner's army is too weak for (MarchConfirmDialog), the terms the
 // server asks to accept (TOSMenu), the support form's bug report (BugsAndIssues), an event's rules
-// (EventRulesMenu), the troops on a held wild (TileTroopMenu) and their recall.
+// (EventRulesMenu) and a leaderboard rank's prizes (EventRankAwardPreviewMenu), the troops on a held wild (TileTroopMenu) and their recall.
 public class MiscJobsTests
 {
 	[Fact]
@@ -90,6 +90,33 @@ public class MiscJobsTests
 			See(run, "Food gathered from wilds counts twice.");
 			Assert.IsType<EventRulesMenu>(run.TopMenu());
 			Assert.Contains("Rules", PlayerLoop.DrawnTexts());
+		}
+	}
+
+	[Fact]
+	public void ALeaderboardRanksPrizesAreShown()
+	{
+		long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// A ranked event on: its leaderboard's first row wins three 1-minute speedups.
+			s["seed"]["geEvent"] = JObject.Parse("{events: {e8: {eventId: '8', name: 'Might Race', image: 'event_8', startTime: " + (now - 3600)
+				+ ", endTime: " + (now + 86400) + ", rewardEndTime: " + (now + 2 * 86400) + ", viewDetail: '1', status: '0', prize: '0', rewardType: '1',"
+				+ " desc1: 'Gain the most might.', desc2: '', scoreName: 'Might', ranking: {curPage: 1, totalPage: 1, lastUpdateTime: " + now + ","
+				+ " myScore: {rank: '2', name: 'Lord1001', score: '40'}, list: {r1: {rank: '1', name: 'Aldric', allianceName: '', score: '900',"
+				+ " reward: {a1: {id: 1, num: 3}}}}}}}}"); }))
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnEventCenter.GetAbsoluteRect().center);
+			See(run, "Might Race");
+			EventCenterMenu events = (EventCenterMenu)run.TopMenu();
+			Tap(run, ((EventCenterItem)events.eventList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			See(run, "Aldric");
+			Assert.Contains("Lord1001", PlayerLoop.DrawnTexts());
+			// The row opens its rank's prizes.
+			Tap(run, ((EventRankItem)events.detailInfo.rankList.GetItem(0)).btnDefault.GetAbsoluteRect().center);
+			See(run, "Prizes for rank 1:");
+			Assert.IsType<EventRankAwardPreviewMenu>(run.TopMenu());
+			Assert.Contains(Datas.getArString("itemName.i1"), PlayerLoop.DrawnTexts());
+			Assert.Contains("x3", PlayerLoop.DrawnTexts());
 		}
 	}
 
