@@ -72,6 +72,10 @@ public class MenuHead : UIObject
 
 	public override void Update()
 	{
+		// The gems are read only while the head shows them: the maintenance chat's head hides them,
+		// and it may come up before any seed.
+		if (!l_gem.visible)
+			return;
 		l_gem.txt = Payment.instance().DisplayGems + "";
 		gemsAnimation.Update();
 	}

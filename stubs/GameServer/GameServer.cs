@@ -158,6 +158,12 @@ public partial class GameServer
 				reply = Error(e.Message, "500");
 			}
 		}
+		// The world in maintenance (state.maintenance: when it ends): every answer but the maintenance chat's says so.
+		if (state != null && state["maintenance"] != null && reply is JObject && req.action != "maintenanceChat")
+		{
+			((JObject)reply)["maintenance"] = state["maintenance"];
+			((JObject)reply)["worldid"] = new JArray(state["worldId"]);
+		}
 		string text = reply is string ? (string)reply : ((JToken)reply).ToString(Formatting.None);
 		byte[] bytes = Encoding.UTF8.GetBytes(text);
 		ctx.Response.ContentType = "application/json; charset=utf-8";

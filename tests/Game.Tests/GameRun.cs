@@ -19,8 +19,9 @@ public class GameRun : IDisposable
 	public string dir;
 	Process server;
 
-	/// <summary>edit: changes to the returning player's state (seed, arms...) before the server starts.</summary>
-	public GameRun(bool newPlayer = false, Action<JObject> edit = null)
+	/// <summary>edit: changes to the returning player's state (seed, arms...) before the server starts; up: what
+	/// the start ends on (the city, unless told).</summary>
+	public GameRun(bool newPlayer = false, Action<JObject> edit = null, Func<bool> up = null)
 	{
 		dir = Path.Combine(Path.GetTempPath(), "GameRun-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
@@ -49,7 +50,7 @@ public class GameRun : IDisposable
 			GameMain.instance().restartGame();
 		PlayerLoop.Reset();
 		Start.Setup("http://127.0.0.1:" + port + "/", Path.Combine(dir, "data"), Path.Combine(dir, "cache"), null);
-		RunUntil(CityUp, 90);
+		RunUntil(up ?? CityUp, 90);
 		// Some frames more: the city's first frames are drawn.
 		PlayerLoop.RunFrames(5);
 	}

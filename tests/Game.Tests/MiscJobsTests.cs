@@ -7,7 +7,8 @@ using static Player;
 // Screens a returning player meets now and then, against the game server's stand-in: the warning
 // before an attack a protected beginner's army is too weak for (MarchConfirmDialog), the terms the
 // server asks to accept (TOSMenu), the support form's bug report (BugsAndIssues), an event's rules
-// (EventRulesMenu) and a leaderboard rank's prizes (EventRankAwardPreviewMenu), the troops on a held wild (TileTroopMenu) and their recall.
+// (EventRulesMenu) and a leaderboard rank's prizes (EventRankAwardPreviewMenu), the troops on a held wild
+// (TileTroopMenu) and their recall, the chat of a world in maintenance (MaintainanceChatMenu).
 public class MiscJobsTests
 {
 	[Fact]
@@ -117,6 +118,37 @@ public class MiscJobsTests
 			Assert.IsType<EventRankAwardPreviewMenu>(run.TopMenu());
 			Assert.Contains(Datas.getArString("itemName.i1"), PlayerLoop.DrawnTexts());
 			Assert.Contains("x3", PlayerLoop.DrawnTexts());
+		}
+	}
+
+	[Fact]
+	public void AWorldInMaintenanceOffersItsChatWhereALineIsSent()
+	{
+		string prompt = "The world is under maintenance. Chat with other players while you wait?";
+		using (GameRun run = new GameRun(false, s => { s["maintenance"] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600; },
+			() => PlayerLoop.DrawnTexts().Contains(prompt)))
+		{
+			PlayerLoop.RunFrames(10);
+			run.Click("OK");
+			run.RunUntil(() => run.TopMenu() is MaintainanceChatMenu);
+			See(run, "Maintenance Chat");
+			MaintainanceChatMenu chat = (MaintainanceChatMenu)run.TopMenu();
+			// Off Android the menu draws its own input bar (the native one is Android's).
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			try
+			{
+				Tap(run, chat.componentMove.rect.position + chat.g_messageTxt.rect.center);
+				// The device's keyboard types into the native box.
+				NativeCaller.SetInputBoxText("Any news?");
+				Click(run, "Send");
+				// The next poll brings the line back, the player's own.
+				See(run, "Any news?");
+				Assert.Equal("Any news?", (string)run.ServerState()["maintenanceChat"][0]["content"]);
+			}
+			finally
+			{
+				Application.platform = RuntimePlatform.Android;
+			}
 		}
 	}
 
