@@ -62,6 +62,7 @@ public class MiscJobsTests
 	{
 		using (GameRun run = new GameRun())
 		{
+			Application.openedURL = null;
 			Tap(run, MenuMgr.getInstance().MainChrom.btnHome.GetAbsoluteRect().center);
 			See(run, "Lord1001");
 			Click(run, "Support");
@@ -69,7 +70,8 @@ public class MiscJobsTests
 			Assert.IsType<BugsAndIssues>(run.TopMenu());
 			Click(run, "Report a Bug");
 			// The server's page for bug reports is opened.
-			run.RunUntil(() => Application.openedURL != null && Application.openedURL.EndsWith("help.php?type=2"));
+			run.RunUntil(() => Application.openedURL != null);
+			Assert.EndsWith("help.php?type=2", Application.openedURL);
 		}
 	}
 
