@@ -31,4 +31,25 @@ public class CityMoreJobsTests
 				Assert.Contains(text, PlayerLoop.DrawnTexts());
 		}
 	}
+
+	[Fact]
+	public void ABoostUsedFromTheBuffIconsRunsWithItsTime()
+	{
+		using (GameRun run = new GameRun(false, s => s["seed"]["items"]["i101"] = "1"))
+		{
+			// With no buff running, the icons' button is their last slot.
+			Tap(run, MenuMgr.getInstance().MainChrom.buffObj.iconBuff5.rect.center);
+			See(run, "Gold production +25%");
+			Click(run, "Gold production +25%");
+			See(run, "Owned: 1");
+			Click(run, "Use");
+			// The server's seven days count down on the buff's page; the boost is used up.
+			run.RunUntil(() => PlayerLoop.DrawnTexts().Exists(t => t.StartsWith("167:59:")));
+			Assert.Contains("Owned: 0", PlayerLoop.DrawnTexts());
+			Assert.Equal(0L, MyItems.instance().countForItem(101));
+			Assert.True(long.Parse((string)run.ServerState()["seed"]["bonus"]["bC1000"]["bT1001"]) > GameMain.unixtime());
+			// The chrome shows its icon.
+			Assert.True(_Global.IsValueInArray(BuffAndAlert.instance().buffIconForMainChrome, Constant.BuffType.BUFF_TYPE_RESOURCE));
+		}
+	}
 }
