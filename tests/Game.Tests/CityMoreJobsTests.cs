@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -50,6 +51,35 @@ public class CityMoreJobsTests
 			Assert.True(long.Parse((string)run.ServerState()["seed"]["bonus"]["bC1000"]["bT1001"]) > GameMain.unixtime());
 			// The chrome shows its icon.
 			Assert.True(_Global.IsValueInArray(BuffAndAlert.instance().buffIconForMainChrome, Constant.BuffType.BUFF_TYPE_RESOURCE));
+		}
+	}
+
+	[Fact]
+	public void ANewCityIsFoundedOnAPlainAndTheGameRestartsWithIt()
+	{
+		using (GameRun run = new GameRun(false, s => {
+			// The second city's needs (buildCityReqs): level 8, its deed, a plain held.
+			s["seed"]["player"]["title"] = "8";
+			s["seed"]["items"]["i931"] = "1";
+			s["seed"]["wilderness"]["city10001"] = JObject.Parse("{t101102: {tileId: '101102', xCoord: '101', yCoord: '102', tileLevel: '4', tileType: '50'}}"); }))
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnCities.GetAbsoluteRect().center);
+			Ready(run);
+			Cities cities = (Cities)MenuMgr.getInstance().getMenu("Cities");
+			Tap(run, ((NewcityItem)cities.cityList.newComponent[1]).btnSelect.GetAbsoluteRect().center);
+			See(run, "Choose a plain");
+			Click(run, "Plain(Lv. 4) (101,102)");
+			See(run, "Name your city");
+			CreatNewCity creat = (CreatNewCity)run.TopMenu();
+			TypeInto(run, creat.rect.position + creat.cityName.rect.position + creat.cityName.nameTextfiled.rect.center, "Harbor");
+			Click(run, "Create");
+			See(run, "Your new city is founded! The game restarts to bring you there.");
+			Click(run, "Restart");
+			run.RunUntil(GameRun.CityUp, 90);
+			// The new game's seed: the city on the plain, the plain no longer a wild tile.
+			HashObject city = GameMain.instance().getSeed()["cities"][_Global.ap + 1];
+			Assert.Equal(new[] { "10002", "Harbor", "101", "102" }, new[] { 0, 1, 2, 3 }.Select(i => city[_Global.ap + i].Value.ToString()).ToArray());
+			Assert.Null(GameMain.instance().getSeed()["wilderness"]["city10001"]["t101102"]);
 		}
 	}
 }
