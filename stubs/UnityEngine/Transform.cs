@@ -31,7 +31,18 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-		public Transform GetChild(int index) { return children[index]; }
+		// A placeholder (a missing prefab's object) has the children asked of it: placeholders too (a prefab's
+		// animation sprite is read through its first child's renderer).
+		public Transform GetChild(int index)
+		{
+			while (index >= children.Count && m_gameObject != null && m_gameObject.placeholder)
+			{
+				GameObject child = new GameObject(m_gameObject.name + "_" + children.Count, m_gameObject.asset);
+				child.placeholder = true;
+				child.m_transform.parent = this;
+			}
+			return children[index];
+		}
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Matrix4x4 localToWorldMatrix

@@ -82,4 +82,30 @@ public class CityMoreJobsTests
 			Assert.Null(GameMain.instance().getSeed()["wilderness"]["city10001"]["t101102"]);
 		}
 	}
+
+	[Fact]
+	public void AVillaAtItsTopLevelTakesAPrestige()
+	{
+		using (GameRun run = new GameRun(false, s => {
+			// The villa's last level (10), its prestige's needs: the palace at 10, the resources.
+			s["seed"]["buildings"]["city10001"]["pos0"][1] = "10";
+			s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("5", "10", "5", "205");
+			s["seed"]["citystats"]["city10001"]["gold"][0] = "10000";
+			foreach (JProperty r in ((JObject)s["seed"]["resources"]["city10001"]).Properties())
+				r.Value[0] = (50000 * 3600).ToString(); }))
+		{
+			TapSlot(run, 5);
+			Click(run, "Prestige");
+			run.RunUntil(() => run.TopMenu() is PrestigeConfirmMenu);
+			// The next tier's first and last levels, what they give.
+			See(run, "Level 1 bonus");
+			foreach (string text in new[] { "Next level: room for 6600 people.", "Level 2 bonus", "Next level: room for 7700 people." })
+				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			Click(run, "Prestige");
+			// Built as level 11, shown as the tier's level 1; its cost paid.
+			run.RunUntil(() => PlayerLoop.DrawnTexts().Exists(t => t.StartsWith("Villa (Lv.1) 08:3")));
+			Assert.Equal(11, (int)run.ServerState()["seed"]["queue_con"]["city10001"][0][1]);
+			Assert.Equal(4000, Resource.instance().getCountForTypeInSeed(Constant.ResourceType.GOLD, 10001));
+		}
+	}
 }
