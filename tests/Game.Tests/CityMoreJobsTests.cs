@@ -5,10 +5,15 @@ using UnityEngine;
 using Xunit;
 using static Player;
 
+// More of the city's jobs as a returning player does them, against the game server's stand-in: a
+// building's help button opens its help; a boost used from the main chrome's buffs runs with its time;
+// a new city is founded on a plain from the cities list and the game restarts with it; a building at its
+// top level takes a prestige.
 public class CityMoreJobsTests
 {
 	static Action<JObject> Villa = s => s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("5", "1", "5", "205");
 
+	// A tap on what stands on a slot; its menu opens when the tap's flash is over.
 	static void TapSlot(GameRun run, int slot)
 	{
 		Ready(run);
