@@ -5,7 +5,8 @@ using static MilitaryJobsTests;
 using static Player;
 
 // More knight jobs as a returning player does them, against the game server's stand-in: a knight's
-// experience boost (an experience item used on him from the generals' quarters).
+// experience boost (an experience item used on him from the generals' quarters), the blacksmith (an arm
+// locked from its list of arms).
 public class KnightMoreJobsTests
 {
 	[Fact]
@@ -29,6 +30,28 @@ public class KnightMoreJobsTests
 			See(run, "Training Scroll used: the knight gains experience.");
 			Assert.Equal(0L, MyItems.instance().countForItem(361));
 			Assert.Equal("100", (string)run.ServerState()["seed"]["knights"]["city" + CITY]["knt1"]["experience"]);
+		}
+	}
+
+	[Fact]
+	public void AnArmIsLockedAtTheBlacksmith()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.BLACKSMITH, 7);
+			s["seed"]["serverSetting"]["gearMainControl"] = "1";
+			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0, s: {}}}"); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.BLACKSMITH, 7);
+			See(run, "Blacksmith (Lv.1)");
+			Click(run, "Arms");
+			See(run, "Iron Sword");
+			Assert.Contains("Arms kept:1/" + GearManager.Instance().GetStorageCount(), PlayerLoop.DrawnTexts());
+			// The sword's lock: the server keeps it locked, the list tells so.
+			BlackSmithEquipTab arms = ((BlackSmithMenu)run.TopMenu()).equipTab;
+			Tap(run, ((KnightInfoEquipItem)arms.equipScrollLists[0].GetItem(0)).lockBtn.GetAbsoluteRect().center);
+			See(run, "The arm is locked.");
+			Assert.True(GearManager.Instance().GearWeaponry.GetArm(501).Locked);
+			Assert.True((bool)run.ServerState()["arms"]["501"]["il"]);
 		}
 	}
 }
