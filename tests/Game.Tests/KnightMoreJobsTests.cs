@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,7 +7,7 @@ using static Player;
 
 // More knight jobs as a returning player does them, against the game server's stand-in: a knight's
 // experience boost (an experience item used on him from the generals' quarters), the blacksmith (an arm
-// locked from its list of arms).
+// locked from its list of arms), a knight's information on the gear screen (what his arms add to his troops).
 public class KnightMoreJobsTests
 {
 	[Fact]
@@ -52,6 +53,34 @@ public class KnightMoreJobsTests
 			See(run, "The arm is locked.");
 			Assert.True(GearManager.Instance().GearWeaponry.GetArm(501).Locked);
 			Assert.True((bool)run.ServerState()["arms"]["501"]["il"]);
+		}
+	}
+
+	[Fact]
+	public void AKnightsInformationShowsWhatHisArmsAdd()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.GENERALS_QUARTERS, 6);
+			s["seed"]["serverSetting"]["gearMainControl"] = "1";
+			s["fteSteps"] = new JObject(new JProperty("fte101", 1));
+			// Arthur wears a sword strengthened once: its first skill (life, +1% at level 1, for troops 1-3) is open.
+			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 1, ce: 0, te: 100, knight: 1, status: 0,"
+				+ " s: {a0: {i: 1, p: 1, s: 0}}}}"); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
+			See(run, "Generals' Quarters (Lv.1)");
+			Click(run, "Knights");
+			Click(run, "Equip");
+			run.RunUntil(() => run.TopMenu() is GearMenu);
+			See(run, "Equipment");
+			Click(run, "Bonuses");
+			run.RunUntil(() => run.TopMenu() is KnightInformationPopMenu);
+			See(run, "Supply Wagon");
+			Assert.Contains(General.getKnightShowName("1", 1), PlayerLoop.DrawnTexts());
+			// The troops' rows (life, attack, speed, load): the sword's life for the first three, nothing for the others.
+			List<string> texts = PlayerLoop.DrawnTexts();
+			Assert.Equal(new[] { "1.0 %", "0.0 %" }, texts.GetRange(texts.IndexOf("Scout") + 1, 2));
+			Assert.Equal("0.0 %", texts[texts.IndexOf("Pikeman") + 1]);
 		}
 	}
 }
