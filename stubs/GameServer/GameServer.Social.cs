@@ -465,10 +465,14 @@ public partial class GameServer
 		return Ok(new JObject { { "allianceDiplomacies", Diplomacies() } });
 	}
 
+	/// <summary>The alliance's other members (those the chancellor may hand it to): userId (a string, as the
+	/// hand-over reads it), displayName, might.</summary>
 	static object AllianceMemberNames(Request r)
 	{
-		MyAllianceOrFail();
-		return Ok(new JObject { { "members", new JArray(new JObject { { "userId", L(state["tvuid"]) }, { "displayName", PlayerName } }) } });
+		JArray members = new JArray();
+		foreach (JObject m in Others(MyAllianceOrFail()))
+			members.Add(new JObject { { "userId", m["userId"].ToString() }, { "displayName", m["name"] }, { "might", m["might"] } });
+		return Ok(new JObject { { "members", members } });
 	}
 
 	static object AllianceDescription(Request r)

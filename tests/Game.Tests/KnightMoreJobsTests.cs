@@ -83,4 +83,35 @@ public class KnightMoreJobsTests
 			Assert.Equal("0.0 %", texts[texts.IndexOf("Pikeman") + 1]);
 		}
 	}
+
+	[Fact]
+	public void TheChancellorHandsTheAllianceToAMemberAndLeaves()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// An embassy; the player's alliance, held as chancellor, with Ann, a member.
+			Build(s, Constant.Building.EMBASSY, 4);
+			s["seed"]["allianceDiplomacies"] = JObject.Parse("{allianceId: '50'}");
+			s["alliances"] = JObject.Parse("{'50': {allianceId: '50', name: 'Oak Guard', description: '', hostUserId: '1001', leaderName: 'Lord1001', minMight: 0,"
+				+ " minLevel: 0, officerType: 1, friendly: [], hostile: [], wall: [], members: [{userId: 2002, name: 'Ann', might: 300, cities: 1,"
+				+ " lastLogin: '2013-06-01 10:00', positionType: 4}]}}"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			See(run, "Oak Guard");
+			Click(run, "Leave Alliance");
+			See(run, "Hand the alliance to another member before you leave.");
+			Click(run, "Resign");
+			// The members the server lists; Ann's Assign: she is chancellor, the player out of the alliance.
+			See(run, "Hand the Alliance Over");
+			Assert.True(((PopMenuComponent)run.TopMenu()).popMenu is AssignLeaderMenu);
+			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
+			Assert.Contains("300", PlayerLoop.DrawnTexts());
+			Click(run, "Assign");
+			See(run, "The alliance has a new chancellor. You left it.");
+			Assert.False(run.TopMenu() is PopMenuComponent);
+			Assert.Equal(0, Alliance.getInstance().MyAllianceId());
+			Assert.Equal(1, (int)run.ServerState()["alliances"]["50"]["members"][0]["positionType"]);
+			Assert.Equal("0", (string)run.ServerState()["seed"]["allianceDiplomacies"]["allianceId"]);
+		}
+	}
 }
