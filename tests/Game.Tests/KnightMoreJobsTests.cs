@@ -7,7 +7,7 @@ using static Player;
 
 // More knight jobs as a returning player does them, against the game server's stand-in: a knight's
 // experience boost (an experience item used on him from the generals' quarters), the blacksmith (an arm
-// locked from its list of arms), a knight's information on the gear screen (what his arms add to his troops).
+// locked from its list of arms; what a strengthening needs, from a chest), a knight's information on the gear screen (what his arms add to his troops).
 public class KnightMoreJobsTests
 {
 	[Fact]
@@ -112,6 +112,40 @@ public class KnightMoreJobsTests
 			Assert.Equal(0, Alliance.getInstance().MyAllianceId());
 			Assert.Equal(1, (int)run.ServerState()["alliances"]["50"]["members"][0]["positionType"]);
 			Assert.Equal("0", (string)run.ServerState()["seed"]["allianceDiplomacies"]["allianceId"]);
+		}
+	}
+
+	[Fact]
+	public void TheForgeShowsWhatAStrengtheningNeedsAndAChestGivesIt()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.BLACKSMITH, 7);
+			s["seed"]["serverSetting"]["gearMainControl"] = "1";
+			s["seed"]["serverSetting"]["gearLevelUpControl"] = "1";
+			// A shield (its first strengthening takes a Ruby Shard) and a chest of two shards.
+			s["arms"] = JObject.Parse("{'502': {uid: 502, gid: 2001, t: 2, at: 10, hp: 40, tr: 100, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0, s: {}}}");
+			s["seed"]["items"]["i10101"] = "1"; }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.BLACKSMITH, 7);
+			See(run, "Blacksmith (Lv.1)");
+			Click(run, "Arms");
+			Click(run, "Shields");
+			BlackSmithEquipTab arms = ((BlackSmithMenu)run.TopMenu()).equipTab;
+			run.RunUntil(() => arms.equipScrollLists[1].GetItem(0) != null);
+			Tap(run, ((KnightInfoEquipItem)arms.equipScrollLists[1].GetItem(0)).reinforceBtn.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is ArmMenu);
+			// The forge's material: what it is, none owned; the chest that holds it.
+			StrengthenTab forge = (StrengthenTab)((ArmMenu)run.TopMenu()).tabControl.Items[1];
+			Ready(run);
+			Tap(run, forge.needItemEventBtn.GetAbsoluteRect().center);
+			See(run, "Shard Chest");
+			Assert.Contains("Ruby Shard", PlayerLoop.DrawnTexts());
+			Assert.Contains("Owned: 0", PlayerLoop.DrawnTexts());
+			// The chest used: the server opens it, the shards are owned.
+			Click(run, "Use");
+			See(run, "Owned: 2");
+			Assert.Equal(2L, MyItems.instance().countForItem(3101));
+			Assert.Equal("2", (string)run.ServerState()["seed"]["items"]["i3101"]);
 		}
 	}
 }
