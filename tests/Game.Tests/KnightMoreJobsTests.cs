@@ -148,4 +148,29 @@ public class KnightMoreJobsTests
 			Assert.Equal("2", (string)run.ServerState()["seed"]["items"]["i3101"]);
 		}
 	}
+
+	[Fact]
+	public void TheGearScreensHelpListsTheArmSkills()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.GENERALS_QUARTERS, 6);
+			s["seed"]["serverSetting"]["gearMainControl"] = "1";
+			s["fteSteps"] = new JObject(new JProperty("fte101", 1)); }))
+		{
+			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
+			See(run, "Generals' Quarters (Lv.1)");
+			Click(run, "Knights");
+			Click(run, "Equip");
+			run.RunUntil(() => run.TopMenu() is GearMenu);
+			See(run, "Equipment");
+			Tap(run, ((GearEquipment)((GearMenu)run.TopMenu()).tabControl.Items[0]).skillButton.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is SkillInformationMenu);
+			See(run, "Arm Skills");
+			// The game data's skills, a row each: the troops a skill works on, its kind.
+			List<string> texts = PlayerLoop.DrawnTexts();
+			Assert.Contains("A knight's arms give his troops their skills.\n\nA skill opens as the arm gains stars.", texts);
+			Assert.Equal("Life", texts[texts.IndexOf("Supply Wagon, Militia, Scout") + 1]);
+			Assert.Equal("Life", texts[texts.IndexOf("Cavalry, Heavy Cavalry") + 1]);
+		}
+	}
 }
