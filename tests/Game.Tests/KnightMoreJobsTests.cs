@@ -6,8 +6,11 @@ using static MilitaryJobsTests;
 using static Player;
 
 // More knight jobs as a returning player does them, against the game server's stand-in: a knight's
-// experience boost (an experience item used on him from the generals' quarters), the blacksmith (an arm
-// locked from its list of arms; what a strengthening needs, from a chest), a knight's information on the gear screen (what his arms add to his troops).
+// experience boost (an item used on him from the generals' quarters, GenExpBoostMenu); the blacksmith
+// (an arm locked from its list, BlackSmithMenu); the forge's material (what a strengthening needs and a
+// chest that holds it, used, StrengthenMatMenu); a knight's information on the gear screen (what his
+// arms add to his troops, KnightInformationPopMenu); the gear skills' help (SkillInformationMenu); the
+// chancellor handing the alliance to a member as he leaves it (AssignLeaderMenu).
 public class KnightMoreJobsTests
 {
 	[Fact]
