@@ -507,8 +507,8 @@ public partial class GameServer
 	static object ClaimLevelUp(Request r)
 	{
 		JObject reply = ClaimQuest(r);
-		// The tip to join an alliance, for a player in none.
-		reply["popAllianceTips"] = MyAlliance() == null;
+		// The tip to join an alliance, for a player in none who is past the tutorial.
+		reply["popAllianceTips"] = MyAlliance() == null && L(Seed["players"]["u" + state["tvuid"]]["fteFinishTime"]) != 0;
 		return reply;
 	}
 

@@ -73,7 +73,8 @@ public class TutorialTests
 			FTEMgr fte = FTEMgr.getInstance();
 			Assert.Equal(FTEConstant.Step.FTE_FIRST_STEP, fte.curStep);
 			List<int> steps = new List<int>();
-			while (!fte.isFinished && steps.Count < 40)
+			int taps = 0;
+			while (!fte.isFinished && taps++ < 300)
 			{
 				run.RunUntil(delegate() { return fte.isFinished || TapPoint(fte) != null; }, 30);
 				if (fte.isFinished)
