@@ -74,8 +74,9 @@ public class TutorialTests
 			Assert.Equal(FTEConstant.Step.FTE_FIRST_STEP, fte.curStep);
 			List<int> steps = new List<int>();
 			int taps = 0;
-			while (!fte.isFinished && taps++ < 300)
+			while (!fte.isFinished)
 			{
+				Assert.True(taps++ < 300, "step " + fte.curStep + " stays; the screen shows: " + string.Join(" | ", PlayerLoop.DrawnTexts()) + "; menus: " + MenuMgr.getInstance().menuStack.length + " " + run.TopMenu());
 				run.RunUntil(delegate() { return fte.isFinished || TapPoint(fte) != null; }, 30);
 				if (fte.isFinished)
 					break;
