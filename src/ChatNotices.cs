@@ -18,7 +18,11 @@ public class ChatNotices
 	public static ChatNotices instance()
 	{
 		if (singleton == null)
+		{
 			singleton = new ChatNotices();
+			// A restart (another world or player) starts with no notices.
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+		}
 		return singleton;
 	}
 
