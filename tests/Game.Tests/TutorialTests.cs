@@ -62,7 +62,7 @@ public class TutorialTests
 				if ((e is FTELight || e is FTEActionButton || e is FTEBlueNextButton) && e.isVisible() && e.rect.width > 0)
 					return new Vector2(view.rect.x + e.rect.center.x, view.rect.y + e.rect.center.y);
 			}
-		return view.stepVO.touchNext ? new Vector2(320, 40) : (Vector2?)null;
+		return view.stepVO.touchNext ? view.rect.center : (Vector2?)null;
 	}
 
 	[Fact]
