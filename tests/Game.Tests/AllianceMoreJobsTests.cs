@@ -17,7 +17,7 @@ public class AllianceMoreJobsTests
 
 	// The alliance Oak Guard, its chancellor the host (the player, 1001, or Ann, 2002), with Ann a member and
 	// the player in it at the post officerType (none: 0).
-	static void OakGuard(JObject s, string host, int officerType)
+	internal static void OakGuard(JObject s, string host, int officerType)
 	{
 		Embassy(s);
 		if (officerType > 0)

@@ -14,11 +14,7 @@ public class RightsLotteryJobsTests
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) {
 			// An embassy; the player's alliance, held as chancellor, with Ann, a member.
-			s["seed"]["buildings"]["city10001"]["pos4"] = new JArray("" + Constant.Building.EMBASSY, "1", "4", "104");
-			s["seed"]["allianceDiplomacies"] = JObject.Parse("{allianceId: '50'}");
-			s["alliances"] = JObject.Parse("{'50': {allianceId: '50', name: 'Oak Guard', description: '', hostUserId: '1001', leaderName: 'Lord1001', minMight: 0,"
-				+ " minLevel: 0, officerType: 1, friendly: [], hostile: [], wall: [], members: [{userId: 2002, name: 'Ann', might: 300, cities: 1,"
-				+ " lastLogin: '2013-06-01 10:00', positionType: 4}]}}"); }))
+			AllianceMoreJobsTests.OakGuard(s, "1001", Constant.Alliance.Chancellor); }))
 		{
 			Click(run, "Alliance");
 			run.RunUntil(() => run.TopMenu() is AllianceMenu);
