@@ -48,6 +48,8 @@ public class GameRun : IDisposable
 		// restart hooks with it (the newer tutorials' manager...) do not carry over into this game.
 		if (GameMain.instance())
 			GameMain.instance().restartGame();
+		// A program starts with no world in maintenance (PopupMgr keeps the flag for the process).
+		PopupMgr.getInstance().setMaintanceFlag(false);
 		PlayerLoop.Reset();
 		Start.Setup("http://127.0.0.1:" + port + "/", Path.Combine(dir, "data"), Path.Combine(dir, "cache"), null);
 		RunUntil(up ?? CityUp, 90);

@@ -77,10 +77,6 @@ public class TutorialTests
 			while (!fte.isFinished)
 			{
 				Assert.True(taps++ < 300, "step " + fte.curStep + " stays; the screen shows: " + string.Join(" | ", PlayerLoop.DrawnTexts()) + "; menus: " + MenuMgr.getInstance().menuStack.length + " " + run.TopMenu());
-				// In some orders of the suite a tap lands on the main chrome's chat, which covers the
-				// tutorial (see the closing note); the chat is closed again.
-				if (run.TopMenu() is ChatMenu)
-					MenuMgr.getInstance().PopMenu(string.Empty);
 				run.RunUntil(delegate() { return fte.isFinished || TapPoint(fte) != null; }, 30);
 				if (fte.isFinished)
 					break;
