@@ -14,8 +14,7 @@ public class GearKnightEventJobsTests
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.GENERALS_QUARTERS, 6); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
-			See(run, "Generals' Quarters (Lv.1)");
+			OpenBuilding(run, Constant.Building.GENERALS_QUARTERS, 6, "Generals' Quarters (Lv.1)");
 			Click(run, "Posts");
 			Assert.DoesNotContain("Unassign", PlayerLoop.DrawnTexts());
 			// The last post, the builder's: the idle knight (the seed's) is offered.
@@ -72,8 +71,7 @@ public class GearKnightEventJobsTests
 			s["seed"]["items"]["i3201"] = "1"; }))
 		{
 			// The generals' quarters: the knight's Equip opens his gear.
-			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
-			See(run, "Generals' Quarters (Lv.1)");
+			OpenBuilding(run, Constant.Building.GENERALS_QUARTERS, 6, "Generals' Quarters (Lv.1)");
 			Click(run, "Knights");
 			Click(run, "Equip");
 			run.RunUntil(() => run.TopMenu() is GearMenu);

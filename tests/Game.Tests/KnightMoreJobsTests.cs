@@ -20,8 +20,7 @@ public class KnightMoreJobsTests
 			Build(s, Constant.Building.GENERALS_QUARTERS, 6);
 			s["seed"]["items"]["i361"] = "1"; }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
-			See(run, "Generals' Quarters (Lv.1)");
+			OpenBuilding(run, Constant.Building.GENERALS_QUARTERS, 6, "Generals' Quarters (Lv.1)");
 			Click(run, "Knights");
 			Click(run, "+Exp");
 			run.RunUntil(() => run.TopMenu() is GenExpBoostMenu);
@@ -45,8 +44,7 @@ public class KnightMoreJobsTests
 			s["seed"]["serverSetting"]["gearMainControl"] = "1";
 			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0, s: {}}}"); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.BLACKSMITH, 7);
-			See(run, "Blacksmith (Lv.1)");
+			OpenBuilding(run, Constant.Building.BLACKSMITH, 7, "Blacksmith (Lv.1)");
 			Click(run, "Arms");
 			See(run, "Iron Sword");
 			Assert.Contains("Arms kept:1/" + GearManager.Instance().GetStorageCount(), PlayerLoop.DrawnTexts());
@@ -70,8 +68,7 @@ public class KnightMoreJobsTests
 			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 1, ce: 0, te: 100, knight: 1, status: 0,"
 				+ " s: {a0: {i: 1, p: 1, s: 0}}}}"); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
-			See(run, "Generals' Quarters (Lv.1)");
+			OpenBuilding(run, Constant.Building.GENERALS_QUARTERS, 6, "Generals' Quarters (Lv.1)");
 			Click(run, "Knights");
 			Click(run, "Equip");
 			run.RunUntil(() => run.TopMenu() is GearMenu);
@@ -125,8 +122,7 @@ public class KnightMoreJobsTests
 			s["arms"] = JObject.Parse("{'502': {uid: 502, gid: 2001, t: 2, at: 10, hp: 40, tr: 100, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0, s: {}}}");
 			s["seed"]["items"]["i10101"] = "1"; }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.BLACKSMITH, 7);
-			See(run, "Blacksmith (Lv.1)");
+			OpenBuilding(run, Constant.Building.BLACKSMITH, 7, "Blacksmith (Lv.1)");
 			Click(run, "Arms");
 			Click(run, "Shields");
 			BlackSmithEquipTab arms = ((BlackSmithMenu)run.TopMenu()).equipTab;
@@ -156,8 +152,7 @@ public class KnightMoreJobsTests
 			s["seed"]["serverSetting"]["gearMainControl"] = "1";
 			s["fteSteps"] = new JObject(new JProperty("fte101", 1)); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.GENERALS_QUARTERS, 6);
-			See(run, "Generals' Quarters (Lv.1)");
+			OpenBuilding(run, Constant.Building.GENERALS_QUARTERS, 6, "Generals' Quarters (Lv.1)");
 			Click(run, "Knights");
 			Click(run, "Equip");
 			run.RunUntil(() => run.TopMenu() is GearMenu);

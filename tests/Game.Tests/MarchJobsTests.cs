@@ -29,8 +29,7 @@ public class MarchJobsTests
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.RALLY_SPOT, 3); Troops(s, 2, 200); SecondCity(s); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.RALLY_SPOT, 3);
-			See(run, "Rally Spot (Lv.1)");
+			OpenBuilding(run, Constant.Building.RALLY_SPOT, 3, "Rally Spot (Lv.1)");
 			RallyPointBuilding rally = (RallyPointBuilding)run.TopMenu();
 			Click(run, "March");
 			run.RunUntil(() => run.TopMenu() is MarchMenu);
@@ -89,14 +88,7 @@ public class MarchJobsTests
 			// The second kind, reinforce: a knight, troops, then the march's page.
 			Tap(run, march.mc_type.t_scroll.GetItem(1).btnSelect.GetAbsoluteRect().center);
 			Click(run, "Next");
-			string knight = General.getKnightShowName("1", 1);
-			See(run, knight);
-			Click(run, knight);
-			Click(run, "Next");
-			See(run, "Militia");
-			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
-			Click(run, "Next");
-			See(run, "Reinforce");
+			KnightAndAllMilitia(run, march, "Reinforce");
 			Click(run, "Reinforce");
 			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.OUTBOUND && run.TopMenu() == MenuMgr.getInstance().MainChrom);
 			Assert.Equal(0, Units(2));

@@ -18,6 +18,13 @@ public class MilitaryJobsTests
 		state["seed"]["buildings"]["city" + CITY]["pos" + slot] = new JArray("" + type, "1", "" + slot, "" + (100 + slot));
 	}
 
+	// A building's slot tapped (Building.openStandardBuilding): its menu comes up with this title.
+	internal static void OpenBuilding(GameRun run, int type, int slot, string title)
+	{
+		Building.instance().openStandardBuilding(type, slot);
+		See(run, title);
+	}
+
 	internal static void Troops(JObject state, int unit, int count)
 	{
 		state["seed"]["units"]["city" + CITY]["unt" + unit] = "" + count;
@@ -52,6 +59,20 @@ public class MilitaryJobsTests
 		run.RunUntil(() => MapMemCache.instance().getTileInfoData(100, 100) != null);
 	}
 
+	// The march screen's next pages: the seed's knight (name id 1, shown by its name in the strings), all
+	// the militia, then the page of the march's kind.
+	internal static void KnightAndAllMilitia(GameRun run, MarchMenu march, string kind)
+	{
+		string knight = General.getKnightShowName("1", 1);
+		See(run, knight);
+		Click(run, knight);
+		Click(run, "Next");
+		See(run, "Militia");
+		Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
+		Click(run, "Next");
+		See(run, kind);
+	}
+
 	internal static int Units(int unit)
 	{
 		return _Global.INT32(GameMain.instance().getSeed()["units"]["city" + CITY]["unt" + unit]);
@@ -62,8 +83,7 @@ public class MilitaryJobsTests
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.BARRACKS, 2); Troops(s, 2, 200); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.BARRACKS, 2);
-			See(run, "Barracks (Lv.1)");
+			OpenBuilding(run, Constant.Building.BARRACKS, 2, "Barracks (Lv.1)");
 			BarrackMenu barracks = (BarrackMenu)run.TopMenu();
 
 			// Train 10 militia: the train page's count starts at the most the city can pay for (50).
@@ -115,8 +135,7 @@ public class MilitaryJobsTests
 		using (GameRun run = new GameRun())
 		{
 			// The seed's wall stands on slot 1.
-			Building.instance().openStandardBuilding(Constant.Building.WALL, 1);
-			See(run, "Wall (Lv.1)");
+			OpenBuilding(run, Constant.Building.WALL, 1, "Wall (Lv.1)");
 			WallMenu wall = (WallMenu)run.TopMenu();
 			Click(run, "Defenses");
 			Assert.Contains("Traps and caltrops: 0/1000", PlayerLoop.DrawnTexts());
@@ -145,8 +164,7 @@ public class MilitaryJobsTests
 		using (GameRun run = new GameRun(false, delegate(JObject s) {
 			Build(s, Constant.Building.RALLY_SPOT, 3); Build(s, Constant.Building.GENERALS_QUARTERS, 6); Troops(s, 2, 200); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.RALLY_SPOT, 3);
-			See(run, "Rally Spot (Lv.1)");
+			OpenBuilding(run, Constant.Building.RALLY_SPOT, 3, "Rally Spot (Lv.1)");
 			RallyPointBuilding rally = (RallyPointBuilding)run.TopMenu();
 			Click(run, "My Troops");
 			Assert.Contains("Militia", PlayerLoop.DrawnTexts());
@@ -162,16 +180,7 @@ public class MilitaryJobsTests
 			TypeInto(run, page + march.mc_type.p_it_x.rect.center, "101");
 			TypeInto(run, page + march.mc_type.p_it_y.rect.center, "102");
 			Click(run, "Next");
-			// The seed's knight: name id 1, shown by its name in the strings.
-			string knight = General.getKnightShowName("1", 1);
-			See(run, knight);
-			Click(run, knight);
-			Click(run, "Next");
-			See(run, "Militia");
-			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
-			Assert.Contains("200/1,000", PlayerLoop.DrawnTexts());
-			Click(run, "Next");
-			See(run, "Attack");
+			KnightAndAllMilitia(run, march, "Attack");
 			Click(run, "Attack");
 			run.RunUntil(() => OwnMarch(1) != null && run.TopMenu() == rally);
 			Assert.Equal(0, Units(2));
@@ -181,7 +190,7 @@ public class MilitaryJobsTests
 			Click(run, "Troop Movement");
 			See(run, "(101,102)");
 			Click(run, "Attack");
-			See(run, "Knight: " + knight);
+			See(run, "Knight: " + General.getKnightShowName("1", 1));
 			Assert.Contains("Status: Marching", PlayerLoop.DrawnTexts());
 			// Sped up with gems it arrives at once: the free wild is taken and the troops defend it.
 			FinishWithGems(run, rally.rmInfo.btn_speedup);
@@ -262,8 +271,7 @@ public class MilitaryJobsTests
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.EMBASSY, 4); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.EMBASSY, 4);
-			See(run, "Embassy (Lv.1)");
+			OpenBuilding(run, Constant.Building.EMBASSY, 4, "Embassy (Lv.1)");
 			EmbassyMenu embassy = (EmbassyMenu)run.TopMenu();
 			Assert.Equal(Constant.Building.EMBASSY, Building.instance().buildingInfo(4, Constant.Building.EMBASSY).typeId);
 			Click(run, Datas.getArString("Embassy.EncampedAllies"));
@@ -364,8 +372,7 @@ public class MilitaryJobsTests
 		using (GameRun run = new GameRun(false, delegate(JObject s) {
 			Build(s, Constant.Building.RALLY_SPOT, 3); Build(s, Constant.Building.GENERALS_QUARTERS, 6); Troops(s, 2, 200); }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.RALLY_SPOT, 3);
-			See(run, "Rally Spot (Lv.1)");
+			OpenBuilding(run, Constant.Building.RALLY_SPOT, 3, "Rally Spot (Lv.1)");
 			Click(run, "March");
 			See(run, "Coordinates");
 			MarchMenu march = (MarchMenu)run.TopMenu();

@@ -24,14 +24,7 @@ public class MiscJobsTests
 			Click(run, "Attack");
 			run.RunUntil(() => run.TopMenu() is MarchMenu);
 			MarchMenu march = (MarchMenu)run.TopMenu();
-			string knight = General.getKnightShowName("1", 1);
-			See(run, knight);
-			Click(run, knight);
-			Click(run, "Next");
-			See(run, "Militia");
-			Tap(run, ((MarchResourceItem2)march.scroll_troop.GetItem(0)).btn_max.GetAbsoluteRect().center);
-			Click(run, "Next");
-			See(run, "Attack");
+			KnightAndAllMilitia(run, march, "Attack");
 			Click(run, "Attack");
 			// One militia against the wild's defenders: asked first; OK sends the march.
 			See(run, Datas.getArString("March.newUserWild" + _Global.INT32(tile["tileLevel"])));

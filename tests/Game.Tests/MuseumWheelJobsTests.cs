@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
+using static MilitaryJobsTests;
 using static Player;
 
 // The museum and the games of chance as a returning player does them, against the game server's
@@ -16,8 +17,7 @@ public class MuseumWheelJobsTests
 			s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("18", "1", "5", "105");
 			s["seed"]["items"]["i20411"] = "2"; s["seed"]["items"]["i20412"] = "2"; }))
 		{
-			Building.instance().openStandardBuilding(Constant.Building.MUSEUM, 5);
-			See(run, "Museum (Lv.1)");
+			OpenBuilding(run, Constant.Building.MUSEUM, 5, "Museum (Lv.1)");
 			Click(run, "Artifacts");
 			See(run, "Old Crown");
 			Assert.Contains("Owned: <color=white>2</color>/1", PlayerLoop.DrawnTexts());
