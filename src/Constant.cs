@@ -72,14 +72,14 @@ public class Constant
 		public const int LABORFORCE = 7;
 	}
 
-	// Item ids of the production boosts of each resource.
+	// Item ids of the production boosts of each resource (a week's, a month's).
 	public class ResourceBoostIds
 	{
-		public static readonly int[] GOLD = { 101 };
-		public static readonly int[] FOOD = { 111 };
-		public static readonly int[] LUMBER = { 121 };
-		public static readonly int[] STONE = { 131 };
-		public static readonly int[] IRON = { 141 };
+		public static readonly int[] GOLD = { 101, 102 };
+		public static readonly int[] FOOD = { 111, 112 };
+		public static readonly int[] LUMBER = { 121, 122 };
+		public static readonly int[] STONE = { 131, 132 };
+		public static readonly int[] IRON = { 141, 142 };
 	}
 
 	// Troop tables, also the prefix of their seed keys ("unt1", "fort51").

@@ -4,8 +4,9 @@ using UnityEngine;
 using Xunit;
 
 // The city's jobs as a returning player does them: taps on the city and field slots, the build and
-// building menus, the build queue and its speed-ups, research, the palace, the resource and building
-// screens, quests, level up, the workshop and the city switch, against the game server's stand-in.
+// building menus, the build queue and its speed-ups, a building demolished with the shop's tool, research,
+// the palace, the resource and building screens, quests, level up, the workshop and the city switch,
+// against the game server's stand-in.
 public class CityJobsTests
 {
 	// A tap on what stands on a slot (the engine's ray hits its box); the menu opens when the tap's flash is over.
@@ -157,6 +158,41 @@ public class CityJobsTests
 			Click(run, "Change Tax Rate");
 			run.RunUntil(() => PlayerLoop.DrawnTexts().Contains("The tax rate has been changed."));
 			Assert.Equal(100, _Global.INT32(Seed["citystats"]["city10001"]["gold"][_Global.ap + 1]));
+		}
+	}
+
+	[Fact]
+	public void ADemolitionToolBoughtInTheShopDemolishesABuilding()
+	{
+		// A villa of level 2 (Demolish is offered past level 1).
+		using (GameRun run = new GameRun(false, s => { s["seed"]["buildings"]["city10001"]["pos5"] = new JArray("5", "2", "5", "205"); }))
+		{
+			// Without the tool, Demolish offers the shop: its general list sells the tool for 20 gems.
+			Tap(run, 5);
+			Click(run, "Demolish");
+			Click(run, "Buy");
+			Assert.IsType<InventoryMenu>(run.TopMenu());
+			Player.See(run, "Demolition Tool");
+			InventoryObj tool = (InventoryObj)((InventoryMenu)run.TopMenu()).shopList.GetItem(0);
+			Assert.Equal("Demolition Tool", tool.title.txt);
+			TapAt(run, tool.btnSelect.GetAbsoluteRect().center);
+			Assert.Equal(1L, MyItems.instance().countForItem(9));
+			Assert.Equal(80L, Payment.instance().DisplayGems);
+			Input.PressKey(KeyCode.Escape);
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+			Player.Ready(run);
+
+			// With it, the villa goes at once, on the screen and on the server; the tool is used up.
+			Tap(run, 5);
+			Click(run, "Demolish");
+			Click(run, "OK");
+			run.RunUntil(() => Slot(5) == null && GameMain.instance().getCityController().transform.Find("5") != null);
+			Assert.Equal(0L, MyItems.instance().countForItem(9));
+			JObject server = run.ServerState();
+			Assert.Null(server["seed"]["buildings"]["city10001"]["pos5"]);
+			Assert.Equal(0L, (long)server["seed"]["items"]["i9"]);
+			Tap(run, 5);
+			Assert.IsType<CreatBuilding>(run.TopMenu());
 		}
 	}
 

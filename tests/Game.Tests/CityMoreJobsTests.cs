@@ -45,8 +45,8 @@ public class CityMoreJobsTests
 		{
 			// With no buff running, the icons' button is their last slot.
 			Tap(run, MenuMgr.getInstance().MainChrom.buffObj.iconBuff5.rect.center);
-			See(run, "Gold production +25%");
-			Click(run, "Gold production +25%");
+			See(run, "Gold production +100%");
+			Click(run, "Gold production +100%");
 			See(run, "Owned: 1");
 			Click(run, "Use");
 			// The server's seven days count down on the buff's page; the boost is used up.

@@ -6,7 +6,7 @@ using static Player;
 
 // The museum and the games of chance as a returning player does them, against the game server's
 // stand-in: the museum's artifacts (a set of pieces claimed for its artifact), the wheel game (one
-// turn with a wheel token) and the gamble (the day's free play).
+// turn with a wheel token) and the gamble (the day's free play, a play with a token and one bought with gems).
 public class MuseumWheelJobsTests
 {
 	[Fact]
@@ -72,19 +72,51 @@ public class MuseumWheelJobsTests
 			run.RunUntil(() => run.TopMenu() is GambleMenu);
 			GambleMenu gamble = (GambleMenu)run.TopMenu();
 			Click(run, "Play Free");
-			See(run, "Choose a box.");
-			Tap(run, gamble.btnBox5.GetAbsoluteRect().center);
-			See(run, "OK");
-			// The server's prize, named under the opened box, is in the player's items.
-			string prize = null;
-			foreach (object key in _Global.GetObjectKeys(GameMain.instance().getSeed()["items"]))
-				if (Datas.getArString("itemName." + key) == gamble.giftName.txt)
-					prize = (string)key;
-			Assert.NotNull(prize);
-			Assert.Equal(1, MyItems.instance().countForItem(prize.Substring(1)));
+			OpenABox(run, gamble);
 			// The free play is used: the next costs gems.
-			Click(run, "OK");
 			run.RunUntil(() => PlayerLoop.DrawnTexts().Exists(s => s.EndsWith("Cost: 5 Gems\nYou Own: 0 Token")));
 		}
+	}
+
+	[Fact]
+	public void AGamblePlayTakesATokenAndOneBoughtWithGems()
+	{
+		using (GameRun run = new GameRun(false, s => { s["seed"]["items"]["i599"] = "1"; }))
+		{
+			// My items' token opens the gamble; a play takes it.
+			Click(run, "Inventory");
+			run.RunUntil(() => run.TopMenu() is InventoryMenu);
+			Click(run, "My Items");
+			See(run, "Gamble Token");
+			Tap(run, ((InventoryObj2)((InventoryMenu)run.TopMenu()).myItemList.GetItem(0)).btnSelect.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is GambleMenu);
+			GambleMenu gamble = (GambleMenu)run.TopMenu();
+			Click(run, "Play");
+			OpenABox(run, gamble);
+			// With none left, the buy button (its text Play) takes 5 gems for one.
+			Assert.Contains("A play takes 1 token.\nCost: 5 Gems\nYou Own: 0 Token", PlayerLoop.DrawnTexts());
+			Tap(run, gamble.btnBuyAndPlay.GetAbsoluteRect().center);
+			OpenABox(run, gamble);
+			Assert.Equal(95L, Payment.instance().DisplayGems);
+			Assert.Equal("95", (string)run.ServerState()["seed"]["player"]["gems"]);
+		}
+	}
+
+	// A box of the gamble opened: the server's prize, named under the box, is in the player's items, and the
+	// tokens left are the server's.
+	static void OpenABox(GameRun run, GambleMenu gamble)
+	{
+		See(run, "Choose a box.");
+		Tap(run, gamble.btnBox5.GetAbsoluteRect().center);
+		See(run, "OK");
+		string prize = null;
+		foreach (object key in _Global.GetObjectKeys(GameMain.instance().getSeed()["items"]))
+			if (Datas.getArString("itemName." + key) == gamble.giftName.txt)
+				prize = (string)key;
+		Assert.NotNull(prize);
+		JObject server = run.ServerState();
+		foreach (string item in new[] { prize, "i599" })
+			Assert.Equal((long)(server["seed"]["items"][item] ?? 0), MyItems.instance().countForItem(item.Substring(1)));
+		Click(run, "OK");
 	}
 }
