@@ -1211,7 +1211,7 @@ public class MyItems
 					string contentText = string.Format(Datas.getArString("Gear.GearNotUnlock"), tmpArray[0], tmpArray[1], tmpArray[2], tmpArray[3]);
 					confirmDialog.setButtonText(Datas.getArString("Gear.GearNotUnlockButton"), Datas.getArString("Common.Cancel"));
 					
-					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Gear.GearNotUnlock"), string.Empty,
+					MenuMgr.getInstance().PushConfirmDialog(contentText, string.Empty,
 					                                        null, null);
 				}
 			});
