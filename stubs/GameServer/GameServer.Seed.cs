@@ -511,7 +511,7 @@ public partial class GameServer
 
 	/// <summary>What changed since the seed: the cities' figures, gems, might, troops, wall defences, the
 	/// slots to add, the marches' news (all the player's marches when forceMarchUpdate), the free march
-	/// slots and the mail flags.</summary>
+	/// slots, the mail flags and the wheel game while one runs.</summary>
 	static object UpdateSeedReply(Request r)
 	{
 		JObject news = (JObject)state["marchNews"] ?? new JObject();
@@ -527,7 +527,7 @@ public partial class GameServer
 				if (L(m.Value["marchStatus"]) == 4)
 					Node(free, city.Name)[m.Name] = m.Value;
 		JObject mail = Node(state, "mail");
-		return Ok(new JObject {
+		JObject reply = Ok(new JObject {
 			{ "resmicrotime", Now() }, { "artifactSets", new JObject() }, { "updateSeed", CityUpdate(null, true) },
 			{ "gemBalance", L(Seed["player"]["gems"]) }, { "updateMight", L(Seed["player"]["might"]) },
 			{ "city_unit_count", UnitCounts() }, { "fortifications", Seed["fortifications"] },
@@ -535,6 +535,10 @@ public partial class GameServer
 			{ "updateMarch", news }, { "outgoing_marches", free }, { "cityWilderness", Seed["wilderness"] },
 			{ "hasNewReport", mail["newReport"] != null }, { "hasNewReceiveMail", mail["newInbox"] != null },
 			{ "hasNewSentMail", mail["newOutbox"] != null } });
+		// The client takes the wheel game from every reply (none there: the wheel is over).
+		if (L(Seed.SelectToken("wheelgame.endtime")) > Now())
+			reply["wheelgame"] = Seed["wheelgame"];
+		return reply;
 	}
 
 	static object WarmStart(Request r)

@@ -6,7 +6,7 @@ using static Player;
 
 // The museum and the games of chance as a returning player does them, against the game server's
 // stand-in: the museum's artifacts (a set of pieces claimed for its artifact), the wheel game (one
-// turn with a wheel token) and the gamble (the day's free play).
+// turn with a wheel token, and another a minute later) and the gamble (the day's free play).
 public class MuseumWheelJobsTests
 {
 	[Fact]
@@ -31,35 +31,63 @@ public class MuseumWheelJobsTests
 		}
 	}
 
+	// Wheel 1 runs three days more; its segments (the server's state) are all 24-hour speedups (item 7); the player holds wheel tokens.
+	static GameRun WheelRun(string tokens)
+	{
+		return new GameRun(false, s => {
+			s["seed"]["wheelgame"] = new JObject { { "wheelid", 1 }, { "endtime", (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3 * 86400).ToString() } };
+			s["seed"]["items"]["i9001"] = tokens;
+			s["wheel"] = new JObject { { "1", new JArray(7, 7, 7, 7, 7, 7, 7, 7) } }; });
+	}
+
+	// The spin button (a token pays for the turn), then a quick swipe along the wheel's rim: it spins, stops on the
+	// server's prize and shows it.
+	static void Spin(GameRun run, WheelGameMenu wheel)
+	{
+		Tap(run, wheel.btnSpin.GetAbsoluteRect().center);
+		See(run, "Swipe the wheel to spin it!");
+		Vector2 centre = wheel.rect.position + wheel.lbWheelPanel.rect.center;
+		Input.PressMouse(centre.x - 200, centre.y);
+		for (int i = 1; i <= 5; i++)
+			Input.MoveMouse(centre.x - 200 * Mathf.Cos(i * 0.3f), centre.y - 200 * Mathf.Sin(i * 0.3f));
+		Input.ReleaseMouse(centre.x - 200 * Mathf.Cos(1.5f), centre.y - 200 * Mathf.Sin(1.5f));
+		run.RunUntil(() => run.TopMenu() is WheelGameChestPopMenu, 60);
+		See(run, "You won 24-Hour Speedup!");
+		See(run, "OK");
+	}
+
 	[Fact]
 	public void TheWheelTurnsOnceForAWheelTokenAndItsPrizeComesIn()
 	{
-		// Wheel 1 runs three days more; its segments (the server's state) are all 24-hour speedups (item 7).
-		using (GameRun run = new GameRun(false, s => {
-			s["seed"]["wheelgame"] = new JObject { { "wheelid", 1 }, { "endtime", (System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3 * 86400).ToString() } };
-			s["seed"]["items"]["i9001"] = "1";
-			s["wheel"] = new JObject { { "1", new JArray(7, 7, 7, 7, 7, 7, 7, 7) } }; }))
+		using (GameRun run = WheelRun("1"))
 		{
-			// The main chrome's wheel button; the token pays for the turn.
+			// The main chrome's wheel button.
 			Tap(run, MenuMgr.getInstance().MainChrom.btnWheelGame.GetAbsoluteRect().center);
 			See(run, "You own 1 wheel tokens.");
-			WheelGameMenu wheel = (WheelGameMenu)run.TopMenu();
-			Tap(run, wheel.btnSpin.GetAbsoluteRect().center);
-			See(run, "Swipe the wheel to spin it!");
+			Spin(run, (WheelGameMenu)run.TopMenu());
 			Assert.Equal(0, MyItems.instance().countForItem(9001));
-
-			// A quick swipe along the rim: the wheel spins, stops on the server's prize and shows it.
-			Vector2 centre = wheel.rect.position + wheel.lbWheelPanel.rect.center;
-			Input.PressMouse(centre.x - 200, centre.y);
-			for (int i = 1; i <= 5; i++)
-				Input.MoveMouse(centre.x - 200 * Mathf.Cos(i * 0.3f), centre.y - 200 * Mathf.Sin(i * 0.3f));
-			Input.ReleaseMouse(centre.x - 200 * Mathf.Cos(1.5f), centre.y - 200 * Mathf.Sin(1.5f));
-			run.RunUntil(() => run.TopMenu() is WheelGameChestPopMenu, 60);
-			See(run, "You won 24-Hour Speedup!");
 			Assert.Equal(1, MyItems.instance().countForItem(7));
-			See(run, "OK");
 			Click(run, "OK");
 			See(run, "Tap the chest to see its grand prize.");
+		}
+	}
+
+	[Fact]
+	public void TheWheelTurnsAgainAMinuteLater()
+	{
+		using (GameRun run = WheelRun("2"))
+		{
+			Tap(run, MenuMgr.getInstance().MainChrom.btnWheelGame.GetAbsoluteRect().center);
+			See(run, "You own 2 wheel tokens.");
+			WheelGameMenu wheel = (WheelGameMenu)run.TopMenu();
+			Spin(run, wheel);
+			Click(run, "OK");
+			// A minute on (the seed's updates come every 30 seconds) the wheel still runs and turns for the second token.
+			float later = Time.time + 60;
+			run.RunUntil(() => Time.time > later, 60);
+			Spin(run, wheel);
+			Assert.Equal(0, MyItems.instance().countForItem(9001));
+			Assert.Equal(2, MyItems.instance().countForItem(7));
 		}
 	}
 
