@@ -277,6 +277,8 @@ public class EmailMenu : ComposedMenu
 			EmailItem row = obj as EmailItem;
 			if (row == null || !row.isSelect)
 				continue;
+			// Unpicked once sent: a row the server keeps is not picked in the next edit mode.
+			row.btnNewMultiSelect.selected = false;
 			string box = BoxType(type, row.isSysBox);
 			ids[box] = ids[box] == null ? row.id + "" : ids[box] + "," + row.id;
 		}

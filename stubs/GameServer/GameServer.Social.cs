@@ -1,10 +1,10 @@
 // Stands in for the game's server (see GameServer.cs): the player among others. The account, the
-// player's profile, worlds and leaderboard, settings, the alliance (the ones the player founds, and
-// those the state gives: other members, whose profile and post are kept, or another player's alliance,
-// which keeps the player's request to join), chat (kept in the state; a reader gets the lines of others,
-// the client shows its own as it sends them), private chat, the maintenance chat, mail and reports,
-// bookmarks, the tutorial's progress, and the push service's JSON-RPC endpoint (KPush posts its pings
-// to /push).
+// player's profile and those of the others the state knows (KnownPlayers), worlds and leaderboard, settings,
+// the alliance (the ones the player founds, and those the state gives: other members, whose profile and
+// post are kept, or another player's alliance, which keeps the player's request to join), chat (kept in the
+// state; a reader gets the lines of others, the client shows its own as it sends them), private chat and
+// whispers, the maintenance chat, mail and reports, bookmarks, the tutorial's progress, and the push
+// service's JSON-RPC endpoint (KPush posts its pings to /push).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
@@ -29,7 +29,7 @@ public partial class GameServer
 		handlers["pushToken"] = PushToken;
 		handlers["newFte"] = NewFte;
 		handlers["share"] = Accept;
-		handlers["reportUser"] = Accept;
+		handlers["reportUser"] = ReportUser;
 		handlers["giveHelp"] = Accept;
 		handlers["allianceHelp"] = Accept;
 		handlers["allianceResourceRequest"] = Accept;
@@ -132,7 +132,7 @@ public partial class GameServer
 		return a == null ? string.Empty : (string)a["name"];
 	}
 
-	/// <summary>The player is the only one here: another id is not found.</summary>
+	/// <summary>The request names the player himself (userId).</summary>
 	static void Me(Request r)
 	{
 		if (r.Need("userId") != Uid)
@@ -148,15 +148,73 @@ public partial class GameServer
 		return null;
 	}
 
+	/// <summary>The other players the state knows, by userId: {userId, name, might, title, cities, allianceId, allianceName,
+	/// officerType}, from the chat lines and the letters they wrote, the seed's players (u<id>: n, t, m, a) and the
+	/// alliances kept here (their chancellor, their members with their post, and those who ask to join).</summary>
+	static JObject KnownPlayers()
+	{
+		JObject known = new JObject();
+		foreach (JObject c in List("chats"))
+			Know(known, (string)c["userId"], c["name"]);
+		foreach (JObject m in Box("inbox"))
+			if (L(m["isSys"]) == 0)
+				Know(known, (string)m["userId"], m["displayName"])["allianceName"] = m["allianceName"];
+		foreach (JProperty p in Node(Seed, "players").Properties())
+		{
+			JObject k = Know(known, p.Name.Substring(1), p.Value["n"]);
+			k["title"] = L(p.Value["t"]);
+			k["might"] = L(p.Value["m"]);
+			k["allianceId"] = L(p.Value["a"]);
+			if (L(p.Value["a"]) != 0)
+				k["allianceName"] = Alliances[L(p.Value["a"]).ToString()]?["name"] ?? Seed.SelectToken("allianceNames.a" + L(p.Value["a"])) ?? string.Empty;
+		}
+		foreach (JProperty a in Alliances.Properties())
+		{
+			foreach (JObject m in Others((JObject)a.Value))
+			{
+				JObject k = Know(known, m["userId"].ToString(), m["name"]);
+				k["might"] = L(m["might"]);
+				k["cities"] = L(m["cities"]);
+				k["officerType"] = L(m["positionType"]);
+				k["allianceId"] = L(a.Value["allianceId"]);
+				k["allianceName"] = a.Value["name"];
+			}
+			JObject host = Know(known, a.Value["hostUserId"].ToString(), a.Value["leaderName"]);
+			host["officerType"] = 1;
+			host["allianceId"] = L(a.Value["allianceId"]);
+			host["allianceName"] = a.Value["name"];
+			foreach (JObject q in (a.Value["requests"] as JArray) ?? new JArray())
+				Know(known, q["userId"].ToString(), q["name"])["might"] = L(q["might"]);
+		}
+		known.Remove(Uid);
+		return known;
+	}
+
+	static JObject Know(JObject known, string userId, JToken name)
+	{
+		JObject k = known[userId] as JObject;
+		if (k == null)
+			known[userId] = k = new JObject {
+				{ "userId", L(userId) }, { "might", 0 }, { "title", 1 }, { "cities", 1 }, { "allianceId", 0 }, { "allianceName", string.Empty },
+				{ "officerType", 0 }, { "isMVP", false }, { "coords", new JArray() } };
+		k["name"] = name;
+		return k;
+	}
+
+	/// <summary>The player the request names (userId): the player himself or one the state knows.</summary>
+	static JObject UserOf(Request r)
+	{
+		string id = r.Need("userId");
+		JObject k = id == Uid ? GeneralInfo() : KnownPlayers()[id] as JObject;
+		if (k == null)
+			throw new BadRequest("no player " + id);
+		return k;
+	}
+
 	static object GetUserInfo(Request r)
 	{
-		Me(r);
 		JObject a = MyAlliance();
-		return Ok(new JObject {
-			{ "userInfo", new JArray(new JObject {
-				{ "userId", Uid }, { "name", PlayerName }, { "allianceId", a == null ? 0 : L(a["allianceId"]) }, { "allianceName", AllianceName() },
-				{ "might", L(Seed["player"]["might"]) }, { "title", L(Seed["player"]["title"]) } }) },
-			{ "userOfficerType", a == null ? 0 : L(a["officerType"]) } });
+		return Ok(new JObject { { "userInfo", new JArray(UserOf(r)) }, { "userOfficerType", a == null ? 0 : L(a["officerType"]) } });
 	}
 
 	static JObject GeneralInfo()
@@ -173,14 +231,7 @@ public partial class GameServer
 
 	static object GetUserGeneralInfo(Request r)
 	{
-		JObject m = OtherMember(r.Need("userId"));
-		if (m != null)
-			return Ok(new JObject { { "userInfo", new JObject {
-				{ "userId", L(m["userId"]) }, { "name", m["name"] }, { "might", L(m["might"]) }, { "title", 1 }, { "cities", L(m["cities"]) },
-				{ "allianceId", L(MyAlliance()["allianceId"]) }, { "allianceName", AllianceName() }, { "officerType", L(m["positionType"]) },
-				{ "isMVP", false }, { "coords", new JArray() } } } });
-		Me(r);
-		return Ok(new JObject { { "userInfo", GeneralInfo() } });
+		return Ok(new JObject { { "userInfo", UserOf(r) } });
 	}
 
 	/// <summary>The help pages (1 FAQ, 2 contact, 3 forum) are addressed on this server.</summary>
@@ -499,9 +550,12 @@ public partial class GameServer
 		return Ok(new JObject());
 	}
 
-	/// <summary>A letter to the alliance reaches its members' inboxes (the player's).</summary>
+	/// <summary>A letter to one player (type "user": toIds his userId) goes as a letter does (Post); one to the alliance
+	/// reaches its members' inboxes (the player's).</summary>
 	static object AllianceSendMessage(Request r)
 	{
+		if (r.Need("type") == "user")
+			return Post(r.Need("toIds"), r.Get("subject", string.Empty), r.Get("message", string.Empty));
 		MyAllianceOrFail();
 		Deliver(r.Get("subject", string.Empty), r.Get("message", string.Empty), 2);
 		return Ok(new JObject());
@@ -525,24 +579,26 @@ public partial class GameServer
 
 	#region chat
 
-	/// <summary>The chat lines (state.chats): {id, channel 1 global, 2 alliance, 3 whisper, 5 officers, userId, name, to, message, time, additionalInfo}.</summary>
+	/// <summary>The chat lines (state.chats): {id, channel 1 global, 2 alliance, 5 officers, userId, name, message, time, additionalInfo};
+	/// the whispers (channel 3) are the private lines that others wrote to the player (state.privateChats).</summary>
 	static object GetChat(Request r)
 	{
-		JObject news = new JObject(), next = new JObject();
+		JObject news = new JObject(), next = new JObject(), known = KnownPlayers();
 		JObject a = MyAlliance();
 		for (int ch = 1; ch <= 5; ch++)
 		{
 			long from = L(r.Get("c" + ch)), newest = from;
 			JArray lines = new JArray();
-			foreach (JObject c in List("chats"))
+			foreach (JObject c in List(ch == 3 ? "privateChats" : "chats"))
 			{
-				if (L(c["channel"]) != ch || L(c["id"]) <= from)
+				if (ch != 3 && L(c["channel"]) != ch || L(c["id"]) <= from)
 					continue;
 				newest = Math.Max(newest, L(c["id"]));
-				if ((string)c["userId"] == Uid || ch == 3 && (string)c["to"] != PlayerName)
+				string writer = (string)(c["userId"] ?? c["from"]);
+				if (writer == Uid || ch == 3 && ((string)c["to"] != Uid || known[writer] == null))
 					continue;
-				lines.Add(new JArray(c["name"], string.Empty, string.Empty, c["message"], c["userId"], "0", L(c["id"]), L(c["time"]),
-					a == null ? 0 : L(a["allianceId"]), AllianceName(), 0, c["additionalInfo"]));
+				lines.Add(new JArray(c["name"] ?? known[writer]["name"], string.Empty, string.Empty, c["message"], writer, "0", L(c["id"]), L(c["time"]),
+					a == null ? 0 : L(a["allianceId"]), AllianceName(), 0, c["additionalInfo"] ?? string.Empty));
 			}
 			news[ch.ToString()] = lines;
 			next[ch.ToString()] = newest;
@@ -560,26 +616,38 @@ public partial class GameServer
 		return o;
 	}
 
-	/// <summary>A line to a channel; a whisper names its reader (toName), who is found only if it is the player.</summary>
+	/// <summary>A line to a channel; a whisper (3) is a private line to the player it names (toName), if the state knows
+	/// him (recipientId 0: no such player), who is not online.</summary>
 	static object SendChat(Request r)
 	{
 		int ch = r.NeedInt("type");
-		string comment = r.Need("comment"), to = r.Get("toName", string.Empty);
+		string comment = r.Need("comment");
 		if ((ch == 2 || ch == 5) && MyAlliance() == null)
 			return Error("not in an alliance", "3000");
-		long id = NewId();
-		List("chats").Add(new JObject {
-			{ "id", id }, { "channel", ch }, { "userId", Uid }, { "name", PlayerName }, { "to", to }, { "message", comment },
-			{ "time", Now() }, { "additionalInfo", r.Get("additionalInfo", string.Empty) } });
-		JObject reply = new JObject();
 		if (ch == 3)
 		{
-			bool me = string.Equals(to, PlayerName, StringComparison.OrdinalIgnoreCase);
-			reply["data"] = new JObject { { "recipientId", me ? L(state["tvuid"]) : 0 }, { "online", me ? 1 : 0 }, { "newChatId", id } };
+			string reader = PlayerId(r.Get("toName", string.Empty));
+			return Ok(new JObject { { "data", new JObject {
+				{ "recipientId", L(reader) }, { "online", reader == Uid ? 1 : 0 }, { "newChatId", reader == null ? 0 : PrivateLine(reader, comment) } } } });
 		}
-		else if (ch == 2 || ch == 5)
+		List("chats").Add(new JObject {
+			{ "id", NewId() }, { "channel", ch }, { "userId", Uid }, { "name", PlayerName }, { "message", comment },
+			{ "time", Now() }, { "additionalInfo", r.Get("additionalInfo", string.Empty) } });
+		JObject reply = new JObject();
+		if (ch == 2 || ch == 5)
 			reply["allianceOfficer"] = Officers();
 		return Ok(reply);
+	}
+
+	/// <summary>The userId of the player with that name: the player or one the state knows; null if none.</summary>
+	static string PlayerId(string name)
+	{
+		if (string.Equals(name, PlayerName, StringComparison.OrdinalIgnoreCase))
+			return Uid;
+		foreach (JProperty p in KnownPlayers().Properties())
+			if (string.Equals((string)p.Value["name"], name, StringComparison.OrdinalIgnoreCase))
+				return p.Name;
+		return null;
 	}
 
 	/// <summary>The maintenance chat (state.maintenanceChat): get gives the lines after chatId, send adds one.</summary>
@@ -607,36 +675,67 @@ public partial class GameServer
 			{ "interval", 10 }, { "entry", entry } });
 	}
 
-	/// <summary>Private chat (state.privateChats: {id, from, to, message, time}): list and detail give what others
-	/// wrote to the player, send keeps the line, delete forgets the conversations.</summary>
+	/// <summary>Private chat (state.privateChats: {id, from, to (userIds), message, time}). list gives the lines that others
+	/// the state knows wrote to the player, by writer (players: {playerName, allianceName}; data: {newChats: {id: [message,
+	/// time]}}), after the newest line the client has of each conversation (recipient<i>, chatId<i>); detail gives one
+	/// writer's after lastChatId; send keeps the player's line; delete forgets the conversations up to the line named.</summary>
 	static object PrivateChat(Request r)
 	{
-		JArray lines = List("privateChats");
 		string type = r.Need("type");
 		if (type == "send")
-		{
-			long id = NewId();
-			lines.Add(new JObject { { "id", id }, { "from", Uid }, { "to", r.Need("recipient") }, { "message", r.Need("comment") }, { "time", Now() } });
-			return Ok(new JObject { { "recipient", r.NeedInt("recipient") }, { "chatId", id } });
-		}
+			return Ok(new JObject { { "recipient", r.NeedInt("recipient") }, { "chatId", PrivateLine(r.Need("recipient"), r.Need("comment")) } });
+		JObject known = KnownPlayers();
 		if (type == "detail")
 		{
 			string other = r.Need("userId");
-			if (other != Uid)
+			if (known[other] == null)
 				throw new BadRequest("no player " + other);
-			return Ok(new JObject { { "userId", L(other) }, { "displayName", PlayerName }, { "allianceName", AllianceName() }, { "data", new JObject() } });
+			return Ok(new JObject { { "userId", L(other) }, { "displayName", known[other]["name"] }, { "allianceName", known[other]["allianceName"] },
+				{ "data", PrivateLines(other, L(r.Get("lastChatId"))) } });
 		}
+		Dictionary<string, long> upTo = new Dictionary<string, long>();
+		for (int i = 0; i < r.Int(type == "delete" ? "deleteCount" : "conversationCount"); i++)
+			upTo[r.Need("recipient" + i)] = L(r.Get("chatId" + i));
 		if (type == "delete")
 		{
-			for (int i = 0; i < r.Int("deleteCount"); i++)
-				foreach (JToken line in new List<JToken>(lines))
-					if ((string)line["to"] == r.Get("recipient" + i) && L(line["id"]) <= L(r.Get("chatId" + i)))
-						line.Remove();
+			foreach (JToken line in new List<JToken>(List("privateChats")))
+			{
+				string other = (string)line["from"] == Uid ? (string)line["to"] : (string)line["to"] == Uid ? (string)line["from"] : null;
+				if (other != null && upTo.ContainsKey(other) && L(line["id"]) <= upTo[other])
+					line.Remove();
+			}
 			return Ok(new JObject());
 		}
 		if (type != "list")
 			throw new BadRequest("unknown type " + type);
-		return Ok(new JObject { { "players", new JObject() }, { "data", new JObject() } });
+		JObject players = new JObject(), data = new JObject();
+		foreach (JProperty p in known.Properties())
+		{
+			JObject lines = PrivateLines(p.Name, upTo.ContainsKey(p.Name) ? upTo[p.Name] : 0);
+			if (lines.Count == 0)
+				continue;
+			players[p.Name] = new JObject { { "playerName", p.Value["name"] }, { "allianceName", p.Value["allianceName"] } };
+			data[p.Name] = new JObject { { "newChats", lines } };
+		}
+		return Ok(new JObject { { "players", players }, { "data", data } });
+	}
+
+	/// <summary>The lines that player wrote to the player after line id after: {id: [message, time]}.</summary>
+	static JObject PrivateLines(string writer, long after)
+	{
+		JObject lines = new JObject();
+		foreach (JObject line in List("privateChats"))
+			if ((string)line["from"] == writer && (string)line["to"] == Uid && L(line["id"]) > after)
+				lines[line["id"].ToString()] = new JArray(line["message"], L(line["time"]));
+		return lines;
+	}
+
+	/// <summary>The player's private line to another player (userId) is kept; its id.</summary>
+	static long PrivateLine(string to, string message)
+	{
+		long id = NewId();
+		List("privateChats").Add(new JObject { { "id", id }, { "from", Uid }, { "to", to }, { "message", message }, { "time", Now() } });
+		return id;
 	}
 
 	/// <summary>state.blocked / the seed's ignoreList: the players the player blocks (their mail) or ignores (their chat).</summary>
@@ -654,6 +753,14 @@ public partial class GameServer
 		return Ok(new JObject());
 	}
 
+	/// <summary>A player reported as abusive (from his chat line: chatType, chatId) is kept in state.abuseReports.</summary>
+	static object ReportUser(Request r)
+	{
+		UserOf(r);
+		List("abuseReports").Add(new JObject { { "userId", r.Need("userId") }, { "chatType", r.Get("chatType") }, { "chatId", r.Get("chatId") }, { "time", Now() } });
+		return Ok(new JObject());
+	}
+
 	static object IgnoreUserList(Request r)
 	{
 		JArray list = new JArray();
@@ -667,24 +774,29 @@ public partial class GameServer
 		string id = r.Need("userId");
 		JObject list = Node(Seed, "ignoreList");
 		if (r.Need("ignore") == "1")
-			list["u" + id] = new JObject { { "ignoreUserId", id }, { "displayName", id == Uid ? PlayerName : "Lord" + id } };
+			list["u" + id] = new JObject { { "ignoreUserId", id }, { "displayName", UserOf(r)["name"] } };
 		else
 			list.Remove("u" + id);
 		return Ok(new JObject());
 	}
 
-	/// <summary>An action on a letter: blockUser blocks its writer, delete removes it.</summary>
+	/// <summary>An action on letters (messageId: their ids, comma-separated): blockUser blocks their writers, delete removes them.</summary>
 	static object MessageAction(Request r)
 	{
 		string act = r.Need("act"), box = r.Get("boxType", "inbox");
-		JObject letter = Letter(box, r.Need("messageId"));
-		if (act == "blockUser")
-			Node(state, "blocked")[(string)letter["userId"]] = letter["displayName"];
-		else if (act == "delete")
-			letter.Remove();
-		else
-			throw new BadRequest("unknown act " + act);
-		return Ok(new JObject { { "displayName", letter["displayName"] } });
+		List<JObject> letters = new List<JObject>();
+		foreach (string id in r.Need("messageId").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			letters.Add(Letter(box, id));
+		if (letters.Count == 0)
+			throw new BadRequest("no message");
+		foreach (JObject letter in letters)
+			if (act == "blockUser")
+				Node(state, "blocked")[(string)letter["userId"]] = letter["displayName"];
+			else if (act == "delete")
+				letter.Remove();
+			else
+				throw new BadRequest("unknown act " + act);
+		return Ok(new JObject { { "displayName", letters[0]["displayName"] } });
 	}
 
 	#endregion
@@ -702,10 +814,12 @@ public partial class GameServer
 		return a;
 	}
 
-	static JObject Letter(string box, string id)
+	/// <summary>A letter of the box; the inbox's system letters (isSys 1, numbered apart) are the box "system", or the inbox's with sys.</summary>
+	static JObject Letter(string box, string id, bool sys = false)
 	{
-		foreach (JObject m in Box(box))
-			if ((string)(m["messageId"] ?? m["rid"]) == id)
+		sys = sys || box == "system";
+		foreach (JObject m in Box(box == "system" ? "inbox" : box))
+			if ((string)(m["messageId"] ?? m["rid"]) == id && (box == "outbox" || box == "report" || L(m["isSys"]) == (sys ? 1 : 0)))
 				return m;
 		throw new BadRequest("no message " + id);
 	}
@@ -742,7 +856,7 @@ public partial class GameServer
 
 	static object ViewMessage(Request r)
 	{
-		JObject m = Letter(r.Need("boxType"), r.Need("messageId"));
+		JObject m = Letter(r.Need("boxType"), r.Need("messageId"), r.Get("isSys") == "1");
 		m["messageRead"] = 1;
 		return Ok(new JObject { { "messageBody", m["body"] }, { "isInvitation", 0 }, { "destination", string.Empty }, { "displayTxt", string.Empty } });
 	}
@@ -755,22 +869,27 @@ public partial class GameServer
 		return Ok((JObject)m.DeepClone());
 	}
 
-	/// <summary>A letter to a player the seed knows (its players, u<id>.n): into the outbox, headed with the
-	/// reader's name, and into the inbox when the reader is the player.</summary>
+	/// <summary>A letter to a player by name (toName): the player himself or one the state knows.</summary>
 	static object SendMessage(Request r)
 	{
-		string to = r.Need("toName"), subject = r.Get("subject", string.Empty), body = r.Get("message", string.Empty);
-		JProperty reader = null;
-		foreach (JProperty p in ((JObject)Seed["players"]).Properties())
-			if (string.Equals((string)p.Value["n"], to, StringComparison.OrdinalIgnoreCase))
-				reader = p;
+		string to = r.Need("toName"), id = PlayerId(to);
+		if (id == null)
+			return Error("no player " + to, "404");
+		return Post(id, r.Get("subject", string.Empty), r.Get("message", string.Empty));
+	}
+
+	/// <summary>A letter to a player (userId: the player himself or one the state knows): into the outbox, headed with the
+	/// reader's name, and into the inbox when the reader is the player.</summary>
+	static JObject Post(string to, string subject, string body)
+	{
+		JObject reader = to == Uid ? GeneralInfo() : KnownPlayers()[to] as JObject;
 		if (reader == null)
 			return Error("no player " + to, "404");
-		if (reader.Name == "u" + Uid)
+		if (to == Uid)
 			Deliver(subject, body, 0);
 		Box("outbox").Add(new JObject {
-			{ "messageId", NewId().ToString() }, { "messageType", 0 }, { "messageRead", 1 }, { "displayName", reader.Value["n"] }, { "allianceName", string.Empty },
-			{ "subject", subject }, { "unixTime", Now() }, { "userId", reader.Name.Substring(1) }, { "isSystemUser", 0 }, { "body", body } });
+			{ "messageId", NewId().ToString() }, { "messageType", 0 }, { "messageRead", 1 }, { "displayName", reader["name"] }, { "allianceName", reader["allianceName"] },
+			{ "subject", subject }, { "unixTime", Now() }, { "userId", to }, { "isSystemUser", 0 }, { "body", body } });
 		Node(state, "mail")["newOutbox"] = true;
 		return Ok(new JObject());
 	}

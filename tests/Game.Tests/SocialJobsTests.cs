@@ -6,8 +6,8 @@ using static Player;
 
 // The social jobs as a returning player does them from the main chrome, against the game server's
 // stand-in: chat (the chat bar opens it; a line typed and sent; another player's line comes with
-// getChat), mail (compose and send, the outbox, an inbox letter read and deleted), the alliance (one
-// founded by a player without one, shown on the alliance screen, then left).
+// getChat), mail (compose and send, the outbox, an inbox letter read and deleted; two letters deleted at once, then a
+// system letter alone), the alliance (one founded by a player without one, shown on the alliance screen, then left).
 public class SocialJobsTests
 {
 	[Fact]
@@ -46,11 +46,7 @@ public class SocialJobsTests
 			s["mail"] = JObject.Parse("{inbox: [{messageId: '7', messageType: 0, messageRead: 0, displayName: 'Ann', allianceName: '', subject: 'Hello neighbour', "
 				+ "unixTime: 1370000000, userId: '2002', isSystemUser: 0, isSys: 0, body: 'Shall we trade wood for stone?'}]}"); }))
 		{
-			// The main chrome's Messages: the last of its row of buttons, tapped on its edge that shows.
-			Ready(run);
-			Tap(run, new Vector2(635, PlayerLoop.drawn.Find(c => c.text == "Messages").rect.center.y));
-			run.RunUntil(() => run.TopMenu() is EmailMenu);
-			EmailMenu mail = (EmailMenu)run.TopMenu();
+			EmailMenu mail = OpenMail(run);
 			See(run, "Hello neighbour");
 
 			// A letter to Ann: sent, it shows in the outbox.
@@ -73,6 +69,56 @@ public class SocialJobsTests
 			Click(run, "Edit");
 			Ready(run);
 			Tap(run, PlayerLoop.drawn.FindLast(c => c.kind == "Toggle").rect.center);
+			Click(run, "Delete");
+			See(run, "No messages.");
+			Assert.Empty(run.ServerState()["mail"]["inbox"]);
+		}
+	}
+
+	// The main chrome's Messages: the last of its row of buttons, tapped on its edge that shows.
+	static EmailMenu OpenMail(GameRun run)
+	{
+		Ready(run);
+		Tap(run, new Vector2(635, PlayerLoop.drawn.Find(c => c.text == "Messages").rect.center.y));
+		run.RunUntil(() => run.TopMenu() is EmailMenu);
+		return (EmailMenu)run.TopMenu();
+	}
+
+	// In edit mode, the check box of the row with this subject.
+	static void Pick(GameRun run, string subject)
+	{
+		Ready(run);
+		float y = PlayerLoop.drawn.Find(c => c.text == subject).rect.center.y;
+		Tap(run, PlayerLoop.drawn.Find(c => c.kind == "Toggle" && Mathf.Abs(c.rect.center.y - y) < 40).rect.center);
+	}
+
+	static JObject Letter(string id, string from, string subject, int isSys)
+	{
+		return JObject.Parse("{messageId: '" + id + "', messageType: 0, messageRead: 0, displayName: '" + from + "', allianceName: '', subject: '" + subject
+			+ "', unixTime: " + (1370000000 + isSys) + ", userId: '" + (isSys == 1 ? "0" : "2002") + "', isSystemUser: " + isSys + ", isSys: " + isSys + ", body: ''}");
+	}
+
+	[Fact]
+	public void TwoLettersAreDeletedAtOnceAndASystemLetterAlone()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			// Two letters of Ann's and a system letter (numbered apart: its id is one of the others').
+			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
+			s["mail"] = new JObject { { "inbox", new JArray(Letter("7", "Ann", "Wood", 0), Letter("8", "Ann", "Stone", 0), Letter("7", "System", "Welcome", 1)) } }; }))
+		{
+			OpenMail(run);
+			See(run, "Welcome");
+			Click(run, "Edit");
+			Pick(run, "Wood");
+			Pick(run, "Stone");
+			Click(run, "Delete");
+			run.RunUntil(() => !PlayerLoop.DrawnTexts().Contains("Wood") && !PlayerLoop.DrawnTexts().Contains("Stone"));
+			Assert.Contains("Welcome", PlayerLoop.DrawnTexts());
+			Assert.Single(run.ServerState()["mail"]["inbox"]);
+
+			// The system letter alone.
+			Click(run, "Edit");
+			Pick(run, "Welcome");
 			Click(run, "Delete");
 			See(run, "No messages.");
 			Assert.Empty(run.ServerState()["mail"]["inbox"]);
