@@ -40,7 +40,7 @@ public partial class GameServer
 		handlers["allianceGetOtherInfo"] = AllianceGetOtherInfo;
 		handlers["allianceSearch"] = AllianceSearch;
 		handlers["allianceJoin"] = AllianceJoin;
-		handlers["alliancePendingAction"] = Accept;
+		handlers["alliancePendingAction"] = AlliancePendingAction;
 		handlers["allianceLeave"] = AllianceLeave;
 		handlers["allianceNewChancellor"] = AllianceNewChancellor;
 		handlers["allianceRemoveMember"] = AllianceRemoveMember;
@@ -307,7 +307,8 @@ public partial class GameServer
 	/// <summary>The alliances founded here: state.alliances.<id> = {allianceId, name, description, hostUserId,
 	/// leaderName, minMight, minLevel, officerType (the player's post), friendly, hostile, wall, and members:
 	/// the other members, [{userId, name, might, cities, lastLogin, positionType}...], none unless the state has them;
-	/// requests: the player's requests to join another player's alliance}.</summary>
+	/// requests: the requests to join it, [{userId, name, might, subject, message}...] (the player's to another player's
+	/// alliance, others' to the player's)}.</summary>
 	static JObject Alliances { get { return Node(state, "alliances"); } }
 
 	static JArray Others(JObject a)
@@ -395,6 +396,7 @@ public partial class GameServer
 		JObject reply = new JObject { { "userIsMVP", false }, { "pendingApprovals", new JArray() }, { "allianceDiplomacies", Diplomacies() } };
 		if (a != null)
 		{
+			reply["pendingApprovals"] = (a["requests"] as JArray) ?? new JArray();
 			reply["allianceInfo"] = AllianceInfoOf(a);
 			reply["members"] = new JArray(Member());
 			foreach (JObject m in Others(a))
@@ -438,7 +440,8 @@ public partial class GameServer
 	}
 
 	/// <summary>The player joins (as a member) an alliance that has nobody: one the player founded and left. Another
-	/// player's alliance keeps the request (its requests: [{userId, name, might, subject, message}]) for its chancellor.</summary>
+	/// player's alliance keeps the request (its requests: [{userId, name, might, subject, message}]) for its chancellor,
+	/// as the player's alliance keeps those of others (its pendingApprovals).</summary>
 	static object AllianceJoin(Request r)
 	{
 		JObject a = Alliances[r.Need("allianceId")] as JObject;
@@ -456,6 +459,26 @@ public partial class GameServer
 		a["officerType"] = 4;
 		Seed["allianceDiplomacies"]["allianceId"] = a["allianceId"].ToString();
 		Diplomacies();
+		return Ok(new JObject());
+	}
+
+	/// <summary>The requests to join the player's alliance of those players (userIds, comma-separated) are answered: "approve"
+	/// makes them members, "reject" turns them away.</summary>
+	static object AlliancePendingAction(Request r)
+	{
+		JObject a = MyAllianceOrFail();
+		string action = r.Need("action");
+		List<string> ids = new List<string>(r.Need("userIds").Split(','));
+		foreach (JToken q in new List<JToken>((a["requests"] as JArray) ?? new JArray()))
+		{
+			if (!ids.Contains(q["userId"].ToString()))
+				continue;
+			q.Remove();
+			if (action == "approve")
+				((JArray)(a["members"] ?? (a["members"] = new JArray()))).Add(new JObject {
+					{ "userId", q["userId"] }, { "name", q["name"] }, { "might", L(q["might"]) }, { "cities", Math.Max(1, L(q["cities"])) },
+					{ "lastLogin", DateTimeOffset.UtcNow.ToString("yyyy-MM-dd HH:mm") }, { "positionType", 4 } });
+		}
 		return Ok(new JObject());
 	}
 
