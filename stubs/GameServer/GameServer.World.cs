@@ -193,7 +193,7 @@ public partial class GameServer
 		throw new BadRequest("no march " + mid);
 	}
 
-	/// <summary>The player's marches on the tile: defenders.u<player>.m<march>.</summary>
+	/// <summary>The player's marches on the tile: defenders.u<player>.m<march>, and the player's name (playerNames.u<player>).</summary>
 	static object ViewWilderness(Request r)
 	{
 		string tileId = r.Need("tileId"), uid = state["tvuid"].ToString();
@@ -215,7 +215,7 @@ public partial class GameServer
 			}
 		return Ok(new JObject {
 			{ "defenders", mine.Count > 0 ? new JObject { { "u" + uid, mine } } : new JObject() },
-			{ "playerNames", new JObject { { "u" + uid, AllianceName() } } } });
+			{ "playerNames", new JObject { { "u" + uid, PlayerName } } } });
 	}
 
 	/// <summary>The tile is given up; the marches on it come home (returningMarches.c<city>: [march ids]).</summary>

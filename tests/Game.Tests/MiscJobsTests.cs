@@ -167,6 +167,7 @@ public class MiscJobsTests
 			See(run, "Knight: " + knight);
 			TileTroopMenu troops = (TileTroopMenu)run.TopMenu();
 			Assert.Contains("From: 100,100", PlayerLoop.DrawnTexts());
+			Assert.Contains("Player: Lord1001", PlayerLoop.DrawnTexts());
 			// The row opens the march: its troops, and Recall sends them home.
 			Tap(run, ((TileTroopItem)troops.list.GetItem(0)).btnSelect.GetAbsoluteRect().center);
 			See(run, "Recall");
