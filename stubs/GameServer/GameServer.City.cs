@@ -52,7 +52,8 @@ public partial class GameServer
 		return Ok(fields);
 	}
 
-	/// <summary>Resources 0-4 of a cost times n (population is not spent on buildings and research).</summary>
+	/// <summary>Resources 0-4 of a cost times n (population is not spent on buildings and research); what the city lacks of
+	/// a cost taken leaves none.</summary>
 	static void PayRes(string cid, JToken cost, long n, int sign)
 	{
 		for (int i = 0; cost != null && i <= 4; i++)
@@ -108,7 +109,8 @@ public partial class GameServer
 			{ "help_cur", 0 }, { "help_max", 0 } });
 	}
 
-	/// <summary>Built at once for gems (they pay for the missing resources too).</summary>
+	/// <summary>Built at once for gems: the level's cost is taken from what the city holds, the gems pay for the time and
+	/// what the city lacks (as the client prices it).</summary>
 	static object InstantBuild(Request r)
 	{
 		string cid = CityOf(r);
@@ -117,6 +119,7 @@ public partial class GameServer
 			throw new BadRequest("no building " + type + " level " + lv);
 		string bid = lv > 1 ? r.Need("bid") : NewId().ToString();
 		AddGems(-r.NeedInt("gems"));
+		PayRes(cid, BuildingLevel(type, lv)["cost"], 1, -1);
 		UseReqs(cid, BuildingLevel(type, lv)["req"], 1, -1);
 		Node(Seed["buildings"] as JObject, "city" + cid)["pos" + pos] = new JArray(type.ToString(), lv.ToString(), pos.ToString(), bid);
 		CityFigures(cid);
@@ -314,7 +317,8 @@ public partial class GameServer
 
 	#region research and speed-ups
 
-	/// <summary>Research of a level: the research data's time and cost (d: researchData.t<tech>.l<level>), or at once for gems.</summary>
+	/// <summary>Research of a level: the research data's time and cost (d: researchData.t<tech>.l<level>), or at once for gems
+	/// (the cost is taken from what the city holds, as an instant build's).</summary>
 	static object Research(Request r)
 	{
 		string cid = CityOf(r);
@@ -325,6 +329,8 @@ public partial class GameServer
 		if (r.Get("instant") == "1")
 		{
 			AddGems(-r.NeedInt("gems"));
+			PayRes(cid, data["cost"], 1, -1);
+			UseReqs(cid, data["req"], 1, -1);
 			Node(Seed, "tech")["tch" + tid] = lv.ToString();
 			return WithCity(cid, new JObject { { "techId", tid }, { "isWorldGem", false } });
 		}

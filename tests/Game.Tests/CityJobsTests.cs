@@ -76,6 +76,8 @@ public class CityJobsTests
 			Click(run, "Build Now");
 			run.RunUntil(() => Slot(6) == "1");
 			Assert.True(Payment.instance().DisplayGems < 100);
+			// The city held the villa's cost (50 gold, 200 food, 300 wood): it is taken, the gems paid the time.
+			Assert.Equal(950, Resource.instance().getCountForTypeInSeed(Constant.ResourceType.GOLD, 10001));
 		}
 	}
 
