@@ -148,8 +148,8 @@ public partial class GameServer
 		return null;
 	}
 
-	/// <summary>The other players the state knows, by userId: {userId, name, might, title, cities, allianceId, allianceName,
-	/// officerType}, from the chat lines and the letters they wrote, the seed's players (u<id>: n, t, m, a) and the
+	/// <summary>The other players the state knows, by userId: {userId (a string, as a letter's profile reads it), name, might,
+	/// title, cities, allianceId, allianceName, officerType}, from the chat lines and the letters they wrote, the seed's players (u<id>: n, t, m, a) and the
 	/// alliances kept here (their chancellor, their members with their post, and those who ask to join).</summary>
 	static JObject KnownPlayers()
 	{
@@ -195,7 +195,7 @@ public partial class GameServer
 		JObject k = known[userId] as JObject;
 		if (k == null)
 			known[userId] = k = new JObject {
-				{ "userId", L(userId) }, { "might", 0 }, { "title", 1 }, { "cities", 1 }, { "allianceId", 0 }, { "allianceName", string.Empty },
+				{ "userId", userId }, { "might", 0 }, { "title", 1 }, { "cities", 1 }, { "allianceId", 0 }, { "allianceName", string.Empty },
 				{ "officerType", 0 }, { "isMVP", false }, { "coords", new JArray() } };
 		k["name"] = name;
 		return k;
@@ -224,7 +224,7 @@ public partial class GameServer
 		foreach (JArray c in Cities)
 			coords.Add(new JObject { { "x", L(c[2]) }, { "y", L(c[3]) } });
 		return new JObject {
-			{ "userId", L(state["tvuid"]) }, { "name", PlayerName }, { "might", L(Seed["player"]["might"]) }, { "title", L(Seed["player"]["title"]) },
+			{ "userId", Uid }, { "name", PlayerName }, { "might", L(Seed["player"]["might"]) }, { "title", L(Seed["player"]["title"]) },
 			{ "cities", Cities.Count }, { "allianceId", a == null ? 0 : L(a["allianceId"]) }, { "allianceName", AllianceName() },
 			{ "officerType", a == null ? 0 : L(a["officerType"]) }, { "isMVP", false }, { "coords", coords } };
 	}
