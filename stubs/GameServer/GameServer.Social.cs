@@ -149,8 +149,9 @@ public partial class GameServer
 	}
 
 	/// <summary>The other players the state knows, by userId: {userId (a string, as a letter's profile reads it), name, might,
-	/// title, cities, allianceId, allianceName, officerType}, from the chat lines and the letters they wrote, the seed's players (u<id>: n, t, m, a) and the
-	/// alliances kept here (their chancellor, their members with their post, and those who ask to join).</summary>
+	/// title, cities, allianceId, allianceName, officerType}, from the chat lines and the letters they wrote, the seed's
+	/// players (u<id>: n, t, m, a) and the alliances kept here (their chancellor, their members with their post, and those
+	/// who ask to join).</summary>
 	static JObject KnownPlayers()
 	{
 		JObject known = new JObject();
@@ -477,7 +478,7 @@ public partial class GameServer
 			if (action == "approve")
 				((JArray)(a["members"] ?? (a["members"] = new JArray()))).Add(new JObject {
 					{ "userId", q["userId"] }, { "name", q["name"] }, { "might", L(q["might"]) }, { "cities", Math.Max(1, L(q["cities"])) },
-					{ "lastLogin", DateTimeOffset.UtcNow.ToString("yyyy-MM-dd HH:mm") }, { "positionType", 4 } });
+					{ "lastLogin", DateTimeOffset.UtcNow.ToString("yyyy-MM-dd HH:mm") }, { "positionType", 4 } }); // 4: a member
 		}
 		return Ok(new JObject());
 	}
