@@ -54,6 +54,36 @@ public class AllianceMoreJobsTests
 	}
 
 	[Fact]
+	public void AnAllianceIsFoundByItsNameAndItsPageOpened()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "2002", 0);
+			s["alliances"]["51"] = JObject.Parse("{allianceId: '51', name: 'Iron Host', description: 'Forged in the hills', hostUserId: '3003', leaderName: 'Bo', minMight: 0, minLevel: 0}"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			Click(run, "Join an alliance");
+			See(run, "Iron Host");
+			Assert.Contains("Oak Guard", PlayerLoop.DrawnTexts());
+
+			// Two letters are too few: the search is refused.
+			AllianceInfo1 info = ((AllianceMenu)run.TopMenu()).info1;
+			Vector2 field = info.rect.position + info.alc_as_bar.rect.position + info.alc_as_bar.it_search.rect.center;
+			TypeInto(run, field, "Ir");
+			Click(run, "Search");
+			See(run, "Type at least 3 letters.");
+			Click(run, "OK");
+
+			// The name's start: only Iron Host is listed; its page.
+			TypeInto(run, field, "on");
+			Click(run, "Search");
+			run.RunUntil(() => !PlayerLoop.DrawnTexts().Contains("Oak Guard"));
+			Click(run, "Iron Host");
+			See(run, "Ask to Join");
+			Assert.Contains("Forged in the hills", PlayerLoop.DrawnTexts());
+		}
+	}
+
+	[Fact]
 	public void TheChancellorWritesToAllTheMembers()
 	{
 		using (GameRun run = new GameRun(false, s => OakGuard(s, "1001", 1)))
