@@ -280,6 +280,26 @@ public class MilitaryJobsTests
 	}
 
 	[Fact]
+	public void TheWatchTowerListsAnIncomingAttackWithItsTargetAndTime()
+	{
+		// An attack on the city, an hour away.
+		long arrival = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+		using (GameRun run = new GameRun(false, delegate(JObject s) { Build(s, Constant.Building.WATCH_TOWER, 3);
+			s["seed"]["queue_atkinc"] = JObject.Parse("{m901: {marchType: 4, toCityId: " + CITY + ", score: 3, arrivalTime: " + arrival + "}}"); }))
+		{
+			OpenBuilding(run, Constant.Building.WATCH_TOWER, 3, "Watch Tower (Lv.1)");
+			Click(run, "Incoming Attacks");
+			See(run, "Incoming Attacks: 1");
+			// The attack's row: the city it aims at and the time left, one over the other.
+			DrawnControl target = PlayerLoop.drawn.Find(c => c.text.Contains("Target: "));
+			DrawnControl time = PlayerLoop.drawn.Find(c => c.text.Contains("Arrival: "));
+			Assert.Contains("New City", target.text);
+			Assert.Matches("00:5[0-9]:[0-9][0-9]", time.text);
+			Assert.True(target.rect.width > 0 && target.rect.height > 0 && time.rect.yMin >= target.rect.yMax);
+		}
+	}
+
+	[Fact]
 	public void ABookmarkIsAddedFromTheMapRenamedDeletedAndGoneTo()
 	{
 		using (GameRun run = new GameRun())
