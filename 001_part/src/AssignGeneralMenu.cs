@@ -15,6 +15,7 @@ public class AssignGeneralMenu : PopMenu {
 		base.Init();
 		assignGeneralItem.Init();
 		listView.Init(assignGeneralItem);
+		noGeneralLabel.txt = Datas.getArString("Generals.NoGeneral");
 		
 		separateLine.setBackground("between line", TextureType.DECORATION);
 	}
