@@ -50,6 +50,7 @@ public class PendingItem : ListItem
 	protected virtual void buttonHandler(object clickParam)
 	{
 		checkBox.selected = !checkBox.selected;
+		selectChange(checkBox.selected);
 	}
 	
 	public override int Draw ()
