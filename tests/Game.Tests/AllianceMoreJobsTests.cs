@@ -5,8 +5,9 @@ using static Player;
 
 // More alliance jobs as a returning player does them, against the game server's stand-in: the tip to join
 // one after a level-up (JoinAlliancePopupMenu) leads to the alliance list and a request to join another
-// player's alliance; a letter to all the members from the alliance's page (AllianceMail); a member reads
-// the alliance's description and join conditions (AllianceDesPopup, AllianceConditionPopup).
+// player's alliance; an alliance found by its name; a letter to all the members from the alliance's page
+// (AllianceMail); the chancellor approves a request to join (Info2_Pending); a member reads the alliance's
+// description and join conditions (AllianceDesPopup, AllianceConditionPopup).
 public class AllianceMoreJobsTests
 {
 	// An embassy (slot 4): the alliance screen opens only with one.
@@ -105,6 +106,26 @@ public class AllianceMoreJobsTests
 			JObject letter = (JObject)run.ServerState()["mail"]["inbox"].Last;
 			Assert.Equal("Muster", (string)letter["subject"]);
 			Assert.Equal("All to the east gate at dawn.", (string)letter["body"]);
+		}
+	}
+
+	[Fact]
+	public void TheChancellorApprovesARequestToJoin()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "1001", 1);
+			s["alliances"]["50"]["requests"] = JArray.Parse("[{userId: 3005, name: 'Dag', might: 50, subject: 'Hello', message: 'Let me in'}]"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			See(run, "1 players ask to join.");
+			// The requests' box, Dag's row ticked, Approve: he is a member, the request gone.
+			Click(run, "Pending requests");
+			See(run, "Dag");
+			Click(run, "Dag");
+			See(run, "1 of 1 selected");
+			Click(run, "Approve");
+			run.RunUntil(() => ((JArray)run.ServerState()["alliances"]["50"]["requests"]).Count == 0);
+			Assert.Equal("Dag", (string)run.ServerState()["alliances"]["50"]["members"].Last["name"]);
 		}
 	}
 
