@@ -5,8 +5,9 @@ using static Player;
 
 // More alliance jobs as a returning player does them, against the game server's stand-in: the tip to join
 // one after a level-up (JoinAlliancePopupMenu) leads to the alliance list and a request to join another
-// player's alliance; a letter to all the members from the alliance's page (AllianceMail); a member reads
-// the alliance's description and join conditions (AllianceDesPopup, AllianceConditionPopup).
+// player's alliance; an alliance found by its name; a letter to all the members from the alliance's page
+// (AllianceMail); the chancellor approves a request to join (Info2_Pending); a member reads the alliance's
+// description and join conditions (AllianceDesPopup, AllianceConditionPopup).
 public class AllianceMoreJobsTests
 {
 	// An embassy (slot 4): the alliance screen opens only with one.
@@ -54,6 +55,36 @@ public class AllianceMoreJobsTests
 	}
 
 	[Fact]
+	public void AnAllianceIsFoundByItsNameAndItsPageOpened()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "2002", 0);
+			s["alliances"]["51"] = JObject.Parse("{allianceId: '51', name: 'Iron Host', description: 'Forged in the hills', hostUserId: '3003', leaderName: 'Bo', minMight: 0, minLevel: 0}"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			Click(run, "Join an alliance");
+			See(run, "Iron Host");
+			Assert.Contains("Oak Guard", PlayerLoop.DrawnTexts());
+
+			// Two letters are too few: the search is refused.
+			AllianceInfo1 info = ((AllianceMenu)run.TopMenu()).info1;
+			Vector2 field = info.rect.position + info.alc_as_bar.rect.position + info.alc_as_bar.it_search.rect.center;
+			TypeInto(run, field, "Ir");
+			Click(run, "Search");
+			See(run, "Type at least 3 letters.");
+			Click(run, "OK");
+
+			// The name's start: only Iron Host is listed; its page.
+			TypeInto(run, field, "on");
+			Click(run, "Search");
+			run.RunUntil(() => !PlayerLoop.DrawnTexts().Contains("Oak Guard"));
+			Click(run, "Iron Host");
+			See(run, "Ask to Join");
+			Assert.Contains("Forged in the hills", PlayerLoop.DrawnTexts());
+		}
+	}
+
+	[Fact]
 	public void TheChancellorWritesToAllTheMembers()
 	{
 		using (GameRun run = new GameRun(false, s => OakGuard(s, "1001", 1)))
@@ -75,6 +106,26 @@ public class AllianceMoreJobsTests
 			JObject letter = (JObject)run.ServerState()["mail"]["inbox"].Last;
 			Assert.Equal("Muster", (string)letter["subject"]);
 			Assert.Equal("All to the east gate at dawn.", (string)letter["body"]);
+		}
+	}
+
+	[Fact]
+	public void TheChancellorApprovesARequestToJoin()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "1001", 1);
+			s["alliances"]["50"]["requests"] = JArray.Parse("[{userId: 3005, name: 'Dag', might: 50, subject: 'Hello', message: 'Let me in'}]"); }))
+		{
+			Click(run, "Alliance");
+			run.RunUntil(() => run.TopMenu() is AllianceMenu);
+			See(run, "1 players ask to join.");
+			// The requests' box, Dag's row ticked, Approve: he is a member, the request gone.
+			Click(run, "Pending requests");
+			See(run, "Dag");
+			Click(run, "Dag");
+			See(run, "1 of 1 selected");
+			Click(run, "Approve");
+			run.RunUntil(() => ((JArray)run.ServerState()["alliances"]["50"]["requests"]).Count == 0);
+			Assert.Equal("Dag", (string)run.ServerState()["alliances"]["50"]["members"].Last["name"]);
 		}
 	}
 
