@@ -6,10 +6,20 @@ using static Player;
 
 // The social jobs as a returning player does them from the main chrome, against the game server's
 // stand-in: chat (the chat bar opens it; a line typed and sent; another player's line comes with
-// getChat), mail (compose and send, the outbox, an inbox letter read and deleted; two letters deleted at once, then a
-// system letter alone), the alliance (one founded by a player without one, shown on the alliance screen, then left).
+// getChat), another player (a chat line's writer blocked from his profile), private chat (a line
+// received and one answered, kept in the device's message cache over a restart), mail (compose and
+// send, the outbox, an inbox letter read and deleted; two letters deleted at once, then a system letter
+// alone), the alliance (one founded by a player without one, shown on the alliance screen, then left).
 public class SocialJobsTests
 {
+	// The chat, from the main chrome's chat bar.
+	static ChatMenu OpenChat(GameRun run)
+	{
+		Tap(run, MenuMgr.getInstance().MainChrom.btnChat.GetAbsoluteRect().center);
+		run.RunUntil(() => run.TopMenu() is ChatMenu);
+		return (ChatMenu)run.TopMenu();
+	}
+
 	[Fact]
 	public void ChatSendsALineAndShowsAnotherPlayers()
 	{
@@ -17,9 +27,7 @@ public class SocialJobsTests
 			s["chats"] = JArray.Parse("[{id: 5, channel: 1, userId: '2002', name: 'Ann', to: '', message: 'Welcome, neighbour!', time: 1370000000, additionalInfo: ''}]"); }))
 		{
 			MainChrom chrome = MenuMgr.getInstance().MainChrom;
-			Tap(run, chrome.btnChat.GetAbsoluteRect().center);
-			run.RunUntil(() => run.TopMenu() is ChatMenu);
-			ChatMenu chat = (ChatMenu)run.TopMenu();
+			ChatMenu chat = OpenChat(run);
 			// Another player's line, come with getChat (the chat is polled from the start).
 			See(run, "Welcome, neighbour!");
 			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
@@ -34,6 +42,66 @@ public class SocialJobsTests
 			run.RunUntil(() => run.TopMenu() == chrome);
 			run.RunUntil(() => chrome.chatText2.txt.StartsWith("Lord1001:Hello all"));
 			Assert.StartsWith("Ann:Welcome, neighbour!", chrome.chatText1.txt);
+		}
+	}
+
+	[Fact]
+	public void AChatLinesWriterIsBlockedFromHisProfile()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
+			s["chats"] = JArray.Parse("[{id: 5, channel: 1, userId: '2002', name: 'Ann', to: '', message: 'Welcome, neighbour!', time: 1370000000, additionalInfo: ''}]"); }))
+		{
+			OpenChat(run);
+			See(run, "Welcome, neighbour!");
+			// A tap on her line: her profile, its details from the server.
+			Click(run, "Welcome, neighbour!");
+			See(run, "Name: Ann");
+			Click(run, "Ignore");
+			See(run, "Ignore this player? You will no longer see their messages.");
+			Click(run, "OK");
+			See(run, "Done!");
+			Assert.Equal("2002", (string)run.ServerState()["seed"]["ignoreList"]["u2002"]["ignoreUserId"]);
+		}
+	}
+
+	[Fact]
+	public void APrivateLineIsReceivedAnsweredAndKeptInTheCacheOverARestart()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
+			s["privateChats"] = JArray.Parse("[{id: 7, from: '2002', to: '1001', message: 'Are you there?', time: 1370000000}]"); }))
+		{
+			ChatMenu chat = OpenChat(run);
+			PrivateChatSheet sheet = chat.privateChatSheet;
+			// Ann's line, come with the conversations' list: her row, then the conversation.
+			Click(run, "Private");
+			See(run, "Are you there?");
+			Assert.Contains("Ann", PlayerLoop.DrawnTexts());
+			Click(run, "Are you there?");
+			run.RunUntil(() => sheet.CurrPageIndex == PrivateChatSheet.PrivatePageOne2OneList);
+			See(run, "Are you there?");
+
+			// An answer on the chat bar: it shows, the server keeps it for Ann; back on the list her row
+			// shows it last.
+			Input.TypeText("Yes, here!\n");
+			See(run, "Yes, here!");
+			Assert.Contains(run.ServerState()["privateChats"], line => (string)line["to"] == "2002" && (string)line["message"] == "Yes, here!");
+			Tap(run, sheet.chatDetailMenu.rect.position + sheet.chatDetailMenu.gotoConvListBtn.rect.center);
+			run.RunUntil(() => sheet.CurrPageIndex == PrivateChatSheet.PrivatePageConvList);
+			See(run, "Yes, here!");
+			Assert.True(File.Exists(Path.Combine(run.dir, "data", "message_1001.db")));
+
+			// After a restart the conversation comes from the cache (the server sends only Ann's lines).
+			GameMain.instance().restartGame();
+			run.RunUntil(GameRun.CityUp, 90);
+			sheet = OpenChat(run).privateChatSheet;
+			Click(run, "Private");
+			See(run, "Yes, here!");
+			Click(run, "Yes, here!");
+			run.RunUntil(() => sheet.CurrPageIndex == PrivateChatSheet.PrivatePageOne2OneList);
+			See(run, "Are you there?");
+			Assert.Contains("Yes, here!", PlayerLoop.DrawnTexts());
 		}
 	}
 
