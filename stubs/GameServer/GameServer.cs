@@ -296,7 +296,12 @@ public partial class GameServer
 	{
 		if (r.Int("tvuid") != (int)state["tvuid"])
 			return Error("no player " + r.Need("tvuid"), "404");
-		return Ok(new JObject { { "restime", Now() }, { "seed", Seed } });
+		// The seed's static pages (About's privacy policy and terms) are pages of this server.
+		JObject seed = (JObject)Seed.DeepClone();
+		if (seed["staticUrl"] != null)
+			foreach (JProperty page in ((JObject)seed["staticUrl"]).Properties())
+				page.Value = r.baseUrl + (string)page.Value;
+		return Ok(new JObject { { "restime", Now() }, { "seed", seed } });
 	}
 
 	static object LoadingTips(Request r)
