@@ -5,7 +5,8 @@ using UnityEngine;
 /// A scrolling list of rows made from one template: SetData makes (or reuses) one row per data
 /// entry by Instantiate, Init and SetRowData, and hands each row the list's itemDelegate. The rows
 /// stack from the top; pages are rowPerPage rows, turned with btnPrevPage/btnNextPage or SetToPage.
-/// The gesture manager can take the list as a touchable.
+/// The list keeps the list of entries it was given: while it updates, its rows follow the entries
+/// that come and go there (a training queue). The gesture manager can take the list as a touchable.
 /// </summary>
 [System.Serializable]
 public class ScrollList : ScrollView, ITouchable
@@ -20,6 +21,8 @@ public class ScrollList : ScrollView, ITouchable
 	private float m_resposeAngle = 90f;
 	private int m_zOrder;
 	private Boo.Lang.ICallable m_touchableActivated;
+	private IList m_data;
+	private ArrayList m_bound = new ArrayList();
 
 	/// <summary>
 	/// A rowPerPage set before Init is kept; otherwise a page is as many template rows as fill the
@@ -74,6 +77,8 @@ public class ScrollList : ScrollView, ITouchable
 	/// </summary>
 	public void SetData(object data)
 	{
+		m_data = data as IList;
+		m_bound = m_data != null ? new ArrayList(m_data) : new ArrayList();
 		int n = 0;
 		IEnumerable rows = data as IEnumerable;
 		if (rows != null)
@@ -154,6 +159,16 @@ public class ScrollList : ScrollView, ITouchable
 		return row / Mathf.Max(1, rowPerPage);
 	}
 
+	private bool priv_dataChanged()
+	{
+		if (m_data.Count != m_bound.Count)
+			return true;
+		for (int i = 0; i < m_bound.Count; i++)
+			if (!object.Equals(m_data[i], m_bound[i]))
+				return true;
+		return false;
+	}
+
 	private void priv_turnPage(object step)
 	{
 		SetToPage(priv_curPage() + (int)step);
@@ -170,6 +185,8 @@ public class ScrollList : ScrollView, ITouchable
 
 	public override void Update()
 	{
+		if (m_data != null && priv_dataChanged())
+			SetData(m_data);
 		if (bindActRectToRect)
 			actRect = ScreenRect;
 		if (m_state == Panel_State.PANEL_DRAG && !m_moved)

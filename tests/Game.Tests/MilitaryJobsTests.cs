@@ -102,6 +102,7 @@ public class MilitaryJobsTests
 			FinishWithGems(run, ((TrainItem)barracks.trainningList.GetItem(0)).btnSelect);
 			run.RunUntil(() => Units(2) == 210);
 			See(run, "No troops are in training.");
+			Assert.DoesNotContain("Train:10", PlayerLoop.DrawnTexts());
 
 			// Train again and cancel: the queue empties, half the cost comes back. (The slot is free
 			// once the client's clock, which the test's fast frames push ahead, is set back by the server's.)
@@ -114,6 +115,9 @@ public class MilitaryJobsTests
 			double lumber = Resource.instance().getCountForType(Constant.ResourceType.LUMBER, CITY);
 			Click(run, "Cancel");
 			run.RunUntil(() => Barracks.instance().Queue.GetTraiQueue().length == 0);
+			// The cancelled row leaves the list.
+			See(run, "No troops are in training.");
+			Assert.DoesNotContain("Train:10", PlayerLoop.DrawnTexts());
 			Assert.True(Resource.instance().getCountForType(Constant.ResourceType.LUMBER, CITY) > lumber);
 			Assert.Equal(210, Units(2));
 
@@ -148,6 +152,8 @@ public class MilitaryJobsTests
 
 			FinishWithGems(run, ((WallTrainItem)wall.trainningList.GetItem(0)).btnSelect);
 			run.RunUntil(() => _Global.INT32(GameMain.instance().getSeed()["fortifications"]["city" + CITY]["fort51"]) == 5);
+			See(run, "No troops are in training.");
+			Assert.DoesNotContain("Train:5", PlayerLoop.DrawnTexts());
 			Click(run, "Defenses");
 			See(run, "Traps and caltrops: 5/1000");
 		}
