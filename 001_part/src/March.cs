@@ -329,10 +329,12 @@ public class March : BaseQueueMgr
 				if (needNoticeChrome && qId == GameMain.instance ().getCurCityId ()) {
 					MenuMgr.instance.OnStartMarch (qItem);
 				}
-				MenuMgr.getInstance ().sendNotification (Constant.Notice.ON_MARCH_OK, null);
 			} else {
 				MenuMgr.instance.MainChrom.updateMarchProgress (qItem, qItem.id);
 			}
+			// The menus listing marches (the rally point's movements) hear of a new march and of a
+			// changed one (arrived, recalled).
+			MenuMgr.getInstance ().sendNotification (Constant.Notice.ON_MARCH_OK, null);
 		}
 		return;
 	}
@@ -391,7 +393,8 @@ public class March : BaseQueueMgr
 			GameMain.instance ().dealyCallUpdateSeed (2);
 		}
 		// Troops return to the barracks when the march is coming home, or when a march that was
-		// waiting for its report has just disappeared (status 0).
+		// waiting for its report has just disappeared (status 0); the march is then no longer on
+		// the move.
 		if (
 			curMarch.marchStatus == Constant.MarchStatus.RETURNING ||
 			curMarch.marchStatus == Constant.MarchStatus.SITUATION_CHANGED ||
@@ -410,6 +413,7 @@ public class March : BaseQueueMgr
 			}
 			General.instance ().setGeneralStatus (qId, curMarch.knightId, Constant.GeneralStatus.IDLE);
 			Barracks.instance ().UpadateAllTroop ();
+			curMarch.isActive = false;
 		}
 		// Only attack marches that are not on their way back trigger the quest follow-up check.
 		if (curMarch.marchType == Constant.MarchType.ATTACK && curMarch.marchStatus != Constant.MarchStatus.RETURNING && curMarch.marchStatus != Constant.MarchStatus.SITUATION_CHANGED) {

@@ -65,6 +65,10 @@ public class MarchJobsTests
 			run.RunUntil(() => Resource.instance().getCountForType(Constant.ResourceType.FOOD, SECOND) >= food + 1000);
 			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
 			run.RunUntil(() => Units(2) == 200);
+			// Home, it has left the rally point's movements.
+			OpenBuilding(run, Constant.Building.RALLY_SPOT, 3, "Rally Spot (Lv.1)");
+			Click(run, "Troop Movement");
+			See(run, "No troops are on the move.");
 		}
 	}
 
@@ -100,6 +104,16 @@ public class MarchJobsTests
 			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.DEFENDING);
 			See(run, "Encamped at (100,103) with 200 troops");
 			Assert.Equal(0, Units(2));
+
+			// Recalled from the rally point's movements, the list shows it on its way home.
+			OpenBuilding(run, Constant.Building.RALLY_SPOT, 3, "Rally Spot (Lv.1)");
+			Click(run, "Troop Movement");
+			Click(run, "Reinforce");
+			See(run, "Status: Defending");
+			Click(run, "Recall");
+			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
+			PlayerLoop.RunFrames(4);
+			Assert.Contains(PlayerLoop.DrawnTexts(), t => t.StartsWith("Returning(") && t != "Returning(00:00:00)");
 		}
 	}
 
