@@ -50,6 +50,7 @@ public class MenuHead : UIObject
 	{
 		l_gem.SetVisible(show);
 		btn_getmore.SetVisible(show);
+		gemsAnimation.SetVisible(show);
 	}
 
 	public void SetGemsAnimationVisible(bool show)

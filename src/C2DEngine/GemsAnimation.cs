@@ -22,6 +22,10 @@ namespace C2DEngine
 
 		public override void Update()
 		{
+			// The engine updates it too, not only its head: hidden (a head without the player's gems,
+			// as the maintenance chat's, which may come before any seed) it reads nothing.
+			if (!visible)
+				return;
 			long gems = Payment.instance().DisplayGems;
 			if (m_gems >= 0 && gems != m_gems)
 			{

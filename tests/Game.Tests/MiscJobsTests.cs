@@ -128,6 +128,13 @@ public class MiscJobsTests
 			run.RunUntil(() => run.TopMenu() is MaintainanceChatMenu);
 			See(run, "Maintenance Chat");
 			MaintainanceChatMenu chat = (MaintainanceChatMenu)run.TopMenu();
+			// Its frames throw nothing (the game reports each exception to the server).
+			System.IO.StringWriter errors = new System.IO.StringWriter();
+			System.IO.TextWriter stderr = System.Console.Error;
+			System.Console.SetError(errors);
+			PlayerLoop.RunFrames(10);
+			System.Console.SetError(stderr);
+			Assert.Equal("", errors.ToString());
 			// Off Android the menu draws its own input bar (the native one is Android's).
 			Application.platform = RuntimePlatform.IPhonePlayer;
 			try
