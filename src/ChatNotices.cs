@@ -19,6 +19,10 @@ public class ChatNotices
 	{
 		if (singleton == null)
 		{
+			// Amid a restart (the old GameMain gone, the new scene's not yet awake; MenuMgr still
+			// updates) a blank one serves and is not kept.
+			if (GameMain.instance() == null)
+				return new ChatNotices();
 			singleton = new ChatNotices();
 			// A restart (another world or player) starts with no notices.
 			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));

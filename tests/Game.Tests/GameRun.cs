@@ -159,6 +159,17 @@ public static class Player
 		PlayerLoop.RunFrames(text.Length + 2);
 	}
 
+	// What the game wrote to the error stream (each exception it logs, and reports) while it did this.
+	public static string Errors(Action frames)
+	{
+		System.IO.StringWriter errors = new System.IO.StringWriter();
+		System.IO.TextWriter stderr = Console.Error;
+		Console.SetError(errors);
+		try { frames(); }
+		finally { Console.SetError(stderr); }
+		return errors.ToString();
+	}
+
 	// Runs frames until the screen shows this text (and the menus take input).
 	public static void See(GameRun run, string text)
 	{

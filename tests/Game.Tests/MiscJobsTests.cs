@@ -129,12 +129,7 @@ public class MiscJobsTests
 			See(run, "Maintenance Chat");
 			MaintainanceChatMenu chat = (MaintainanceChatMenu)run.TopMenu();
 			// Its frames throw nothing (the game reports each exception to the server).
-			System.IO.StringWriter errors = new System.IO.StringWriter();
-			System.IO.TextWriter stderr = System.Console.Error;
-			System.Console.SetError(errors);
-			PlayerLoop.RunFrames(10);
-			System.Console.SetError(stderr);
-			Assert.Equal("", errors.ToString());
+			Assert.Equal("", Errors(() => PlayerLoop.RunFrames(10)));
 			// Off Android the menu draws its own input bar (the native one is Android's).
 			Application.platform = RuntimePlatform.IPhonePlayer;
 			try

@@ -43,8 +43,8 @@ public class SettingsJobsTests
 			Click(run, "Language");
 			See(run, "Simplified Chinese");
 			Tap(run, PlayerLoop.drawn.FindAll(c => c.kind == "Toggle")[1].rect.center);
-			Click(run, "OK");
-			run.RunUntil(GameRun.CityUp, 90);
+			// The restart throws nothing.
+			Assert.Equal("", Errors(() => { Click(run, "OK"); run.RunUntil(GameRun.CityUp, 90); }));
 			Assert.Equal("zs", Datas.instance().getGameLanguageAb());
 
 			// The new game's settings: sound effects still off.
