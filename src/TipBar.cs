@@ -55,6 +55,15 @@ public class TipBar : Label
 		return m_state == STATE_IN || m_state == STATE_SHOWN;
 	}
 
+	/// <summary>
+	/// On its way out (still drawn until it has left) the tip no longer counts as shown: what
+	/// closed it goes on at once (the gear list's double tap closes the first tap's tip, then drags).
+	/// </summary>
+	public override bool isVisible()
+	{
+		return base.isVisible() && m_state != STATE_OUT;
+	}
+
 	protected void SetState(int state)
 	{
 		m_state = state;

@@ -65,9 +65,9 @@ public class GearKnightEventJobsTests
 			s["seed"]["serverSetting"]["gearMainControl"] = "1";
 			s["seed"]["serverSetting"]["gearLevelUpControl"] = "1";
 			s["fteSteps"] = new JObject(new JProperty("fte101", 1));
-			// A sword no knight wears, a hammer.
-			s["arms"] = JObject.Parse("{'501': {uid: 501, gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0,"
-				+ " s: {a0: {i: 2, p: 2, s: 0}, a1: {i: 1, p: 1, s: 0}}}}");
+			// Two swords no knight wears, a hammer.
+			string sword = "gid: 1001, t: 1, at: 40, hp: 16, tr: 200, il: false, ls: 1, cl: 0, ce: 0, te: 100, knight: 0, status: 0, s: {a0: {i: 2, p: 2, s: 0}, a1: {i: 1, p: 1, s: 0}}";
+			s["arms"] = JObject.Parse("{'501': {uid: 501, " + sword + "}, '502': {uid: 502, " + sword + "}}");
 			s["seed"]["items"]["i3201"] = "1"; }))
 		{
 			// The generals' quarters: the knight's Equip opens his gear.
@@ -86,9 +86,16 @@ public class GearKnightEventJobsTests
 			Input.MoveMouse(320, 420);
 			PlayerLoop.RunFrames(5);
 			Input.ReleaseMouse(320, 420);
-			Arm sword = GearManager.Instance().GearWeaponry.GetArm(501);
-			run.RunUntil(() => sword.KnightID == 1);
+			run.RunUntil(() => GearManager.Instance().GearWeaponry.GetArm(501).KnightID == 1);
 			run.RunUntil(() => (string)run.ServerState()["arms"]["501"]["knight"] == "1");
+			// The other sword, tapped twice in the list: he wears it instead. The server keeps it.
+			at = list.rect.position + list.GetItem(0).rect.center;
+			Input.Click(at);
+			PlayerLoop.RunFrames(3);
+			Input.Click(at);
+			Arm sword = GearManager.Instance().GearWeaponry.GetArm(502);
+			run.RunUntil(() => sword.KnightID == 1);
+			run.RunUntil(() => (string)run.ServerState()["arms"]["502"]["knight"] == "1");
 
 			// His information: the sword's row; its forge button opens the strengthen page.
 			Click(run, "Information");
@@ -108,7 +115,7 @@ public class GearKnightEventJobsTests
 			Assert.Equal(1, sword.SkillLevel);
 			Assert.Contains("Next level:2", PlayerLoop.DrawnTexts());
 			Assert.Equal(0L, MyItems.instance().countForItem(3201));
-			Assert.Equal(1, (int)run.ServerState()["arms"]["501"]["cl"]);
+			Assert.Equal(1, (int)run.ServerState()["arms"]["502"]["cl"]);
 		}
 	}
 }
