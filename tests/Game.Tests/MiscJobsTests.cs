@@ -128,6 +128,8 @@ public class MiscJobsTests
 			run.RunUntil(() => run.TopMenu() is MaintainanceChatMenu);
 			See(run, "Maintenance Chat");
 			MaintainanceChatMenu chat = (MaintainanceChatMenu)run.TopMenu();
+			// Its frames throw nothing (the game reports each exception to the server).
+			Assert.Equal("", Errors(() => PlayerLoop.RunFrames(10)));
 			// Off Android the menu draws its own input bar (the native one is Android's).
 			Application.platform = RuntimePlatform.IPhonePlayer;
 			try
