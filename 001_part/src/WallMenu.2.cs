@@ -657,10 +657,15 @@ public class WatchTowerMenu : ComposedMenu
 		base.Update();
 		if (this.selectedTab == 1)
 		{
-			// The attack list updates only while no detail submenu is open on top of it.
+			// The attack list updates only while no detail submenu is open on top of it; the open
+			// detail (its arrival time) updates instead.
 			if (this.subMenuStack.length < 1)
 			{
 				this.attackList.Update();
+			}
+			else
+			{
+				this.comingAttack.Update();
 			}
 		}
 		else

@@ -296,6 +296,11 @@ public class MilitaryJobsTests
 			Assert.Contains("New City", target.text);
 			Assert.Matches("00:5[0-9]:[0-9][0-9]", time.text);
 			Assert.True(target.rect.width > 0 && target.rect.height > 0 && time.rect.yMin >= target.rect.yMax);
+			// Its button (at the row's right): the attack's page, its arrival counting down.
+			Tap(run, new Vector2(580, target.rect.yMin + 45));
+			See(run, "Attacker");
+			DrawnControl left = PlayerLoop.drawn.Find(c => System.Text.RegularExpressions.Regex.IsMatch(c.text, "^00:5[0-9]:[0-9][0-9]$"));
+			Assert.True(left != null && left.rect.width > 0 && left.rect.height > 0);
 		}
 	}
 
