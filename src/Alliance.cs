@@ -272,6 +272,7 @@ public class Alliance : AllianceBase
 				if (myAlliance != null)
 					myAlliance.membersCount++;
 			}
+			MenuMgr.getInstance().sendNotification(Constant.Notice.ALLIANCE_INFO_LOADED, null);
 			done();
 		});
 	}
@@ -412,6 +413,7 @@ public class Alliance : AllianceBase
 					myAlliance.membersCount--;
 			}
 			removeLeaderById(userId);
+			MenuMgr.getInstance().sendNotification(Constant.Notice.ALLIANCE_INFO_LOADED, null);
 			done.Call(new object[0]);
 		});
 	}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// letter (InboxObj) or the report (ReportObj) on a page over the list; Compose opens ComposeObj.
 /// In edit mode the rows get check boxes (or all are picked at once) and Delete removes the picked
 /// ones on the server (messageAction.php: act "delete", messageId the ids, boxType inbox / system /
-/// outbox / report); they are left out of the lists from then on.
+/// outbox / report); Message leaves them out of the lists and counts from then on.
 /// OnPush: {"subMenu": "compose", ...ComposeObj.setData's keys} opens the form at once.
 /// </summary>
 [Serializable]
@@ -41,8 +41,6 @@ public class EmailMenu : ComposedMenu
 	private bool editable;
 	private bool selectAll;
 	private int curPage;
-	// "<boxType>:<id>" of the letters and reports deleted this session.
-	private Hashtable deleted = new Hashtable();
 	private ArrayList dropped = new ArrayList();
 
 	public static EmailMenu getInstance()
@@ -233,7 +231,7 @@ public class EmailMenu : ComposedMenu
 		ArrayList list = new ArrayList();
 		HashObject header;
 		for (int i = 0; (header = Message.getInstance().getMessageHeader(type, i)) != null; i++)
-			if (!deleted.ContainsKey(BoxType(type, _Global.INT32(header["isSys"]) == 1) + ":" + IdOf(header)))
+			if (!Message.getInstance().IsDeleted(BoxType(type, _Global.INT32(header["isSys"]) == 1), IdOf(header)))
 				list.Add(i);
 		return list;
 	}
@@ -288,8 +286,7 @@ public class EmailMenu : ComposedMenu
 			string list = (string)entry.Value;
 			UnityNet.reqAction(new UnityScript.Lang.Array("delete", list, box), new CompilerGenerated.ss(delegate(HashObject result)
 			{
-				foreach (string id in list.Split(','))
-					deleted[box + ":" + id] = true;
+				Message.getInstance().Deleted(box, list);
 				RemoveRows(type, box);
 			}), null);
 		}
@@ -308,7 +305,7 @@ public class EmailMenu : ComposedMenu
 		for (int i = 0; i < mailList.newComponent.Count; i++)
 		{
 			EmailItem row = mailList.newComponent[i] as EmailItem;
-			if (deleted.ContainsKey(BoxType(type, row.isSysBox) + ":" + row.id))
+			if (Message.getInstance().IsDeleted(BoxType(type, row.isSysBox), row.id))
 			{
 				gone.Push(i);
 				dropped.Add(row);

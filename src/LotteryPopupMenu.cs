@@ -33,7 +33,6 @@ public class LotteryPopupMenu : PopMenu
 	{
 		title.Draw();
 		btnClose.SetVisible(slotMachine.mCanShowExit);
-		btnClose.Draw();
 	}
 
 	public override void DrawItem()

@@ -152,6 +152,9 @@ public class Menu : UIObject
 		GUI.BeginGroup(rect);
 		DrawBackground();
 		DrawTitle();
+		// A popup's close, whatever its DrawTitle draws (PopMenu's draws the title alone).
+		if (this is PopMenu)
+			btnClose.Draw();
 		DrawItem();
 		GUI.EndGroup();
 		GUI.color = orgColor;

@@ -17,6 +17,9 @@ public class Message
 	private Array inbox = new Array();
 	private Array outbox = new Array();
 	private Array reports = new Array();
+	// "<boxType>:<id>" of the letters and reports deleted on the server: they are listed and counted
+	// no more (the headers stay, so the lists' indexes hold).
+	private Hashtable deleted = new Hashtable();
 	private MessageStatistics statistics = new MessageStatistics();
 
 	public static Message getInstance()
@@ -110,34 +113,62 @@ public class Message
 		box.Splice(at, 0, header);
 	}
 
+	/// <summary>
+	/// boxType: "inbox", "system", "outbox" or "report".
+	/// </summary>
+	public bool IsDeleted(string boxType, int id)
+	{
+		return deleted.ContainsKey(boxType + ":" + id);
+	}
+
+	/// <summary>
+	/// The letters or reports ids ("1,2") of the box that the server has deleted.
+	/// </summary>
+	public void Deleted(string boxType, string ids)
+	{
+		foreach (string id in ids.Split(','))
+			deleted[boxType + ":" + id] = true;
+		UpdateStatistics();
+	}
+
 	private void UpdateStatistics()
 	{
-		statistics.AllInboxCount = inbox.length;
-		statistics.AllOutBoxCount = outbox.length;
-		statistics.AllReportCount = reports.length;
+		statistics.AllInboxCount = 0;
+		statistics.AllOutBoxCount = 0;
+		statistics.AllReportCount = 0;
 		statistics.UnReadInobxCount = 0;
 		statistics.UnReadReportCount = 0;
 		statistics.InboxMaxId = 0;
 		statistics.SysMaxId = 0;
 		foreach (HashObject header in inbox)
 		{
-			if (_Global.INT32(header["messageRead"]) == 0)
-				statistics.UnReadInobxCount++;
 			if (_Global.INT32(header["isSys"]) == 1)
 				statistics.SysMaxId = System.Math.Max(statistics.SysMaxId, IdOf(header));
 			else
 				statistics.InboxMaxId = System.Math.Max(statistics.InboxMaxId, IdOf(header));
+			if (IsDeleted(_Global.INT32(header["isSys"]) == 1 ? "system" : "inbox", IdOf(header)))
+				continue;
+			statistics.AllInboxCount++;
+			if (_Global.INT32(header["messageRead"]) == 0)
+				statistics.UnReadInobxCount++;
 		}
 		statistics.ReportMaxId = 0;
 		foreach (HashObject header in reports)
 		{
+			statistics.ReportMaxId = System.Math.Max(statistics.ReportMaxId, IdOf(header));
+			if (IsDeleted("report", IdOf(header)))
+				continue;
+			statistics.AllReportCount++;
 			if (_Global.INT32(header["messageRead"]) == 0)
 				statistics.UnReadReportCount++;
-			statistics.ReportMaxId = System.Math.Max(statistics.ReportMaxId, IdOf(header));
 		}
 		statistics.OutboxMaxId = 0;
 		foreach (HashObject header in outbox)
+		{
 			statistics.OutboxMaxId = System.Math.Max(statistics.OutboxMaxId, IdOf(header));
+			if (!IsDeleted("outbox", IdOf(header)))
+				statistics.AllOutBoxCount++;
+		}
 	}
 
 	/// <summary>

@@ -32,6 +32,14 @@ public class PopMenu : Menu
 			repeatTimes = (int)((rect.height - bgStartY) / bgMiddleBodyPic.rect.height + 1);
 	}
 
+	/// <summary>
+	/// The title; Menu.Draw draws the close after it, also under a subclass's own title.
+	/// </summary>
+	public override void DrawTitle()
+	{
+		title.Draw();
+	}
+
 	public override void DrawBackground()
 	{
 		if (Event.current.type != EventType.Repaint)

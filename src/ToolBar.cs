@@ -3,14 +3,24 @@ using UnityEngine;
 
 /// <summary>
 /// A row of tabs across rect, one per toolbarStrings entry; clicking a tab selects it and calls
-/// indexChangedFunc (any delegate or an ICallable, see CallHandler) with its index. A tab can be made to flash: its text color steps from the
+/// indexChangedFunc (an ICallable, see CallHandler) with its index. A tab can be made to flash: its text color steps from the
 /// base color by the change color and back (setColorChangedValue, changeColorByIndex).
 /// </summary>
 [System.Serializable]
 public class ToolBar : UIObject
 {
 	public int selectedIndex;
-	public object indexChangedFunc;
+	private object m_indexChangedFunc;
+
+	/// <summary>
+	/// A handler (of the index or of nothing) is kept as an ICallable: the tutorial reads it back as
+	/// one (NewFte.ReplaceToolbarTabChanged) and puts it back after the guided tab.
+	/// </summary>
+	public object indexChangedFunc
+	{
+		get { return m_indexChangedFunc; }
+		set { m_indexChangedFunc = value is System.Action<int> ? new CompilerGenerated.tl((System.Action<int>)value) : value is System.Action ? new NoArgDelegate((System.Action)value) : value; }
+	}
 
 	private string[] m_strings = new string[0];
 	private GUIStyle[] m_styles;

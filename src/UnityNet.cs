@@ -483,7 +483,8 @@ public class UnityNet
 
 	#region payment (billing answers unpaid: the server verifies)
 
-	public static void reqPaymentList(Array p, object okFunc, object errorFunc) { postArray("paymentList.php", "tvuid", p, okFunc, errorFunc); }
+	/// <summary>Blocks the screen only when the caller did: Payment.reqPaymentList sets MenuMgr.netBlock from its own argument just before.</summary>
+	public static void reqPaymentList(Array p, object okFunc, object errorFunc) { postArray("paymentList.php", "tvuid", p, okFunc, errorFunc, MenuMgr.instance != null && MenuMgr.instance.netBlock); }
 
 	/// <summary>form: the recorder's fields (type "verifyamazon", payoutid, cents, ...).</summary>
 	public static void AmazonVerifyProduct(WWWForm form, object okFunc, object errorFunc) { request("payment.php", form, okFunc, errorFunc, REPLY_HASH, true); }

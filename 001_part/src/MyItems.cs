@@ -1884,6 +1884,9 @@ public class MyItems
         info.id = itemId;
         info.category = category;
         info.quant = count;
+		// As in InitItemList, only ordinary items get a description.
+		if (category != MyItems.Category.MystryChest && category != MyItems.Category.LevelChest)
+			info.description = this.generateItemDesc(itemId);
 		// Unlike InitItemList, pieces are not excluded from list use here.
 		info.useInList = !infilterUnuseItems(itemId) && info.category !=  MyItems.Category.Speed
                                                      && (info.id <= Constant.ItemId.STAKE_BEGIN_ID || info.id >= Constant.ItemId.STAKE_END_ID );

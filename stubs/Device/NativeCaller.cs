@@ -1,7 +1,7 @@
 // Stands in for NativeCaller, the game's bridge to the device's native code (input box, sign-in
 // services, share, rater dialog, ad and tracking SDKs, device values). Its store part (billing) is
-// stubs/Billing/NativeCaller.Store.cs. A plain stand-in: the player does nothing in a native dialog,
-// nobody is signed in, tracking and ads do nothing, getters answer plain values of this machine and
+// stubs/Billing/NativeCaller.Store.cs. A plain stand-in: the player does nothing in a native dialog
+// but send the e-mail or SMS share composed for him (to one recipient, "friend"), nobody is signed in, tracking and ads do nothing, getters answer plain values of this machine and
 // the engine's settings. The device answers the game as UnitySendMessage does, on a later frame.
 using System;
 using System.Collections;
@@ -165,8 +165,19 @@ public partial class NativeCaller
 	{
 	}
 
+	/// <summary>
+	/// The e-mail and SMS composers send msg as it is: the device tells the game the share went out,
+	/// then its recipients ("type,recipient"). The social networks' need a sign-in: nobody is signed in.
+	/// </summary>
 	public static void SendShareStatus(string msg, int type)
 	{
+		if (type != Constant.ShareType.Share_EMail && type != Constant.ShareType.Share_SMS)
+			return;
+		Later(delegate
+		{
+			GameMain.instance().shareSendOk(type + ":");
+			GameMain.instance().FBInviteSended(type + ",friend");
+		});
 	}
 
 	public static void OpenRaterAlert(string title, string content, string yes, string later, string no, string version, string url)

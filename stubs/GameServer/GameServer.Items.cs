@@ -117,12 +117,13 @@ public partial class GameServer
 		return Ok(new JObject { { "isWorldGem", false } });
 	}
 
-	/// <summary>A week of more production of the item's resource (items 101, 111, 121, 131, 141: bonus bC1<n>00.bT1<n>01).</summary>
+	/// <summary>More production of the item's resource (items 101, 111, 121, 131, 141: bonus bC1<n>00.bT1<n>01) for a
+	/// week, or for 30 days (the long ones, 102 to 142).</summary>
 	static object BoostProduction(Request r)
 	{
 		string cid = CityOf(r);
 		int item = UseItem(r), res = (item - 101) / 10;
-		long expire = Now() + 7 * 86400;
+		long expire = Now() + (item % 10 == 2 ? 30 : 7) * 86400;
 		if (res >= 0 && res <= 4)
 			Node(Node(Seed, "bonus"), "bC1" + res + "00")["bT1" + res + "01"] = expire.ToString();
 		return WithCity(cid, new JObject { { "expire", expire } });

@@ -252,8 +252,12 @@ public partial class GameServer
 			for (int k = 1; k <= 4; k++)
 			{
 				long stock = L(Rec(cid, k)[0]), cap = L(Rec(cid, k)[1]);
+				// The client's hourly rate: the base, up by a running boost's 25% and the research's bonus (a
+				// level's share from the research data), less the upkeep.
+				double bonus = 1 + (L(Seed.SelectToken("bonus.bC1" + k + "00.bT1" + k + "01")) > now ? 0.25 : 0)
+					+ L(Seed.SelectToken("tech.tch" + k)) * (double)(Table("d").SelectToken("researchData.t" + k + ".bonus") ?? 0);
 				if (stock < cap)
-					Rec(cid, k)[0] = Math.Min(cap, Math.Max(0, stock + (L(Rec(cid, k)[2]) - (k == 1 ? L(Rec(cid, k)[3]) : 0)) * dt)).ToString();
+					Rec(cid, k)[0] = Math.Min(cap, Math.Max(0, stock + ((long)(L(Rec(cid, k)[2]) * bonus) - (k == 1 ? L(Rec(cid, k)[3]) : 0)) * dt)).ToString();
 			}
 			long pop = L(Pop(cid)[0]), popCap = L(Pop(cid)[1]);
 			int boost = L(Seed.SelectToken("bonus.bC1000.bT1001")) > now ? 2 : 1;

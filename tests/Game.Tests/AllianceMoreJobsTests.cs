@@ -6,8 +6,9 @@ using static Player;
 // More alliance jobs as a returning player does them, against the game server's stand-in: the tip to join
 // one after a level-up (JoinAlliancePopupMenu) leads to the alliance list and a request to join another
 // player's alliance; an alliance found by its name; a letter to all the members from the alliance's page
-// (AllianceMail); the chancellor approves a request to join (Info2_Pending); a member reads the alliance's
-// description and join conditions (AllianceDesPopup, AllianceConditionPopup).
+// (AllianceMail); the chancellor approves a request to join and rejects another (Info2_Pending), the info page
+// counting them at once; a member reads the alliance's description and join conditions (AllianceDesPopup,
+// AllianceConditionPopup).
 public class AllianceMoreJobsTests
 {
 	// An embassy (slot 4): the alliance screen opens only with one.
@@ -110,22 +111,35 @@ public class AllianceMoreJobsTests
 	}
 
 	[Fact]
-	public void TheChancellorApprovesARequestToJoin()
+	public void TheChancellorApprovesARequestToJoinAndRejectsAnother()
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) { OakGuard(s, "1001", 1);
-			s["alliances"]["50"]["requests"] = JArray.Parse("[{userId: 3005, name: 'Dag', might: 50, subject: 'Hello', message: 'Let me in'}]"); }))
+			s["alliances"]["50"]["requests"] = JArray.Parse("[{userId: 3005, name: 'Dag', might: 50, subject: 'Hello', message: 'Let me in'},"
+				+ " {userId: 3006, name: 'Eve', might: 40, subject: 'Hi', message: 'Me too'}]"); }))
 		{
 			Click(run, "Alliance");
 			run.RunUntil(() => run.TopMenu() is AllianceMenu);
-			See(run, "1 players ask to join.");
+			See(run, "2 players ask to join.");
+			Info2_Main info = ((AllianceMenu)run.TopMenu()).info2.info2_main;
+			Assert.StartsWith("2 (", info.ld_members.txt);
 			// The requests' box, Dag's row ticked, Approve: he is a member, the request gone.
 			Click(run, "Pending requests");
 			See(run, "Dag");
 			Click(run, "Dag");
-			See(run, "1 of 1 selected");
+			See(run, "1 of 2 selected");
 			Click(run, "Approve");
-			run.RunUntil(() => ((JArray)run.ServerState()["alliances"]["50"]["requests"]).Count == 0);
+			run.RunUntil(() => ((JArray)run.ServerState()["alliances"]["50"]["requests"]).Count == 1);
 			Assert.Equal("Dag", (string)run.ServerState()["alliances"]["50"]["members"].Last["name"]);
+			// Back on the info page: it counts him, and the one request left.
+			See(run, "1 players ask to join.");
+			Assert.StartsWith("3 (", info.ld_members.txt);
+			// Eve's turned away: no request left.
+			Click(run, "Pending requests");
+			Click(run, "Eve");
+			Click(run, "Reject");
+			See(run, "0 players ask to join.");
+			Assert.Empty(run.ServerState()["alliances"]["50"]["requests"]);
+			Assert.StartsWith("3 (", info.ld_members.txt);
 		}
 	}
 

@@ -7,6 +7,7 @@ using static Player;
 
 // More of the city's jobs as a returning player does them, against the game server's stand-in: a
 // building's help button opens its help; a boost used from the main chrome's buffs runs with its time;
+// the server's food grows at the rate the city shows (research and a boost), and a month-long boost lasts 30 days;
 // a new city is founded on a plain from the cities list and the game restarts with it; a building at its
 // top level takes a prestige.
 public class CityMoreJobsTests
@@ -56,6 +57,33 @@ public class CityMoreJobsTests
 			Assert.True(long.Parse((string)run.ServerState()["seed"]["bonus"]["bC1000"]["bT1001"]) > GameMain.unixtime());
 			// The chrome shows its icon.
 			Assert.True(_Global.IsValueInArray(BuffAndAlert.instance().buffIconForMainChrome, Constant.BuffType.BUFF_TYPE_RESOURCE));
+		}
+	}
+
+	[Fact]
+	public void TheServersFoodGrowsAtTheBoostedRateTheCityShowsAndALongBoostLastsAMonth()
+	{
+		long hourAgo = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 3600;
+		using (GameRun run = new GameRun(false, s => {
+			// The research's first level for food (+10%), a food boost running (+25%); the server last
+			// settled an hour ago. A month-long food boost in the items.
+			s["seed"]["tech"]["tch1"] = "1";
+			s["seed"]["bonus"]["bC1100"]["bT1101"] = (hourAgo + 7200).ToString();
+			s["seed"]["items"]["i112"] = "1";
+			s["settled"] = hourAgo; }))
+		{
+			// The city's resources: the farms' 100 an hour, shown as 135; the server's stock grew so in the hour.
+			Tap(run, MenuMgr.getInstance().MainChrom.btnRes.GetAbsoluteRect().center);
+			See(run, "Production: 135/h");
+			long grown = long.Parse((string)run.ServerState()["seed"]["resources"]["city10001"]["rec1"][0]) - 5000 * 3600;
+			Assert.InRange(grown, 135 * 3600, 135 * 3900);
+			// The food's Boost: the month-long one used, it runs for 30 days.
+			Tap(run, PlayerLoop.drawn.Find(c => c.text == "Boost").rect.center);
+			See(run, "Food production up by 25% for 30 days.");
+			Click(run, "Use");
+			See(run, "The boost is on.");
+			Assert.Contains(PlayerLoop.DrawnTexts(), t => t.StartsWith("( +25% 719:59:"));
+			Assert.InRange((long)run.ServerState()["seed"]["bonus"]["bC1100"]["bT1101"] - GameMain.unixtime(), 30 * 86400 - 60, 30 * 86400);
 		}
 	}
 

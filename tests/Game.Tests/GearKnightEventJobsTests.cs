@@ -5,8 +5,8 @@ using static MilitaryJobsTests;
 using static Player;
 
 // The gear, knight and event jobs as a returning player does them, against the game server's stand-in:
-// the knight's gear (equip an arm, strengthen it), the generals' quarters (a knight assigned to a post),
-// the event center (an event, its details, its prize claimed).
+// the knight's gear (equip an arm, strengthen it; the gear screen's tutorial, its lit tab), the generals'
+// quarters (a knight assigned to a post), the event center (an event, its details, its prize claimed).
 public class GearKnightEventJobsTests
 {
 	[Fact]
@@ -27,6 +27,34 @@ public class GearKnightEventJobsTests
 			Assert.Contains(General.getKnightShowName("1", 1), PlayerLoop.DrawnTexts());
 			Assert.Equal("1", _Global.GetString(GameMain.instance().getSeed()["leaders"]["city" + CITY]["politicsKnightId"]));
 			Assert.Equal(9, _Global.INT32(GameMain.instance().getSeed()["knights"]["city" + CITY]["knt1"]["knightEnergy"]));
+		}
+	}
+
+	[Fact]
+	public void TheGearTutorialsLitTabSwitchesThePageAndTheTabsStillSwitchAfterIt()
+	{
+		using (GameRun run = new GameRun(false, delegate(JObject s) {
+			Build(s, Constant.Building.GENERALS_QUARTERS, 6);
+			s["seed"]["serverSetting"]["gearMainControl"] = "1"; }))
+		{
+			OpenBuilding(run, Constant.Building.GENERALS_QUARTERS, 6, "Generals' Quarters (Lv.1)");
+			Click(run, "Knights");
+			Click(run, "Equip");
+			run.RunUntil(() => run.TopMenu() is GearMenu);
+			ToolBar tabs = ((GearMenu)run.TopMenu()).tabControl.toolBar;
+			object ownHandler = tabs.indexChangedFunc;
+			// The gear screen's tutorial (the screen's first visit): its talk tapped on, then the tabs lit.
+			See(run, "Here you equip your knights with gear. Then tap the lit tab to see another page.");
+			Tap(run, new Vector2(320, 800));
+			run.RunUntil(() => tabs.indexChangedFunc != ownHandler);
+			Click(run, "Information");
+			See(run, "No sword worn");
+			run.RunUntil(() => NewFteMgr.Instance().IsFteCompleted(101));
+			// After it the tabs still switch the page.
+			Click(run, "Equipment");
+			See(run, "Bonuses");
+			Click(run, "Information");
+			See(run, "No sword worn");
 		}
 	}
 

@@ -11,7 +11,7 @@ using static Player;
 public class ItemJobsTests
 {
 	// A finger drawn across the screen, in steps.
-	static void Drag(GameRun run, Vector2 from, Vector2 to)
+	internal static void Drag(GameRun run, Vector2 from, Vector2 to)
 	{
 		Ready(run);
 		Input.PressMouse(from.x, from.y);
@@ -65,8 +65,11 @@ public class ItemJobsTests
 			Assert.Equal(99L, Payment.instance().DisplayGems);
 			Assert.Contains("99", PlayerLoop.DrawnTexts());
 
-			// My items: a Gold Coin used, one less of them, a gold more in the city.
+			// My items: the speedup bought, with its description.
 			Click(run, "My Items");
+			Click(run, "Speed Ups");
+			See(run, "Takes 1 minute off a timer.");
+			// A Gold Coin used, one less of them, a gold more in the city.
 			Click(run, "Production");
 			See(run, "Owned:3");
 			Tap(run, ((InventoryObj2)inventory.myItemList.GetItem(0)).btnSelect.GetAbsoluteRect().center);

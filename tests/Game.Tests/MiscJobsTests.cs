@@ -8,7 +8,8 @@ using static Player;
 // before an attack a protected beginner's army is too weak for (MarchConfirmDialog), the terms the
 // server asks to accept (TOSMenu), the support form's bug report (BugsAndIssues), an event's rules
 // (EventRulesMenu) and a leaderboard rank's prizes (EventRankAwardPreviewMenu), the troops on a held wild
-// (TileTroopMenu) and their recall, the chat of a world in maintenance (MaintainanceChatMenu).
+// (TileTroopMenu) and their recall, the chat of a world in maintenance (MaintainanceChatMenu), an invite
+// shared by email from the share menu (NewShareMenu).
 public class MiscJobsTests
 {
 	[Fact]
@@ -33,6 +34,26 @@ public class MiscJobsTests
 			Click(run, "OK");
 			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.OUTBOUND);
 			Assert.Equal(0, Units(2));
+		}
+	}
+
+	[Fact]
+	public void AnEmailShareIsReportedToTheServerAndCounted()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// Share, at the end of the chrome's strip: the strip is drawn aside.
+			See(run, "Quests");
+			float y = PlayerLoop.drawn.FindLast(c => c.text == "Quests").rect.center.y;
+			for (int i = 0; i < 3; i++)
+				ItemJobsTests.Drag(run, new Vector2(620, y), new Vector2(20, y));
+			Click(run, "Share");
+			run.RunUntil(() => run.TopMenu() is NewShareMenu);
+			// Email: the device sends the message and names its recipient; the game reports it to share.php
+			// and counts it on the device.
+			Click(run, "Email");
+			run.RunUntil(() => Datas.instance().getShareCnt() == 1);
+			Assert.Equal(1, PlayerPrefs.GetInt("shareCnt"));
 		}
 	}
 

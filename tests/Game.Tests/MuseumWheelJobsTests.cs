@@ -102,6 +102,7 @@ public class MuseumWheelJobsTests
 			GambleMenu gamble = (GambleMenu)run.TopMenu();
 			Click(run, "Play Free");
 			OpenABox(run, gamble);
+			PlayTheTokensWon(run, gamble);
 			// The free play is used: the next costs gems.
 			run.RunUntil(() => PlayerLoop.DrawnTexts().Exists(s => s.EndsWith("Cost: 5 Gems\nYou Own: 0 Token")));
 		}
@@ -122,12 +123,23 @@ public class MuseumWheelJobsTests
 			GambleMenu gamble = (GambleMenu)run.TopMenu();
 			Click(run, "Play");
 			OpenABox(run, gamble);
+			PlayTheTokensWon(run, gamble);
 			// With none left, the buy button (its text Play) takes 5 gems for one.
 			Assert.Contains("A play takes 1 token.\nCost: 5 Gems\nYou Own: 0 Token", PlayerLoop.DrawnTexts());
 			Tap(run, gamble.btnBuyAndPlay.GetAbsoluteRect().center);
 			OpenABox(run, gamble);
 			Assert.Equal(95L, Payment.instance().DisplayGems);
 			Assert.Equal("95", (string)run.ServerState()["seed"]["player"]["gems"]);
+		}
+	}
+
+	// A prize may be a token (the server draws from the shop's items): each is played too.
+	static void PlayTheTokensWon(GameRun run, GambleMenu gamble)
+	{
+		while (MyItems.instance().countForItem(599) > 0)
+		{
+			Click(run, "Play");
+			OpenABox(run, gamble);
 		}
 	}
 

@@ -5,7 +5,8 @@ using static Player;
 
 // The payment jobs as a returning player does them from the main chrome, against the game server's
 // stand-in and the app store's (which answers every purchase unpaid): the gems button opens the gem
-// shop with the server's packages, and a package bought goes unpaid; the beginner offer shows the
+// shop with the server's packages, and a package bought goes unpaid (its close leaves it); a paid reply
+// (the test's own) that wins the blue light's chest shows the prize and the chest; the beginner offer shows the
 // seed's offer, and buying it goes unpaid the direct way; the quests show the seed's quests, and a
 // done quest's reward is claimed from its page; the seed's urgent notice shows in the chrome's notice
 // bar, opens in the notice popup and leads to the menu it names.
@@ -29,6 +30,31 @@ public class PaymentJobsTests
 			Assert.Same(MenuMgr.getInstance().MainChrom, run.TopMenu());
 			Assert.Equal(100L, Payment.instance().Gems);
 			Assert.Contains("100", PlayerLoop.DrawnTexts());
+
+			// Opened again and left by its close (the only way out where there is no back key).
+			Tap(run, MenuMgr.getInstance().MainChrom.btnMoney.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() is PaymentMenu);
+			Ready(run); // where the close is once the shop has come in
+			Tap(run, run.TopMenu().btnClose.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+		}
+	}
+
+	[Fact]
+	public void APaidReplyWinningTheBlueLightsChestShowsThePrizeAndTheChestInMyItems()
+	{
+		using (GameRun run = new GameRun())
+		{
+			// The server's reply to a purchase that the test's own store reported paid: the chest 10005 won.
+			GameMain.instance().paymentRewardByVerify("{\"ok\": true, \"gems\": 100, \"blueLight\": {\"chest\": 10005, \"cur\": 0, \"max\": 500}}");
+			run.RunUntil(() => run.TopMenu() is BlueLightPrize);
+			See(run, "You won the Mystical Chest!");
+			Assert.Contains("Mystical Chest", PlayerLoop.DrawnTexts());
+			// View My Items: the chest among the player's items.
+			Click(run, "View My Items");
+			See(run, "Look Inside");
+			Assert.Contains("Mystical Chest", PlayerLoop.DrawnTexts());
+			Assert.Equal(1L, MyItems.instance().countForItem(10005));
 		}
 	}
 

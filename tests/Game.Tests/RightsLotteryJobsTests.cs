@@ -40,6 +40,8 @@ public class RightsLotteryJobsTests
 			Assert.False(run.TopMenu() is AllianceUserProfile);
 			Assert.DoesNotContain(Alliance.getInstance().Members.Cast<AllianceMemberVO>(), m => m.name == "Ann");
 			Assert.Empty(run.ServerState()["alliances"]["50"]["members"]);
+			// The alliance's info page counts one member left.
+			Assert.StartsWith("1 (", ((AllianceMenu)run.TopMenu()).info2.info2_main.ld_members.txt);
 		}
 	}
 

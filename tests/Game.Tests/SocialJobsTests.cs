@@ -174,7 +174,7 @@ public class SocialJobsTests
 			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
 			s["mail"] = new JObject { { "inbox", new JArray(Letter("7", "Ann", "Wood", 0), Letter("8", "Ann", "Stone", 0), Letter("7", "System", "Welcome", 1)) } }; }))
 		{
-			OpenMail(run);
+			EmailMenu mail = OpenMail(run);
 			See(run, "Welcome");
 			Click(run, "Edit");
 			Pick(run, "Wood");
@@ -183,6 +183,15 @@ public class SocialJobsTests
 			run.RunUntil(() => !PlayerLoop.DrawnTexts().Contains("Wood") && !PlayerLoop.DrawnTexts().Contains("Stone"));
 			Assert.Contains("Welcome", PlayerLoop.DrawnTexts());
 			Assert.Single(run.ServerState()["mail"]["inbox"]);
+
+			// Messages closed and opened again: they stay gone, and the unread count follows.
+			Tap(run, mail.menuHead.btn_back.GetAbsoluteRect().center);
+			run.RunUntil(() => run.TopMenu() == MenuMgr.getInstance().MainChrom);
+			OpenMail(run);
+			See(run, "Welcome");
+			Assert.DoesNotContain("Wood", PlayerLoop.DrawnTexts());
+			Assert.DoesNotContain("Stone", PlayerLoop.DrawnTexts());
+			Assert.Equal(1, Message.getInstance().MessageStatistics.UnreadCount);
 
 			// The system letter alone.
 			Click(run, "Edit");
