@@ -87,6 +87,9 @@ public class SocialJobsTests
 			Input.TypeText("Yes, here!\n");
 			See(run, "Yes, here!");
 			Assert.Contains(run.ServerState()["privateChats"], line => (string)line["to"] == "2002" && (string)line["message"] == "Yes, here!");
+			// The server's answer gives the line its id, and the cache is written then.
+			SingleConvData ann = sheet.GetSingleConvData("Ann");
+			run.RunUntil(() => ann.GetChatData(ann.Count - 1).chatId > 0);
 			Tap(run, sheet.chatDetailMenu.rect.position + sheet.chatDetailMenu.gotoConvListBtn.rect.center);
 			run.RunUntil(() => sheet.CurrPageIndex == PrivateChatSheet.PrivatePageConvList);
 			See(run, "Yes, here!");
