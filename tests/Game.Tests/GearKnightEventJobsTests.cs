@@ -116,7 +116,9 @@ public class GearKnightEventJobsTests
 			Input.ReleaseMouse(320, 420);
 			run.RunUntil(() => GearManager.Instance().GearWeaponry.GetArm(501).KnightID == 1);
 			run.RunUntil(() => (string)run.ServerState()["arms"]["501"]["knight"] == "1");
-			// The other sword, tapped twice in the list: he wears it instead. The server keeps it.
+			// The other sword, tapped twice in the list: he wears it instead. The server keeps it. (The knight's
+			// save blocks the screen until its answer comes.)
+			Ready(run);
 			at = list.rect.position + list.GetItem(0).rect.center;
 			Input.Click(at);
 			PlayerLoop.RunFrames(3);
