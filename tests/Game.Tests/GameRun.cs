@@ -129,12 +129,15 @@ public static class Player
 	static readonly System.Reflection.FieldInfo menuState = typeof(MenuMgr).GetField("state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
 	// MenuMgr passes no input on while a menu moves in or out, or while a request blocks the screen;
-	// then some frames while a page slides in (a navigator's slide, a quarter of a second).
+	// then some frames while a page slides in (a navigator's slide, a quarter of a second), and again
+	// until the screen takes taps: a request sent meanwhile (the page's own, the gear's saves) blocks it.
 	public static void Ready(GameRun run)
 	{
 		MenuMgr menus = MenuMgr.getInstance();
-		run.RunUntil(() => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show);
+		Func<bool> takesTaps = () => !menus.netBlock && (MENUSTATE)menuState.GetValue(menus) == MENUSTATE.Show;
+		run.RunUntil(takesTaps);
 		PlayerLoop.RunFrames(10);
+		run.RunUntil(takesTaps);
 	}
 
 	public static void Click(GameRun run, string text)
