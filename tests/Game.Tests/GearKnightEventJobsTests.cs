@@ -42,11 +42,11 @@ public class GearKnightEventJobsTests
 			Click(run, "Equip");
 			run.RunUntil(() => run.TopMenu() is GearMenu);
 			ToolBar tabs = ((GearMenu)run.TopMenu()).tabControl.toolBar;
-			object ownHandler = tabs.indexChangedFunc;
-			// The gear screen's tutorial (the screen's first visit): its talk tapped on, then the tabs lit.
+			// The gear screen's tutorial (the screen's first visit): its talk tapped on, then the tabs lit (the
+			// step takes the tabs' handler).
 			See(run, "Here you equip your knights with gear. Then tap the lit tab to see another page.");
 			Tap(run, new Vector2(320, 800));
-			run.RunUntil(() => tabs.indexChangedFunc != ownHandler);
+			run.RunUntil(() => (tabs.indexChangedFunc as CompilerGeneratedNamespace.CompilerGenerated.tl)?.func.Target is GuideControlValueChanged);
 			Click(run, "Information");
 			See(run, "No sword worn");
 			run.RunUntil(() => NewFteMgr.Instance().IsFteCompleted(101));
