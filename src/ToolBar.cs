@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// A row of tabs across rect, one per toolbarStrings entry; clicking a tab selects it and calls
-/// indexChangedFunc (an ICallable, see CallHandler) with its index. A tab can be made to flash: its text color steps from the
-/// base color by the change color and back (setColorChangedValue, changeColorByIndex).
+/// indexChangedFunc (an ICallable, see CallHandler) with its index. A tab can be made to flash: its
+/// text color steps from the base color by the change color and back (setColorChangedValue,
+/// changeColorByIndex).
 /// </summary>
 [System.Serializable]
 public class ToolBar : UIObject
@@ -19,7 +20,15 @@ public class ToolBar : UIObject
 	public object indexChangedFunc
 	{
 		get { return m_indexChangedFunc; }
-		set { m_indexChangedFunc = value is System.Action<int> ? new CompilerGenerated.tl((System.Action<int>)value) : value is System.Action ? new NoArgDelegate((System.Action)value) : value; }
+		set
+		{
+			if (value is System.Action<int>)
+				m_indexChangedFunc = new CompilerGenerated.tl((System.Action<int>)value);
+			else if (value is System.Action)
+				m_indexChangedFunc = new NoArgDelegate((System.Action)value);
+			else
+				m_indexChangedFunc = value;
+		}
 	}
 
 	private string[] m_strings = new string[0];

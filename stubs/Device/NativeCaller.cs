@@ -1,8 +1,9 @@
 // Stands in for NativeCaller, the game's bridge to the device's native code (input box, sign-in
 // services, share, rater dialog, ad and tracking SDKs, device values). Its store part (billing) is
 // stubs/Billing/NativeCaller.Store.cs. A plain stand-in: the player does nothing in a native dialog
-// but send the e-mail or SMS share composed for him (to one recipient, "friend"), nobody is signed in, tracking and ads do nothing, getters answer plain values of this machine and
-// the engine's settings. The device answers the game as UnitySendMessage does, on a later frame.
+// but send the e-mail or SMS share composed for him (to one recipient, "friend"), nobody is signed
+// in, tracking and ads do nothing, getters answer plain values of this machine and the engine's
+// settings. The device answers the game as UnitySendMessage does, on a later frame.
 using System;
 using System.Collections;
 using System.Globalization;
