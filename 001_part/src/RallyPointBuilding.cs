@@ -227,7 +227,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 	}
 
 	/// <summary>
-	/// Reloads movements for the current city. If the open detail's march (matched by NIDX) is no
+	/// Reloads movements for the current city. If the open detail's march (matched by marchId) is no
 	/// longer listed, the detail is popped so it does not show a finished march.
 	/// </summary>
 	private void refreshMoveMent()
@@ -241,7 +241,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		{
 			for (int i = 0; i < mlist.length; i++)
 			{
-				if ((mlist[i] as MarchVO).NIDX == viewMarchVO.NIDX)
+				if ((mlist[i] as MarchVO).marchId == viewMarchVO.marchId)
 				{
 					flag = false;
 					break;

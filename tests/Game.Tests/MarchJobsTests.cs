@@ -110,6 +110,17 @@ public class MarchJobsTests
 			Click(run, "Troop Movement");
 			Click(run, "Reinforce");
 			See(run, "Status: Defending");
+			// A seed update reloads the marches, each a new object (one asked for while another is on its
+			// way is dropped: it is asked for again until the reload comes); the detail stays open.
+			object shown = RallyPoint.instance().getMoveMentList(CITY)[0];
+			run.RunUntil(delegate {
+				if (RallyPoint.instance().getMoveMentList(CITY)[0] != shown)
+					return true;
+				GameMain.instance().seedUpdate(true);
+				return false;
+			});
+			Ready(run);
+			Assert.Contains("Status: Defending", PlayerLoop.DrawnTexts());
 			Click(run, "Recall");
 			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
 			PlayerLoop.RunFrames(4);
