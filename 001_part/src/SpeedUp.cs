@@ -321,10 +321,13 @@ public class SpeedUp
 					MarchVO marchData = March.instance().getMarchInTotalCitites(targetId);
 					if (marchData != null) {
 						marchData.speed2EndTime(tmpTime);
-						// Seed times are stored as strings, so each value is converted with ""+.
-						seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["marchUnixTime"].Value = ""+marchData.marchUnixTime;
-						seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["destinationUnixTime"].Value = ""+marchData.destinationUnixTime;
-						seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["returnUnixTime"].Value = ""+marchData.returnUnixTime;
+						// Seed times are stored as strings, so each value is converted with ""+. An
+						// update answered first may already have freed the march's slot (no times).
+						if (_Global.INT32(seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["marchStatus"]) != Constant.MarchStatus.INACTIVE) {
+							seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["marchUnixTime"].Value = ""+marchData.marchUnixTime;
+							seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["destinationUnixTime"].Value = ""+marchData.destinationUnixTime;
+							seed["outgoing_marches"]["c" + marchData.fromCityId]["m" + targetId]["returnUnixTime"].Value = ""+marchData.returnUnixTime;
+						}
 					}
 					MenuMgr.getInstance().sendNotification(Constant.Notice.SPEED_MARCH_OK, null);
 				}

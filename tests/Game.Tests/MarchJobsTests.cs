@@ -63,6 +63,8 @@ public class MarchJobsTests
 			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
 			run.RunUntil(() => _Global.INT32(OwnMarch(1)["marchStatus"]) == Constant.MarchStatus.RETURNING);
 			run.RunUntil(() => Resource.instance().getCountForType(Constant.ResourceType.FOOD, SECOND) >= food + 1000);
+			// An update answered before the speed-up's own answer has already freed the march's slot.
+			UpdateSeed.instance().updateMarchId(JSONParse.defaultInst().Parse("{\"c" + CITY + "\":{\"m1\":{\"marchId\":\"1\",\"marchStatus\":\"4\"}}}"));
 			FinishWithGems(run, MenuMgr.getInstance().MainChrom.marchSlots[0].btnSelect);
 			run.RunUntil(() => Units(2) == 200);
 			// Home, it has left the rally point's movements.
