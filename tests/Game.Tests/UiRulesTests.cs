@@ -18,6 +18,10 @@ public class UiRulesTests
 
 	public UiRulesTests()
 	{
+		// A GameMain a model test left behind is restarted before its object goes: the singletons that
+		// registered their restart hooks with it (the newer tutorials' manager...) do not carry over.
+		if (GameMain.instance())
+			GameMain.instance().restartGame();
 		PlayerLoop.Reset();
 		InputText.closeActiveInput();
 	}
