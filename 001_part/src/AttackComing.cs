@@ -145,7 +145,7 @@ public class AttackComing : BaseQueue
         // Detail depends on march score: 4 or more shows the alliance, 5 or more the army size,
         // above 6 the troop counts. A score of 5 shows alliance and size but leaves troop
         // descriptions empty.
-        if(qItem.marchScore >= 4 && march["aid"] != null && seed["allianceNames"]["a"+march["aid"].Value] != null)
+        if(qItem.marchScore >= 4 && march["aid"] != null && seed["allianceNames"] != null && seed["allianceNames"]["a"+march["aid"].Value] != null)
         {
             qItem.allianceName = (string)seed["allianceNames"]["a"+march["aid"].Value].Value;
         }
