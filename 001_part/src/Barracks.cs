@@ -925,7 +925,10 @@ public class Barracks
 			HashObject slot = null;
 
 			if (slots.length > 0)
-				eta = _Global.parseTime((slots[0] as HashObject)["eta"]);
+			{
+				cur = slots[0] as HashObject;
+				eta = _Global.parseTime(cur["eta"]);
+			}
 
 			for (int i = 0; i < slots.length; i++)
 			{
@@ -981,8 +984,8 @@ public class Barracks
 			double time = _Global.parseTime(slot["eta"]) - _Global.parseTime(slot["ticker"]);
 
 			seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["ticker"].Value = GameMain.unixtime();
-			// Pushes eta back by the slot's full duration while ticker is reset to now.
-			seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["eta"].Value = _Global.INT32(slot["eta"]) + time;
+			// Sets eta to now plus the slot's full duration while ticker is reset to now.
+			seed["training_queue"]["c" + cityId]["t" + slot["id"].Value]["eta"].Value = GameMain.unixtime() + time;
 		}
 
 		public virtual void stopSlotId(int slotId, int cityId)
