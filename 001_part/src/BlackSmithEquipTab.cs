@@ -309,6 +309,10 @@ public class BlackSmithEquipTab : UIObject, IEventHandler
 			scrollList.UpdateData();
 			sortArmsByType.Clear();
 		}
+		else
+		{
+			equipScrollLists[index].Clear();
+		}
 	}
 
 	/// <summary>
