@@ -92,15 +92,15 @@ public class BoxAnimation : UIObject
 		frameTime = duration/frameNum ;
 		// Integer division: a 103 pixel gap gives 20 per step, so the box can stop a few pixels
 		// short.
-		distanceX = (originalBoxX- newBoxX)/frameNum ;
-		distanceY = (originalBoxY- newBoxY)/frameNum ;
-		distanceW = (originalBoxW- newBoxW)/frameNum ;
-		distanceH = (originalBoxH- newBoxH)/frameNum ;
+		distanceX = (newBoxX- originalBoxX)/frameNum ;
+		distanceY = (newBoxY- originalBoxY)/frameNum ;
+		distanceW = (newBoxW- originalBoxW)/frameNum ;
+		distanceH = (newBoxH- originalBoxH)/frameNum ;
 		
-		distanceEX = (newBoxX- expandBoxX)/frameNum ;
-		distanceEY = (newBoxY- expandBoxY)/frameNum ;
-		distanceEW = (newBoxW- expandBoxW)/frameNum ;
-		distanceEH = (newBoxH- expandBoxH)/frameNum ;
+		distanceEX = (expandBoxX- newBoxX)/frameNum ;
+		distanceEY = (expandBoxY- newBoxY)/frameNum ;
+		distanceEW = (expandBoxW- newBoxW)/frameNum ;
+		distanceEH = (expandBoxH- newBoxH)/frameNum ;
 		
 		boxClosed.rect = new Rect(originalBoxX, originalBoxY, originalBoxW, originalBoxH );
 		// The open box starts where the closed box ends.
@@ -109,6 +109,7 @@ public class BoxAnimation : UIObject
 		isPlay = false ;
 		isExpand = false;
 		counter =0 ;
+		boxClosed.SetVisible(true) ;
 		boxOpened.SetVisible(false) ;
 		boxFlash.SetVisible(false) ;	
 		// Text shown while the animation waits.
