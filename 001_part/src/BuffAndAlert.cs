@@ -567,15 +567,15 @@ public class BuffAndAlert : System.Object
 			case 281:	//attack combination
 			case 291:	//attack long combination
 			{
-				// Of the two attack timers, the one that ends first is used while both run. With
-				// 300s and 900s left the result is now + 300. When the first has lapsed, the
+				// Of the two attack timers, the one that ends last is used while both run. With
+				// 300s and 900s left the result is now + 900. When the first has lapsed, the
 				// second is used even if it is also in the past, which makes the entry count as
 				// expired.
 				long attackExpireTime1=_Global.INT64 (seedObj ["bonus"] ["bC2600"] ["bT2601"]) - GameMain.unixtime ();
 				long attackExpireTime2=_Global.INT64 (seedObj ["bonus"] ["bC2600"] ["bT2602"]) - GameMain.unixtime ();
 				if (attackExpireTime1 > 0) {
 					if (attackExpireTime2 > 0) {
-						expireTime = attackExpireTime1 <= attackExpireTime2 ? attackExpireTime1 : attackExpireTime2;
+						expireTime = attackExpireTime1 >= attackExpireTime2 ? attackExpireTime1 : attackExpireTime2;
 					} else {
 						expireTime = attackExpireTime1;
 					}
@@ -590,12 +590,12 @@ public class BuffAndAlert : System.Object
 			case 301:	//defense combination
 			case 311:	//defense long combination
 			{
-				// Same rule as attack: the earlier-ending live defence timer wins.
+				// Same rule as attack: the later-ending live defence timer wins.
 				long defenceExpireTime1=_Global.INT64 (seedObj ["bonus"] ["bC2700"] ["bT2701"]) - GameMain.unixtime ();
 				long defenceExpireTime2=_Global.INT64 (seedObj ["bonus"] ["bC2700"] ["bT2702"]) - GameMain.unixtime ();
 				if (defenceExpireTime1 > 0) {
 					if (defenceExpireTime2 > 0) {
-						expireTime = defenceExpireTime1 <= defenceExpireTime2 ? defenceExpireTime1 : defenceExpireTime2;
+						expireTime = defenceExpireTime1 >= defenceExpireTime2 ? defenceExpireTime1 : defenceExpireTime2;
 					} else {
 						expireTime = defenceExpireTime1;
 					}
