@@ -313,9 +313,9 @@ public class Castle : object
 										        {"tileAllianceId",_wds["tileAllianceId"].Value},
 										        {"tileProvinceId",_wds["tileProvinceId"].Value},
 										        {"tileBlockId",_wds["tileBlockId"].Value},
-										        {"freezeEndTime",_wds["freezeEndTime"].Value},
-										        {"freezeNeedTimes",_wds["freezeNeedTimes"].Value},
-										        {"inSurvey",_wds["inSurvey"].Value}
+										        {"freezeEndTime",_wds["freezeEndTime"] != null ? _wds["freezeEndTime"].Value : null},
+										        {"freezeNeedTimes",_wds["freezeNeedTimes"] != null ? _wds["freezeNeedTimes"].Value : null},
+										        {"inSurvey",_wds["inSurvey"] != null ? _wds["inSurvey"].Value : null}
 									        });
 						        }
 						        seed["wilderness"]["city" + cid] = _tiles;
