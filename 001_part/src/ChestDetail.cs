@@ -45,6 +45,7 @@ public class ChestDetail : PopMenu {
 		chestId = (int)param_["ID"].Value;
 		
 		itemList.ClearData();
+		itemList.SetVisible(true);
 		// Reset on every push so gear from an earlier chest never reaches InitSubItem.
 		dropGearItems = null;
 		
