@@ -135,7 +135,7 @@ public class CraftContent : UIObject {
 		
 		// Deducting cost before updateData lets the refreshed owned counts and button state
 		// reflect the spent resources and materials.
-		WorkShop.instance().SubResAndItemAfterCraftSuccess( _Global.GetString( param["recipeId"] ) );
+		WorkShop.instance().SubResAndItemAfterCraftSuccess( _Global.GetString( param != null ? param["recipeId"] : m_data["recipeId"] ) );
 		updateData( m_data );
 	}
 	
