@@ -45,8 +45,7 @@ public class DBAccess
 
 	public virtual int ExecuteNonQuery(string cmdText, SqliteParameter[] @params)
 	{
-		ExecuteNonQuery((IDbTransaction)null, cmdText, @params);
-		return 0;
+		return ExecuteNonQuery((IDbTransaction)null, cmdText, @params);
 	}
 	public virtual int ExecuteNonQuery(IDbTransaction trans, string cmdText, SqliteParameter[] @params)
 	{
@@ -147,8 +146,7 @@ public class DBAccess
 	}
 	public virtual int ExecuteScalar(string cmdText, SqliteParameter[] @params)
 	{
-		ExecuteScalar((IDbTransaction)null, cmdText, @params);
-		return 0;
+		return ExecuteScalar((IDbTransaction)null, cmdText, @params);
 	}
 	public virtual int ExecuteScalar(IDbTransaction trans, string cmdText, SqliteParameter[] @params)
 	{
