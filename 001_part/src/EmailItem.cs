@@ -240,6 +240,18 @@ public class EmailItem : ListItem
         textOpenEnvelope = TextureMgr.instance().LoadTexture("fuction_icon_smallMail2",TextureType.DECORATION);
         textCloseEnvelope = TextureMgr.instance().LoadTexture("fuction_icon_smallMail1", TextureType.DECORATION);
 
+        int offset = count * moveSpeed;
+        if (this.messageType != EmailMenu.REPORT_TYPE)
+        {
+            this.userName.rect.x -= offset;
+            this.subject.rect.x -= offset;
+        }
+        else
+        {
+            this.reportSub.rect.x -= offset;
+        }
+        this.envelopeIcon.rect.x -= offset;
+
         this.messageType = _type;
         this.index = _index;
         count = 0;
