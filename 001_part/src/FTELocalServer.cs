@@ -215,7 +215,7 @@ public class FTELocalServer  {
         
         if ( mid == FTEConstant.Module.TASK_2 ) {
              // Gets the farm slot ready before the second-task module starts.
-             seed["buildings"]["city" + cid]["pos" + FTEConstant.Data.Slot_Farm][_Global.ap + "2" ].Value = "2";
+             seed["buildings"]["city" + cid]["pos" + FTEConstant.Data.Slot_Farm][_Global.ap + "1" ].Value = "2";
         } else if ( mid == FTEConstant.Module.BUILD_ACADEMY ) {
             
         } else if ( mid == FTEConstant.Module.UP_TECH ) {
