@@ -197,8 +197,8 @@ public class GameCenterId : SubMenu
 			btnBind.txt = Datas.getArString ("GameCenter.LinkGameCenterBtn");
 			btnBind.changeToGrey();
 			// Linking is allowed only when the server turns it on (gameCenterBindOpen == 1) and a
-			// Game Center player is signed in. The seed is not null-checked here.
-			if (seed["serverSetting"] != null && _Global.INT32(seed["serverSetting"]["gameCenterBindOpen"]) == 1 && !string.IsNullOrEmpty(auth))
+			// Game Center player is signed in.
+			if (seed != null && seed["serverSetting"] != null && _Global.INT32(seed["serverSetting"]["gameCenterBindOpen"]) == 1 && !string.IsNullOrEmpty(auth))
 			{
 				// A signed-in player who differs from the linked one gets a switch or link button.
 				// A match means the account is linked, so the service buttons open instead.
