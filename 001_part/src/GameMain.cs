@@ -2419,8 +2419,8 @@ public class GameMain : KBN.GameMain
         string dataVer = Datas.instance().getDataVersion();
         ver.Add(dataVer);
 
-        // If the version check fails or returns ok=false, checkGDS is never called. Nothing here
-        // raises the load flags in that case, so init keeps waiting.
+        // If the version check fails or returns ok=false, checkGDS still runs with the flags as
+        // they were, so the tables load from local storage.
         Boo.Lang.ICallable okFunc = ToCallable(delegate(HashObject result) {
             if (RuntimeServices.EqualityOperator(result, null) == false && RuntimeServices.ToBool(result["ok"].Value))
             {
@@ -2438,11 +2438,14 @@ public class GameMain : KBN.GameMain
                     if (RuntimeServices.EqualityOperator(data["gearItemChest"], null) == false) m_bUpdateGDS_GearItemChest = (_Global.INT32(data["gearItemChest"]["load"]) == 0) ? false : true;
                     if (RuntimeServices.EqualityOperator(data["gearSkill"], null) == false) m_bUpdateGDS_GearSkill = (_Global.INT32(data["gearSkill"]["load"]) == 0) ? false : true;
                     if (RuntimeServices.EqualityOperator(data["d"], null) == false) m_bNeedCheckData = (_Global.INT32(data["d"]["load"]) == 0) ? false : true;
-                    checkGDS();
                 }
             }
+            checkGDS();
         });
-        UnityNet.checkGDSVersion(ver, okFunc, null);
+        Boo.Lang.ICallable failFunc = ToCallable(delegate(string msg, string errorCode) {
+            checkGDS();
+        });
+        UnityNet.checkGDSVersion(ver, okFunc, failFunc);
         #endregion GDS Version        
     }
 
