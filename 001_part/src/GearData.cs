@@ -164,7 +164,7 @@ public class GearData
                 return;
             Arm[] arms = value as Arm[];
 
-            if (arms.Length <= 0)
+            if (arms == null || arms.Length <= 0)
                 return;
 
             armSequence = new Arm[arms.Length];
@@ -418,6 +418,9 @@ public class GearData
     {
         get
         {
+            if (RuntimeServices.op_Equality(armSequence, null))
+                return null;
+
             int index = armIndex + 1;
 
             if (index < 0 || index >= armSequence.Length)
@@ -431,6 +434,9 @@ public class GearData
     {
         get
         {
+            if (RuntimeServices.op_Equality(armSequence, null))
+                return null;
+
             int index = armIndex - 1;
 
             if (index < 0 || index >= armSequence.Length)
