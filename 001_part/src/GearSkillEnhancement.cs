@@ -838,7 +838,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     // the inventory.
     if (this.mDragedItem == null)
       return;
-    if (item.tagItem.type == StoneItem.ItemType.Scroll)
+    if (item.tagItem.type == StoneItem.ItemType.Scroll || item.tagItem.type == StoneItem.ItemType.Mount)
     {
       NewFteMgr.Instance().OnTraceDragDropDone(this.mDragedItem, StoneItem.ItemType.Scroll);
       self.Add(this.mDragedItem.Id, 1);
