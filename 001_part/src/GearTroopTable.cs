@@ -153,6 +153,7 @@ public class GearTroopTable : UIObject
             {
                 items[i].OnPopOver();
             }
+            items.Clear();
         }
 
         if (null != view)
