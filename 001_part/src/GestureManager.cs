@@ -441,6 +441,7 @@ public class GestureManager
 			
 			longPress.Update();
 			click.Update();
+			largeAreaClick.Update();
 			slide.Update();
 
 			UpdateActivated();
