@@ -133,9 +133,9 @@ public class InGameHelp : Menu {
 			}
 		}
 		
-		// With no first subtitle, i is 0 and texts[-1] is out of range, so every topic needs at
-		// least one section.
-		helpLink.rect.y = texts[i-1].rect.y + texts[i-1].rect.height + 10;
+		// With no first subtitle, i is 0 and the link is placed where the first section would
+		// start.
+		helpLink.rect.y = i > 0 ? texts[i-1].rect.y + texts[i-1].rect.height + 10 : height;
 		
 		for (int x = i;x < 10;x++) {
 			subTitles[x].visible = false;

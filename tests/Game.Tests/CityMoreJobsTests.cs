@@ -26,7 +26,7 @@ public class CityMoreJobsTests
 	[Fact]
 	public void ABuildingsHelpButtonShowsItsHelp()
 	{
-		using (GameRun run = new GameRun(false, Villa))
+		using (GameRun run = new GameRun(false, s => { Villa(s); s["seed"]["buildings"]["city10001"]["pos6"] = new JArray("20", "1", "6", "206"); }))
 		{
 			TapSlot(run, 5);
 			StandardBuildingContent content = (StandardBuildingContent)typeof(StandardBuilding).GetField("buildingContent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(run.TopMenu());
@@ -36,6 +36,19 @@ public class CityMoreJobsTests
 			See(run, "What a Villa does");
 			foreach (string text in new[] { "Help", "Villa", "Upgrading" })
 				Assert.Contains(text, PlayerLoop.DrawnTexts());
+			// Back in the city, the relief station's topic has no sections: its help opens all the same.
+			while (!(run.TopMenu() is MainChrom))
+			{
+				Ready(run);
+				Input.PressKey(KeyCode.Escape);
+				PlayerLoop.RunFrames(4);
+			}
+			TapSlot(run, 6);
+			content = (StandardBuildingContent)typeof(StandardBuilding).GetField("buildingContent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(run.TopMenu());
+			Assert.Equal("", Errors(() => {
+				Tap(run, content.btnHelp.GetAbsoluteRect().center);
+				run.RunUntil(() => run.TopMenu() is InGameHelp);
+				See(run, "Relief Station"); }));
 		}
 	}
 
