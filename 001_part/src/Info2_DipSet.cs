@@ -106,8 +106,11 @@ public class Info2_DipSet : ComposedUIObj {
         this.scroll_list.ResetPos();
         this.show_list = this.all_list.slice(k, i);
         this.scroll_list.SetData(this.show_list);
-        // Assumes the page holds at least one row.
-        this.ins_setItem.SetRowData(this.show_list[0]);
+        // The row template takes the first row when the page has one.
+        if (this.show_list.length > 0)
+        {
+            this.ins_setItem.SetRowData(this.show_list[0]);
+        }
     }
     protected virtual void checkChange(bool b)
     {
