@@ -132,9 +132,9 @@ public class InputBox : SimpleUIObj
 	{
 		base.SetVisible (visible);
 
-		if(!visible)
+		if(!visible && onfocus)
 		{
-			// Hiding the box always ends editing and hides the native input.
+			// Hiding a focused box ends editing and hides the native input.
 			Done();
 		}
 	}
