@@ -19,6 +19,10 @@ public class KBNPlayer
 
 	public static KBNPlayer Instance()
 	{
+		if( mInstance == null )
+		{
+			mInstance = new KBNPlayer();
+		}
 		return mInstance;
 	}
 
