@@ -329,7 +329,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 				lockBtn.SetVisible(false);
 				reinforceBtn.SetVisible(true);
 				guideReinforceBtn.SetVisible(false);
-				reinforceBtn.SetVisible(GearSysController.IsCanArmOperate());
+				reinforceBtn.SetVisible(null != data && GearSysController.IsCanArmOperate());
 			}
 			else if (visitSourceType == KnightInfoEquipItem.VisitSourceType.Mount)
 			{
