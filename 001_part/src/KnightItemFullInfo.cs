@@ -135,6 +135,8 @@ public class KnightItemFullInfo : UIObject
         GearSysHelpUtils.SetItemProp(itemPropAttack, Constant.ItemPropType.Attack, data.Attack);
         GearSysHelpUtils.SetItemProp(itemPropTroopsLimit, Constant.ItemPropType.Troops, data.TroopLimit);
         
+        ShowBaseData(true);
+        
         ShowSkillsData(true);
         
         SetSkillData(data);
