@@ -56,7 +56,11 @@ public class KnightPanel : UIObject
             // items.Length entries.
             position = drawSequence[i];
             if(items[position] == null)
+            {
+                if(position == Constant.ArmType.Sword - 1)
+                    DrawHand();
                 continue;
+            }
             else if(items[position] != null)
             {
                 items[position].SetRect(KnightArmDestinations[position]);
@@ -350,7 +354,7 @@ public class KnightPanel : UIObject
             {
                 if(transitItems[i] == fteNullItem)
                 {
-                    return items[i];
+                    return items[drawSequence[i]];
                 }
             }
         }
