@@ -281,7 +281,7 @@ public class LevelUp {
 				                                if(errorCode=="1701")
 				                                {
 					                                if(seed["quests"]["q"+qid]==null || _Global.INT32(seed["quests"]["q"+qid])!= 1) {
-						                                seed["quests"]["q"+qid].Value = 1;
+						                                seed["quests"]["q"+qid] = new HashObject(1);
 						                                if(currentLevel < fromLevel) {
 							                                currentLevel = fromLevel;
 							                                quests.giveRewards(qid);		
