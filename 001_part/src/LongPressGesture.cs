@@ -27,6 +27,7 @@ public class LongPressGesture
 	}
 	
 	double mTime;
+	int mLastFrame = -1;
 	
 	bool mIsDown;
 	bool mIsReleased;
@@ -93,7 +94,11 @@ public class LongPressGesture
 		if(mPressedDown)
 		if(area == new Rect(0,0,0,0) || area.Contains(abs))
 		{
-			mTime += Time.deltaTime;
+			if(mLastFrame != Time.frameCount)
+			{
+				mTime += Time.deltaTime;
+				mLastFrame = Time.frameCount;
+			}
 			
 			// mIsReleased limits OnLongPress to one call per press, until MouseUp sets it again.
 			if(mTime >= timeSpan && mIsReleased)

@@ -19,6 +19,7 @@ public class SlideGesture
 	Vector2 S;
 	Vector2 V;
 	double T;
+	int mLastFrame = -1;
 
 	bool canBegin;
 	bool isBegin;
@@ -64,7 +65,11 @@ public class SlideGesture
 	public virtual void Update()
 	{
 		// T holds the seconds since the press was detected, because OnLongPress resets it to zero.
-		T += Time.deltaTime;
+		if(mLastFrame != Time.frameCount)
+		{
+			T += Time.deltaTime;
+			mLastFrame = Time.frameCount;
+		}
 
 		gesture.Update();
 	}
