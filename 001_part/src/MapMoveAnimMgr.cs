@@ -162,6 +162,10 @@ public class MapMoveAnimMgr : MonoBehaviour {
 					x=(float)(toCoor.x-time2Go*speed.x);
 					y=(float)(toCoor.y-time2Go*speed.y);
 				}
+				else{
+					x=toCoor.x;
+					y=toCoor.y;
+				}
 				// These states are stationary, so the marker is pinned to the target tile.
 				if(mvo.marchStatus==Constant.MarchStatus.DEFENDING || 
 				   mvo.marchStatus==Constant.MarchStatus.WAITING_FOR_REPORT||
@@ -193,14 +197,13 @@ public class MapMoveAnimMgr : MonoBehaviour {
 	void checkUpdateObjList(int index){
 		// Acts only when this city's march count has dropped.
 		if(_Global.INT32(marchNum[index])>curMovementList.length){
-			foreach(DictionaryEntry en in MoveObjList){
+			foreach(DictionaryEntry en in MoveObjList.Cast<DictionaryEntry>().ToList()){
 				if(curMovementList.length==0){
 					int cid=_Global.INT32(cityIdArray[index]);
 					if(Equals(MarchIdsToCity[en.Key],cid)){
-						// Only one entry is removed per frame, and the loop must break because
-						// removing from a Hashtable during foreach throws.
+						// The loop walks a snapshot of the entries, because removing from a
+						// Hashtable during foreach throws.
 						delObj((int)en.Key);
-						break;
 					}
 				}
 				else{
@@ -219,7 +222,6 @@ public class MapMoveAnimMgr : MonoBehaviour {
 					}
 					if(flag){
 						delObj((int)en.Key);
-						break;
 					}
 				}
 			}
