@@ -348,6 +348,7 @@ public class March : BaseQueueMgr
 		Array arr = baseQueue.GetData ();
 		MarchVO curMarch = qItem as MarchVO;
 		MarchVO realCurMarch = this.marchHash [_Global.ap + "_" + qId + "_" + qItem.id + ""] as MarchVO;
+		bool realWasWaiting = realCurMarch != null && realCurMarch.marchStatus == Constant.MarchStatus.WAITING_FOR_REPORT;
 		// A march already marked DELETED is ignored entirely, so it never returns troops or
 		// triggers a seed refresh.
 		if (curMarch.marchStatus == Constant.MarchStatus.DELETED) {
@@ -398,7 +399,7 @@ public class March : BaseQueueMgr
 		if (
 			curMarch.marchStatus == Constant.MarchStatus.RETURNING ||
 			curMarch.marchStatus == Constant.MarchStatus.SITUATION_CHANGED ||
-			realCurMarch != null && realCurMarch.marchStatus == Constant.MarchStatus.WAITING_FOR_REPORT && curMarch.marchStatus == 0) {
+			realWasWaiting && curMarch.marchStatus == 0) {
 			int ur = 0;
 			// unitReturnHash is keyed by unit id as a string; ids with no entry or a count of zero
 			// add nothing.
