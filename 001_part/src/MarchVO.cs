@@ -173,10 +173,18 @@ using Array = UnityScript.Lang.Array;
                     // keys are unit ids prefixed with _Global.ap.
                     this.unitReturnHash[_Global.ap + count] = reVal;
                 }
+                else
+                {
+                    this.unitReturnHash.Remove(_Global.ap + count);
+                }
                 iCount = _Global.INT32(src["unit" + count + "Count"]);
                 if (iCount > 0)
                 {
                     this.UnitCountHash[_Global.ap + count] = iCount;
+                }
+                else
+                {
+                    this.UnitCountHash.Remove(_Global.ap + count);
                 }
                 unitReTotal += reVal;
                 // Resources 1 to 8 share the unit loop and are stored even when zero; this relies
