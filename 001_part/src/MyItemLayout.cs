@@ -18,8 +18,8 @@ public class MyItemLayout
     /// </summary>
     public virtual void init(UIObject[] _elements, int _id, Rect _rect)
     {
-        // The array must actually be a Label[], or elements becomes null.
-        elements = _elements as Label[];
+        // Entries that are not labels become null.
+        elements = _elements == null ? null : Array.ConvertAll(_elements, e => e as Label);
         id = _id;
         standardRect = _rect;
         reset();
