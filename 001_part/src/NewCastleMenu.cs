@@ -136,6 +136,7 @@ public class NewCastleMenu : Menu
 		standardBuildingContent.rect.y = 156;
 		UpdateData(g_buildInfor);
 		curUI = tabUI[toolBar.selectedIndex] as UIObject;
+		mCurrentIndex = toolBar.selectedIndex;
 		if (toolBar.selectedIndex == 1) {
 			(curUI as OverviewContent).setData();
 		}else if (toolBar.selectedIndex == 2) {
