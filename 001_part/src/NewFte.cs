@@ -495,10 +495,10 @@ public class StepAction : object
         {
             highlightObj.SetVisible(active);
         }
-        // The dialog is hidden whether active is true or false.
+        // The dialog is shown or hidden to match active.
         if (displayData.hasDialog)
         {
-            NewFteDisplayMgr.Instance().ShowDialog(false);
+            NewFteDisplayMgr.Instance().ShowDialog(active);
         }
         NewFteDisplayMgr.Instance().ShowBGMask(active);
     }
@@ -919,9 +919,9 @@ public class GuideDragDropped : StepAction
         {
             var gearScrollViewItem1 = draggingObj as GearScrollViewItem;
             var gearScrollViewItem2 = dragObj as GearScrollViewItem;
-            // A gear drop matches when either arm is null or the player ids are equal. draggingObj
-            // must itself be a GearScrollViewItem.
-            if (null == gearScrollViewItem1.TheArm || null == gearScrollViewItem2.TheArm || gearScrollViewItem1.TheArm.PlayerID == gearScrollViewItem2.TheArm.PlayerID)
+            // A gear drop matches when draggingObj is not a GearScrollViewItem, either arm is null,
+            // or the player ids are equal.
+            if (null == gearScrollViewItem1 || null == gearScrollViewItem1.TheArm || null == gearScrollViewItem2.TheArm || gearScrollViewItem1.TheArm.PlayerID == gearScrollViewItem2.TheArm.PlayerID)
             {
                 return true;
             }
@@ -950,6 +950,10 @@ public class GuideDragDropped : StepAction
         {
             var strenHammer1 = draggingObj as StrengthenItem;
             var strenHammer2 = dragObj as StrengthenItem;
+            if (null == strenHammer1)
+            {
+                return true;
+            }
             var strenHammer1Id = strenHammer1.GetHammerId();
             var strenHammer2Id = strenHammer2.GetHammerId();
             if (strenHammer1Id == strenHammer2Id)
