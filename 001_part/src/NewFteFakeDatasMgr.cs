@@ -133,7 +133,7 @@ public class NewFteFakeDatasMgr
 				// The tag is cleared on every matching item, so a second trim for the same id
 				// skips it.
 				item.belongFteId = -1;
-				if (item.id == 42000)
+				if (item.fteFakeCount > 0)
 				{
 					MyItems.instance().subtractItem(item.id, item.fteFakeCount);
 					item.quant -= item.fteFakeCount;
