@@ -165,6 +165,8 @@ public class NewcityItem : ListItem
             this.icon.TileName = "Multi_city_Switch_Background4";
             l_coming.SetVisible(true);
             this.cityIcon.visible = false;
+            this.stateIcon.SetVisible(false);
+            this.stateIcon2.SetVisible(false);
             btnSelect.SetVisible(false);
         }
         // Flashing restarts hidden on every rebind; UpdateData toggles it again.
