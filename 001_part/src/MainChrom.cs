@@ -1124,7 +1124,7 @@ public class MainChrom : Menu {
                 // offer (3) if it is running, else to 8, the value Init starts with.
                 if (!b1 && Payment.currentNoticeType == i)
                 {
-                    topOfferType = _Global.INT32(_globalInfo["activity"]["t3"]["isRunning"]) == 1 ? 3 : 8;
+                    topOfferType = _globalInfo["activity"]["t3"] != null && _Global.INT32(_globalInfo["activity"]["t3"]["isRunning"]) == 1 ? 3 : 8;
                 }
                 break;
             }
@@ -1158,7 +1158,7 @@ public class MainChrom : Menu {
             {
                 for (int i = 1; i <= 2; i ++)
                 {
-                    if (_Global.INT32(_globalInfo["activity"][("t" + i)]["isRunning"]) == 1)
+                    if (_globalInfo["activity"][("t" + i)] != null && _Global.INT32(_globalInfo["activity"][("t" + i)]["isRunning"]) == 1)
                     {
                         topOfferType = i;
                         break;

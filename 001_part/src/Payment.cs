@@ -707,7 +707,7 @@ public class Payment
 			{
 				if (_Global.INT32(seed["activity"][RuntimeServices.op_Addition("t", num)]["isRunning"]) == 0)
 				{
-					if (_Global.INT32(seed["activity"][RuntimeServices.op_Addition("t", k)]["isRunning"]) == 1)
+					if (seed["activity"][RuntimeServices.op_Addition("t", k)] != null && _Global.INT32(seed["activity"][RuntimeServices.op_Addition("t", k)]["isRunning"]) == 1)
 					{
 						num = k;
 					}
