@@ -339,7 +339,7 @@ public class PrivateChatDetail : SubMenu
 		{
 			int toTrimCnt = currDetailConvData.Count - 50;
 			currDetailConvData.RemoveRange(0, toTrimCnt);
-			one2oneMsgForwardAddIndex -= toTrimCnt;
+			one2oneMsgForwardAddIndex = Mathf.Max(0, one2oneMsgForwardAddIndex - toTrimCnt);
 
 			SingleConvData convSrc = parentPrivateSheet.GetSingleConvData(currDetailConvData.targetName);
 			// The same number is removed from the sheet's stored copy so it stays aligned with
