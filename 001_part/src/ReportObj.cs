@@ -331,6 +331,7 @@ public class ReportObj : UIObject
 			// the texture is ATTACK_WIN.
 			setLootData(4);
 			componentLoot.show = true;
+			scrollDisplay.addUIObject(labelDescription);
 			// isDropItem also fills the drop labels, so the detail component is added only when
 			// those labels hold data for this report.
 			if (isDropItem())
