@@ -306,11 +306,11 @@ public class Resource
 	public virtual void Update()
 	{
 		long time = GameMain.unixtime();
-		// Only stone, iron and lumber are advanced by elapsed seconds. Gold and food stay at the
-		// values read at the last refresh until UpdateRecInfo runs again.
+		// Gold, food, stone, iron and lumber are advanced by elapsed seconds since the last
+		// refresh.
 		long diff = time - recUpdateTime;
-		goldCnt = goldBase;
-		foodCnt = foodBase;
+		goldCnt = goldBase + (long)(diff * tax);
+		foodCnt = foodBase + (long)(diff * foodPro);
 		// Per-second rate times elapsed seconds. For example, 3600 per hour gives 1.0 per second,
 		// so 120 seconds after a refresh adds 120 to the base.
 		stoneCnt = (long)(stoneBase + diff * stonePro);
