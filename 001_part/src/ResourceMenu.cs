@@ -51,9 +51,9 @@ public class ResourceMenu : Menu {
 			cityInfo.txt = cityname + " (" + info[_Global.ap + 2].Value + "," +
 				info[_Global.ap + 3].Value + ")";
 			// Names too wide for the label are cut to 9 characters plus "..."; a name shorter than
-			// 9 characters that still overflows would make Substring throw.
+			// 9 characters that still overflows is kept whole before the "...".
 			if (cityInfo.GetWidth () > cityInfo.rect.width) {				
-				cityname = cityname.Substring(0,9) + "...";
+				cityname = cityname.Substring(0,Mathf.Min(9, cityname.Length)) + "...";
 				cityInfo.txt = cityname + " (" + info[_Global.ap + 2].Value + "," +
 					info[_Global.ap + 3].Value + ")";
 			}
