@@ -345,7 +345,15 @@ public class ScrollViewForMail : ScrollView
                   
                 // Each replacement is placed just below the current last mail, so they stack one
                 // after another.
-                if((newComponent[newComponent.Count - 1]) is EmailItem)
+                if(newComponent.Count == 0)
+                {
+                    iIndex = 0;
+                    for(; iIndex < itemsArr.length; ++iIndex)
+                    {
+                        newComponent.Add(itemsArr[iIndex] as UIObject);
+                    }
+                }
+                else if((newComponent[newComponent.Count - 1]) is EmailItem)
                 {                        
                     
                     iIndex = 0;
