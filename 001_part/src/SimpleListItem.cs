@@ -25,6 +25,10 @@ public class SimpleListItem : UIElement
     public virtual SimpleListItem Instantiate()
     {
         SimpleListItem item = new SimpleListItem();
+        item.title = new SimpleLabel();
+        item.icon = new SimpleLabel();
+        item.btnSelect = new SimpleButton();
+        item.description = new SimpleLabel();
         item.Copy(this);
         return item;
     }
