@@ -77,7 +77,7 @@ public class SlotMachineProvider {
         // The count is stored as a string in the event data. OnSetTimes fires only when the
         // slotTimes key already exists.
         HashObject eventDetailInfo = EventCenter.getInstance().getCurEventDetailInfo() as HashObject;
-        if (eventDetailInfo["slotTimes"] != null)
+        if (eventDetailInfo != null && eventDetailInfo["slotTimes"] != null)
         {
             eventDetailInfo["slotTimes"].Value = i + "";
             if (OnSetTimes != null)
