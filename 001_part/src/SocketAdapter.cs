@@ -262,8 +262,15 @@ public static class SocketAdapter
 		bool result = false;
 		if (!RuntimeServices.EqualityOperator(client, null))
 		{	
-			bool poll = client.Client.Poll(-1, SelectMode.SelectWrite);
-			result = poll;
+			try
+			{
+				bool poll = client.Client.Poll(-1, SelectMode.SelectWrite);
+				result = poll;
+			}
+			catch (Exception ex)
+			{
+				_Global.Log(ex.Message);
+			}
 			
 		}
 		// Reconnects only once an earlier Connect has stored the address, port and player.
@@ -275,6 +282,14 @@ public static class SocketAdapter
 
 	public static bool Ready()
 	{
-		return !RuntimeServices.EqualityOperator(client, null) && client.Client.Poll(-1, SelectMode.SelectWrite);
+		try
+		{
+			return !RuntimeServices.EqualityOperator(client, null) && client.Client.Poll(-1, SelectMode.SelectWrite);
+		}
+		catch (Exception ex)
+		{
+			_Global.Log(ex.Message);
+			return false;
+		}
 	}
 }
