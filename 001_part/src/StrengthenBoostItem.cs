@@ -245,8 +245,8 @@ public class StrengthenItem : ListItem,ITouchable
         
         _Global.Log("Screen: "+screenPos+" GUI: "+localPos);
         
-        this.rect.x = localPos.x;
-        this.rect.y = localPos.y;
+        this.rect.x += localPos.x;
+        this.rect.y += localPos.y;
     }
 
     public virtual Rect GetAbsoluteRect()
