@@ -547,7 +547,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		if( NewFteMgr.Instance().IsForbidMenuEvent ) return;
 		// Arms cannot change while waiting for the server, because OnResponseServer writes into
 		// the current data.
-		if( isHammerAniming ) return;		// if is no waiting server response ok can't change arm.
+		if( isHammerAniming || protocolState == protocolStateSended ) return;		// if is no waiting server response ok can't change arm.
 		if( transition.IsTransiting ) return;
 		
 		// set knight transition
@@ -697,7 +697,13 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 	// when animation is animing, update animation here
 	private void UpdateHammerAnim()
 	{
-		if( !isHammerAniming ) return;
+		if( !isHammerAniming )
+		{
+			// a reply that arrived after the animation stopped is applied now
+			if( protocolState == protocolStateResponseOk ||
+				protocolState == protocolStateResponseFail ) OnResponseServer();
+			return;
+		}
 
 		// animation ani time is always in
 		hammerTimer				+= Time.deltaTime;
@@ -716,12 +722,11 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 		}
 		else												// when no-response, always waiting but must not too longer
 		{
-			// With no reply after hammerMaxiTime (5.5 s) the wait is dropped and the state reset,
-			// so a reply that arrives later is stored but only applied at the next request's
-			// animation end.
+			// With no reply after hammerMaxiTime (5.5 s) the animation stops, but the request
+			// stays pending and a reply that arrives later is applied as soon as it is stored.
 			if( hammerTimer >= hammerMaxiTime )
 			{
-				protocolState		= protocolStateNone;
+				protocolState		= protocolStateSended;
 				StopHammerAnim();
 			}
 		}
