@@ -36,11 +36,16 @@ public class Transition_Fade : Transition
     
     public override void  StartTrans()
     {
+        if (this.m_curMenu == null)
+        {
+            this.m_curMenu = this.fadeObject;
+        }
         this.m_bFin = false;
     }
     
     public virtual void  SetFadeObject(UIObject obj)
     {
+        this.fadeObject = obj;
         this.m_curMenu = obj;
     }
     
