@@ -119,7 +119,7 @@ public class UpdateSeed
 			// The local clock is corrected from the reply's timestamp before any section runs, so
 			// every time computed below uses the adjusted time.
 			GameMain.adjustUnixtime((long)_Global.parseTime(result["resmicrotime"]));
-			HashObject curActivity = result["artifactSets"]["completed"];
+			HashObject curActivity = result["artifactSets"] != null ? result["artifactSets"]["completed"] : null;
 			if(result["players"] != null)
 				update_players(result["players"]);
 			if(result["allianceNames"] != null)
@@ -774,7 +774,7 @@ public class UpdateSeed
 					}
 					if(updateMarch[cityKeys[i] as string][curMarchKeys[j] as string]["marchStatus"] != null){
 						if(_Global.INT32(updateMarch[cityKeys[i] as string][curMarchKeys[j] as string]["marchStatus"]) == Constant.MarchStatus.DEFENDING){
-							string tidKey = string.Empty + seed["outgoing_marches"]["c"+cid]["m"+mid]["toTileId"].Value;
+							string tidKey = (seed["outgoing_marches"]["c"+cid] != null && seed["outgoing_marches"]["c"+cid]["m"+mid] != null) ? string.Empty + seed["outgoing_marches"]["c"+cid]["m"+mid]["toTileId"].Value : string.Empty;
 							if(updateMarch[cityKeys[i] as string][curMarchKeys[j] as string]["surveyStatus"] != null && _Global.INT32(updateMarch[cityKeys[i] as string][curMarchKeys[j] as string]["surveyStatus"]) == 1){
 								if(seed["outgoing_marches"]["c"+cid] != null && seed["outgoing_marches"]["c"+cid]["m"+mid]!= null){
 									MarchVO defendingMarch = March.instance().getMarchInTotalCitites(_Global.INT32(mid));
@@ -798,7 +798,7 @@ public class UpdateSeed
 										itemCount = _Global.INT32(item["count"]);
 										seed["outgoing_marches"]["c"+cid]["m"+mid]["rewards"] = updateMarch[cityKeys[i] as string][curMarchKeys[j] as string]["rewards"];
 										if(seed["items"]["i" + itemId] == null)
-											seed["items"]["i" + itemId] = new HashObject(1);
+											seed["items"]["i" + itemId] = new HashObject(itemCount);
 										else
 											seed["items"]["i" + itemId].Value = _Global.INT32(seed["items"]["i" + itemId].Value) + itemCount;
 										if(seed["outgoing_marches"]["c"+cid]["m"+mid]["surveyStatus"] != null)
