@@ -234,8 +234,9 @@ public class AttackItem : ListItem
 		this.target = new Label();
 		this.seperateLine = new Label();
 		this.leftTime = new Label();
-		this.seperateLine.Copy(this.seperateLine);
-		this.leftTime.Copy(this.leftTime);
+		this.target.Copy(src.target);
+		this.seperateLine.Copy(src.seperateLine);
+		this.leftTime.Copy(src.leftTime);
 	}
 	
 	public override void SetRowData(object data)
