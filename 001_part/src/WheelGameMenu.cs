@@ -1572,8 +1572,8 @@ public class WheelGameMenu : Menu
         // example, with 8 slots, rndPos 2 and no jitter this gives 6 * pi / 4 = 4.712 rad.
         float num2 = (float)((float)(this.m_wheelCount - rndPos) + num) * 3.14159274f / (0.5f * (float)this.m_wheelCount);
         // For a forward spin the remaining distance is pushed past one full turn when it is short,
-        // so the wheel always travels at least one more revolution. A backward spin only gains an
-        // extra turn when it is already below -2*pi.
+        // so the wheel always travels at least one more revolution. A backward spin is pushed
+        // below -2*pi one turn at a time, so it also travels backward at least one revolution.
         if (lastSpeed >= 0f)
         {
             num2 -= this.m_startAngle;
@@ -1585,7 +1585,7 @@ public class WheelGameMenu : Menu
         else
         {
             num2 -= this.m_startAngle;
-            if (num2 < -6.28318548f)
+            while (num2 > -6.28318548f)
             {
                 num2 -= 6.28318548f;
             }
