@@ -91,7 +91,7 @@ public class MountPanel : UIObject
         if (arm != null)
         {
             // Min keeps both lists in range, e.g. 3 skills and 5 panels fill panels 0..2 only.
-            // Panels past that keep their earlier values.
+            // Panels past that are cleared.
             int num = UnityEngine.Mathf.Min(arm.Skills.Count, panels.Length);
             for (int i = 0; i < num; i++)
             {
@@ -99,6 +99,12 @@ public class MountPanel : UIObject
                 // Active marks whether this skill can be mounted now; SkillActive is reset on
                 // every fill.
                 panels[i].Active = GearManager.Instance().IsReadyForMount(arm, arm.Skills[i]);
+                panels[i].SkillActive = false;
+            }
+            for (int i = num; i < panels.Length; i++)
+            {
+                panels[i].Skill = null;
+                panels[i].Active = false;
                 panels[i].SkillActive = false;
             }
         }
