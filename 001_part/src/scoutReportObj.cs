@@ -231,7 +231,7 @@ public class ScoutReportObj : UIObject {
             g_title = Datas.getArString("ModalMessagesViewReports.LastLogin");
             // The stored value is multiplied by 1000 before formatting, so the formatter takes
             // milliseconds here.
-            g_txt = _Global.timeFormatStr(_Global.INT32(v_data["lstlgn"]) * 1000);
+            g_txt = _Global.timeFormatStr(_Global.INT64(v_data["lstlgn"]) * 1000L);
 
             g_countForText++;
         }
