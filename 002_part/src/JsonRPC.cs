@@ -101,8 +101,8 @@ public class JsonRPC
 	{
 		try {
 			byte[] recv_bytes = req.ms.ToArray();
-			// Decoded as ASCII, so non-ASCII bytes in the response come out as '?'.
-			string recv_str = System.Text.Encoding.ASCII.GetString(recv_bytes);
+			// Decoded as UTF-8.
+			string recv_str = System.Text.Encoding.UTF8.GetString(recv_bytes);
 			UnityEngine.Debug.Log("json Call Rec:" + recv_str);
 			T vo = JsonFx.Json.JsonReader.Deserialize<T>(recv_str);
 			// A null result ends quietly without calling the completion callback.
