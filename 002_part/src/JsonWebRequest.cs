@@ -97,14 +97,20 @@ public class JsonWebRequest<T>
 			_done = true;
 			return;
 		}
-		// EndGetResponse throws on HTTP errors, and the exception escapes on the callback thread,
-		// so done may never become true.
-		response = request_.EndGetResponse(ar) as HttpWebResponse;
+		// EndGetResponse throws on HTTP errors; the exception is caught on the callback thread
+		// and the request is marked done with code 1.
+		try {
+			response = request_.EndGetResponse(ar) as HttpWebResponse;
+		} catch (Exception) {
+			_code = 1;
+			_done = true;
+			return;
+		}
 
 		// A non-OK status is stored as code, and no body is read.
 		if (response.StatusCode != HttpStatusCode.OK) {
-			response.Close();
 			_code = (int)response.StatusCode;
+			response.Close();
 			_done = true;
 			return;
 		}
