@@ -250,7 +250,8 @@ public class KPush
 	/// </summary>
 	protected void remoteTokenRegisted(string token)
 	{
-		// The token is only persisted; the token field keeps its old value until the next launch.
+		// The token is kept in the field and persisted.
+		this.token = token;
 		PlayerPrefs.SetString(TOKEN_KEY, token);
 		iosActivePing("Token SET");
 		Debug.Log("Token:" + this.token);
