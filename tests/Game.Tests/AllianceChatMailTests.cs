@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Xunit;
 
-// Rules of the alliance, chat and mail model (issue 15): rights by officer type, diplomacy, the
+// Rules of the alliance, chat and mail model: rights by officer type, diplomacy, the
 // alliance's posts, and the private-chat cache kept in SQLite.
 public class AllianceChatMailTests
 {
@@ -105,7 +105,7 @@ public class AllianceChatMailTests
 	[Fact]
 	public void PrivateConversationsSurviveTheCacheAndItsDeletion()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "issue15-" + System.Guid.NewGuid().ToString("N"));
+		string dir = Path.Combine(Path.GetTempPath(), "chat-cache-" + System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		string oldPath = UnityEngine.Application.persistentDataPath;
 		UnityEngine.Application.persistentDataPath = dir;

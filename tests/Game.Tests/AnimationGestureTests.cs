@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Animations and screenplays of issue 11 play over the engine's Time until their end state and
+// Animations and screenplays play over the engine's Time until their end state and
 // then call their finish callbacks: the gear screens and the slot machine go on only from there.
 public class AnimationGestureTests
 {

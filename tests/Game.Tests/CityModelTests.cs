@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-// Rules of the city model (issue 14): queue items counting down and the queues keeping their order,
+// Rules of the city model: queue items counting down and the queues keeping their order,
 // the building and troop game data (Data/building, Data/troop) with their requirements and
 // prestige tiers, research levels and queue, the city slots and what founding the next city
 // requires, and the workshop's recipes.

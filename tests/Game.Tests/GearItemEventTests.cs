@@ -1,6 +1,6 @@
 using Xunit;
 
-// Rules of the gear, item and event model (issue 16): arms parsed from the server and committed or
+// Rules of the gear, item and event model: arms parsed from the server and committed or
 // reverted, the arms a knight wears, skills by star and strengthen level (game data Data/gear,
 // gearSkill, gearLevelUp), and the states of museum events and the blue light offer.
 public class GearItemEventTests

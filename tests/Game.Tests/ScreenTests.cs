@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The screens of issue 18, each made as MenuMgr makes it (a component on an object) and fed its data.
+// Screens, each made as MenuMgr makes it (a component on an object) and fed its data.
 public class ScreenTests
 {
 	static T Make<T>() where T : Component

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The start (issue 20): set up through Start's own code against the game server's stand-in, the game
+// The start: set up through Start's own code against the game server's stand-in, the game
 // runs from the loading screen through server time, sign-in and seed to the seed's city with MainChrom
 // on top.
 public class StartTests

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// The tutorial (issue 17): the job (a new player taps what each step shows, through the real menus,
+// The tutorial: the job (a new player taps what each step shows, through the real menus,
 // to the end; the server is told; a restart does not replay it), then its rules in three groups:
 // the next step (the bundled step data's chain, the game's hooks, taps and buttons), the conditions
 // of the newer tutorials (NewFte), and the local server's answers while a step runs (FTELocalServer,
