@@ -174,7 +174,7 @@ public class Alliance : AllianceBase
 	// Posts action; okFunc gets the reply when it says ok (UnityNet shows a failure).
 	private void request(string action, WWWForm form, Action<HashObject> okFunc)
 	{
-		UnityNet.DoRequest(action, form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest(action, form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			if (result["allianceDiplomacies"] != null && seed != null)
 			{
@@ -472,7 +472,7 @@ public class Alliance : AllianceBase
 		form.AddField("cityId", GameMain.instance().getCurCityId());
 		form.AddField("queueType", item.classType.ToString());
 		form.AddField("id", item.id);
-		UnityNet.DoRequest("allianceHelp.php", form, new CompilerGenerated.ss(done), null);
+		UnityNet.DoRequest("allianceHelp.php", form, new CompilerGenerated.HashObjectHandler(done), null);
 	}
 
 	/// <summary>

@@ -26,7 +26,7 @@ public class AllianceWallCon : UIObject
 		postList.rect = new Rect(0, 0, 640, LIST_HEIGHT);
 		postList.Init(ins_postItem);
 		input.Guid = Constant.InputBoxGuid.ALLIANCEWALL_INPUT;
-		input.ActiveClick = new CompilerGenerated.sl(OnInputActive);
+		input.ActiveClick = new CompilerGenerated.NoArgHandler(OnInputActive);
 		input.SetInputBoxMaxChars(Constant.ChatMaxLength);
 		input.Init();
 		btn_send.txt = Datas.getArString("Common.Send_button");
@@ -69,7 +69,7 @@ public class AllianceWallCon : UIObject
 
 	public void SetAndroidChat(AndroidChat chat)
 	{
-		chat.sendChat = new CompilerGenerated.tn(Post);
+		chat.sendChat = new CompilerGenerated.StringHandler(Post);
 	}
 
 	// Admins get the button that clears the wall from post index from on (0: all of it).
@@ -91,7 +91,7 @@ public class AllianceWallCon : UIObject
 		if (content != null)
 			form.AddField("content", content);
 		form.AddField("from", clearFrom);
-		UnityNet.DoRequest("allianceWall.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("allianceWall.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			Array posts = _Global.GetObjectValues(result["posts"]);
 			postList.SetData(posts);
@@ -119,7 +119,7 @@ public class AllianceWallCon : UIObject
 
 	private void OnInputActive()
 	{
-		InputBox.OnOutInputBox = new CompilerGenerated.sl(InputBoxKeyboard_OnOut);
+		InputBox.OnOutInputBox = new CompilerGenerated.NoArgHandler(InputBoxKeyboard_OnOut);
 	}
 
 	// The keyboard opened keyboardHeight high.

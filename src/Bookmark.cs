@@ -102,7 +102,7 @@ public class Bookmark
 	/// </summary>
 	public void reqServerBookmarks(Action done)
 	{
-		UnityNet.DoRequest("getBookmarks.php", new WWWForm(), new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("getBookmarks.php", new WWWForm(), new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			bookmarks = cityBookmarks();
 			foreach (HashObject data in _Global.GetObjectValues(result["bookmarks"]))
@@ -134,7 +134,7 @@ public class Bookmark
 		form.AddField("name", name);
 		form.AddField("x", x);
 		form.AddField("y", y);
-		UnityNet.DoRequest("addBookmark.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("addBookmark.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			if (bookmarks != null)
 				bookmarks.Add(saved(result["bookmark"]));
@@ -147,7 +147,7 @@ public class Bookmark
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("ids", ids.Join(","));
-		UnityNet.DoRequest("deleteBookmarks.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("deleteBookmarks.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			for (int i = bookmarks.length - 1; i >= 0; i--)
 				if ((bookmarks[i] as BookmarkItemInfo).permitDel && _Global.IndexOf(ids, (bookmarks[i] as BookmarkItemInfo).id) >= 0)
@@ -187,12 +187,12 @@ public class Bookmark
 		form.AddField("favorite", favorite.Join(","));
 		form.AddField("friendly", friendly.Join(","));
 		form.AddField("hostile", hostile.Join(","));
-		UnityNet.DoRequest("setBookmarks.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("setBookmarks.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			foreach (BookmarkItemInfo info in changedItems)
 				info.changed = false;
 			done(true);
-		}), new CompilerGenerated.sq(delegate(string msg, string errorCode) { error(msg, errorCode); }));
+		}), new CompilerGenerated.ErrorHandler(delegate(string msg, string errorCode) { error(msg, errorCode); }));
 	}
 
 	// The current city moved to (x, y).

@@ -25,7 +25,7 @@ public class ChatNotices
 				return new ChatNotices();
 			singleton = new ChatNotices();
 			// A restart (another world or player) starts with no notices.
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
 		}
 		return singleton;
 	}

@@ -28,7 +28,7 @@ public class CityQueue
 		if (singleton == null)
 		{
 			singleton = new CityQueue();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
 		}
 		return singleton;
 	}

@@ -142,7 +142,7 @@ public class EmailMenu : ComposedMenu
 		SetEditable(false);
 		ShowPage(0);
 		Message message = Message.getInstance();
-		Boo.Lang.ICallable refresh = new CompilerGenerated.sl(delegate()
+		Boo.Lang.ICallable refresh = new CompilerGenerated.NoArgHandler(delegate()
 		{
 			if (mailList.m_state != ScrollView.Panel_State.PANEL_DELETE_ITEM)
 				ShowPage(curPage);
@@ -284,7 +284,7 @@ public class EmailMenu : ComposedMenu
 		{
 			string box = (string)entry.Key;
 			string list = (string)entry.Value;
-			UnityNet.reqAction(new UnityScript.Lang.Array("delete", list, box), new CompilerGenerated.ss(delegate(HashObject result)
+			UnityNet.reqAction(new UnityScript.Lang.Array("delete", list, box), new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 			{
 				Message.getInstance().Deleted(box, list);
 				RemoveRows(type, box);

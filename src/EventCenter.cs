@@ -35,7 +35,7 @@ public class EventCenter
 			form.AddField("eventId", eventId);
 		if (page > 0)
 			form.AddField("page", page);
-		UnityNet.DoRequest("eventCenter.php", form, new CompilerGenerated.ss(okFunc), errorFunc == null ? null : new CompilerGenerated.sq(errorFunc));
+		UnityNet.DoRequest("eventCenter.php", form, new CompilerGenerated.HashObjectHandler(okFunc), errorFunc == null ? null : new CompilerGenerated.ErrorHandler(errorFunc));
 	}
 
 	public virtual void reqGetEventList(Action callback)

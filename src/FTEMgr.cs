@@ -317,7 +317,7 @@ public class FTEMgr
 			players["u" + tvuid]["fteFinishTime"] = new HashObject(string.Empty + GameMain.unixtime());
 		Hashtable fields = new Hashtable();
 		fields["cid"] = GameMain.instance().getCurCityId();
-		UnityNet.reqWWW("fteFinish.php", fields, new CompilerGenerated.ss(finishOk), new CompilerGenerated.sq(finishError));
+		UnityNet.reqWWW("fteFinish.php", fields, new CompilerGenerated.HashObjectHandler(finishOk), new CompilerGenerated.ErrorHandler(finishError));
 		GameMain.instance().OnFTEComplete(true);
 	}
 

@@ -38,7 +38,7 @@ public class Gamble
 	/// </summary>
 	public virtual void getSeniorGambleSetting(ICallable okFunc, ICallable errorFunc)
 	{
-		UnityNet.DoRequest("seniorGamble.php", new WWWForm(), new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("seniorGamble.php", new WWWForm(), new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			SeniorGambleInfor infor = new SeniorGambleInfor();
 			infor.Parse(result["data"]);

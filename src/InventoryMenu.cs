@@ -81,7 +81,7 @@ public class InventoryMenu : ComposedMenu
 		titleTab.selectedIndex = p != null && p["selectedTab"] != null ? _Global.INT32(p["selectedTab"]) : 0;
 		listTab.selectedIndex = p != null && p["selectedList"] != null ? _Global.INT32(p["selectedList"]) : 0;
 		ShowList(titleTab.selectedIndex, listTab.selectedIndex);
-		Shop.instance().getShopData(new CompilerGenerated.sl(delegate()
+		Shop.instance().getShopData(new CompilerGenerated.NoArgHandler(delegate()
 		{
 			for (int i = 0; i < categories.Length; i++)
 				handleNotification("updateDiscountInfo", i);

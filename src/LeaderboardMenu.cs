@@ -61,8 +61,8 @@ public class LeaderboardMenu : ComposedMenu
 		searchBar.btn_x.rect = new Rect(390, 0, 60, 60);
 		searchBar.btn_search.rect = new Rect(460, 0, 140, 60);
 		searchBar.Init();
-		searchBar.callback_search = new CompilerGenerated.sl(delegate() { keyword = searchBar.getSearchText(); ReqPage(1); });
-		searchBar.callback_x = new CompilerGenerated.sl(delegate() { keyword = string.Empty; ReqPage(1); });
+		searchBar.callback_search = new CompilerGenerated.NoArgHandler(delegate() { keyword = searchBar.getSearchText(); ReqPage(1); });
+		searchBar.callback_x = new CompilerGenerated.NoArgHandler(delegate() { keyword = string.Empty; ReqPage(1); });
 		rankItem.rect = new Rect(0, 0, 640, 90);
 		rankItem.lblRank.rect = new Rect(20, 0, 80, 90);
 		rankItem.lblName.rect = new Rect(110, 0, 330, 90);

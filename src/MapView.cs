@@ -23,7 +23,7 @@ public class MapView
 		if (singleton == null)
 		{
 			singleton = new MapView();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate() { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate() { singleton = null; return null; }));
 		}
 		return singleton;
 	}
@@ -66,7 +66,7 @@ public class MapView
 		}
 		WWWForm form = new WWWForm();
 		form.AddField("blocks", wanted.Join(","));
-		UnityNet.DoRequest("fetchMapTiles.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("fetchMapTiles.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			foreach (HashObject tile in _Global.GetObjectValues(result["data"]))
 				MapMemCache.instance().setTileInfoData(tile);

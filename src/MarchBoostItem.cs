@@ -48,7 +48,7 @@ public class MarchBoostItem : UIObject
 		if (MyItems.instance().countForItem(itemId) > 0)
 			MyItems.instance().Use(itemId);
 		else
-			Shop.instance().swiftBuy(itemId, new CompilerGenerated.sl(delegate() { MyItems.instance().Use(itemId); }));
+			Shop.instance().swiftBuy(itemId, new CompilerGenerated.NoArgHandler(delegate() { MyItems.instance().Use(itemId); }));
 	}
 
 	public override int Draw()

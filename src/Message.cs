@@ -28,7 +28,7 @@ public class Message
 		{
 			singleton = new Message();
 			// A restart (another world or player) starts with no headers.
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
 		}
 		return singleton;
 	}
@@ -65,7 +65,7 @@ public class Message
 		form.AddField("boxType", boxType);
 		form.AddField("isSys", isSys ? 1 : 0);
 		form.AddField("fromId", fromId);
-		UnityNet.DoRequest("getMessageHeaders.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("getMessageHeaders.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			if (!_Global.GetBoolean(result["ok"]))
 				return;
@@ -202,7 +202,7 @@ public class Message
 		form.AddField("boxType", boxType);
 		form.AddField("messageId", messageId);
 		form.AddField("isSys", isSys ? 1 : 0);
-		UnityNet.DoRequest("viewMessage.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("viewMessage.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			if (!_Global.GetBoolean(result["ok"]))
 				return;
@@ -220,7 +220,7 @@ public class Message
 		WWWForm form = new WWWForm();
 		form.AddField("rid", reportId);
 		form.AddField("side", side);
-		UnityNet.DoRequest("viewReport.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("viewReport.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			if (!_Global.GetBoolean(result["ok"]))
 				return;
@@ -239,10 +239,10 @@ public class Message
 		form.AddField("toName", toName);
 		form.AddField("subject", subject);
 		form.AddField("message", body);
-		UnityNet.DoRequest("sendMessage.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("sendMessage.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			if (_Global.GetBoolean(result["ok"]))
-				DownLoadOutboxs(new CompilerGenerated.sl(delegate() { resultFunc.Call(new object[] { result }); }));
+				DownLoadOutboxs(new CompilerGenerated.NoArgHandler(delegate() { resultFunc.Call(new object[] { result }); }));
 			else
 				resultFunc.Call(new object[] { result });
 		}), null);

@@ -77,7 +77,7 @@ public class Museum
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("act", "list");
-		UnityNet.DoRequest("museumEvent.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("museumEvent.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			events = new Array();
 			foreach (object node in _Global.GetObjectValues(result["events"]))
@@ -128,7 +128,7 @@ public class Museum
 		WWWForm form = new WWWForm();
 		form.AddField("act", "claim");
 		form.AddField("eventId", eventId);
-		UnityNet.DoRequest("museumEvent.php", form, new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.DoRequest("museumEvent.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			foreach (EventEntity.EventPiece piece in entity.pieces)
 				MyItems.instance().subtractItem(piece.id, piece.needNum);

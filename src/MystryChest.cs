@@ -31,7 +31,7 @@ public class MystryChest
 
 	public virtual void Init()
 	{
-		UnityNet.DoRequest("mystryChest.php", new WWWForm(), new CompilerGenerated.ss(OnConfig), new CompilerGenerated.sq(OnConfigError));
+		UnityNet.DoRequest("mystryChest.php", new WWWForm(), new CompilerGenerated.HashObjectHandler(OnConfig), new CompilerGenerated.ErrorHandler(OnConfigError));
 	}
 
 	private void OnConfig(HashObject result)

@@ -37,7 +37,7 @@ public class NewFteDisplayMgr
 		if (instance == null)
 		{
 			instance = new NewFteDisplayMgr();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.sl(ResetInstance));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.NoArgHandler(ResetInstance));
 		}
 		return instance;
 	}

@@ -69,7 +69,7 @@ public class PasswordChange : SubMenu
 		WWWForm form = new WWWForm();
 		form.AddField("email", emailTextField.txt);
 		form.AddField("password", passwordTextField._txt);
-		UnityNet.DoRequest("login.php", form, new CompilerGenerated.ss(LoginSuccess), null);
+		UnityNet.DoRequest("login.php", form, new CompilerGenerated.HashObjectHandler(LoginSuccess), null);
 	}
 
 	private void LoginSuccess(HashObject result)

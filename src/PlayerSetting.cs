@@ -46,7 +46,7 @@ public class PlayerSetting : ComposedMenu
 			rows[i].Init();
 			rows[i].title.txt = Datas.getArString(names[i]);
 			Menu page = pages[i];
-			rows[i].SetClickFunc(new CompilerGenerated.sp(delegate(object param)
+			rows[i].SetClickFunc(new CompilerGenerated.ObjectHandler(delegate(object param)
 			{
 				if (page != null)
 					PushSubMenu(page, false);

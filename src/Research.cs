@@ -37,7 +37,7 @@ public class Research
 		if (singleton == null)
 		{
 			singleton = new Research();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
 		}
 		return singleton;
 	}
@@ -261,7 +261,7 @@ public class Research
 		form.AddField("cid", cityId);
 		form.AddField("tid", tid);
 		form.AddField("lv", level);
-		UnityNet.DoRequest("research.php", form, new CompilerGenerated.ss(delegate(HashObject result) {
+		UnityNet.DoRequest("research.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result) {
 			onUpgradeSuccess(result, tid, level, cityId);
 		}), null);
 	}
@@ -329,7 +329,7 @@ public class Research
 		form.AddField("lv", level);
 		form.AddField("gems", gems);
 		form.AddField("instant", 1);
-		UnityNet.DoRequest("research.php", form, new CompilerGenerated.ss(delegate(HashObject result) {
+		UnityNet.DoRequest("research.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result) {
 			bool isWorldGem = result["isWorldGem"] == null || RuntimeServices.EqualityOperator(result["isWorldGem"].Value, false);
 			Payment.instance().SubtractGems(gems, isWorldGem);
 			seed["tech"]["tch" + tid] = new HashObject(level);

@@ -53,7 +53,7 @@ public class Scout : BaseQueueMgr
 		if (singleton == null)
 		{
 			singleton = new Scout();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
 		}
 		return singleton;
 	}
@@ -118,7 +118,7 @@ public class Scout : BaseQueueMgr
 		form.AddField("xcoord", x);
 		form.AddField("ycoord", y);
 		form.AddField("instant", instant ? 1 : 0);
-		UnityNet.DoRequest("scout.php", form, new CompilerGenerated.ss(delegate(HashObject result) {
+		UnityNet.DoRequest("scout.php", form, new CompilerGenerated.HashObjectHandler(delegate(HashObject result) {
 			if (instant)
 			{
 				bool isWorldGem = result["isWorldGem"] == null || RuntimeServices.EqualityOperator(result["isWorldGem"].Value, false);

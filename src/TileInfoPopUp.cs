@@ -164,7 +164,7 @@ public class TileInfoPopUp : UIObject
 	private void ShowTroops()
 	{
 		string title = tileName.txt + " " + coordinate.txt;
-		Attack.instance().wildernessView(_Global.GetString(tile["tileId"]), new CompilerGenerated.sp(delegate(object troops)
+		Attack.instance().wildernessView(_Global.GetString(tile["tileId"]), new CompilerGenerated.ObjectHandler(delegate(object troops)
 		{
 			TileTroopMenuParam param = new TileTroopMenuParam();
 			param.title = title;

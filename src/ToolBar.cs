@@ -23,7 +23,7 @@ public class ToolBar : UIObject
 		set
 		{
 			if (value is System.Action<int>)
-				m_indexChangedFunc = new CompilerGenerated.tl((System.Action<int>)value);
+				m_indexChangedFunc = new CompilerGenerated.IntHandler((System.Action<int>)value);
 			else if (value is System.Action)
 				m_indexChangedFunc = new NoArgDelegate((System.Action)value);
 			else

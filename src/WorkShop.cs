@@ -20,7 +20,7 @@ public class WorkShop
 		if (singleton == null)
 		{
 			singleton = new WorkShop();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
 		}
 		return singleton;
 	}

@@ -33,9 +33,9 @@ public class About : SubMenu
 		btnPolicy.txt = Datas.getArString( "Settings.PrivacyPolicy" );
 		btnService.txt = Datas.getArString( "Settings.Service" );
 		copyRight.txt = Datas.getArString( "Settings.Copyright" ) + " " + Datas.getArString( "Settings.CopyrightYear" );
-		btnPolicy.OnClick = new CompilerGenerated.sp( this.OpenPrivacyPolicy );
+		btnPolicy.OnClick = new CompilerGenerated.ObjectHandler( this.OpenPrivacyPolicy );
 
-		btnService.OnClick = new CompilerGenerated.sp( this.OpenServiceTerms );
+		btnService.OnClick = new CompilerGenerated.ObjectHandler( this.OpenServiceTerms );
 		Datas data = Datas.instance();
 		TextureMgr textureMgr = TextureMgr.instance();
 		UnityEngine.Texture2D gameLogo = textureMgr.LoadTexture( "gamelogo_" + data.getGameLanguageAb(), TextureType.LOAD );

@@ -28,9 +28,9 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 		info2_main.btn_leave.clickParam = "IM_LEAVE";
 		info2_main.btn_message.OnClick = new Action<object>(buttonHandler);
 		info2_main.btn_message.clickParam = "IM_MESSAGE";
-		info2_main.sv_b_ib1.nextHandler = new CompilerGenerated.sp(buttonHandler);
-		info2_main.sv_b_ib2.nextHandler = new CompilerGenerated.sp(buttonHandler);
-		info2_main.sv_b_ib3.nextHandler = new CompilerGenerated.sp(buttonHandler);
+		info2_main.sv_b_ib1.nextHandler = new CompilerGenerated.ObjectHandler(buttonHandler);
+		info2_main.sv_b_ib2.nextHandler = new CompilerGenerated.ObjectHandler(buttonHandler);
+		info2_main.sv_b_ib3.nextHandler = new CompilerGenerated.ObjectHandler(buttonHandler);
 		info2_main.sv_b_ib1.clickParam = "IB1";
 		info2_main.sv_b_ib2.clickParam = "IB2";
 		info2_main.sv_b_ib3.clickParam = "IB3";
@@ -131,11 +131,11 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 					cDialog.setContentRect(70,140,0,260);
 					if(avo.membersCount > 1)
 					{
-						MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.ResignDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.sl(IM_showAssign),null,true);
+						MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.ResignDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.NoArgHandler(IM_showAssign),null,true);
 						cDialog.setButtonText(Datas.getArString("AllianceInfo.Resign"),Datas.getArString("Common.Cancel"));
 					}
 					else{
-					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.YouAreOnlyPersonDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.sl(IM_leaveAlliance),null,true);
+					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("AllianceInfo.YouAreOnlyPersonDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.NoArgHandler(IM_leaveAlliance),null,true);
 						cDialog.setButtonText(Datas.getArString("Common.Leave"),Datas.getArString("Common.Cancel"));
 					}
 				}
@@ -143,7 +143,7 @@ public class AllianceInfo2 : BaseAllianceTab ,IEventHandler
 					cDialog.setLayout(600,380);
 					cDialog.setTitleY(60);
 					cDialog.setContentRect(70,140,0,100);
-					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Alliance.LeaveAllianceDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.sl(IM_leaveAlliance),null,true);
+					MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Alliance.LeaveAllianceDescription"),Datas.getArString("AllianceInfo.LeaveAlliance"),new CompilerGenerated.NoArgHandler(IM_leaveAlliance),null,true);
 					cDialog.setButtonText(Datas.getArString("Common.Leave"),Datas.getArString("Common.Cancel"));
 				}
 				break;

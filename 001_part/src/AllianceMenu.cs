@@ -69,7 +69,7 @@ public class AllianceMenu : Menu{
 		tab_report.SetAndroidChat(androidChat);
 		androidChat.TargetMenu = this;
 		androidChat.OnInit();
-		androidChat.CanShowBar = new CompilerGenerated.vv(CanShowChatBar);
+		androidChat.CanShowBar = new CompilerGenerated.StringPredicate(CanShowChatBar);
 		
 		tab_report.wallCon.SetAndroidChat(androidChat);
 	}

@@ -118,7 +118,7 @@ public class AllianceRequestPopup : PopMenu
 		// wood, stone, ore must match the resource type numbering.
 		for (int i = 0; i < UnityScript.Lang.Extensions.get_length(resourceItems); i++)
 		{
-			resourceItems[i].ResourceBarChangingFunc = new CompilerGenerated.tl(resourceBarChanging);
+			resourceItems[i].ResourceBarChangingFunc = new CompilerGenerated.IntHandler(resourceBarChanging);
 			resourceItems[i].Init(i);
 		}
 		resTip.txt = Datas.getArString("Alliance.ReqResource");

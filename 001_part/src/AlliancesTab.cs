@@ -44,8 +44,8 @@ public class AlliancesTab : BaseAllianceTab, IEventHandler
 	{
 		nc = new NavigatorController();
 		asbar.Init();
-		asbar.callback_x = new CompilerGenerated.sl(callback_x);
-		asbar.callback_search = new CompilerGenerated.sl(callback_search);
+		asbar.callback_x = new CompilerGenerated.NoArgHandler(callback_x);
+		asbar.callback_search = new CompilerGenerated.NoArgHandler(callback_search);
 		alc_sv_scroll.Init(alc_sv_sitem);
 		alc_sv_scroll.itemDelegate = this;
 		alc_sv_b4g.Init();

@@ -52,7 +52,7 @@ public class AssignGeneralItem : ListItem {
 		// The closure captures d, so each row assigns its own pos and kid.
 		btnSelect.OnClick = new System.Action<object>(delegate(object param) {
 			// The menu pops and GeneralMenu refreshes only once assignJob invokes this callback.
-			General.instance().assignJob(_Global.INT32(d["pos"]), _Global.INT32(d["kid"]), new CompilerGenerated.sl(() => {
+			General.instance().assignJob(_Global.INT32(d["pos"]), _Global.INT32(d["kid"]), new CompilerGenerated.NoArgHandler(() => {
 				MenuMgr menuMgr = MenuMgr.getInstance();								
 				menuMgr.PopMenu("", "trans_pop");
 				menuMgr.PushMessage(Datas.getArString("ToastMsg.General_ASSIGNOK"));

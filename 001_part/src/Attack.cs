@@ -47,7 +47,7 @@ public class Attack : object
             singleton = new Attack();
             // On a game restart the singleton is dropped, so the next instance() call builds a
             // fresh one that needs init again.
-            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(resetSingleton));
+            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(resetSingleton));
         }
         return singleton;
     }
@@ -66,7 +66,7 @@ public class Attack : object
     public virtual bool checkOverMarch()
     {
         int cityId;
-        CompilerGenerated.ua checkSelfMarch;
+        CompilerGenerated.ObjectPredicate checkSelfMarch;
         UnityScript.Lang.Array selfMarchs;
         int selfMarchCnt;
         int curBldLv;
@@ -74,7 +74,7 @@ public class Attack : object
         cityId = GameMain.instance().getCurCityId();
         // Counts marches from the current city that are in use, meaning any status other than
         // deleted or inactive.
-        checkSelfMarch = new CompilerGenerated.ua(delegate (object march)
+        checkSelfMarch = new CompilerGenerated.ObjectPredicate(delegate (object march)
         {
             int marchStatus;
             marchStatus = (int)((MarchVO)march).marchStatus;
@@ -99,7 +99,7 @@ public class Attack : object
         Boo.Lang.ICallable success;
         reqParams = new UnityScript.Lang.Array();
         reqParams.Add(tileid);
-        success = new CompilerGenerated.ss(delegate (HashObject result)
+        success = new CompilerGenerated.HashObjectHandler(delegate (HashObject result)
         {
             TileTroopInfo info = null;
             UnityScript.Lang.Array troopInfos;
@@ -172,7 +172,7 @@ public class Attack : object
         reqParams.Add(xcoor);
         reqParams.Add(ycoor);
         reqParams.Add(curCityId);
-        callback = new CompilerGenerated.ss(delegate (HashObject rslt)
+        callback = new CompilerGenerated.HashObjectHandler(delegate (HashObject rslt)
         {
             UnityScript.Lang.Array userCapitalIdsArr;
             HashObject newContainer;

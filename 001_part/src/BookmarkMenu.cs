@@ -44,7 +44,7 @@ public class BookmarkMenu : Menu, IEventHandler
 	{	
 		// The restart hook clears BookmarkItem's static state, so edit mode and selections do not
 		// carry over into a restarted game.
-		GameMain.instance().resgisterRestartFunc(new CompilerGenerated.sl(delegate () {
+		GameMain.instance().resgisterRestartFunc(new CompilerGenerated.NoArgHandler(delegate () {
 			BookmarkItem.reset();
 		}));
 		

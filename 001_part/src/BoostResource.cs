@@ -82,7 +82,7 @@ public class BoostResource : PopMenu {
 		icon.tile = TextureMgr.instance().ElseIconSpt().GetTile("icon_rec"+resourceId);
 
 		initComponent(resourceId,true);
-		Shop.instance().getShopData(new CompilerGenerated.sl(SetItems));
+		Shop.instance().getShopData(new CompilerGenerated.NoArgHandler(SetItems));
 	}
 	
 	public override void OnPopOver ()

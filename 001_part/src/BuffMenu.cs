@@ -60,7 +60,7 @@ public class BuffMenu : PopMenu
 		// Only one instance is reachable; the restart hook clears it so a restarted game does not
 		// keep a stale menu.
 		g_instance = this;
-		GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate() {
+		GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate() {
 			g_instance = null;
 			return null;
 		}));
@@ -101,7 +101,7 @@ public class BuffMenu : PopMenu
 		if(Shop.instance().updateShop) Shop.instance().getShopData(null);
 		
 		isBuffMenuOpen = true;
-		BuffAndAlert.instance().handleBuffUpdate = new CompilerGenerated.sl(handleUpdateBuff);
+		BuffAndAlert.instance().handleBuffUpdate = new CompilerGenerated.NoArgHandler(handleUpdateBuff);
 	}
 	
 	/// <summary>

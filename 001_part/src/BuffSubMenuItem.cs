@@ -54,7 +54,7 @@ public class BuffSubMenuItem : ListItem
 		}else{
 			// The id is stored because the purchase callback takes no arguments.
 			buyItemId = _itemId;
-			Shop.instance().swiftBuy(_itemId, new CompilerGenerated.sl(successBuyAndUseItem));
+			Shop.instance().swiftBuy(_itemId, new CompilerGenerated.NoArgHandler(successBuyAndUseItem));
 		}
 	}
 	

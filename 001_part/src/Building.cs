@@ -127,7 +127,7 @@ public class Building : object
         if (RuntimeServices.EqualityOperator(Building.singleton, null))
         {
             Building.singleton = new Building();
-            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(Building.resetSingleton));
+            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(Building.resetSingleton));
         }
 
         return Building.singleton;
@@ -338,8 +338,8 @@ public class Building : object
 
         // The callback captures the city id read now, so the success handler updates the city that
         // was current when the request went out, even if the view has switched since.
-        ICallable onSuccess = new CompilerGenerated.ss((HashObject result) => this.onInstantBuildSuccess(result, buildingTypeId, currentLevel, targetLevel, cityPos, curCityId, num));
-        ICallable onError = new CompilerGenerated.sq(this.onInstantBuildError);
+        ICallable onSuccess = new CompilerGenerated.HashObjectHandler((HashObject result) => this.onInstantBuildSuccess(result, buildingTypeId, currentLevel, targetLevel, cityPos, curCityId, num));
+        ICallable onError = new CompilerGenerated.ErrorHandler(this.onInstantBuildError);
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
         array.Add(curCityId);
         array.Add(num);
@@ -385,7 +385,7 @@ public class Building : object
                     return false;
             }
 
-            ICallable onSuccess = new CompilerGenerated.ss((HashObject result) => this.onBuildSuccess(result, buildingTypeId, currentLevel, targetLevel, cityPos, curCityId));
+            ICallable onSuccess = new CompilerGenerated.HashObjectHandler((HashObject result) => this.onBuildSuccess(result, buildingTypeId, currentLevel, targetLevel, cityPos, curCityId));
             UnityScript.Lang.Array array2 = new UnityScript.Lang.Array();
             array2.Add(curCityId);
             array2.Add(cityPos);
@@ -408,7 +408,7 @@ public class Building : object
     public virtual void deleteAction(int buildingTypeId, int currentLevel, int cityPos)
     {
         int num = GameMain.instance().getCurCityId();
-        ICallable onSuccess = new CompilerGenerated.ss((HashObject result) => this.onDeleteSuccess(result, buildingTypeId, currentLevel, cityPos, num));
+        ICallable onSuccess = new CompilerGenerated.HashObjectHandler((HashObject result) => this.onDeleteSuccess(result, buildingTypeId, currentLevel, cityPos, num));
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
         array.Add(num);
         array.Add(cityPos);
@@ -466,7 +466,7 @@ public class Building : object
     public virtual void cancelAction(int currentLevel, int buildingSlotId)
     {
         int curCityId = GameMain.instance().getCurCityId();
-        ICallable onSuccess = new CompilerGenerated.sp((object result) => this.onCancelSuccess(curCityId, buildingSlotId));
+        ICallable onSuccess = new CompilerGenerated.ObjectHandler((object result) => this.onCancelSuccess(curCityId, buildingSlotId));
         int num = _Global.INT32(this.seed["buildings"][RuntimeServices.op_Addition("city", curCityId).ToString()][RuntimeServices.op_Addition("pos", buildingSlotId).ToString()][RuntimeServices.op_Addition(_Global.ap, 3)]);
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
         array.Add("CANCEL_CONSTRUCTION");
@@ -479,7 +479,7 @@ public class Building : object
     public virtual void destructAction(int cityPos)
     {
         int curCityId = GameMain.instance().getCurCityId();
-        ICallable onSuccess = new CompilerGenerated.sp((object result) => this.onDestructSuccess(curCityId, cityPos));
+        ICallable onSuccess = new CompilerGenerated.ObjectHandler((object result) => this.onDestructSuccess(curCityId, cityPos));
         int num = _Global.INT32(this.seed["buildings"][RuntimeServices.op_Addition("city", curCityId).ToString()][RuntimeServices.op_Addition("pos", cityPos).ToString()][RuntimeServices.op_Addition(_Global.ap, 3)]);
         UnityScript.Lang.Array array = new UnityScript.Lang.Array();
         array.Add("DESTROY_BUILDING_DRAGON_STOMP_MEDAL");
@@ -597,7 +597,7 @@ public class Building : object
     public virtual int getLevelsSumForType(int buildingTypeId, int cityId)
     {
         UnityScript.Lang.Array allOfType = this.getAllOfType(buildingTypeId, cityId);
-        ICallable levelSelector = new CompilerGenerated.te(this.getBuildingLevel);
+        ICallable levelSelector = new CompilerGenerated.LevelSelector(this.getBuildingLevel);
         int[] array = (int[])_Global.CollectArray(allOfType, levelSelector).ToBuiltin(typeof(int));
         int num = 0;
         for (int i = 0; i < array.Length; i++)

@@ -250,10 +250,10 @@ public class ChatMenu : Menu
         this.g_itemsGloble = new UnityScript.Lang.Array();
         this.g_itemsAlliance = new UnityScript.Lang.Array();
         this.g_itemsAll = new UnityScript.Lang.Array();
-        this.g_buttonSend.OnClick = new CompilerGenerated.sl(this.handleBtnSend);
-        this.g_messageTxt.ActiveClick = new CompilerGenerated.sl(this.handleClickText);
+        this.g_buttonSend.OnClick = new CompilerGenerated.NoArgHandler(this.handleBtnSend);
+        this.g_messageTxt.ActiveClick = new CompilerGenerated.NoArgHandler(this.handleClickText);
         this.g_messageTxt.Guid = Constant.InputBoxGuid.CHAT_INPUT;
-        InputBox.OnOutInputBox = new CompilerGenerated.sl(this.InputBoxKeyboard_OnOut);
+        InputBox.OnOutInputBox = new CompilerGenerated.NoArgHandler(this.InputBoxKeyboard_OnOut);
         this.g_messageTxt.SetInputBoxMaxChars(Constant.ChatMaxLength);
         this.g_messageTxt.Init();
         this.g_messageTxt.SetText(string.Empty);
@@ -264,7 +264,7 @@ public class ChatMenu : Menu
         this.g_toolBar.SetDefaultNormalTxtColor(FontColor.Orange);
         this.g_toolBar.SetDefaultOnNormalTxtColor(FontColor.White);
         this.userSettingBtn.Init();
-        this.userSettingBtn.OnClick = new CompilerGenerated.sl(this.handleUserSetting);
+        this.userSettingBtn.OnClick = new CompilerGenerated.NoArgHandler(this.handleUserSetting);
         if (RuntimePlatform.Android == Application.platform)
         {
             this.moveSpeed = _Global.CalculateKeyboardSpeed(this.maxStep);
@@ -274,7 +274,7 @@ public class ChatMenu : Menu
         this.allianceBtn.Init();
         this.clone_joinAllianceTip = (JoinAllianceDes)UnityEngine.Object.Instantiate(this.joinAllianceTip);
         this.clone_joinAllianceTip.Init();
-        this.g_toolBar.indexChangedFunc = new CompilerGenerated.tl(this.indexChangedFunc);
+        this.g_toolBar.indexChangedFunc = new CompilerGenerated.IntHandler(this.indexChangedFunc);
         Color color = new Color(0.07843138f, 0.07843138f, 0f, 0f);
         Color colorFromTextColorEnum = FontMgr.GetColorFromTextColorEnum(FontColor.Orange);
         this.g_toolBar.setColorChangedValue(color, 5, 2, colorFromTextColorEnum);
@@ -283,7 +283,7 @@ public class ChatMenu : Menu
         ChatMenu.g_instance = this;
         // On game restart the static instance is cleared, so getInstance returns null until Init
         // runs again.
-        GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(() =>
+        GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(() =>
         {
             ChatMenu chatMenu1 = null;
             ChatMenu.g_instance = null;
@@ -300,23 +300,23 @@ public class ChatMenu : Menu
         this.g_bgBottom.tile = TextureMgr.instance().BackgroundSpt().GetTile("small_bar_bottom");
         this.g_bgBottom.drawTileByGraphics = true;
         chatMenu.displayNoticeSetting();
-        this.g_buttonRequest.OnClick = new CompilerGenerated.sl(this.allianceRequestPop);
+        this.g_buttonRequest.OnClick = new CompilerGenerated.NoArgHandler(this.allianceRequestPop);
         this.g_buttonRequest.mystyle.normal.background = TextureMgr.instance().LoadTexture("button_+_normal", TextureType.DECORATION);
         this.g_buttonRequest.mystyle.active.background = TextureMgr.instance().LoadTexture("button_+_down", TextureType.DECORATION);
         this.androidChat = new AndroidChat();
-        this.androidChat.allianceRequestPop = new CompilerGenerated.sl(this.allianceRequestPop);
-        this.androidChat.sendChat = new CompilerGenerated.tn(this.SendChat);
-        this.androidChat.SetChatHistoryHeight = new CompilerGenerated.tl(this.SetChatHistoryHeight);
-        this.androidChat.CanShowPlus = new CompilerGenerated.th(this.CanShowPlus);
-        this.androidChat.GetViewY = new CompilerGenerated.ts(this.GetViewY);
-        this.androidChat.GetViewHeight = new CompilerGenerated.ts(this.GetViewHeight);
+        this.androidChat.allianceRequestPop = new CompilerGenerated.NoArgHandler(this.allianceRequestPop);
+        this.androidChat.sendChat = new CompilerGenerated.StringHandler(this.SendChat);
+        this.androidChat.SetChatHistoryHeight = new CompilerGenerated.IntHandler(this.SetChatHistoryHeight);
+        this.androidChat.CanShowPlus = new CompilerGenerated.BoolFunc(this.CanShowPlus);
+        this.androidChat.GetViewY = new CompilerGenerated.IntFunc(this.GetViewY);
+        this.androidChat.GetViewHeight = new CompilerGenerated.IntFunc(this.GetViewHeight);
         this.androidChat.TargetMenu = this;
-        this.androidChat.CanShowBar = new CompilerGenerated.vv(this.CanShowBar);
+        this.androidChat.CanShowBar = new CompilerGenerated.StringPredicate(this.CanShowBar);
         this.androidChat.OnInit();
         this.androidChat.SetText(string.Empty);
         this.allianceAlert.txt = Datas.getArString("Common.NoAlliance");
         this.allianceBtn.txt = Datas.getArString("Common.JoinAlliance");
-        this.allianceBtn.OnClick = new CompilerGenerated.sl(this.handleAlliance);
+        this.allianceBtn.OnClick = new CompilerGenerated.NoArgHandler(this.handleAlliance);
         this.g_headMenu.setTitle(Datas.getArString("ModalTitle.Chat"));
         this.g_buttonSend.txt = Datas.getArString("Common.Send_button");
         this.g_toolBar.toolbarStrings = new string[] { Datas.getArString("Common.Global") as string, Datas.getArString("Common.Alliance") as string, Datas.getArString("Chat.PrivateTab") as string };
@@ -343,7 +343,7 @@ public class ChatMenu : Menu
         this.allianceOfficerScrollView.Init();
         this.g_itemsAllianceOfficer = new UnityScript.Lang.Array();
         this.allianceChatToolbar.Init();
-        this.allianceChatToolbar.indexChangedFunc = new CompilerGenerated.tl(this.OnAllianceChatIndexChanged);
+        this.allianceChatToolbar.indexChangedFunc = new CompilerGenerated.IntHandler(this.OnAllianceChatIndexChanged);
         this.allianceChatToolbar.setColorChangedValue(new Color(0.07843138f, 0.07843138f, 0f, 0f), 5, 2, new Color(0.60784316f, 0.43137255f, 0.23529412f, 1f));
         this.allianceChatToolbar.toolbarStrings = new string[] { Datas.getArString("Common.Member") as string, Datas.getArString("Common.Officer") as string };
         this.allianceChatToolbar.SetVisible(false);
@@ -508,7 +508,7 @@ public class ChatMenu : Menu
             this.noticeTitle.visible = true;
             this.noticeRow.visible = true;
             this.noticeButton.visible = true;
-            this.noticeButton.OnClick = new CompilerGenerated.sl(() =>
+            this.noticeButton.OnClick = new CompilerGenerated.NoArgHandler(() =>
             {
                 UnityNet.SendNoticeBI(1);
                 UnityScript.Lang.Array noticesList = ChatNotices.instance().GetNoticesList();
@@ -1319,12 +1319,12 @@ public class ChatMenu : Menu
         Boo.Lang.ICallable comfirmFunc;
         ConfirmDialog confirmDialog;
         
-        comfirmFunc = new CompilerGenerated.sl(() => {
+        comfirmFunc = new CompilerGenerated.NoArgHandler(() => {
             UnityScript.Lang.Array array = new UnityScript.Lang.Array();
             array.Add(string.Empty + userID);
             array.Add(string.Empty + ctype);
             array.Add(string.Empty + chatID);
-            Boo.Lang.ICallable resultFunc = new CompilerGenerated.ss(this.reportUserResult);
+            Boo.Lang.ICallable resultFunc = new CompilerGenerated.HashObjectHandler(this.reportUserResult);
             UnityNet.reqReportUser(array, resultFunc, null);
         });
         confirmDialog = MenuMgr.instance.getConfirmDialog();
@@ -1397,7 +1397,7 @@ public class ChatMenu : Menu
 
     public virtual void getChat(bool isOut)
     {
-        Boo.Lang.ICallable resultFunc = new CompilerGenerated.ss((HashObject result) =>
+        Boo.Lang.ICallable resultFunc = new CompilerGenerated.HashObjectHandler((HashObject result) =>
         {
             ChatMenu chatMenu = this;
             this.lastGetChatTime = GameMain.unixtime();
@@ -1578,7 +1578,7 @@ public class ChatMenu : Menu
 				}
 			}
         });
-        Boo.Lang.ICallable error = new CompilerGenerated.sq((System.String erroMsg, System.String errorCode) =>
+        Boo.Lang.ICallable error = new CompilerGenerated.ErrorHandler((System.String erroMsg, System.String errorCode) =>
         {
             ChatMenu chatMenu = this;
             this.lastGetChatTime = GameMain.unixtime();
@@ -1749,7 +1749,7 @@ public class ChatMenu : Menu
         Boo.Lang.ICallable comfirmFunc;
         ConfirmDialog confirmDialog;
         
-        comfirmFunc = new CompilerGenerated.sl(() => {
+        comfirmFunc = new CompilerGenerated.NoArgHandler(() => {
             UserSetting.getInstance().IgnoreUser(userId, userName, resultFunc);
         });
         confirmDialog = MenuMgr.instance.getConfirmDialog();
@@ -2086,7 +2086,7 @@ public class ChatMenu : Menu
             }
             chatMenu.addItem(this.g_itemsAll, hashtable1, true);
 
-            Boo.Lang.ICallable resultFunc = new CompilerGenerated.ss((HashObject result) =>
+            Boo.Lang.ICallable resultFunc = new CompilerGenerated.HashObjectHandler((HashObject result) =>
             {
                 if (RuntimeServices.ToBool(result["ok"].Value))
 				{
@@ -2185,7 +2185,7 @@ public class ChatMenu : Menu
                     this.g_isNeedUpdateMes = true;
                 }
             });
-            Boo.Lang.ICallable error = new CompilerGenerated.sq((string erroMsg, string errorCode) =>
+            Boo.Lang.ICallable error = new CompilerGenerated.ErrorHandler((string erroMsg, string errorCode) =>
             {
                 // A failed send adds a "not sent" row to the queue of the channel that was used.
                 // Whispers put it in both the global and the alliance queues.

@@ -41,7 +41,7 @@ public class ChooseLanguage : SubMenu, IEventHandler
 		langData = new UnityScript.Lang.Array();
 		langList.Init(langTemplate);
 		this.InitLangData();
-		btnSelect.OnClick = new CompilerGenerated.sp(this.SetLang);
+		btnSelect.OnClick = new CompilerGenerated.ObjectHandler(this.SetLang);
 		btnSelect.txt = Datas.getArString("Common.OK_Button");
 		title.txt = Datas.getArString("Settings.Language");
 		m_bIsNeedRestart = false;

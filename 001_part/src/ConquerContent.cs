@@ -152,7 +152,7 @@ public class ConquerContent : UIObject
 		labelTip.txt = Datas.getArString("ShowMyWilderness.ConquestDes");
 		// Reset before the asynchronous fetch so the tip shows until wilds arrive.
 		g_hasConquer = false;
-		Castle.instance().getCityWilds(new CompilerGenerated.sp(resetDisplay));
+		Castle.instance().getCityWilds(new CompilerGenerated.ObjectHandler(resetDisplay));
 		
 		if (buildInfor != null)
 		{

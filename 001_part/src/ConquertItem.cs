@@ -88,15 +88,15 @@ public class ConquertItem : ListItem
 		// handler.
 		if (conquerItem.isSurveying)
 			MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("MessagesModal.AbandonTile"), 
-					string.Empty, new CompilerGenerated.sl(confirmAbandon), null);
+					string.Empty, new CompilerGenerated.NoArgHandler(confirmAbandon), null);
 		else
 			MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Common.SureAbandon"), 
-					string.Empty, new CompilerGenerated.sl(confirmAbandon), null);
+					string.Empty, new CompilerGenerated.NoArgHandler(confirmAbandon), null);
 	}
 	
 	void  confirmAbandon ()
 	{
-		Attack.instance().wildernessAbandon(conquerItem.id, conquerItem.xCoor, conquerItem.yCoor, new CompilerGenerated.sp(successFunc));
+		Attack.instance().wildernessAbandon(conquerItem.id, conquerItem.xCoor, conquerItem.yCoor, new CompilerGenerated.ObjectHandler(successFunc));
 		// The confirm dialog is popped right after the request is sent, without waiting for the
 		// result.
 		MenuMgr.instance.PopMenu(string.Empty);

@@ -28,7 +28,7 @@ public class CreatPrivetorId : SubMenu
 		password.txt = Datas.getArString("Settings.Password");
 		password2.txt = Datas.getArString("Settings.PasswordAgain");
 		btnCreat.txt = Datas.getArString("Common.Create");
-		btnCreat.OnClick = new CompilerGenerated.sp(this.Register);
+		btnCreat.OnClick = new CompilerGenerated.ObjectHandler(this.Register);
 		passwordTextField.txt = System.String.Empty; //清空密码
 		password2TextField.txt = System.String.Empty; //清空密码
 		passwordRule.txt = Datas.getArString("Settings.PasswordRule");
@@ -58,7 +58,7 @@ public class CreatPrivetorId : SubMenu
 			return;
 		}
 
-		UnityNet.Register(emailTextField.txt, passwordTextField.txt, new CompilerGenerated.ss(RegisterSuccess), null);
+		UnityNet.Register(emailTextField.txt, passwordTextField.txt, new CompilerGenerated.HashObjectHandler(RegisterSuccess), null);
     }
 
 	public virtual void RegisterSuccess(HashObject result)

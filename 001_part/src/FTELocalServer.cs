@@ -23,7 +23,7 @@ public class FTELocalServer  {
 		// game restart builds a fresh object with no manager and no seed.
 		if( _instance == null ) {
 			_instance = new FTELocalServer();
-            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(() => {
+            GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(() => {
       
                 _instance = null;
 

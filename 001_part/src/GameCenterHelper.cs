@@ -98,7 +98,7 @@ public static class GameCenterHelper
 		// Other runtimes never request leaderboard data.
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
 		{
-			UnityNet.reqGameCenterLeaderBoardData(new CompilerGenerated.ss(delegate(HashObject result)
+			UnityNet.reqGameCenterLeaderBoardData(new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 			{
 				if (result["ok"] != null)
 				{
@@ -133,7 +133,7 @@ public static class GameCenterHelper
 
 	public static void bindGameCenterId(string playerId, string alias, ICallable callback)
 	{
-		UnityNet.signup(Datas.instance().worldid(), new CompilerGenerated.ss(delegate(HashObject result)
+		UnityNet.signup(Datas.instance().worldid(), new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			Datas.instance().SetGameCenterPlayerId_Binded(playerId);
 			Datas.instance().SetGameCenterAlias_Binded(alias);

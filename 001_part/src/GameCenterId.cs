@@ -49,7 +49,7 @@ public class GameCenterId : SubMenu
 		base.Init (parent);
 		TextureMgr textureMgr = TextureMgr.instance();
 		string cg_cen_logo_texture_name = "gamecentericon";
-		btnBind.OnClick = new CompilerGenerated.sp(this.bindGameCenter);
+		btnBind.OnClick = new CompilerGenerated.ObjectHandler(this.bindGameCenter);
     
 		#region ios
 		if (Datas.GetPlatform () == Datas.AppStore.ITunes) {
@@ -123,9 +123,9 @@ public class GameCenterId : SubMenu
 		btnLeaderborad.txt = Datas.getArString ("GameCenter.Leaderboards");
 
 
-		btnLeaderborad.OnClick = new CompilerGenerated.sp(this.showLeaderboard);
-		btnAchievement.OnClick = new CompilerGenerated.sp(this.showAchievement);
-		btnChallenge.OnClick = new CompilerGenerated.sp(this.showChallenge);
+		btnLeaderborad.OnClick = new CompilerGenerated.ObjectHandler(this.showLeaderboard);
+		btnAchievement.OnClick = new CompilerGenerated.ObjectHandler(this.showAchievement);
+		btnChallenge.OnClick = new CompilerGenerated.ObjectHandler(this.showChallenge);
 
 		// The Android icons stay hidden until a sign-in is seen in initUIViewAndTexts.
 		lblAchievement.SetVisible(false);
@@ -288,7 +288,7 @@ public class GameCenterId : SubMenu
 			// Nothing happens unless a signed-in player differs from the linked one, the same rule
 			// that turns the button blue.
 			if (!string.IsNullOrEmpty (auth) && auth != bind) {
-				Boo.Lang.ICallable onComplete = new CompilerGenerated.tf(this.OnBindChecked);
+				Boo.Lang.ICallable onComplete = new CompilerGenerated.BoolHandler(this.OnBindChecked);
 				GameMain.instance ().CheckGameCenterIdForBind (onComplete, auth, alias);
 			}
 		} else if (Datas.GetPlatform () == Datas.AppStore.GooglePlay) {

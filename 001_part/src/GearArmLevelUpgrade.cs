@@ -171,7 +171,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
         cannotEquipTips.Init();
         cannotEquipTips.setInfoContent(Datas.getArString("Gear.KnightsOutside"));
         GearNet.Instance().OnUnLockOK = new CompilerGenerated.Callable<Action<int, int, int>>(OnUnLockOK);
-        GearNet.Instance().OnUnLockNotOK = new CompilerGenerated.sq(OnUnLockNotOK);
+        GearNet.Instance().OnUnLockNotOK = new CompilerGenerated.ErrorHandler(OnUnLockNotOK);
         SetCanEat(true);
         isAnimated = false;
         canTime = 0;
@@ -857,7 +857,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
     {
         armSort = new GearArmSort();
         armSort.sequenceButton = sequenceButton;
-        armSort.OnSortChanged = new CompilerGenerated.sl(OnSortChanged);
+        armSort.OnSortChanged = new CompilerGenerated.NoArgHandler(OnSortChanged);
         armSort.Init();
     }
     private void OnSortChanged()

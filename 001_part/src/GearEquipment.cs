@@ -1202,7 +1202,7 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
     {
         armSort = new GearArmSort();
         armSort.sequenceButton = sequenceButton;
-        armSort.OnSortChanged = new CompilerGenerated.sl(OnSortChanged);
+        armSort.OnSortChanged = new CompilerGenerated.NoArgHandler(OnSortChanged);
         armSort.Init();
     }
 
@@ -1378,9 +1378,9 @@ public class GearEquipment : TabContentUIObject, GestureReceiver, ITouchable
     {
         netTimer = new Timer();
         netTimer.Init();
-        netTimer.OnTime = new CompilerGenerated.sl(OnNetTime);
+        netTimer.OnTime = new CompilerGenerated.NoArgHandler(OnNetTime);
         saveInterval = 0;
-        GearNet.Instance().OnAfterKnightError = new CompilerGenerated.sl(OnAfterKnightError);
+        GearNet.Instance().OnAfterKnightError = new CompilerGenerated.NoArgHandler(OnAfterKnightError);
     }
 
     private void OnAfterKnightError()

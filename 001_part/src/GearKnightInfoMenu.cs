@@ -105,17 +105,17 @@ public class GearKnightInfoMenu : ListItem, GestureReceiver, ITouchable
 		prefabEquipItem3.IndexInList = 3;
 		prefabEquipItem4.IndexInList = 4;
 		
-		prefabEquipItem.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
-		prefabEquipItem1.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
-		prefabEquipItem2.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
-		prefabEquipItem3.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
-		prefabEquipItem4.SetClickItemIcon(new CompilerGenerated.sp(OnClickEquipItem));
+		prefabEquipItem.SetClickItemIcon(new CompilerGenerated.ObjectHandler(OnClickEquipItem));
+		prefabEquipItem1.SetClickItemIcon(new CompilerGenerated.ObjectHandler(OnClickEquipItem));
+		prefabEquipItem2.SetClickItemIcon(new CompilerGenerated.ObjectHandler(OnClickEquipItem));
+		prefabEquipItem3.SetClickItemIcon(new CompilerGenerated.ObjectHandler(OnClickEquipItem));
+		prefabEquipItem4.SetClickItemIcon(new CompilerGenerated.ObjectHandler(OnClickEquipItem));
 		
-		prefabEquipItem.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
-		prefabEquipItem1.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
-		prefabEquipItem2.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
-		prefabEquipItem3.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
-		prefabEquipItem4.SetOnClickBGBtn(new CompilerGenerated.sp(OnClickEquipItemBGBtn));
+		prefabEquipItem.SetOnClickBGBtn(new CompilerGenerated.ObjectHandler(OnClickEquipItemBGBtn));
+		prefabEquipItem1.SetOnClickBGBtn(new CompilerGenerated.ObjectHandler(OnClickEquipItemBGBtn));
+		prefabEquipItem2.SetOnClickBGBtn(new CompilerGenerated.ObjectHandler(OnClickEquipItemBGBtn));
+		prefabEquipItem3.SetOnClickBGBtn(new CompilerGenerated.ObjectHandler(OnClickEquipItemBGBtn));
+		prefabEquipItem4.SetOnClickBGBtn(new CompilerGenerated.ObjectHandler(OnClickEquipItemBGBtn));
 	}
 	
 	public virtual void OnSelect()

@@ -127,7 +127,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
       this.stoneSelect.arcSelectControl = this.arcSelectControl;
       this.stoneSelect.stonesView = this.stonesView;
       this.stoneSelect.sortFunction = this.stoneSort.SortFunction;
-      this.stoneSelect.OnSelect = new CompilerGenerated.tl(this.OnArmSelect);
+      this.stoneSelect.OnSelect = new CompilerGenerated.IntHandler(this.OnArmSelect);
     }
     this.stoneSelect.Init();
     GestureManager.Instance().RegistTouchable(this.arcSelectControl);
@@ -214,7 +214,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   {
     this.stoneSort = new StoneSort();
     this.stoneSort.sequenceButton = this.sequenceButton;
-    this.stoneSort.OnSortChanged = new CompilerGenerated.sl(this.OnSortChanged);
+    this.stoneSort.OnSortChanged = new CompilerGenerated.NoArgHandler(this.OnSortChanged);
     this.stoneSort.Init();
     return;
   }
@@ -1208,7 +1208,7 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   {
     this.netTimer = new Timer();
     this.netTimer.Init();
-    this.netTimer.OnTime = new CompilerGenerated.sl(this.OnTime);
+    this.netTimer.OnTime = new CompilerGenerated.NoArgHandler(this.OnTime);
     this.netTimer.Begin(Constant.Gear.NetInterval, null);
     return;
   }

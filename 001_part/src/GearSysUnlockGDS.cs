@@ -21,7 +21,7 @@ public class GearSysUnlockGDS : GDS
         {
             // Registration happens only when the instance is created. It lets a game restart drop
             // the instance, so the next call reloads the data.
-            GameMain.instance().resgisterRestartFunc(((ICallable)(new CompilerGenerated.so(ClearSingleton))));
+            GameMain.instance().resgisterRestartFunc(((ICallable)(new CompilerGenerated.ObjectFunc(ClearSingleton))));
             singleton = new GearSysUnlockGDS();
             if (!RuntimeServices.EqualityOperator(singleton, null))
             {

@@ -29,7 +29,7 @@ public class GenExpBoostItem : ListItem {
 		if (itemCount > 0)
 			useItem(_Global.INT32(m_data["itemId"]), _Global.INT32(m_data["kid"]));
 		else {
-			Shop.instance().swiftBuy(_Global.INT32(m_data["itemId"]), new CompilerGenerated.sl(() => {
+			Shop.instance().swiftBuy(_Global.INT32(m_data["itemId"]), new CompilerGenerated.NoArgHandler(() => {
 				// Switches the labels and button to show one owned item. itemCount itself is left
 				// as is.
 				SetOwnItemData(1);
@@ -106,7 +106,7 @@ public class GenExpBoostItem : ListItem {
 	}
 	
 	private void useItem(int itemId, int knightId) {
-		General.instance().useExpBoost(itemId, knightId, new CompilerGenerated.sl(() => {
+		General.instance().useExpBoost(itemId, knightId, new CompilerGenerated.NoArgHandler(() => {
 			MenuMgr menuMgr = MenuMgr.getInstance();
 			menuMgr.PopMenu("");
 			// %1$s in the toast text is replaced by the item name shown in the title.

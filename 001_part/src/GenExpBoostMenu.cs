@@ -113,7 +113,7 @@ public class GenExpBoostMenu : PopMenu {
 		// updating, resetDisplay runs as the getShopData callback.
 		if (Shop.instance().updateShop)
 		{
-			Shop.instance().getShopData(new CompilerGenerated.sl(resetDisplay));
+			Shop.instance().getShopData(new CompilerGenerated.NoArgHandler(resetDisplay));
 		}
 		else
 			resetDisplay();

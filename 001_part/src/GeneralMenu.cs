@@ -130,7 +130,7 @@ public class GeneralItem : ListItem
                         {
                                 MenuMgr.getInstance().PushMenu("GearMenu", knightId, string.Empty);
                         };
-                        GearSysController.CheckIsGearSysUnlocked(new CompilerGenerated.sl(gotoEquip), new CallableDelegate((UnityScript.Lang.Array resultDatas) =>
+                        GearSysController.CheckIsGearSysUnlocked(new CompilerGenerated.NoArgHandler(gotoEquip), new CallableDelegate((UnityScript.Lang.Array resultDatas) =>
                         {
                                 UnityScript.Lang.Array tmp = new UnityScript.Lang.Array();
                                 // Only building-type conditions (type 1) are kept, each pushing
@@ -521,7 +521,7 @@ public class PositionItem : ListItem
                         }
                         else
                         {
-                                General.instance().unassignKnight(_Global.INT32(hashObj["positionId"]), knightId, new CompilerGenerated.sl(delegate ()
+                                General.instance().unassignKnight(_Global.INT32(hashObj["positionId"]), knightId, new CompilerGenerated.NoArgHandler(delegate ()
                                 {
                                         MenuMgr mgr = MenuMgr.getInstance();
                                         mgr.PushMessage(Datas.getArString("ToastMsg.General_UNASSIGNOK"));

@@ -26,10 +26,10 @@ public class HelpMenu : SubMenu
 		btnContact.txt = Datas.getArString("Settings.ContactUs");
 		btnForum.txt = Datas.getArString("Settings.VisitForum");
 		helpContent.txt = Datas.getArString("Settings.HelpContent");
-		btnFaq.OnClick = new CompilerGenerated.sp(this.OnFAQ);
-		btnRefresh.OnClick = new CompilerGenerated.sp(this.OnRefresh);
-		btnContact.OnClick = new CompilerGenerated.sp(this.OnContact);
-		btnForum.OnClick = new CompilerGenerated.sp(this.OnForum);
+		btnFaq.OnClick = new CompilerGenerated.ObjectHandler(this.OnFAQ);
+		btnRefresh.OnClick = new CompilerGenerated.ObjectHandler(this.OnRefresh);
+		btnContact.OnClick = new CompilerGenerated.ObjectHandler(this.OnContact);
+		btnForum.OnClick = new CompilerGenerated.ObjectHandler(this.OnForum);
 		btnBack.SetVisible(false);
 		}
 
@@ -81,7 +81,7 @@ public class HelpMenu : SubMenu
 	{
 		// The help type (1 FAQ, 2 contact, 3 forum) picks the URL the server returns; GetHlepOk
 		// opens result["url"].
-		UnityNet.GetHelp(1, new CompilerGenerated.ss(this.GetHlepOk), null);
+		UnityNet.GetHelp(1, new CompilerGenerated.HashObjectHandler(this.GetHlepOk), null);
 	}
 
 	private  void  OnRefresh ( System.Object  param  )
@@ -92,12 +92,12 @@ public class HelpMenu : SubMenu
 
 	private  void  OnForum ( System.Object  param  )
 	{
-		UnityNet.GetHelp(3, new CompilerGenerated.ss(this.GetHlepOk), null);
+		UnityNet.GetHelp(3, new CompilerGenerated.HashObjectHandler(this.GetHlepOk), null);
 	}
 
 	private  void  OnContact ( System.Object  param  )
 	{
-		UnityNet.GetHelp(2, new CompilerGenerated.ss(this.GetHlepOk), null);
+		UnityNet.GetHelp(2, new CompilerGenerated.HashObjectHandler(this.GetHlepOk), null);
 	}
 
 	private  void  GetHlepOk ( HashObject  result  )

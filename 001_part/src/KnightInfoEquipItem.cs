@@ -126,7 +126,7 @@ public class KnightInfoEquipItem : ListItem, ITouchable
 		lockBtn.OnClick = OnClickLockBtn;
 		reinforceBtn.OnClick = OnClickReinforceBtn;
 		guideReinforceBtn.OnClick = OnClickReinforceBtn;
-		SetClickItemIcon(new CompilerGenerated.sl(OnDefaultClickItemIcon));
+		SetClickItemIcon(new CompilerGenerated.NoArgHandler(OnDefaultClickItemIcon));
 	}
 
 	/// <summary>

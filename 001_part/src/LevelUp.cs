@@ -105,7 +105,7 @@ public class LevelUp {
 			singleton = new LevelUp();
 			// Dropping the instance on game restart forces init and init2 to rebuild from the new
 			// seed.
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate{singleton = null; return null;}));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate{singleton = null; return null;}));
         }
 		return singleton;
 	}

@@ -113,7 +113,7 @@ public class Loading : MonoBehaviour
 
     private void reqLoadingTips()
     {
-        UnityNet.reqLoadingTips(new CompilerGenerated.ss(this.MessageOk), new CompilerGenerated.sq(this.MessageErr));
+        UnityNet.reqLoadingTips(new CompilerGenerated.HashObjectHandler(this.MessageOk), new CompilerGenerated.ErrorHandler(this.MessageErr));
     }
 
     private void MessageOk(HashObject result)

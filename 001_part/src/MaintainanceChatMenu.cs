@@ -70,9 +70,9 @@ public class MaintainanceChatMenu : Menu {
 		
 	    chat_ScrollView.Init();
 
-	    g_messageTxt.ActiveClick = new CompilerGenerated.sl(handleClickText);
+	    g_messageTxt.ActiveClick = new CompilerGenerated.NoArgHandler(handleClickText);
 	    g_messageTxt.Guid = Constant.InputBoxGuid.MAINTAINANCECHAT_INPUT;
-	    InputBox.OnOutInputBox = new CompilerGenerated.sl(InputBoxKeyboard_OnOut);
+	    InputBox.OnOutInputBox = new CompilerGenerated.NoArgHandler(InputBoxKeyboard_OnOut);
 	    g_messageTxt.SetInputBoxMaxChars(Constant.ChatMaxLength);
 	    g_messageTxt.Init();
 	    	    	    
@@ -117,15 +117,15 @@ public class MaintainanceChatMenu : Menu {
 		g_buttonSend.txt = Datas.getArString("Common.Send_button");
 		
 		androidChat = new AndroidChat();
-		androidChat.OnBackKey = new CompilerGenerated.sl(OnBackKey);
-		androidChat.sendChat = new CompilerGenerated.tn(AndroidSendChat);
-		androidChat.SetChatHistoryHeight = new CompilerGenerated.tl(SetChatHistoryHeight);
-		androidChat.GetViewY = new CompilerGenerated.ts(GetViewY);
-		androidChat.GetViewHeight = new CompilerGenerated.ts(GetViewHeight);
+		androidChat.OnBackKey = new CompilerGenerated.NoArgHandler(OnBackKey);
+		androidChat.sendChat = new CompilerGenerated.StringHandler(AndroidSendChat);
+		androidChat.SetChatHistoryHeight = new CompilerGenerated.IntHandler(SetChatHistoryHeight);
+		androidChat.GetViewY = new CompilerGenerated.IntFunc(GetViewY);
+		androidChat.GetViewHeight = new CompilerGenerated.IntFunc(GetViewHeight);
 		androidChat.TargetMenu = this;
 		// The Android chat bar only shows while this menu is the top menu.
-		androidChat.CanShowBar = new CompilerGenerated.vv(delegate(string topMenuName){return topMenuName.Equals(menuName);});
-		androidChat.CanShowPlus = new CompilerGenerated.th(delegate(){return false;});
+		androidChat.CanShowBar = new CompilerGenerated.StringPredicate(delegate(string topMenuName){return topMenuName.Equals(menuName);});
+		androidChat.CanShowPlus = new CompilerGenerated.BoolFunc(delegate(){return false;});
 		androidChat.OnInit();	
 			    
 
@@ -201,7 +201,7 @@ public class MaintainanceChatMenu : Menu {
 		
 		if( m_TimeIntervalForGet >= MaintainanceChatMenu.INTERVAL ){
 			m_TimeIntervalForGet = 0;
-            MaintenanceChat.getInstance().reqGetMaintenanceChat(new CompilerGenerated.ss(SuccessGetChat));
+            MaintenanceChat.getInstance().reqGetMaintenanceChat(new CompilerGenerated.HashObjectHandler(SuccessGetChat));
 		}
 		
 		chat_ScrollView.Update();
@@ -224,7 +224,7 @@ public class MaintainanceChatMenu : Menu {
 		g_headMenu.btn_back.SetVisible( false );		
 		resetBottomOriginalPos();
         // Fetches at once on opening instead of waiting a full interval.
-        MaintenanceChat.getInstance().reqGetMaintenanceChat(new CompilerGenerated.ss(SuccessGetChat));
+        MaintenanceChat.getInstance().reqGetMaintenanceChat(new CompilerGenerated.HashObjectHandler(SuccessGetChat));
 		
 		androidChat.ShowChatBar("MaintainanceChatMenu");
 	}
@@ -332,14 +332,14 @@ public class MaintainanceChatMenu : Menu {
 		if (txt.Length < 1)
 			return;
 
-        MaintenanceChat.getInstance().reqSendMaintenanceChat(txt, new CompilerGenerated.sl(SuccessSendChat));
+        MaintenanceChat.getInstance().reqSendMaintenanceChat(txt, new CompilerGenerated.NoArgHandler(SuccessSendChat));
 	}
 	
 	public virtual void SuccessGetChat( HashObject data ){
 		// Any "maintenanceOver" value other than "0" offers a restart. This prompt is pushed again
 		// on every poll while the value stays set.
 		if (_Global.GetString(data["maintenanceOver"]) != "0")
-		    ErrorMgr.instance().PushError(string.Empty, Datas.getArString("MaintenanceChat.GameRestartPrompt"), false, Datas.getArString("FTE.Restart"), new CompilerGenerated.sl(restartGame));
+		    ErrorMgr.instance().PushError(string.Empty, Datas.getArString("MaintenanceChat.GameRestartPrompt"), false, Datas.getArString("FTE.Restart"), new CompilerGenerated.NoArgHandler(restartGame));
 		INTERVAL = _Global.INT32(data["interval"]);
 		Array arr = _Global.GetObjectValues(data["entry"]);
 		// Entries are only queued here. Update moves them into the view.

@@ -22,7 +22,7 @@ public class MaintenanceChat {
 		if(singleton == null)
         {
             singleton = new MaintenanceChat();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate { singleton = null; return null; }));
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate { singleton = null; return null; }));
         }
 		return singleton;
 	}

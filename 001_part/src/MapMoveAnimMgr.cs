@@ -33,7 +33,7 @@ public class MapMoveAnimMgr : MonoBehaviour {
 	public static MapMoveAnimMgr instance(){
 		if(singleton==null) {
 			singleton = new MapMoveAnimMgr();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.sl(delegate(){
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.NoArgHandler(delegate(){
 				singleton=null;
 			}));
 		}

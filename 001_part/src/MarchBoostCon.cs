@@ -31,7 +31,7 @@ public class MarchBoostCon : UIObject
 	public virtual void updateData ()
 	{
 		// Item ids are assigned in the callback, after shop data has loaded.
-		Shop.instance().getShopData(new CompilerGenerated.sl(resetDisplay));
+		Shop.instance().getShopData(new CompilerGenerated.NoArgHandler(resetDisplay));
 	}
 	
 	private void resetDisplay()

@@ -975,7 +975,7 @@ public override Menu GetCurMenu()
                 dialog.setContentRect(70, 80, 0, 100);
                 
                 dialog.SetCancelAble(true);
-        	    instance.PushConfirmDialog(content,title,new CompilerGenerated.sl(Quit),null);
+        	    instance.PushConfirmDialog(content,title,new CompilerGenerated.NoArgHandler(Quit),null);
             }
         }
     }

@@ -168,7 +168,7 @@ public class Mission : Menu
 		// Claiming only makes sense while there is a recommended quest; g_displayRec is null when
 		// every quest is done.
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(g_displayRec, null))
-			Quests.instance().getReward(g_displayRec.questId, new CompilerGenerated.ss(successClaim));
+			Quests.instance().getReward(g_displayRec.questId, new CompilerGenerated.HashObjectHandler(successClaim));
     }
 
     private void successClaim(HashObject param)

@@ -68,7 +68,7 @@ public class MIssionItemObj : UIObject{
 	}
 	
 	public virtual void handleGetReward() {
-		Quests.instance().getReward(g_curQuestID,new CompilerGenerated.ss(this.getRewardSuccess)) ;
+		Quests.instance().getReward(g_curQuestID,new CompilerGenerated.HashObjectHandler(this.getRewardSuccess)) ;
 	}
    
    /// <summary>

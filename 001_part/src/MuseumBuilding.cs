@@ -218,7 +218,7 @@ public class MuseumBuilding : Menu {
 		var hash = GDS_Building.instance().getPrestigeDataFromRealLv(buildInfo.typeId, buildInfo.curLevel);
 		
 		menuHead.setTitle(buildInfo.buildName, System.Convert.ToInt32(hash["level"].Value), System.Convert.ToInt32(hash["prestige"].Value));
-		MyItems.instance().getInventoryData(new CompilerGenerated.sl(Resetting));
+		MyItems.instance().getInventoryData(new CompilerGenerated.NoArgHandler(Resetting));
 			
 		SoundMgr.instance().PlayOpenBuildMenu(buildInfo.typeId);
 	}

@@ -329,7 +329,7 @@ public class NewFteStep : object
         {
             // The action reports back to this step, and this step then passes itself on to the
             // sequence's handler.
-            actionEntity.doneDelegate = new CompilerGenerated.sl(Done);
+            actionEntity.doneDelegate = new CompilerGenerated.NoArgHandler(Done);
             actionEntity.Begin(fteID, this);
         }
     }
@@ -505,7 +505,7 @@ public class StepAction : object
 
     protected virtual void StartSkipFrameTimer()
     {
-        NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(0.5f, new CompilerGenerated.sl(OnTimerDone)));
+        NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(0.5f, new CompilerGenerated.NoArgHandler(OnTimerDone)));
     }
 
     protected virtual void OnTimerDone()
@@ -527,7 +527,7 @@ public class ActionShowDialog : StepAction
         {
             // Dialog completion is wired only after the start delay, so a click made during the
             // first half second cannot close the dialog.
-            dialog.OnDoneDelegate = new CompilerGenerated.sl(OnDialogDone);
+            dialog.OnDoneDelegate = new CompilerGenerated.NoArgHandler(OnDialogDone);
         }
     }
 
@@ -578,7 +578,7 @@ public class ActionShowTabFlag : StepAction
         }
         if (null != flagIcon)
         {
-            flagIcon.SetDoneDelegate(new CompilerGenerated.sl(OnFlagDone));
+            flagIcon.SetDoneDelegate(new CompilerGenerated.NoArgHandler(OnFlagDone));
         }
         // traceObj is used without a null check, so the name must resolve to an object on either
         // branch.
@@ -694,7 +694,7 @@ public class GuideControlValueChanged : StepAction
         // The replacement handler then receives them and can restore all three after the first
         // guided click.
         btn.clickParam = replaceParams;
-        btn.OnClick = new CompilerGenerated.sp(ReplaceBtnOnClick);
+        btn.OnClick = new CompilerGenerated.ObjectHandler(ReplaceBtnOnClick);
     }
 
     void ReplaceBtnOnClick(object param)
@@ -730,7 +730,7 @@ public class GuideControlValueChanged : StepAction
         // A toolbar keeps no parameter, but a null is added as a third entry so that the shared
         // count check of three still holds.
         replaceParams.Add(null);
-        toolbar.indexChangedFunc = new CompilerGenerated.tl(ReplaceToolbarTabChanged);
+        toolbar.indexChangedFunc = new CompilerGenerated.IntHandler(ReplaceToolbarTabChanged);
     }
 
     void ReplaceToolbarTabChanged(int index)
@@ -790,8 +790,8 @@ public class GuideDragDropped : StepAction
         targetHighlightBorder = NewFteDisplayMgr.Instance().CreateHighLightBorder(dropTargetObj);
         dragIndicator = NewFteDisplayMgr.Instance().ShowDragIndicator(true);
         dragIndicator.Data = displayData;
-        NewFteMgr.Instance().RegisterDragDropBegin(new CompilerGenerated.vh(OnDragDroppedBegin));
-        NewFteMgr.Instance().RegisterDragDropDone(new CompilerGenerated.sh(OnDragDroppedDone));
+        NewFteMgr.Instance().RegisterDragDropBegin(new CompilerGenerated.DragDropBeginHandler(OnDragDroppedBegin));
+        NewFteMgr.Instance().RegisterDragDropDone(new CompilerGenerated.DragDropDoneCallback(OnDragDroppedDone));
     }
 
     protected override void OnBeginDone()
@@ -804,8 +804,8 @@ public class GuideDragDropped : StepAction
     {
         // A new delegate is built here for unregistering. This relies on delegate equality by
         // target and method, not on the same instance.
-        NewFteMgr.Instance().UnregisterDragDropBegin(new CompilerGenerated.vh(OnDragDroppedBegin));
-        NewFteMgr.Instance().UnregisterDragDropDone(new CompilerGenerated.sh(OnDragDroppedDone));
+        NewFteMgr.Instance().UnregisterDragDropBegin(new CompilerGenerated.DragDropBeginHandler(OnDragDroppedBegin));
+        NewFteMgr.Instance().UnregisterDragDropDone(new CompilerGenerated.DragDropDoneCallback(OnDragDroppedDone));
         if (null != dropTargetObj)
         {
             NewFteDisplayMgr.Instance().RemoveTraceUIObject(dropTargetObj);
@@ -1003,7 +1003,7 @@ public class ActionTimeWait : StepAction
         _Global.Log("[NewFte]:ActionTimeWait.StartSkipFrameTimer " + displayData.waitTime);
         // The wait uses the configured waitTime instead of the usual 0.5 second delay. When it
         // ends, the step completes directly.
-        NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(displayData.waitTime, new CompilerGenerated.sl(OnTimerDone)));
+        NewFteDisplayMgr.Instance().AddTimer(new TimerSimulator(displayData.waitTime, new CompilerGenerated.NoArgHandler(OnTimerDone)));
     }
 
     protected override void OnTimerDone()

@@ -72,9 +72,9 @@ public class NewFteDialog : UIObject {
 	}
 
 	private void RegisterGUIEvents() {
-		nextTextPageBtn.OnClick = new CompilerGenerated.sl(OnClickNextPageBtn);
-		prevTextPageBtn.OnClick = new CompilerGenerated.sl(OnClickPrevPageBtn);
-		bgEventBtn.OnClick = new CompilerGenerated.sl(OnClickBGEventBtn);
+		nextTextPageBtn.OnClick = new CompilerGenerated.NoArgHandler(OnClickNextPageBtn);
+		prevTextPageBtn.OnClick = new CompilerGenerated.NoArgHandler(OnClickPrevPageBtn);
+		bgEventBtn.OnClick = new CompilerGenerated.NoArgHandler(OnClickBGEventBtn);
 	}
 	
 	public override int Draw() {

@@ -24,7 +24,7 @@ public class NewFteFakeDatasMgr
         {
             instance = new NewFteFakeDatasMgr();
             instance.Init();
-            GameMain.instance().resgisterRestartFunc((Boo.Lang.ICallable)new CompilerGenerated.sl(ResetInstance));
+            GameMain.instance().resgisterRestartFunc((Boo.Lang.ICallable)new CompilerGenerated.NoArgHandler(ResetInstance));
         }
         return instance;
     }
@@ -55,17 +55,17 @@ public class NewFteFakeDatasMgr
 
 	private void RegisterGeneralMenuTransimits()
 	{
-	    NewFteMgr.Instance().RegisterDataTransmit("GeneralMenu", typeof(NewFteConditionMenu), (Boo.Lang.ICallable)new CompilerGenerated.tj(TransmitGeneralMenuData));
+	    NewFteMgr.Instance().RegisterDataTransmit("GeneralMenu", typeof(NewFteConditionMenu), (Boo.Lang.ICallable)new CompilerGenerated.DataTransmit(TransmitGeneralMenuData));
     }
 
 	private void RegisterGearMenuTransimits()
 	{
-	    NewFteMgr.Instance().RegisterDataTransmit("GearMenu", typeof(NewFteConditionMenu), (Boo.Lang.ICallable)new CompilerGenerated.tj(TransmitGearMenuData));
+	    NewFteMgr.Instance().RegisterDataTransmit("GearMenu", typeof(NewFteConditionMenu), (Boo.Lang.ICallable)new CompilerGenerated.DataTransmit(TransmitGearMenuData));
     }
 
 	private void RegisterArmMenuTransimits()
 	{
-	    NewFteMgr.Instance().RegisterDataTransmit("ArmMenu", typeof(NewFteConditionMenu), (Boo.Lang.ICallable)new CompilerGenerated.tj(TransmitArmMenuData));
+	    NewFteMgr.Instance().RegisterDataTransmit("ArmMenu", typeof(NewFteConditionMenu), (Boo.Lang.ICallable)new CompilerGenerated.DataTransmit(TransmitArmMenuData));
     }
 
 	/// <summary>

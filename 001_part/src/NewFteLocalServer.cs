@@ -29,7 +29,7 @@ public class NewFteLocalServer
         {
             instance = new NewFteLocalServer();
             instance.Init();
-            GameMain.instance().resgisterRestartFunc((Boo.Lang.ICallable)new CompilerGenerated.sl(ResetInstance));
+            GameMain.instance().resgisterRestartFunc((Boo.Lang.ICallable)new CompilerGenerated.NoArgHandler(ResetInstance));
         }
         return instance;
     }
@@ -83,7 +83,7 @@ public class NewFteLocalServer
 			ftePhpResultList.Add(ftePR);
 		}
 		// Sorted by fteId ascending. Subtracting the ids can overflow for values far apart.
-		ftePhpResultList.Sort(CompilerGenerated.ve.Adapt(new CompilerGenerated.tk((NewFtePhpResult lhs, NewFtePhpResult rhs) => lhs.fteId - rhs.fteId)));
+		ftePhpResultList.Sort(CompilerGenerated.ComparisonAdapter.Adapt(new CompilerGenerated.FtePhpResultComparison((NewFtePhpResult lhs, NewFtePhpResult rhs) => lhs.fteId - rhs.fteId)));
 	}
 
 	/// <summary>

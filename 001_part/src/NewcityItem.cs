@@ -87,7 +87,7 @@ public class NewcityItem : ListItem
             }
             this.icon.TileName = "Multi_city_Switch_Background";
             this.cityIcon.visible = true;
-            btnSelect.OnClick = new CompilerGenerated.sl(EnterCity);
+            btnSelect.OnClick = new CompilerGenerated.NoArgHandler(EnterCity);
             btnSelect.SetVisible(true);
             if (this.cityInfo.bAttacked)
             {
@@ -118,7 +118,7 @@ public class NewcityItem : ListItem
             this.stateIcon2.visible = true;
             this.stateIcon.SetVisible(true);
             btnSelect.SetVisible(true);
-            btnSelect.OnClick = new CompilerGenerated.sl(ViewCityRequirement);
+            btnSelect.OnClick = new CompilerGenerated.NoArgHandler(ViewCityRequirement);
             x = (int)(this.stateIcon.Region.x + (this.stateIcon.Region.width - stateIcon2.Background.width) / 2);
             y = (int)(this.stateIcon.Region.y + (this.stateIcon.Region.height - stateIcon2.Background.height) / 2);
             w = stateIcon2.Background.width;
@@ -136,13 +136,13 @@ public class NewcityItem : ListItem
             {
                 this.stateIcon.TileName = "Multi_city_icon_Green";
                 this.stateIcon2.Background = TextureMgr.instance().LoadTexture("add", TextureType.DECORATION);
-                btnSelect.OnClick = new CompilerGenerated.sp(CreatCity);
+                btnSelect.OnClick = new CompilerGenerated.ObjectHandler(CreatCity);
             }
             else
             {
                 this.stateIcon.TileName = "Multi_city_icon";
                 this.stateIcon2.Background = TextureMgr.instance().LoadTexture("not-add", TextureType.DECORATION);
-                btnSelect.OnClick = new CompilerGenerated.sl(ViewCityRequirement);
+                btnSelect.OnClick = new CompilerGenerated.NoArgHandler(ViewCityRequirement);
             }
             btnSelect.SetVisible(true);
             this.stateIcon.SetVisible(true);

@@ -127,7 +127,7 @@ public class OverviewContent : UIObject {
 		// An "on" switch sends HIDE and an "off" switch sends DEFEND. The success handler
 		// recomputes the same value to keep the local seed in step.
 		var s = btnOnAndOff.on != flag ? Constant.City.DEFEND : Constant.City.HIDE;
-		Castle.instance().sanctuaryChange(g_curCityID, s, new CompilerGenerated.ss(this.successHideFunc));
+		Castle.instance().sanctuaryChange(g_curCityID, s, new CompilerGenerated.HashObjectHandler(this.successHideFunc));
 		
 		
 	}
@@ -179,7 +179,7 @@ public class OverviewContent : UIObject {
 	void handleChangeTax()
 	{
 		g_lastTax = _Global.INT32(inputTaxNum.txt);
-		Castle.instance().changeTaxModal(g_lastTax, new CompilerGenerated.ss(this.successChangeTax));
+		Castle.instance().changeTaxModal(g_lastTax, new CompilerGenerated.HashObjectHandler(this.successChangeTax));
 	}
 	
 	void successChangeTax(HashObject result)

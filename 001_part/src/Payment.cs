@@ -65,7 +65,7 @@ public class Payment
 		{
 			Payment.singleton = new Payment();
 			Payment.singleton.Init();
-			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.so(delegate
+			GameMain.instance().resgisterRestartFunc(new CompilerGenerated.ObjectFunc(delegate
 			{
 				Payment payment = null;
 				Payment.singleton = null;
@@ -358,7 +358,7 @@ public class Payment
 		UnityNet.reqPaymentList((Array)(System.Array)new int[1]
 		{
 			Datas.instance().tvuid()
-		}, new CompilerGenerated.ss(delegate(HashObject result)
+		}, new CompilerGenerated.HashObjectHandler(delegate(HashObject result)
 		{
 			// Cleared inside the reply handler, so until the reply arrives callers still see the
 			// previous list.
@@ -565,7 +565,7 @@ public class Payment
 		{
 			if (Obj["productid"] != null)
 			{
-				this.reqPaymentList(new CompilerGenerated.sp(delegate(object result)
+				this.reqPaymentList(new CompilerGenerated.ObjectHandler(delegate(object result)
 				{
 					this.DirectPurchaseGetListOK(Obj);
 				}), null, true, true);
@@ -785,7 +785,7 @@ public class Payment
 		{
 			UnityNet.SendPaymentBI(biType);
 			GameMain.instance().cancelrecoverBuyObserver();
-			Boo.Lang.ICallable okCallback = new CompilerGenerated.sp(delegate(object result)
+			Boo.Lang.ICallable okCallback = new CompilerGenerated.ObjectHandler(delegate(object result)
 			{
 				if (GameMain.instance().IsReskinPayment())
 				{
@@ -923,7 +923,7 @@ public class Payment
 			confirmDialog.setContentRect(70, 75, 0, 140);
 			confirmDialog.setDefaultButtonText();
 			confirmDialog.setButtonText(Datas.getArString("Settings.ContactUs"), Datas.getArString("Common.Cancel"));
-			MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Payemnt.blockContent"), string.Empty, new CompilerGenerated.sl(this.handler_contact), new CompilerGenerated.sl(this.handler_close));
+			MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("Payemnt.blockContent"), string.Empty, new CompilerGenerated.NoArgHandler(this.handler_contact), new CompilerGenerated.NoArgHandler(this.handler_close));
 			confirmDialog.SetCloseAble(false);
 			return true;
 		}
@@ -981,7 +981,7 @@ public class Payment
 
 	private void handler_contact()
 	{
-		UnityNet.GetHelp(2, new CompilerGenerated.ss(this.GetHlepOk), null);
+		UnityNet.GetHelp(2, new CompilerGenerated.HashObjectHandler(this.GetHlepOk), null);
 	}
 
 	private void GetHlepOk(HashObject result)

@@ -55,7 +55,7 @@ public class PlainItem : ListItem
         // Shows the raw "level" value from the data, not the parsed g_level.
         labelTypeAndCoor.txt = type + "(" + Datas.getArString("Common.Lv") + " " + data[ "level"] + ")" + " " + "(" + this.g_xCoor + "," + this.g_yCoor + ")";
         btnSelect.txt = string.Empty;
-        btnSelect.OnClick = new CompilerGenerated.sl(SelectPlain);
+        btnSelect.OnClick = new CompilerGenerated.NoArgHandler(SelectPlain);
         // The arrow shares the row's handler so both select the same plain.
         arrow.OnClick = btnSelect.OnClick;
     }

@@ -44,8 +44,8 @@ public class PrivetorId : SubMenu
 		this.manageId.ManualSized = true;
 		this.creat.Init();
 		this.manageId.Init();
-		this.creat.SetClickFunc(new CompilerGenerated.sp(this.CreatId));
-		this.manageId.SetClickFunc(new CompilerGenerated.sp(this.Login));
+		this.creat.SetClickFunc(new CompilerGenerated.ObjectHandler(this.CreatId));
+		this.manageId.SetClickFunc(new CompilerGenerated.ObjectHandler(this.Login));
 		this.manageId.line.SetVisible(false);
 		Datas data = Datas.instance();
 		privetorDesc.txt = Datas.getArString("Settings.PrivetorDesc");
@@ -58,7 +58,7 @@ public class PrivetorId : SubMenu
 		gem.tile = TextureMgr.instance().BackgroundSpt().GetTile("ad_gems");
 		gem.useTile = true;
 		btnContinue.txt = Datas.getArString("Settings.ContinueAsGuest");
-		btnContinue.OnClick = new CompilerGenerated.sl(this.ContinueAsGuest);
+		btnContinue.OnClick = new CompilerGenerated.NoArgHandler(this.ContinueAsGuest);
 	}
 
 	public  override  void  DrawItem (  )

@@ -284,7 +284,7 @@ public class ProgressSlot : ListItem {
 			
 			case "OPENREWARD":
 				MarchVO monData = element as MarchVO;
-				March.instance().openSurveyReward(monData, monData.marchId, monData.marchType, monData.cityId, new CompilerGenerated.ss(March.instance().surveyError));
+				March.instance().openSurveyReward(monData, monData.marchId, monData.marchType, monData.cityId, new CompilerGenerated.HashObjectHandler(March.instance().surveyError));
 				break;
 			
 			case "JUMPTOCASAL":
@@ -312,7 +312,7 @@ public class ProgressSlot : ListItem {
 			{
 			case "SURVEY":
 				MarchVO marchVO = element as MarchVO;
-				March.instance().startSurvey(marchVO, marchVO.marchId, marchVO.marchType, marchVO.cityId, new CompilerGenerated.ss(March.instance().surveyError));
+				March.instance().startSurvey(marchVO, marchVO.marchId, marchVO.marchType, marchVO.cityId, new CompilerGenerated.HashObjectHandler(March.instance().surveyError));
 				break;
 			
 			case "CANCEL":
@@ -322,7 +322,7 @@ public class ProgressSlot : ListItem {
                 dialog.setContentRect(70, 75, 0, 140);
 				dialog.setButtonText(Datas.getArString("Common.Confirm"),Datas.getArString("Common.Close_Button"));
 				// Confirming cancels the survey and then closes the dialog.
-				MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("MessagesModal.CancelSurvey"), "", new CompilerGenerated.sl(delegate(){
+				MenuMgr.getInstance().PushConfirmDialog(Datas.getArString("MessagesModal.CancelSurvey"), "", new CompilerGenerated.NoArgHandler(delegate(){
 					March.instance().cancelSurvey(marchVO1, marchVO1.marchId, marchVO1.marchType, marchVO1.cityId, null);
 					dialog.close();
 					}), null);

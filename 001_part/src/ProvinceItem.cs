@@ -43,7 +43,7 @@ public class ProvinceItem : ListItem
     {
         this.m_data = (data as TeleportProvince.Province);
         this.title.txt = this.m_data.name;
-        this.radioBtn.valueChangedFunc = new CompilerGenerated.tf(this.valueChangedFunc);
+        this.radioBtn.valueChangedFunc = new CompilerGenerated.BoolHandler(this.valueChangedFunc);
     }
     
     protected  virtual void  valueChangedFunc(bool b)

@@ -58,7 +58,7 @@ public class QuestListItem : FullClickItem
 
     private void handleBtnReward()
     {
-        Quests.instance().getReward(g_itemId, new CompilerGenerated.sl(getRewardSuccess));
+        Quests.instance().getReward(g_itemId, new CompilerGenerated.NoArgHandler(getRewardSuccess));
     }
 
     /// <summary>

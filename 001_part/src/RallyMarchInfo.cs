@@ -68,10 +68,10 @@ public class RallyMarchInfo : ComposedUIObj
 	public virtual void Init(NavigatorController nc)
 	{
 		this.nc = nc;
-		btn_back.OnClick = new CompilerGenerated.sp(buttonHandler);
+		btn_back.OnClick = new CompilerGenerated.ObjectHandler(buttonHandler);
 		scroll_troop.Init(ins_troopItem);
-		btn_recall.OnClick = new CompilerGenerated.sp(buttonHandler);
-		btn_speedup.OnClick = new CompilerGenerated.sp(buttonHandler);
+		btn_recall.OnClick = new CompilerGenerated.ObjectHandler(buttonHandler);
+		btn_speedup.OnClick = new CompilerGenerated.ObjectHandler(buttonHandler);
 		btn_back.clickParam = "BACK";
 		btn_recall.clickParam = "RECALL";
 		btn_speedup.clickParam = "SPEEDUP";
@@ -175,12 +175,12 @@ public class RallyMarchInfo : ComposedUIObj
 		{
 			if (rmvo.c_marchInfo == null)
 			{
-				RallyPoint.instance().viewMarch(rmvo.marchId, new CompilerGenerated.ss(updateData));
+				RallyPoint.instance().viewMarch(rmvo.marchId, new CompilerGenerated.HashObjectHandler(updateData));
 			}
 		}
 		else if (!RuntimeServices.ToBool(wildTroop.c_marchInfo))
 		{
-			RallyPoint.instance().viewMarch(marchId, new CompilerGenerated.ss(updateData));
+			RallyPoint.instance().viewMarch(marchId, new CompilerGenerated.HashObjectHandler(updateData));
 		}
 	}
 
@@ -384,7 +384,7 @@ public class RallyMarchInfo : ComposedUIObj
 			confirmDialog.setLayout(600, 320);
 			confirmDialog.setContentRect(70, 75, 0, 140);
 			confirmDialog.setButtonText(Datas.getArString("Common.Confirm"), Datas.getArString("Common.Close_Button"));
-			ICallable ok = new CompilerGenerated.sl(delegate
+			ICallable ok = new CompilerGenerated.NoArgHandler(delegate
 			{
 				March.instance().cancelSurvey(vo, vo.marchId, vo.marchType, vo.cityId, null);
 				confirmDialog.close();
@@ -394,12 +394,12 @@ public class RallyMarchInfo : ComposedUIObj
 		}
 		else if (RuntimeServices.EqualityOperator(obj, "SURVEY"))
 		{
-			March.instance().startSurvey(vo, vo.marchId, vo.marchType, vo.cityId, new CompilerGenerated.ss(March.instance().surveyError));
+			March.instance().startSurvey(vo, vo.marchId, vo.marchType, vo.cityId, new CompilerGenerated.HashObjectHandler(March.instance().surveyError));
 			MenuMgr.instance.PopMenu(string.Empty);
 		}
 		else if (RuntimeServices.EqualityOperator(obj, "OPENREWARD"))
 		{
-			March.instance().openSurveyReward(vo, vo.marchId, vo.marchType, vo.cityId, new CompilerGenerated.ss(March.instance().surveyError));
+			March.instance().openSurveyReward(vo, vo.marchId, vo.marchType, vo.cityId, new CompilerGenerated.HashObjectHandler(March.instance().surveyError));
 			MenuMgr.instance.PopMenu(string.Empty);
 		}
 		else if (RuntimeServices.EqualityOperator(obj, "BACK"))
@@ -414,7 +414,7 @@ public class RallyMarchInfo : ComposedUIObj
 		else if (RuntimeServices.EqualityOperator(obj, "RECALL"))
 		{
 			// Cached details are dropped so the next showing fetches fresh state after the recall.
-			RallyPoint.instance().recall(marchId, marchType, fromCityId, new CompilerGenerated.sp(recall_back));
+			RallyPoint.instance().recall(marchId, marchType, fromCityId, new CompilerGenerated.ObjectHandler(recall_back));
 			if (rmvo != null)
 			{
 				rmvo.c_marchInfo = null;

@@ -39,8 +39,8 @@ public class RallyMoveItem : FullClickItem
 	public override void Init()
 	{
 		base.Init();
-		btnDefault.OnClick = new CompilerGenerated.sp(buttonHandler);
-		btn_view.OnClick = new CompilerGenerated.sp(buttonHandler);
+		btnDefault.OnClick = new CompilerGenerated.ObjectHandler(buttonHandler);
+		btn_view.OnClick = new CompilerGenerated.ObjectHandler(buttonHandler);
 		btnDefault.clickParam = (btn_view.clickParam = "view");
 	}
 

@@ -75,7 +75,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 		nc = new NavigatorController();
 		// The movement scroll is the navigator root, so pop2Root always returns to the list.
 		nc.push(con3_moveScroll);
-		btn_2March.OnClick = new CompilerGenerated.sp(buttonHandler);
+		btn_2March.OnClick = new CompilerGenerated.ObjectHandler(buttonHandler);
 		btn_2March.clickParam = ACTION_2March;
 		btn_2March.txt = Datas.getArString("OpenRallyPoint.MarchTroops");
 		con2_troopScroll.Init(ins_troopItem);
@@ -88,7 +88,7 @@ public class RallyPointBuilding : Menu, IEventHandler
 			Datas.getArString("OpenRallyPoint.MyTroops"),
 			Datas.getArString("OpenRallyPoint.TroopMovement")
 		};
-		toolBar.indexChangedFunc = new CompilerGenerated.tl(changeTab);
+		toolBar.indexChangedFunc = new CompilerGenerated.IntHandler(changeTab);
 		detailContent.Init();
 		rmInfo.Init(nc);
 		rmInfo.rect.x = 0;

@@ -94,10 +94,10 @@ public class ReportObj : UIObject
 		labelDescription.Init();
 		labelExplanaton.Init();
 		btmDetail.Init();
-		btmDetail.OnClick = new CompilerGenerated.sl(handleGear);
+		btmDetail.OnClick = new CompilerGenerated.NoArgHandler(handleGear);
 		btmDetail.txt = Datas.getArString("Gear.BattleReportCheckGeneral");
 		btnDetailArrow.Init();
-		btnDetailArrow.OnClick = new CompilerGenerated.sl(handleDetail);
+		btnDetailArrow.OnClick = new CompilerGenerated.NoArgHandler(handleDetail);
 		labelScoutReport.Init();
 		numGold.Init();
 		numFood.Init();
@@ -113,11 +113,11 @@ public class ReportObj : UIObject
 		picDivideLine2.Init();
 		bgLoot.Init();
 		titleLocationBtn.Init();
-		titleLocationBtn.OnClick = new CompilerGenerated.sp(locatePos);
+		titleLocationBtn.OnClick = new CompilerGenerated.ObjectHandler(locatePos);
 		titleLocationBtn1.Init();
-		titleLocationBtn1.OnClick = new CompilerGenerated.sp(locatePos);
+		titleLocationBtn1.OnClick = new CompilerGenerated.ObjectHandler(locatePos);
 		attackerLocationBtn.Init();
-		attackerLocationBtn.OnClick = new CompilerGenerated.sp(locatePos);
+		attackerLocationBtn.OnClick = new CompilerGenerated.ObjectHandler(locatePos);
 		titleConquer.Init();
 		picItem1.Init();
 		picItem2.Init();
@@ -242,7 +242,7 @@ public class ReportObj : UIObject
 		scrollDisplay.MoveToTop();
 		int reportId = _Global.INT32(g_header["rid"]);
 		int side = _Global.INT32(g_header["side"]);
-		Message.getInstance().viewMarchReport(reportId, side, new CompilerGenerated.ss(successFunc));
+		Message.getInstance().viewMarchReport(reportId, side, new CompilerGenerated.HashObjectHandler(successFunc));
 		// For march type 4 the knight data is parsed from the header right away and does not wait
 		// for the report reply, so the gear check can use it once the reply arrives.
 		if (g_marchType == 4)

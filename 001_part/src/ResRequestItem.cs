@@ -50,7 +50,7 @@ public class ResRequestItem : UIObject
 		txt.maxChar = 9;
 		txt.Init();
 		lblIcon.mystyle.normal.background = Resource.getResourceTexure(Type);
-		resourceBar.valueChangingFunc = new CompilerGenerated.tl(resBarChanging);
+		resourceBar.valueChangingFunc = new CompilerGenerated.IntHandler(resBarChanging);
 	}
 
 	/// <summary>

@@ -30,7 +30,7 @@ public class SetCityName : SubMenu
     {
         base.Init(parent);
         btnCreat.txt = Datas.getArString("Common.Create");
-        btnCreat.OnClick = new CompilerGenerated.sl(BuildCity);
+        btnCreat.OnClick = new CompilerGenerated.NoArgHandler(BuildCity);
         title.txt = Datas.getArString("PlayerInfo.AddCityPopCityName");
         l_name.txt = Datas.getArString("PlayerInfo.AddCityPopCityNameDesc");
     }
@@ -72,12 +72,12 @@ public class SetCityName : SubMenu
             return;
         }
         int curCityId = GameMain.instance().getCurCityId();
-        UnityNet.BuildCity(curCityId, this.plainId, str, this.citySequence, new CompilerGenerated.sp(BuildSuccess), null);
+        UnityNet.BuildCity(curCityId, this.plainId, str, this.citySequence, new CompilerGenerated.ObjectHandler(BuildSuccess), null);
     }
 
     public virtual void BuildSuccess(object result)
     {
-        ICallable restartHandler = new CompilerGenerated.sl(RestartGame);
+        ICallable restartHandler = new CompilerGenerated.NoArgHandler(RestartGame);
         Hash dialogParams = new Hash();
         dialogParams[ "MainIcon"] = "f" + this.citySequence + "_0_4_1";
         dialogParams[ "DecrateIcon"] = "Textures/UI/decoration/light_box";

@@ -92,8 +92,8 @@ public class SlotMachine : UIObject {
 		mSlotScreen.Init();
 		mSlotScreen.OnScreenFinish = OnSlotScreenFinished;
 		mPort.Init();
-		mPort.OnFinish = new CompilerGenerated.sl(OnSlotPortFinished);
-		mPort.OnLasting = new CompilerGenerated.sl(OnPortLasting);
+		mPort.OnFinish = new CompilerGenerated.NoArgHandler(OnSlotPortFinished);
+		mPort.OnLasting = new CompilerGenerated.NoArgHandler(OnPortLasting);
 		mShowBonus = false;
 		mCanShowExit = true;
 		mIsWin = false;

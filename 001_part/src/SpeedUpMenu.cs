@@ -129,7 +129,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
 		onMinAgo = (long) i;
 		
 		// Shop data may load asynchronously; SetItems fills the list when it is ready.
-		Shop.instance().getShopData(new CompilerGenerated.sl(SetItems));
+		Shop.instance().getShopData(new CompilerGenerated.NoArgHandler(SetItems));
 		
 		percentBar.Init(
 			speedUpData.endTime - speedUpData.startTime - getTimeLeft(),
@@ -299,7 +299,7 @@ public class SpeedUpMenu : PopMenu, IEventHandler {
 		confirm.setButtonText(Datas.getArString("Common.post"), Datas.getArString("Common.Cancel"));
 		MenuMgr.getInstance().PushConfirmDialog(
 			Datas.getArString("SpeedUp.Request_Alliance_Help_Content"), "", 
-			new CompilerGenerated.sl(requestHelp), null,
+			new CompilerGenerated.NoArgHandler(requestHelp), null,
 			true
 		);
 	}

@@ -964,7 +964,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
             // A cancelled drag animates the item back to where the drag began, then destroys it
             // and clears dragDropedHammer so a new drag can start.
             StartLineAnimation( dragObj.dragedItem, dragObj.dragedItem.rect, dragObj.beginRect,
-                new CompilerGenerated.sl(delegate()
+                new CompilerGenerated.NoArgHandler(delegate()
                 {
                     UIObject.TryDestroy( dragObj.dragedItem );
                     dragDropedHammer = null;
@@ -975,7 +975,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
         case DragDropEvent.Done:
             // line animation from dragpoint -> target
             StartLineAnimation( dragObj.dragedItem, dragObj.dragedItem.rect, dragDropedTargetAbsRect,
-                        		new CompilerGenerated.sl(delegate()
+                        		new CompilerGenerated.NoArgHandler(delegate()
                                 {
                                     NewFteMgr.Instance().OnTraceDragDropDone( dragObj.dragedItem, DragDropEvent.Done );
 
@@ -1006,7 +1006,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
             // generate need item mirror on the top and move from item -> target
             needItemMirror          = InstantiateNeedItemMirror();
 			StartLineAnimation( needItemMirror, needItemMirror.rect, dragDropedTargetAbsRect,
-                                new CompilerGenerated.sl(delegate()
+                                new CompilerGenerated.NoArgHandler(delegate()
                                 {
                                     UIObject.TryDestroy( needItemMirror );
                                     needItemMirror = null;
@@ -1303,7 +1303,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 			stackData.Add( -1 );
 
 			main				= PrivateChatSheet.AddListItem( strengthenItemsView, (int)PrivateMessageItem.Type.TITANS, stackData, prefabStrengthenItem ) as StrengthenItem;
-			main.SetOnClickDelegate( new CompilerGenerated.sp(OnClickStrengthenItem) );
+			main.SetOnClickDelegate( new CompilerGenerated.ObjectHandler(OnClickStrengthenItem) );
 		}
 		
 		strengthenItemsView.AutoLayout();

@@ -13,7 +13,7 @@ public class SubMenu : Menu
     public virtual void  Init(ComposedMenu parent)
     {
         this.m_parent = parent;
-        this.btnBack.OnClick = new CompilerGenerated.sp(this.DefaultBack);
+        this.btnBack.OnClick = new CompilerGenerated.ObjectHandler(this.DefaultBack);
     }
     
     public virtual void  DefaultBack(object parram)

@@ -62,9 +62,9 @@ public class TOSMenu : PopMenu
         // The frame's default background is removed so the layered labels in DrawItem form the
         // whole backdrop.
         this.frameSimpleLabel.mystyle.normal.background = null;
-        this.PolicyButton.OnClick = new CompilerGenerated.sl(this.OnPolicyClick);
-        this.TermsButton.OnClick = new CompilerGenerated.sl(this.OnTermClick);
-        this.AcceptButton.OnClick = new CompilerGenerated.sl(this.OnAcceptClick);
+        this.PolicyButton.OnClick = new CompilerGenerated.NoArgHandler(this.OnPolicyClick);
+        this.TermsButton.OnClick = new CompilerGenerated.NoArgHandler(this.OnTermClick);
+        this.AcceptButton.OnClick = new CompilerGenerated.NoArgHandler(this.OnAcceptClick);
     }
     
     private  void  OnPolicyClick()
@@ -89,7 +89,7 @@ public class TOSMenu : PopMenu
     {
         if ((this.mParam != null))
         {
-            UnityNet.TOSNotice(this.mParam.AcceptURL, new CompilerGenerated.sl(this.TOSOK), new CompilerGenerated.sl(this.TOSError));
+            UnityNet.TOSNotice(this.mParam.AcceptURL, new CompilerGenerated.NoArgHandler(this.TOSOK), new CompilerGenerated.NoArgHandler(this.TOSError));
         }
         // The menu is popped right after the accept request is issued, even with no param. It does
         // not depend on either callback.

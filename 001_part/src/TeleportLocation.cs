@@ -31,13 +31,13 @@ public class TeleportLocation : PopMenu
         base.Init();
         this.btnSubmit.txt = global::Datas.getArString("Common.Submit");
         this.btnCancel.txt = global::Datas.getArString("Common.Cancel_Button");
-        this.btnCancel.OnClick = new CompilerGenerated.sp(delegate (object param)
+        this.btnCancel.OnClick = new CompilerGenerated.ObjectHandler(delegate (object param)
         {
             MenuMgr.instance.PopMenu(string.Empty);
         });
         // The confirm text appends the typed coordinates, for example "\n(120,45)". The fields are
         // already clamped by Update by the time this runs.
-        this.btnSubmit.OnClick = new CompilerGenerated.sp(delegate (object param)
+        this.btnSubmit.OnClick = new CompilerGenerated.ObjectHandler(delegate (object param)
         {
             string msg = global::Datas.getArString("Teleport.TeleportConfirm");
             msg = ((((((msg + "\n") + "(") + this.xField.txt) + ",") + this.yField.txt) + ")");
@@ -47,7 +47,7 @@ public class TeleportLocation : PopMenu
             dialog.setLayout(600, 380);
             dialog.setTitleY(120);
             dialog.setButtonText(global::Datas.getArString("Common.OK_Button"), global::Datas.getArString("Common.Cancel"));
-            MenuMgr.instance.PushConfirmDialog(msg, string.Empty, new CompilerGenerated.sl(this.StartTeleport), null);
+            MenuMgr.instance.PushConfirmDialog(msg, string.Empty, new CompilerGenerated.NoArgHandler(this.StartTeleport), null);
         });
         this.xLabel.txt = global::Datas.getArString("Common.X");
         this.yLabel.txt = global::Datas.getArString("Common.Y");

@@ -40,11 +40,11 @@ public class TeleportProvince : PopMenu, IEventHandler
         this.InitProvinceData();
         this.provinceList.Init(this.provinceTemplate);
         this.provinceList.itemDelegate = this;
-        this.btnCancel.OnClick = new CompilerGenerated.sp(delegate (object param)
+        this.btnCancel.OnClick = new CompilerGenerated.ObjectHandler(delegate (object param)
         {
             MenuMgr.instance.PopMenu(string.Empty);
         });
-        this.btnSubmit.OnClick = new CompilerGenerated.sp(delegate (object param)
+        this.btnSubmit.OnClick = new CompilerGenerated.ObjectHandler(delegate (object param)
         {
             string msg = global::Datas.getArString("Teleport.TeleportConfirm");
             // The confirm text appends the chosen province name on a new line.
@@ -53,7 +53,7 @@ public class TeleportProvince : PopMenu, IEventHandler
             dialog.setButtonText(global::Datas.getArString("Common.OK_Button"), global::Datas.getArString("Common.Cancel"));
             dialog.setLayout(600, 380);
             dialog.setTitleY(120);
-            MenuMgr.instance.PushConfirmDialog(msg, string.Empty, new CompilerGenerated.sl(this.StartTeleport), null);
+            MenuMgr.instance.PushConfirmDialog(msg, string.Empty, new CompilerGenerated.NoArgHandler(this.StartTeleport), null);
         });
         this.btnSubmit.txt = global::Datas.getArString("Common.Submit");
         this.btnCancel.txt = global::Datas.getArString("Common.Cancel_Button");

@@ -222,7 +222,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler
 
 		// Opens the chest with the chosen key item; the server result is handled in
 		// successUseStake.
-		Treasure.getInstance().openTreasureChest(chestId, _Global.INT32(paramDic["itemId"]), new CompilerGenerated.sp(successUseStake));
+		Treasure.getInstance().openTreasureChest(chestId, _Global.INT32(paramDic["itemId"]), new CompilerGenerated.ObjectHandler(successUseStake));
 
 	}
 
@@ -259,7 +259,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler
 		// The param is kept so the same key item can be used once the purchase succeeds.
 		savedParam = param as Hashtable;
 
-		Shop.instance().swiftBuy((int)savedParam["itemId"],new CompilerGenerated.sl(successBuyStake));
+		Shop.instance().swiftBuy((int)savedParam["itemId"],new CompilerGenerated.NoArgHandler(successBuyStake));
 
 	}
 
@@ -284,7 +284,7 @@ public class TreasurePopmenu : PopMenu, IEventHandler
 	{		
 
 		// Opens without a key item id, unlike useStake.
-		Treasure.getInstance().openTreasureChest(chestId, new CompilerGenerated.sp(successOpenChest));
+		Treasure.getInstance().openTreasureChest(chestId, new CompilerGenerated.ObjectHandler(successOpenChest));
 
 	}
 

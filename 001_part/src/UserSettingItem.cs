@@ -40,11 +40,11 @@ public class UserSettingItem : ListItem
 		// Any other list type does nothing on click.
 		if(listType == Constant.UserSetting.BLOCK_USER)
 		{
-			UserSetting.getInstance().removeBlockUser(userId,new CompilerGenerated.sp(successFunc));
+			UserSetting.getInstance().removeBlockUser(userId,new CompilerGenerated.ObjectHandler(successFunc));
 		}
 		else if(listType == Constant.UserSetting.IGNORE_USER)
 		{
-			UserSetting.getInstance().removeIgnoreUser(userId,new CompilerGenerated.sp(successFunc));
+			UserSetting.getInstance().removeIgnoreUser(userId,new CompilerGenerated.ObjectHandler(successFunc));
 		}
 
 	}

@@ -65,7 +65,7 @@ public class WheelGameMenu : Menu
     private RenderRectMaker[] m_backLightArray;
     private MenuHead m_menuHead;
     private Tile[] m_lightPic;
-    private CompilerGenerated.sl m_pfnUpdate;
+    private CompilerGenerated.NoArgHandler m_pfnUpdate;
     private int m_wheelCount = 8;
     private int m_lightCount = 32;
     private float m_doorDistance;
@@ -115,7 +115,7 @@ public class WheelGameMenu : Menu
         this.m_backLightArray = null;
         this.m_moveKey = null;
         this.m_pfnUpdate = null;
-        this.btnSpin.OnClick = new CompilerGenerated.sp(this.priv_tryStartRoll);
+        this.btnSpin.OnClick = new CompilerGenerated.ObjectHandler(this.priv_tryStartRoll);
         this.priv_updateTokenCount();
         this.priv_updateLessKeyCount();
         this.priv_updateButtonState();
@@ -166,7 +166,7 @@ public class WheelGameMenu : Menu
         this.m_menuHead.rect.width = this.rect.width;
         this.m_wheelGameData = new WheelGameData();
         this.m_wheelGameData.wheelGameId = RuntimeServices.UnboxInt32(param);
-        UnityNet.WheelGamesGetDetailInfo(this.m_wheelGameData.wheelGameId, new CompilerGenerated.ss(this.priv_onRecvWheelGameInfo), null);
+        UnityNet.WheelGamesGetDetailInfo(this.m_wheelGameData.wheelGameId, new CompilerGenerated.HashObjectHandler(this.priv_onRecvWheelGameInfo), null);
         this.priv_loadCtrl();
         this.priv_initPanelAndItems();
         this.m_wheelPanel.SetColor(this.startItemBackgroundColor, 0);
@@ -212,7 +212,7 @@ public class WheelGameMenu : Menu
             this.priv_tryStartRoll(null);
             return;
         }
-        this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_checkForClickWheel);
+        this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_checkForClickWheel);
     }
     private void priv_onRecvWheelGameInfoLost(HashObject r)
     {
@@ -971,7 +971,7 @@ public class WheelGameMenu : Menu
         }
         // The callback deducts the cost locally without reading the reply, then starts the swipe
         // phase.
-        UnityNet.WheelGameBeginRoll(this.m_wheelGameData.wheelGameId, isUseGems, (!isUseGems) ? this.m_wheelGameData.costToken : this.m_wheelGameData.costGems, new CompilerGenerated.ss(delegate(HashObject r)
+        UnityNet.WheelGameBeginRoll(this.m_wheelGameData.wheelGameId, isUseGems, (!isUseGems) ? this.m_wheelGameData.costToken : this.m_wheelGameData.costGems, new CompilerGenerated.HashObjectHandler(delegate(HashObject r)
         {
             if (isUseGems)
             {
@@ -1000,7 +1000,7 @@ public class WheelGameMenu : Menu
         // This builds a light set and discards it; the lights actually shown come from
         // m_backLightArray[1].
         this.priv_loadLightTexture(this.m_lightPic[1], this.m_lightPic[2]);
-        this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_updateStartValid);
+        this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_updateStartValid);
     }
     private UnityEngine.Color priv_getColor(UnityEngine.Color from, UnityEngine.Color end, float val)
     {
@@ -1026,7 +1026,7 @@ public class WheelGameMenu : Menu
         this.m_wheelPanel.SetColor(this.m_itemColor, 3);
         if (num > this.m_beginStartColorTurnTime)
         {
-            this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_waitForTouch);
+            this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_waitForTouch);
         }
     }
     private UnityEngine.Vector2 priv_getTouchPos()
@@ -1091,7 +1091,7 @@ public class WheelGameMenu : Menu
                     priv_getTouchPos
                 };
                 this.tabTheChest.alphaEnable = false;
-                this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_waitForReleaseTouch);
+                this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_waitForReleaseTouch);
             }
         }
     }
@@ -1127,7 +1127,7 @@ public class WheelGameMenu : Menu
                 float num3 = (num2 - num) / UnityEngine.Time.deltaTime;
                 if (UnityEngine.Mathf.Abs(num3) < 0.392699075f)
                 {
-                    this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_waitForTouch);
+                    this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_waitForTouch);
                 }
                 else
                 {
@@ -1136,7 +1136,7 @@ public class WheelGameMenu : Menu
                     this.m_startRollTime = System.DateTime.Now;
                     if (UnityEngine.Mathf.Abs(num3) < (float)3.1415926535897931)
                     {
-                        this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_updateStopSlowly);
+                        this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_updateStopSlowly);
                     }
                     else
                     {
@@ -1144,15 +1144,15 @@ public class WheelGameMenu : Menu
                         // priv_gotoWheelWaitForResult only starts stopping once priv_onRecvReward
                         // has filled it in.
                         this.m_wheelGamePrize = null;
-                        UnityNet.WheelGameReward(this.m_wheelGameData.wheelGameId, new CompilerGenerated.ss(this.priv_onRecvReward), new CompilerGenerated.sq(this.priv_onRewardError));
+                        UnityNet.WheelGameReward(this.m_wheelGameData.wheelGameId, new CompilerGenerated.HashObjectHandler(this.priv_onRecvReward), new CompilerGenerated.ErrorHandler(this.priv_onRewardError));
                         this.m_lastSpeed = this.m_startAngleSpeed;
-                        this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_gotoWheelWaitForResult);
+                        this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_gotoWheelWaitForResult);
                     }
                 }
             }
             else
             {
-                this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_waitForTouch);
+                this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_waitForTouch);
             }
         }
         else
@@ -1186,7 +1186,7 @@ public class WheelGameMenu : Menu
         float num = this.priv_disTime();
         if (num >= WheelGameMenu.gm_stopTime)
         {
-            this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_waitForTouch);
+            this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_waitForTouch);
             return;
         }
         float num2 = this.m_startAngleSpeed * num * (1f - num * 0.5f / WheelGameMenu.gm_stopTime);
@@ -1249,7 +1249,7 @@ public class WheelGameMenu : Menu
             _Global.Log(RuntimeServices.op_Addition("stopPos:", stopPos.ToString()));
             this.priv_getStopDistance(this.m_lastSpeed, stopPos);
             this.m_startRollTime = System.DateTime.Now;
-            this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_tryStop);
+            this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_tryStop);
         }
     }
     private void priv_tryStop()
@@ -1270,7 +1270,7 @@ public class WheelGameMenu : Menu
                 this.m_wheelPanel.AddItem(tile, (uint)this.m_hightLayer, new UnityEngine.Vector2(this.lightSize, this.lightSize), (uint)stopPos * 2u, this.lightRadius, 0f);
                 this.m_wheelPanel.EnableLayer(this.m_hightLayer);
             }
-            this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_updateWaitForReview);
+            this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_updateWaitForReview);
         }
         // Position along the quadratic a*t² + v*t from priv_getStopDistance. Here t is clamped to
         // m_stopOnItemTime on the final frame, so the wheel lands exactly on the computed target.
@@ -1316,22 +1316,22 @@ public class WheelGameMenu : Menu
             if (this.m_wheelGamePrize.itemid != Constant.ItemId.WHEELGAME_KEY)
             {
                 wheelGameParam.rewardType = 1;
-                wheelGameParam.callBack = new CompilerGenerated.sl(delegate
+                wheelGameParam.callBack = new CompilerGenerated.NoArgHandler(delegate
                 {
-                    this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_recvItemId);
+                    this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_recvItemId);
                 });
             }
             else
             {
                 wheelGameParam.rewardType = 0;
-                wheelGameParam.callBack = new CompilerGenerated.sl(delegate
+                wheelGameParam.callBack = new CompilerGenerated.NoArgHandler(delegate
                 {
                     WheelGameChestPopMenu wheelGameChestPopMenu = menuMrg.getMenu("WheelGameChestPopMenu", true) as WheelGameChestPopMenu;
                     if (wheelGameChestPopMenu != null)
                     {
                         this.m_moveKeyStartRect = wheelGameChestPopMenu.TargetRect;
                     }
-                    this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_recvItemId);
+                    this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_recvItemId);
                 });
             }
             SoundMgr.instance().PlayEffect("WheelGame/Kbn_wheel_win2", false);
@@ -1362,7 +1362,7 @@ public class WheelGameMenu : Menu
             // lock.
             this.m_wheelGameData.keySlot = this.m_wheelGamePrize.keyslot;
             this.m_startRollTime = System.DateTime.Now;
-            this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_moveKeyToLock);
+            this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_moveKeyToLock);
         }
     }
     /// <summary>
@@ -1380,7 +1380,7 @@ public class WheelGameMenu : Menu
             SoundMgr.instance().PlayEffect("WheelGame/Kbn_openLock", false);
             this.priv_loadCtrl();
             this.m_startRollTime = System.DateTime.Now;
-            this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_updateKeyColor);
+            this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_updateKeyColor);
             this.priv_updateLessKeyCount();
         }
         else
@@ -1407,7 +1407,7 @@ public class WheelGameMenu : Menu
             {
                 this.m_startRollTime = System.DateTime.Now;
                 SoundMgr.instance().PlayEffect("WheelGame/Kbn_openTrunk", false);
-                this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_updateDoorDistance);
+                this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_updateDoorDistance);
             }
         }
         else
@@ -1435,9 +1435,9 @@ public class WheelGameMenu : Menu
             wheelGameParam.from = this.priv_localRectToLogicRect(new UnityEngine.Rect(center.x - 64f, center.y - 64f, 128f, 128f));
             wheelGameParam.id = this.m_wheelGamePrize.prize;
             wheelGameParam.rewardType = 2;
-            wheelGameParam.callBack = new CompilerGenerated.sl(delegate
+            wheelGameParam.callBack = new CompilerGenerated.NoArgHandler(delegate
             {
-                this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_recvPrizeId);
+                this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_recvPrizeId);
             });
             wheelGameParam.tile = this.priv_getTileByItemId(wheelGameParam.id, -1).tile;
             SoundMgr.instance().PlayEffect("WheelGame/Kbn_openTrunk_SuperGlow", false);
@@ -1489,7 +1489,7 @@ public class WheelGameMenu : Menu
         this.priv_updateLessKeyCount();
         this.priv_updateButtonState();
         this.priv_loadPanelItem();
-        this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_checkForClickWheel);
+        this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_checkForClickWheel);
     }
     /// <summary>
     /// Returns the first slot whose value differs between the old and new key slot arrays, which is
@@ -1656,7 +1656,7 @@ public class WheelGameMenu : Menu
     /// </summary>
     internal void priv_onRewardError(string errMsg, string errCode)
     {
-        ErrorMgr.instance().PushError(string.Empty, errMsg, false, Datas.getArString("Common.OK_Button"), new CompilerGenerated.sl(delegate
+        ErrorMgr.instance().PushError(string.Empty, errMsg, false, Datas.getArString("Common.OK_Button"), new CompilerGenerated.NoArgHandler(delegate
         {
             MenuMgr instance = MenuMgr.instance;
             instance.PopMenu("WheelGameMenu");
@@ -1667,13 +1667,13 @@ public class WheelGameMenu : Menu
         MenuMgr instance = MenuMgr.instance;
         instance.PopMenu("WheelGameMenu");
     }
-    internal CompilerGenerated.sl priv_setRecvItemIdUpdate()
+    internal CompilerGenerated.NoArgHandler priv_setRecvItemIdUpdate()
     {
-        return this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_recvItemId);
+        return this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_recvItemId);
     }
-    internal CompilerGenerated.sl priv_setRecvPrizeIdUpdate()
+    internal CompilerGenerated.NoArgHandler priv_setRecvPrizeIdUpdate()
     {
-        return this.m_pfnUpdate = new CompilerGenerated.sl(this.priv_recvPrizeId);
+        return this.m_pfnUpdate = new CompilerGenerated.NoArgHandler(this.priv_recvPrizeId);
     }
     [System.Serializable]
     private class TileById

@@ -162,7 +162,7 @@ public class WorldItem : ListItem {
 			
 			string strMessage = Datas.getArString("SpeciallWorld.Entrance_Desc"); // in arstring instance
 			string strTitle = Datas.getArString("SpeciallWorld.Entrance_Title");
-			MenuMgr.instance.PushConfirmDialog(strMessage, strTitle, new CompilerGenerated.sl(delegate(){
+			MenuMgr.instance.PushConfirmDialog(strMessage, strTitle, new CompilerGenerated.NoArgHandler(delegate(){
 					UnityNet.signup(this.worldInfo.worldId, SwitchWorldOk, null);
 			        }), null);
 		}
@@ -867,7 +867,7 @@ public class Maintenance : BaseTemplate
 			Datas.getArString("MaintenanceChat.GoToChatPrompt")  
 			,false,
 			Datas.getArString("Common.OK_Button"),
-			new CompilerGenerated.sl(MaintainanceChat));
+			new CompilerGenerated.NoArgHandler(MaintainanceChat));
 
 	}
 	
@@ -911,8 +911,8 @@ public class NormalUpdate : BaseTemplate
 		MenuMgr.getInstance()
 			.PushConfirmDialog( strMessage, 
 			                    string.Empty, 
-			                    new CompilerGenerated.sl(viewHandler),
-			                    new CompilerGenerated.sl(callBack),
+			                    new CompilerGenerated.NoArgHandler(viewHandler),
+			                    new CompilerGenerated.NoArgHandler(callBack),
 			                   true );
 		
 		// The dialog cannot be dismissed without choosing one of the two buttons.
@@ -949,7 +949,7 @@ public class PopupMessage : BaseTemplate
 	{
 		base.openWindow(_infor);
 		
-		ErrorMgr.instance().PushError( string.Empty, infor.message ,false, string.Empty , new CompilerGenerated.sl(callBack) );
+		ErrorMgr.instance().PushError( string.Empty, infor.message ,false, string.Empty , new CompilerGenerated.NoArgHandler(callBack) );
 	}
 
 	

@@ -63,23 +63,21 @@ namespace CompilerGeneratedNamespace
 			}
 		}
 
-		public class ss : Callable<Action<HashObject>> { public ss(Action<HashObject> func) : base(func) {} }
-		public class sq : Callable<Action<string, string>> { public sq(Action<string, string> func) : base(func) {} }
-		public class so : Callable<Func<object>> { public so(Func<object> func) : base(func) {} }
-		public class sp : Callable<Action<object>> { public sp(Action<object> func) : base(func) {} }
-		public class sh : Callable<DragDropDoneHandler> { public sh(DragDropDoneHandler func) : base(func) {} }
-		public class sl : Callable<Action> { public sl(Action func) : base(func) {} }
-		public class te : Callable<Func<HashObject, int>> { public te(Func<HashObject, int> func) : base(func) {} }
-		public class tf : Callable<Action<bool>> { public tf(Action<bool> func) : base(func) {} }
-		public class th : Callable<Func<bool>> { public th(Func<bool> func) : base(func) {} }
-		public class tj : Callable<Func<int, object, bool>> { public tj(Func<int, object, bool> func) : base(func) {} }
-		public class tk : Callable<Comparison<NewFtePhpResult>> { public tk(Comparison<NewFtePhpResult> func) : base(func) {} }
-		public class tl : Callable<Action<int>> { public tl(Action<int> func) : base(func) {} }
-		public class tn : Callable<Action<string>> { public tn(Action<string> func) : base(func) {} }
-		public class ts : Callable<Func<int>> { public ts(Func<int> func) : base(func) {} }
-		public class ua : Callable<Func<object, bool>> { public ua(Func<object, bool> func) : base(func) {} }
-		public class vh : Callable<Action<string, object>> { public vh(Action<string, object> func) : base(func) {} }
-		public class vv : Callable<Func<string, bool>> { public vv(Func<string, bool> func) : base(func) {} }
+		public class ObjectFunc : Callable<Func<object>> { public ObjectFunc(Func<object> func) : base(func) {} }
+		public class ObjectHandler : Callable<Action<object>> { public ObjectHandler(Action<object> func) : base(func) {} }
+		public class DragDropDoneCallback : Callable<DragDropDoneHandler> { public DragDropDoneCallback(DragDropDoneHandler func) : base(func) {} }
+		public class NoArgHandler : Callable<Action> { public NoArgHandler(Action func) : base(func) {} }
+		public class LevelSelector : Callable<Func<HashObject, int>> { public LevelSelector(Func<HashObject, int> func) : base(func) {} }
+		public class BoolHandler : Callable<Action<bool>> { public BoolHandler(Action<bool> func) : base(func) {} }
+		public class BoolFunc : Callable<Func<bool>> { public BoolFunc(Func<bool> func) : base(func) {} }
+		public class DataTransmit : Callable<Func<int, object, bool>> { public DataTransmit(Func<int, object, bool> func) : base(func) {} }
+		public class FtePhpResultComparison : Callable<Comparison<NewFtePhpResult>> { public FtePhpResultComparison(Comparison<NewFtePhpResult> func) : base(func) {} }
+		public class IntHandler : Callable<Action<int>> { public IntHandler(Action<int> func) : base(func) {} }
+		public class StringHandler : Callable<Action<string>> { public StringHandler(Action<string> func) : base(func) {} }
+		public class IntFunc : Callable<Func<int>> { public IntFunc(Func<int> func) : base(func) {} }
+		public class ObjectPredicate : Callable<Func<object, bool>> { public ObjectPredicate(Func<object, bool> func) : base(func) {} }
+		public class DragDropBeginHandler : Callable<Action<string, object>> { public DragDropBeginHandler(Action<string, object> func) : base(func) {} }
+		public class StringPredicate : Callable<Func<string, bool>> { public StringPredicate(Func<string, bool> func) : base(func) {} }
 		public class ErrorHandler : Callable<Action<string, string>> { public ErrorHandler(Action<string, string> func) : base(func) {} }
 		public class HashObjectHandler : Callable<Action<HashObject>> { public HashObjectHandler(Action<HashObject> func) : base(func) {} }
 		public class MenuHandler : Callable<Action<Menu>> { public MenuHandler(Action<Menu> func) : base(func) {} }
@@ -87,9 +85,9 @@ namespace CompilerGeneratedNamespace
 		public class FteHandler : Callable<Action<NewFte>> { public FteHandler(Action<NewFte> func) : base(func) {} }
 
 		// Turns a callable into the framework's comparison (List.Sort).
-		public static class ve
+		public static class ComparisonAdapter
 		{
-			public static Comparison<NewFtePhpResult> Adapt(tk callable)
+			public static Comparison<NewFtePhpResult> Adapt(FtePhpResultComparison callable)
 			{
 				return callable.func;
 			}

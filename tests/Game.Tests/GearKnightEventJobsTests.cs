@@ -46,7 +46,7 @@ public class GearKnightEventJobsTests
 			// step takes the tabs' handler).
 			See(run, "Here you equip your knights with gear. Then tap the lit tab to see another page.");
 			Tap(run, new Vector2(320, 800));
-			run.RunUntil(() => (tabs.indexChangedFunc as CompilerGeneratedNamespace.CompilerGenerated.tl)?.func.Target is GuideControlValueChanged);
+			run.RunUntil(() => (tabs.indexChangedFunc as CompilerGeneratedNamespace.CompilerGenerated.IntHandler)?.func.Target is GuideControlValueChanged);
 			Click(run, "Information");
 			See(run, "No sword worn");
 			run.RunUntil(() => NewFteMgr.Instance().IsFteCompleted(101));

@@ -292,7 +292,7 @@ public class TutorialTests
 		{
 			Assert.Equal(1, fte.CurrStepData.id);
 			List<HashObject> replies = new List<HashObject>();
-			Boo.Lang.ICallable ok = new CompilerGeneratedNamespace.CompilerGenerated.ss(delegate(HashObject r) { replies.Add(r); });
+			Boo.Lang.ICallable ok = new CompilerGeneratedNamespace.CompilerGenerated.HashObjectHandler(delegate(HashObject r) { replies.Add(r); });
 			string url = UnityNet.getBaseURL() + "gearList.php";
 
 			Assert.True(NewFteMgr.Instance().CheckNeedFteLocalServer(url, new WWWForm(), ok, null));

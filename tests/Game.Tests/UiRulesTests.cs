@@ -90,7 +90,7 @@ public class UiRulesTests
 		// The screens' compiled handlers take the button's clickParam.
 		button.SetVisible(true);
 		object got = null;
-		button.OnClick = new CompilerGenerated.sp(delegate(object p) { got = p; });
+		button.OnClick = new CompilerGenerated.ObjectHandler(delegate(object p) { got = p; });
 		button.clickParam = 7;
 		Tap(150, 120);
 		Assert.Equal(7, got);
@@ -108,7 +108,7 @@ public class UiRulesTests
 		ToolBar tabs = Make<ToolBar>(new Rect(0, 200, 300, 50));
 		tabs.toolbarStrings = new string[] { "A", "B", "C" };
 		int tab = -1, shown = 0;
-		tabs.indexChangedFunc = new CompilerGenerated.tl(delegate(int i) { tab = i; });
+		tabs.indexChangedFunc = new CompilerGenerated.IntHandler(delegate(int i) { tab = i; });
 		Show(delegate { toggle.Draw(); box.Draw(); shown = tabs.Draw(); });
 
 		Tap(50, 25);
