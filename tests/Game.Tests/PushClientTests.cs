@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The push client (002_part): the JSON-RPC envelope it sends, and the reply reaching the caller's
+/// The push client (KPush): the JSON-RPC envelope it sends, and the reply reaching the caller's
 /// callback, against a JSON-RPC endpoint on this machine that answers each call with its id.
 /// </summary>
 public class PushClientTests
