@@ -1615,7 +1615,7 @@ public class MyItems
 			if( Boo.Lang.Runtime.RuntimeServices.ToBool(result["ok"].Value) ){
 				subtractItem(942);//unpack item id
 				// Opening pack 942 adds five of item 941 on top of the current count.
-				this.seed["items"] ["i" + 941].Value = countForItem(941 ) + 5;
+				priv_setItemCount(941, (int)countForItem(941) + 5);
 			}
 		});
 

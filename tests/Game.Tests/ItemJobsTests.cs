@@ -7,7 +7,7 @@ using static Player;
 // The jobs of the leaderboard and the items as a returning player does them, against the game
 // server's stand-in: the main chrome's Rank button opens the leaderboard with the rows the server
 // sends; the items screen buys in the shop and uses an item of my items; a mystery chest of my items
-// opens into what it holds.
+// opens into what it holds, and so does the fountain pack.
 public class ItemJobsTests
 {
 	// A finger drawn across the screen, in steps.
@@ -87,7 +87,8 @@ public class ItemJobsTests
 	{
 		using (GameRun run = new GameRun(false, s => {
 			s["mystryChests"] = JObject.Parse("{i10005: {name: 'Mystery Chest', desc: 'What is inside?', descMyst: 'Open it to see.', image: 'i10005', price: 30, items: {i1: 2, i1001: 5}}}");
-			s["seed"]["items"]["i10005"] = "1"; }))
+			s["seed"]["items"]["i10005"] = "1";
+			s["seed"]["items"]["i942"] = "1"; }))
 		{
 			Click(run, "Inventory");
 			run.RunUntil(() => run.TopMenu() is InventoryMenu);
@@ -104,6 +105,16 @@ public class ItemJobsTests
 			Assert.Equal(2L, MyItems.instance().countForItem(1));
 			Assert.Equal(6L, MyItems.instance().countForItem(1001));
 			Assert.Equal(0L, MyItems.instance().countForItem(10005));
+
+			// The fountain pack (items the data here does not list, so the test adds them), used
+			// when none of what it holds is owned: five of them.
+			foreach (string item in new[] { "i941", "i942" })
+				Datas.instance().itemlist()[item] = new JSONParse().Parse("{\"category\": 1}");
+			Assert.Equal("", Errors(() => {
+				MyItems.instance().Use(942);
+				run.RunUntil(() => MyItems.instance().countForItem(942) == 0);
+			}));
+			Assert.Equal(5L, MyItems.instance().countForItem(941));
 		}
 	}
 }
