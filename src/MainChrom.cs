@@ -1199,7 +1199,9 @@ public class MainChrom : Menu {
         // each popped entry that is not a SocketCallBack is skipped.
         while (SocketAdapter.HandlersQueue != null && SocketAdapter.HandlersQueue.length > 0)
         {
-            var p = SocketAdapter.HandlersQueue.Pop() as SocketCallBack;
+            SocketCallBack p;
+            lock (SocketAdapter.HandlersQueue)
+                p = SocketAdapter.HandlersQueue.Pop() as SocketCallBack;
             if(p != null)
                 p.Do();
         }

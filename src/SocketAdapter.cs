@@ -33,6 +33,11 @@ public static class SocketAdapter
 	[NonSerialized()]
 	private static string curPlayer = null;
 
+	// The bytes read that end no message yet: a message may come over several reads, and one read
+	// may bring several.
+	[NonSerialized()]
+	private static System.IO.MemoryStream pending = new System.IO.MemoryStream();
+
 	[NonSerialized()]
 	private static JSONParse jsonPaser = null;
 
@@ -126,7 +131,7 @@ public static class SocketAdapter
 				hostAddress = ip;
 				curPlayer = player;
 				hostPort = port;
-
+				pending.SetLength(0);
 	
 				client = new TcpClient();
 				client.Connect(host, hostPort);
@@ -167,7 +172,7 @@ public static class SocketAdapter
 		if (!RuntimeServices.EqualityOperator(stream, null) && stream.CanRead)
 		{
 			buffer = new byte[size];
-			stream.BeginRead(buffer, 0, size, asyncCallback, null);
+			stream.BeginRead(buffer, 0, size, asyncCallback, stream);
 		}
 	}
 
@@ -187,7 +192,9 @@ public static class SocketAdapter
 	{
 		_Global.Log("read start");
 		int bytesRead = 0;
-		if (RuntimeServices.EqualityOperator(stream, null))
+		// A read of a connection that Connect has since replaced ends here, so that it neither
+		// reads from the new stream nor starts a second read on it.
+		if (RuntimeServices.EqualityOperator(stream, null) || result.AsyncState != stream)
 		{
 			return;
 		}
@@ -204,27 +211,39 @@ public static class SocketAdapter
 				}
 				else
 				{
-					string text = Encoding.UTF8.GetString(buffer, 0, bytesRead);
-					_Global.Log(RuntimeServices.op_Addition("reading:", text));
-					HashObject hashObject = JSONParser.Parse(text);
-					// The "type" field picks the handler by Operation; a push with no matching
-					// handler is dropped.
-					object tmp = hashObject["type"].Value;
-					if (!(tmp is string))
+					pending.Write(buffer, 0, bytesRead);
+					byte[] data = pending.ToArray();
+					int start = 0;
+					int end;
+					while ((end = MessageEnd(data, start)) > 0)
 					{
-						tmp = RuntimeServices.Coerce(tmp, typeof(string));
-					}
-					SocketCallBack t = FindCallback((string)tmp);
-					if (!RuntimeServices.EqualityOperator(t, null))
-					{
-						t.Param = hashObject;
-						if (RuntimeServices.EqualityOperator(handlersQueue, null))
+						string text = Encoding.UTF8.GetString(data, start, end - start);
+						start = end;
+						pending.SetLength(0);
+						pending.Write(data, start, data.Length - start);
+						_Global.Log(RuntimeServices.op_Addition("reading:", text));
+						HashObject hashObject = JSONParser.Parse(text);
+						// The "type" field picks the handler by Operation; a push with no matching
+						// handler is dropped.
+						object tmp = hashObject["type"].Value;
+						if (!(tmp is string))
 						{
-							handlersQueue = new Array();
+							tmp = RuntimeServices.Coerce(tmp, typeof(string));
 						}
-						// Unshift puts the newest push at the front. Each type has one callback
-						// object, whose Param is overwritten by every push of that type.
-						handlersQueue.Unshift(t, new object[] { });
+						SocketCallBack t = FindCallback((string)tmp);
+						if (!RuntimeServices.EqualityOperator(t, null))
+						{
+							t.Param = hashObject;
+							if (RuntimeServices.EqualityOperator(handlersQueue, null))
+							{
+								handlersQueue = new Array();
+							}
+							// Unshift puts the newest push at the front. Each type has one callback
+							// object, whose Param is overwritten by every push of that type. The main
+							// thread pops under the same lock.
+							lock (handlersQueue)
+								handlersQueue.Unshift(t, new object[] { });
+						}
 					}
 				}
 			}
@@ -240,6 +259,33 @@ public static class SocketAdapter
 			buffer = new byte[size];
 			StartRead();
 		}
+	}
+
+	/// <summary>
+	/// Where the message that starts at start ends (just past its closing brace), or 0 while it has
+	/// not all come. Braces and brackets are counted outside strings.
+	/// </summary>
+	private static int MessageEnd(byte[] data, int start)
+	{
+		int depth = 0;
+		bool inString = false;
+		for (int i = start; i < data.Length; i++)
+		{
+			if (inString)
+			{
+				if (data[i] == '\\')
+					i++;
+				else if (data[i] == '"')
+					inString = false;
+			}
+			else if (data[i] == '"')
+				inString = true;
+			else if (data[i] == '{' || data[i] == '[')
+				depth++;
+			else if ((data[i] == '}' || data[i] == ']') && --depth == 0)
+				return i + 1;
+		}
+		return 0;
 	}
 
 	public static void Update(float time)

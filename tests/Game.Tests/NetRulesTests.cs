@@ -62,6 +62,47 @@ public class NetRulesTests
 		}
 	}
 
+	// The socket's messages follow one another with nothing between: one that comes over two reads, and
+	// two that come in one, are each heard once, whole.
+	[Fact]
+	public void SocketMessagesSplitOverReadsOrSharingOneAreEachHeard()
+	{
+		System.Net.Sockets.TcpListener listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		System.Net.Sockets.TcpClient server = null;
+		try
+		{
+			SocketCallBack heard = new SocketCallBack();
+			heard.Operation = "job_completed";
+			SocketAdapter.RegisterHandler(heard);
+			SocketAdapter.Connect("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, "{}");
+			server = listener.AcceptTcpClient();
+			System.Net.Sockets.NetworkStream stream = server.GetStream();
+			byte[] subscription = new byte[100];
+			Assert.Equal("{\"type\":\"subscribe\", \"data\":{}}", System.Text.Encoding.UTF8.GetString(subscription, 0, stream.Read(subscription, 0, 100)));
+			foreach (string part in new string[] { "{\"type\":\"job_com", "pleted\", \"n\": 1}{\"type\":\"job_completed\", \"n\": \"}{\"}" })
+			{
+				byte[] bytes = System.Text.Encoding.UTF8.GetBytes(part);
+				stream.Write(bytes, 0, bytes.Length);
+				stream.Flush();
+			}
+			DateTime until = DateTime.UtcNow.AddSeconds(20);
+			while ((SocketAdapter.HandlersQueue == null || SocketAdapter.HandlersQueue.length < 2) && DateTime.UtcNow < until)
+				System.Threading.Thread.Sleep(10);
+			Assert.Equal(2, SocketAdapter.HandlersQueue.length);
+			Assert.Equal("}{", ((HashObject)heard.Param)["n"].Value);
+		}
+		finally
+		{
+			// The socket is let go before the server hangs up, so its last read ends quietly.
+			foreach (string field in new string[] { "client", "stream", "hostAddress", "curPlayer", "handlers", "handlersQueue" })
+				typeof(SocketAdapter).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			if (server != null)
+				server.Close();
+			listener.Stop();
+		}
+	}
+
 	// In a test world the client subscribes to the server's socket and no longer asks for the seed when
 	// a queue ends: the server tells it (job_completed), and it updates its seed then.
 	[Fact]
