@@ -72,7 +72,8 @@ public class JsonRPC
 	}
 
 	/// <summary>
-	/// Blocks the calling thread, polling every 100 ms until the response is read or has failed.
+	/// Blocks the calling thread, polling every 100 ms until the response is read or has failed; the
+	/// response is handed on once, whole.
 	/// </summary>
 	protected void commitRequest<T>(string json_str, CompleteCallBack<T> completeCallBack = null, ErrorCallBack errorCallBack = null)
 	{
@@ -82,8 +83,8 @@ public class JsonRPC
 
 		while (!req.done) {
 			System.Threading.Thread.Sleep(100);
-			req.readCompleted();
 		}
+		req.readCompleted();
 	}
 
 	protected JsonWebRequest<T> createRequest<T>(string url, CompleteCallBack<T> completeCallBack = null, ErrorCallBack errorCallBack = null)

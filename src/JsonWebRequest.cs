@@ -22,7 +22,7 @@ public class JsonWebRequest<T>
 
 	protected HttpWebRequest request;
 	protected HttpWebResponse response;
-	private bool _done = false;
+	private volatile bool _done = false;
 	private int _code;
 
 	public JsonWebRequest(string server, int callId = 0)
