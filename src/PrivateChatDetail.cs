@@ -518,6 +518,10 @@ public class PrivateChatDetail : SubMenu
 		ListItem newItem = null;
 		
 		UIObject removeObj = null;
+		// Items come newest first, so a full view already holds the newest topLimit: an older one
+		// is not shown (dropping the front would drop the item just put there).
+		if (scrollView.numUIObject >= topLimit)
+			return null;
 		// Drops items from the front of the view until there is room under topLimit, so the view
 		// never holds more than topLimit items.
 		while(scrollView.numUIObject >= topLimit)

@@ -70,7 +70,11 @@ public class SocialJobsTests
 	{
 		using (GameRun run = new GameRun(false, delegate(JObject s) {
 			s["seed"]["players"]["u2002"] = JObject.Parse("{n: 'Ann', t: '1', m: '0', a: '0'}");
-			s["privateChats"] = JArray.Parse("[{id: 7, from: '2002', to: '1001', message: 'Are you there?', time: 1370000000}]"); }))
+			// Her 35 earlier lines, then her question: the conversation's view holds the newest 30.
+			s["privateChats"] = new JArray();
+			for (int i = 1; i <= 36; i++)
+				((JArray)s["privateChats"]).Add(JObject.Parse("{id: " + i + ", from: '2002', to: '1001', message: '" + (i < 36 ? "Line " + i : "Are you there?") + "', time: " + (1370000000 + i) + "}"));
+		}))
 		{
 			ChatMenu chat = OpenChat(run);
 			PrivateChatSheet sheet = chat.privateChatSheet;
@@ -81,6 +85,8 @@ public class SocialJobsTests
 			Click(run, "Are you there?");
 			run.RunUntil(() => sheet.CurrPageIndex == PrivateChatSheet.PrivatePageOne2OneList);
 			See(run, "Are you there?");
+			ScrollView view = sheet.chatDetailMenu.one2oneMsgsScrollView;
+			run.RunUntil(() => view.numUIObject == 30 && ((MessageItem)view.getUIObjectAt(0)).message.txt == "Line 7");
 
 			// An answer on the chat bar: it shows, the server keeps it for Ann; back on the list her row
 			// shows it last.
