@@ -1074,6 +1074,7 @@ public class GearArmLevelUpgrade : TabContentUIObject, GestureReceiver, ITouchab
         GestureManager.Instance().RemoveTouchable(weaponsView);
         GestureManager.Instance().RemoveReceiver(this);
         GestureManager.Instance().RemoveTouchable(arcSelectControl);
+        GestureManager.Instance().RemoveTouchable(ocupied);
         GearData.Instance().RemoveArmListener(this);
         OnPopOverFlash();
         transition.OnPopOver();

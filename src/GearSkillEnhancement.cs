@@ -1021,8 +1021,8 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
   }
 
   /// <summary>
-  /// Unregisters the touchables and the arm listener added in Init, so a closed screen stops
-  /// getting gestures and arm changes.
+  /// Unregisters the touchables, the receiver and the arm listener added in Init, so a closed
+  /// screen stops getting gestures and arm changes.
   /// </summary>
   public override void OnPopOver()
   {
@@ -1030,6 +1030,8 @@ public class GearSkillEnhancement : TabContentUIObject, GestureReceiver, IToucha
     GestureManager.Instance().RemoveTouchable(this);
     GestureManager.Instance().RemoveTouchable(this.stonesView);
     GestureManager.Instance().RemoveTouchable(this.arcSelectControl);
+    GestureManager.Instance().RemoveTouchable(this.ocupied);
+    GestureManager.Instance().RemoveReceiver(this);
     GearData.Instance().RemoveArmListener(this);
     this.stonesView.Clear();
     this.transition.OnPopOver();

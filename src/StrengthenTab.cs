@@ -242,6 +242,7 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 	void UnregisterGesture()
 	{
 		GestureManager.Instance().RemoveReceiver( this );
+		GestureManager.Instance().RemoveTouchable( this );
 	}
 
 	public override int Draw()
@@ -377,6 +378,13 @@ public class StrengthenTab : TabContentUIObject, GestureReceiver, ITouchable
 
 		base.OnClear();
 		
+		GearData.Instance().RemoveArmListener( this );
+		UnregisterGesture();
+	}
+
+	// Closing the screen lets go of the arm listener and the gestures taken in Init.
+	public override void OnPopOver()
+	{
 		GearData.Instance().RemoveArmListener( this );
 		UnregisterGesture();
 	}

@@ -146,6 +146,20 @@ public class GearKnightEventJobsTests
 			Assert.Contains("Next level:2", PlayerLoop.DrawnTexts());
 			Assert.Equal(0L, MyItems.instance().countForItem(3201));
 			Assert.Equal(1, (int)run.ServerState()["arms"]["502"]["cl"]);
+
+			// Closed, the forge's pages are let go by the gestures: none of them, nor its covered area, is
+			// still told of a touch. (A destroyed object equals null, so the lists are searched by reference.)
+			ArmMenu forgeMenu = (ArmMenu)run.TopMenu();
+			Input.PressKey(KeyCode.Escape);
+			System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			run.RunUntil(() => {
+				foreach (string list in new[] { "mReceivers", "mTouchables" })
+					foreach (object o in (System.Collections.IEnumerable)typeof(GestureManager).GetField(list, own).GetValue(GestureManager.Instance()))
+						foreach (UIObject page in forgeMenu.tabControl.Items)
+							if (ReferenceEquals(o, page) || ReferenceEquals(o, page.GetType().GetField("ocupied", own)?.GetValue(page)))
+								return false;
+				return true;
+			});
 		}
 	}
 }
