@@ -104,8 +104,8 @@ public class InputTextArea : UIObject
 
     public virtual void SetTextContent(string content)
     {
-        this.scrollSetting(content);
         this.Text.txt = content;
+        this.scrollSetting(content);
         // Setting content always jumps back to the top.
         this.scroll.MoveToTop();
     }
