@@ -16,6 +16,7 @@ public class Dip_SetItem : ListItem {
     public override int Draw()
     {
         GUI.BeginGroup(this.rect);
+        l_bg.Draw();
         if (davo!=null)
         {
                 // The value object is copied into the toggle before drawing and read back after,
@@ -30,7 +31,6 @@ public class Dip_SetItem : ListItem {
         }
 
 
-        l_bg.Draw();
         l_owner.Draw();
         l_name.Draw();
         l_top.Draw();
