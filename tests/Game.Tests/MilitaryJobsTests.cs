@@ -43,9 +43,14 @@ public class MilitaryJobsTests
 		Tap(run, speedUpButton.GetAbsoluteRect().center);
 		run.RunUntil(() => run.TopMenu() is SpeedUpMenu);
 		SpeedUpMenu speedUp = (SpeedUpMenu)run.TopMenu();
-		run.RunUntil(() => speedUp.percentBar.getCurBarState() == 0);
-		Tap(run, speedUp.instantFinishBtn.GetAbsoluteRect().center);
-		run.RunUntil(() => !(run.TopMenu() is SpeedUpMenu));
+		// Finish Now is not taken while the bar moves, and an update may move it again between the wait
+		// and the tap: while the gems are not spent, it is tapped again once the bar is still.
+		long gems = Payment.instance().DisplayGems;
+		run.RunUntil(() => {
+			if (run.TopMenu() is SpeedUpMenu && Payment.instance().DisplayGems == gems && !MenuMgr.getInstance().netBlock && speedUp.percentBar.getCurBarState() == 0)
+				Tap(run, speedUp.instantFinishBtn.GetAbsoluteRect().center);
+			return !(run.TopMenu() is SpeedUpMenu);
+		});
 	}
 
 	// The main chrome's view button, city to fields to world; the tiles around the city come in.
