@@ -198,16 +198,20 @@ public static class SocketAdapter
 		{
 			return;
 		}
+		// The read's own stream: Connect may replace the shared one while this runs.
+		NetworkStream readStream = (NetworkStream)result.AsyncState;
 		try
 		{
-			if (stream.CanRead)
+			if (readStream.CanRead)
 			{
-				bytesRead = stream.EndRead(result);
+				bytesRead = readStream.EndRead(result);
 				if (bytesRead == 0)
 				{
-					// Connection closed by server.
-					client.Close();
-					stream.Close();
+					// Connection closed by server. The client is closed only while it is still
+					// this stream's.
+					if (readStream == stream)
+						client.Close();
+					readStream.Close();
 				}
 				else
 				{
@@ -255,9 +259,13 @@ public static class SocketAdapter
 		finally
 		{
 			// Re-arms the read after every callback, including parse errors. After a close,
-			// CanRead is false and StartRead starts nothing.
-			buffer = new byte[size];
-			StartRead();
+			// CanRead is false and StartRead starts nothing; a connection that Connect replaced
+			// meanwhile is not read again.
+			if (result.AsyncState == stream)
+			{
+				buffer = new byte[size];
+				StartRead();
+			}
 		}
 	}
 
