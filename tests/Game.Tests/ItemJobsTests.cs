@@ -109,7 +109,7 @@ public class ItemJobsTests
 			// The fountain pack (items the data here does not list, so the test adds them), used
 			// when none of what it holds is owned: five of them.
 			foreach (string item in new[] { "i941", "i942" })
-				Datas.instance().itemlist()[item] = new JSONParse().Parse("{\"category\": 1}");
+				Datas.instance().itemlist()[item] = JSONParse.defaultInst().Parse("{\"category\": 1}");
 			Assert.Equal("", Errors(() => {
 				MyItems.instance().Use(942);
 				run.RunUntil(() => MyItems.instance().countForItem(942) == 0);
